@@ -1,0 +1,25 @@
+namespace EvlaRix.ModuleAdmin.Vendors
+{
+    public partial class AssociationControl
+    {
+        protected global::System.Web.UI.WebControls.DropDownList ddlAssociatedContentType;
+
+        protected global::System.Web.UI.WebControls.RequiredFieldValidator rfvAssociatedContentType;
+
+        protected global::System.Web.UI.WebControls.TextBox txtAssociatedContentId;
+
+        protected global::System.Web.UI.WebControls.RequiredFieldValidator rfvAssociatedContentId;
+
+        protected global::System.Web.UI.WebControls.TextBox sortOrderInput;
+
+        protected global::System.Web.UI.WebControls.RequiredFieldValidator sortOrderValidator;
+
+        protected global::System.Web.UI.WebControls.Label lblAssociateAllProducts;
+
+        protected global::System.Web.UI.WebControls.CheckBox chkAssociateAllProducts;
+
+        protected global::System.Web.UI.WebControls.Button btnAssociate;
+
+        protected global::System.Web.UI.WebControls.GridView gvAssociation;
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvlaRix.ModuleAdmin
+{
+    public partial class MatrixElementDisplaySelector
+    {
+        protected global::System.Web.UI.WebControls.DropDownList ddlStatus;
+    }
+}

@@ -1,0 +1,29 @@
+namespace EvlaRix.Platform.ModuleInstanceSettings
+{
+    public partial class ProviderContainerSettings
+    {
+        protected global::System.Web.UI.WebControls.CheckBox chkDisplayTitle;
+
+        protected global::System.Web.UI.WebControls.HiddenField hdnDisplayTitle;
+
+        protected global::System.Web.UI.WebControls.CheckBox chkDisplayFirstModuleTitle;
+
+        protected global::System.Web.UI.WebControls.HiddenField hdnDisplayFirstModuleTitle;
+
+        protected global::System.Web.UI.WebControls.CheckBox chkPersistItem;
+
+        protected global::System.Web.UI.WebControls.HiddenField hdnPersistItem;
+
+        protected global::System.Web.UI.WebControls.CheckBox isAnalyticsProviderContainerCheckBox;
+
+        protected global::System.Web.UI.WebControls.HiddenField isAnalyticsProviderHiddenField;
+
+        protected global::System.Web.UI.WebControls.CheckBox isTitleProviderContainerCheckBox;
+
+        protected global::System.Web.UI.WebControls.HiddenField isTitleProviderContainerHiddenField;
+
+        protected global::System.Web.UI.WebControls.DropDownList schemaType;
+
+        protected global::System.Web.UI.WebControls.HiddenField schemaTypeHidden;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace EvlaRix.Services
+{
+    public class ContentGroup
+    {
+        public String GroupName { get; set; }
+        public int ContentType { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+namespace EvlaRix.Platform.Task {
+    
+    
+    /// <summary>
+    /// ArchiveSolutionProductSyncTaskSetting class.
+    /// </summary>
+    /// <remarks>
+    /// Auto-generated class.
+    /// </remarks>
+    public partial class ArchiveSolutionProductSyncTaskSetting {
+        
+        /// <summary>
+        /// txtBatchSize control.
+        /// </summary>
+        /// <remarks>
+        /// Auto-generated field.
+        /// To modify move field declaration from designer file to code-behind file.
+        /// </remarks>
+        protected global::System.Web.UI.WebControls.TextBox txtBatchSize;
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvlaRix.ModuleAdmin.Content
+{
+    public partial class ContentParameterSetting
+    {
+        protected global::System.Web.UI.WebControls.GridView gvListItems;
+    }
+}

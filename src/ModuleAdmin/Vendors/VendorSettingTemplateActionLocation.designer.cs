@@ -1,0 +1,7 @@
+namespace EvlaRix.ModuleAdmin.Vendors
+{
+    public partial class VendorSettingTemplateActionLocation
+    {
+        protected global::System.Web.UI.WebControls.GridView leadActionsGrid;
+    }
+}

@@ -1,0 +1,11 @@
+namespace EvlaRix.Platform.User
+{
+        public partial class AddEditDomainUserGroup
+        {
+                protected global::System.Web.UI.WebControls.Label lblHeader;
+
+                protected global::System.Web.UI.WebControls.HyperLink lnkAdd;
+
+                protected global::System.Web.UI.WebControls.GridView gvADgroupRole;
+        }
+}

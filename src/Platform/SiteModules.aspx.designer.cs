@@ -1,0 +1,11 @@
+namespace EvlaRix.Platform
+{
+    public partial class SiteModules
+    {
+        protected global::System.Web.UI.WebControls.Label lblHeader;
+
+        protected global::System.Web.UI.WebControls.HyperLink lnkAddModule;
+
+        protected global::System.Web.UI.WebControls.GridView gvModule;
+    }
+}

@@ -1,0 +1,9 @@
+namespace EvlaRix.Platform
+{
+	public partial class PublicLeadForm
+	{
+		protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+		protected global::System.Web.UI.WebControls.PlaceHolder phContent;
+	}
+}

@@ -1,0 +1,7 @@
+namespace EvlaRix.ModuleAdmin.Vendors
+{
+    public partial class VendorOfficeSetupControl
+    {
+        protected global::System.Web.UI.WebControls.GridView gvOfficeSetupAction;
+    }
+}

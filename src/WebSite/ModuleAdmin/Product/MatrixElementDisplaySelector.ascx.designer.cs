@@ -1,0 +1,7 @@
+namespace EvlaRix.ModuleAdmin.Product
+{
+    public partial class MatrixElementDisplaySelector
+    {
+        protected global::System.Web.UI.WebControls.DropDownList ddlStatus;
+    }
+}

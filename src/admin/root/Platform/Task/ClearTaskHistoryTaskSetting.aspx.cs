@@ -1,0 +1,163 @@
+namespace EvlaRix.Platform.Task
+{
+    using System;
+    using System.Web;
+    using VerticalPlatform.Admin.Web.UI;
+    using VerticalPlatform.Core;
+    using VerticalPlatform.Core.Data;
+    using VerticalPlatform.Core.Data.Collections.SettingCollections;
+    using VerticalPlatform.Core.Data.Entities;
+    using VerticalPlatform.Core.Data.Entities.Settings;
+    using VerticalPlatform.Core.Services;
+
+    /// <summary>
+    /// Clear task history task setting form page.
+    /// </summary>
+    public partial class ClearTaskHistoryTaskSetting : DialogBase
+    {
+        /// <summary>
+        /// Scheduler service.
+        /// </summary>
+        private SchedulerService _schedulerService = ServiceFactory.CreateService<SchedulerService>();
+
+        /// <summary>
+        /// Task Id.
+        /// </summary>
+        private int _taskId;
+
+        /// <summary>
+        /// Gets task ID.
+        /// </summary>
+        private int TaskId
+        {
+            get
+            {
+                if (_taskId <= 0)
+                {
+                    string taskId = Request.QueryString["tid"];
+                    int id = 0;
+                    if (!string.IsNullOrEmpty(taskId))
+                    {
+                        if (int.TryParse(taskId, out id))
+                        {
+                            _taskId = id;
+                        }
+                    }
+                }
+
+                return _taskId;
+            }
+        }
+
+        #region Page Events
+
+        /// <summary>
+        /// Event raised to load the page.
+        /// </summary>
+        /// <param name="e">The event arguments.</param>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+
+            if (!IsPostBack)
+            {
+                PopulateTaskSetting();
+            }
+        }
+
+        #endregion Page Events
+
+        #region Helpers
+
+        /// <summary>
+        /// Populate the task settings.
+        /// </summary>
+        private void PopulateTaskSetting()
+        {
+            if (TaskId > 0)
+            {
+                TaskSettingCollection taskSettings = _schedulerService.GetTaskSettings(TaskId);
+                string taskHistoryRecordsOfInterest = taskSettings.GetSettingValue("TaskHistoryRecordsOfInterest", string.Empty);
+
+                if (!string.IsNullOrEmpty(taskHistoryRecordsOfInterest))
+                {
+                    txtRecordCount.Text = taskHistoryRecordsOfInterest;
+                }
+            }
+        }
+        #endregion
+
+        #region DialogPage Override
+
+        /// <summary>
+        /// Gets the title for the dialog.
+        /// </summary>
+        public override string Title
+        {
+            get { return "Task Settings - Clear Task History"; }
+        }
+
+        /// <summary>
+        /// Save the task settings.
+        /// </summary>
+        public override void OnSave()
+        {
+            if (TaskId > 0)
+            {
+                Task task = _schedulerService.GetTask(TaskId);
+                if (task != null)
+                {
+                    TaskSettingCollection taskSettings = _schedulerService.GetTaskSettings(TaskId);
+                    FillEmptySettings(taskSettings);
+                    foreach (TaskSetting taskSetting in taskSettings)
+                    {
+                        switch (taskSetting.SettingName)
+                        {
+                            case "TaskHistoryRecordsOfInterest":
+                                taskSetting.SettingValue = txtRecordCount.Text.Trim();
+                                break;
+                        }
+                    }
+
+                    try
+                    {
+                        _schedulerService.UpdateTaskSettings(taskSettings);
+                        OnDialogEvent(this, DialogEventResult.Closed, "Clear task history task '" + task.TaskName + "' settings saved.", true);
+                    }
+                    catch (DataException ex)
+                    {
+                        Log.Error(ex);
+                        OnDialogEvent(this, DialogEventResult.Error, "Clear task history task '" + task.TaskName + "' settings save failed.");
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Fill empty task settings.
+        /// </summary>
+        /// <param name="taskSettings">The task settings.</param>
+        private void FillEmptySettings(TaskSettingCollection taskSettings)
+        {
+            if (!taskSettings.HasSetting("TaskHistoryRecordsOfInterest"))
+            {
+                TaskSetting taskSetting = new TaskSetting();
+                taskSetting.SettingName = "TaskHistoryRecordsOfInterest";
+                taskSetting.TaskId = TaskId;
+                taskSettings.Add(taskSetting);
+            }
+        }
+
+        /// <summary>
+        /// Refresh parent page when popup is closed.
+        /// </summary>
+        public override bool RefreshParentOnClose
+        {
+            get
+            {
+                return false;
+            }
+        }
+        #endregion
+    }
+}
