@@ -5,7 +5,6 @@ using VerticalPlatform.Admin.Web.Helpers;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Web;
 
 namespace EvlaRix
 {

@@ -13,13 +13,12 @@ using Google.Authenticator;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Core;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.RapidConfigurations;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Data.Collections;
 
 namespace EvlaRix
 {
-    public partial class Login : Page
+    public partial class Login : System.Web.UI.Page
     {
         private IUserService _userService = ServiceFactory.CreateService<UserService>();
         private const int TwoFactorAuthRememberMeDays = 14;

@@ -9,16 +9,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Globalization;
 
-using MelraDex.Admin.Web.UI;
-using MelraDex.Core.Data.Entities;
-using MelraDex.Core.Data.Collections;
-using MelraDex.Core.Data.Collections.ParameterCollections;
-using MelraDex.Web.SEO;
-using MelraDex.Core.Services;
-using MelraDex.Web.UI;
+using VerticalPlatform.Admin.Web.UI;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.Collections.ParameterCollections;
+using VerticalPlatform.Web.SEO;
+using VerticalPlatform.Core.Services;
+using VerticalPlatform.Web.UI;
 using EvlaRix.Helpers;
-using MelraDex.Core.Data.Entities.Parameters;
-using MelraDex.Admin.Web;
+using VerticalPlatform.Core.Data.Entities.Parameters;
+using VerticalPlatform.Admin.Web;
 
 namespace EvlaRix.Platform
 {
@@ -146,7 +146,7 @@ namespace EvlaRix.Platform
 
         #region Protected properties
 
-        protected override MelraDex.Core.Data.Entities.AdminSubsystem Subsystem
+        protected override VerticalPlatform.Core.Data.Entities.AdminSubsystem Subsystem
         {
             get
             {
@@ -154,7 +154,7 @@ namespace EvlaRix.Platform
             }
         }
 
-        protected override MelraDex.Core.Data.Entities.AdminOperation Operation
+        protected override VerticalPlatform.Core.Data.Entities.AdminOperation Operation
         {
             get
             {
@@ -250,7 +250,7 @@ namespace EvlaRix.Platform
         private void LoadParentPages()
         {
             PageCollection pages = _pageService.GetSitePages(AdminContext.Current.Site.Id);
-            foreach (MelraDex.Core.Data.Entities.Page page in pages)
+            foreach (VerticalPlatform.Core.Data.Entities.Page page in pages)
             {
                 // Pages cannot have themselves as parent pages
                 if (page.Id != PageId)
@@ -271,7 +271,7 @@ namespace EvlaRix.Platform
 
         private void LoadPage()
         {
-            MelraDex.Core.Data.Entities.Page page = _pageService.GetPage(PageId);
+            VerticalPlatform.Core.Data.Entities.Page page = _pageService.GetPage(PageId);
             if (page != null)
             {
                 txtPageName.Text = page.Name;
@@ -300,7 +300,7 @@ namespace EvlaRix.Platform
 
         private void LoadTitle()
         {
-            MelraDex.Core.Data.Entities.Page page = _pageService.GetPage(PageId);
+            VerticalPlatform.Core.Data.Entities.Page page = _pageService.GetPage(PageId);
 
             string title = string.Empty;
             if (page != null)
@@ -316,7 +316,7 @@ namespace EvlaRix.Platform
             lblTitle.Text = title;
         }
 
-        private void SetDesignerUrl(MelraDex.Core.Data.Entities.Page page)
+        private void SetDesignerUrl(VerticalPlatform.Core.Data.Entities.Page page)
         {
             IList<PageTemplate> templates = PageTemplate.Templates;
             PageTemplate template = templates.FirstOrDefault(t => t.VirtualPath.ToLowerInvariant() == page.Template.ToLowerInvariant());
@@ -550,7 +550,7 @@ namespace EvlaRix.Platform
                     return;
                 }
 
-                MelraDex.Core.Data.Entities.Page page = SavePageInformation();
+                VerticalPlatform.Core.Data.Entities.Page page = SavePageInformation();
                 PageId = page.Id;
                 SaveDefaultModuleInstances();
                 SetDesignerUrl(page);
@@ -562,15 +562,15 @@ namespace EvlaRix.Platform
 
                 EvlaRix.Helpers.NotifyHelper.SetMessage("Page saved.", "ok");
             }
-            catch (MelraDex.Core.Data.DataException ex)
+            catch (VerticalPlatform.Core.Data.DataException ex)
             {
                 EvlaRix.Helpers.NotifyHelper.SetMessage("Page save failed.", "error");
-                MelraDex.Core.Log.Error(ex);
+                VerticalPlatform.Core.Log.Error(ex);
             }
-            catch (MelraDex.Core.Services.ServiceException ex)
+            catch (VerticalPlatform.Core.Services.ServiceException ex)
             {
                 EvlaRix.Helpers.NotifyHelper.SetMessage("Page save failed. " + ex.Message, "error");
-                MelraDex.Core.Log.Error(ex);
+                VerticalPlatform.Core.Log.Error(ex);
             }
         }
 
@@ -587,16 +587,16 @@ namespace EvlaRix.Platform
             return validRelationship;
         }
 
-        private MelraDex.Core.Data.Entities.Page SavePageInformation()
+        private VerticalPlatform.Core.Data.Entities.Page SavePageInformation()
         {
-            MelraDex.Core.Data.Entities.Page page = null;
+            VerticalPlatform.Core.Data.Entities.Page page = null;
             if (_isEditPage)
             {
                 page = _pageService.GetPage(PageId);
             }
             else
             {
-                page = new MelraDex.Core.Data.Entities.Page();
+                page = new VerticalPlatform.Core.Data.Entities.Page();
                 page.SiteId = AdminContext.Current.Site.Id;
 
                 if (IsApplicationPage)

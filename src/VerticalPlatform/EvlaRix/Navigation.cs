@@ -654,7 +654,7 @@ namespace EvlaRix
         /// <summary>
         /// generates and popup navigation and returns the url
         /// </summary>
-        public static string GetPopupNavigationUrl(PopupControl control, Dictionary<string, string> paramList)
+        public static string GetPopupNavigationUrl(PopupControl control, Dictionary<string, string> paramList = null)
         {
             return "~/" + GetPopupNavigationUrlRelativeToBase(control, paramList);
         }

@@ -1,8 +1,8 @@
-using MelraDex.Admin.Web;
-using MelraDex.Admin.Web.UI;
-using MelraDex.Core.Data.Collections;
-using MelraDex.Core.Data.Entities;
-using MelraDex.Core.Services;
+using VerticalPlatform.Admin.Web;
+using VerticalPlatform.Admin.Web.UI;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Services;
 using EvlaRix.Helpers;
 using System;
 using System.Globalization;

@@ -1,8 +1,8 @@
-using MelraDex.Admin.Web;
-using MelraDex.Admin.Web.UI;
-using MelraDex.Core.Data.Collections;
-using MelraDex.Core.Data.CompositeEntities;
-using MelraDex.Core.Data.Entities;
+using VerticalPlatform.Admin.Web;
+using VerticalPlatform.Admin.Web.UI;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.CompositeEntities;
+using VerticalPlatform.Core.Data.Entities;
 using EvlaRix.Helpers;
 using System;
 using System.Collections.Generic;
@@ -238,7 +238,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
             ModifiedVendorSettingsTemplateActions.Clear();
             ModifiedVendorSettingsTemplateActions.AddRange(actionContentInformationCollection);
-            OnDialogEvent(this, MelraDex.Admin.Web.UI.DialogEventResult.OK, "Actions added successfully.", true);
+            OnDialogEvent(this, VerticalPlatform.Admin.Web.UI.DialogEventResult.OK, "Actions added successfully.", true);
         }
 
         #endregion

@@ -1,10 +1,10 @@
 using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MelraDex.Admin.Web.UI;
-using MelraDex.Core.Data.Collections.SettingCollections;
-using MelraDex.Core.Data.Entities.Settings;
-using MelraDex.Core.Services;
+using VerticalPlatform.Admin.Web.UI;
+using VerticalPlatform.Core.Data.Collections.SettingCollections;
+using VerticalPlatform.Core.Data.Entities.Settings;
+using VerticalPlatform.Core.Services;
 
 namespace EvlaRix.Platform.Task
 {
@@ -96,7 +96,7 @@ namespace EvlaRix.Platform.Task
         {
             if (TaskId > 0)
             {
-                MelraDex.Core.Data.Entities.Task task = _schedulerService.GetTask(TaskId);
+                VerticalPlatform.Core.Data.Entities.Task task = _schedulerService.GetTask(TaskId);
                 if (task != null)
                 {
                     TaskSettingCollection taskSettings = _schedulerService.GetTaskSettings(TaskId);
@@ -143,9 +143,9 @@ namespace EvlaRix.Platform.Task
                         _schedulerService.UpdateTaskSettings(taskSettings);
                         OnDialogEvent(this, DialogEventResult.Success, "Create sitemap task '" + task.TaskName + "' settings saved.", true);
                     }
-                    catch (MelraDex.Core.Data.DataException exception)
+                    catch (VerticalPlatform.Core.Data.DataException exception)
                     {
-                        MelraDex.Core.Log.Error(exception);
+                        VerticalPlatform.Core.Log.Error(exception);
                         OnDialogEvent(this, DialogEventResult.Error,
                                       "Create sitemap task '" + task.TaskName + "' settings save failed.");
                     }

@@ -1,11 +1,11 @@
 using System.Data;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MelraDex.Admin.Web.UI;
-using MelraDex.Core;
-using MelraDex.Core.Data.Collections.SettingCollections;
-using MelraDex.Core.Data.Entities.Settings;
-using MelraDex.Core.Services;
+using VerticalPlatform.Admin.Web.UI;
+using VerticalPlatform.Core;
+using VerticalPlatform.Core.Data.Collections.SettingCollections;
+using VerticalPlatform.Core.Data.Entities.Settings;
+using VerticalPlatform.Core.Services;
 
 namespace EvlaRix.Platform.Task
 {
@@ -69,7 +69,7 @@ namespace EvlaRix.Platform.Task
         {
             if (TaskId > 0)
             {
-                MelraDex.Core.Data.Entities.Task task = _schedulerService.GetTask(TaskId);
+                VerticalPlatform.Core.Data.Entities.Task task = _schedulerService.GetTask(TaskId);
                 TaskSettingCollection taskSettings = _schedulerService.GetTaskSettings(TaskId);
 
                 FillEmptySettings(taskSettings);
@@ -96,7 +96,7 @@ namespace EvlaRix.Platform.Task
                     }
                     catch (DataException exception)
                     {
-                        MelraDex.Core.Log.Error(exception);
+                        VerticalPlatform.Core.Log.Error(exception);
                         OnDialogEvent(this,
                                       DialogEventResult.Error, 
                                       "Create template report excel file task '" + task.TaskName + "' settings save failed.");

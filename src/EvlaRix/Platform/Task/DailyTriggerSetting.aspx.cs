@@ -2,12 +2,12 @@ using System;
 using System.Globalization;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MelraDex.Admin.Web.UI;
-using MelraDex.Core.Data.Collections.SettingCollections;
-using MelraDex.Core.Data.Entities;
-using MelraDex.Core.Data.Entities.Settings;
-using MelraDex.Core.Helpers;
-using MelraDex.Core.Services;
+using VerticalPlatform.Admin.Web.UI;
+using VerticalPlatform.Core.Data.Collections.SettingCollections;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data.Entities.Settings;
+using VerticalPlatform.Core.Helpers;
+using VerticalPlatform.Core.Services;
 
 namespace EvlaRix.Platform.Task
 {
@@ -103,7 +103,7 @@ namespace EvlaRix.Platform.Task
 
             if (TriggerId > 0)
             {
-                MelraDex.Core.Data.Entities.Trigger trigger = _schedulerService.GetTriggerById(TriggerId);
+                VerticalPlatform.Core.Data.Entities.Trigger trigger = _schedulerService.GetTriggerById(TriggerId);
 
                 if (trigger != null)
                 {
@@ -133,9 +133,9 @@ namespace EvlaRix.Platform.Task
                         OnDialogEvent(this, DialogEventResult.Success, 
                                       "Daily Trigger '" + trigger.TriggerName + "' settings saved.", true);
                     }
-                    catch (MelraDex.Core.Data.DataException exception)
+                    catch (VerticalPlatform.Core.Data.DataException exception)
                     {
-                        MelraDex.Core.Log.Error(exception);
+                        VerticalPlatform.Core.Log.Error(exception);
                         OnDialogEvent(this, DialogEventResult.Error,
                                       "Daily Trigger '" + trigger.TriggerName + "' settings save failed.");
                     }

@@ -1,13 +1,13 @@
 using System;
 using System.Web.UI.WebControls;
 using EvlaRix.Helpers;
-using MelraDex.Core.Data;
-using MelraDex.Core.Data.Entities;
-using MelraDex.Core.Data.Collections;
-using MelraDex.Core.Services;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Services;
 using System.Data.SqlClient;
 using System.Linq;
-using MelraDex.Admin.Web;
+using VerticalPlatform.Admin.Web;
 using System.Text;
 using System.Globalization;
 

@@ -2,10 +2,10 @@ using System;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using EvlaRix.Helpers;
-using MelraDex.Core.Data;
-using MelraDex.Core.Data.Entities;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Entities;
 using System.Globalization;
-using MelraDex.Web;
+using VerticalPlatform.Web;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings
 {

@@ -2,13 +2,13 @@ using System;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using EvlaRix.Helpers;
-using MelraDex.Core.Data;
-using MelraDex.Core.Data.Entities;
-using MelraDex.Core.Services;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Services;
 using System.Linq;
 using System.Text;
 using System.Globalization;
-using MelraDex.Web;
+using VerticalPlatform.Web;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings
 {

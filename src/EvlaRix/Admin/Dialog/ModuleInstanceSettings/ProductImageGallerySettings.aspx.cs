@@ -2,8 +2,8 @@ using System;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using EvlaRix.Helpers;
-using MelraDex.Core.Data;
-using MelraDex.Core.Data.Entities;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Entities;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings
 {

@@ -7,19 +7,19 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.IO;
 using System.Transactions;
-using MelraDex.Core.Data.Entities;
-using MelraDex.Core.Services;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Services;
 using EvlaRix.VpMediaServiceReference;
 using EvlaRix.Helpers;
-using MelraDex.Admin.Web;
-using MelraDex.Configuration.Web;
+using VerticalPlatform.Admin.Web;
+using VerticalPlatform.Configuration.Web;
 using EvlaRix.ModuleAdmin;
 using System.Globalization;
-using MelraDex.Core.Data.Collections;
+using VerticalPlatform.Core.Data.Collections;
 
 namespace EvlaRix.Platform.Media
 {
-    public partial class MediaSiteManager : MelraDex.Admin.Web.UI.PageBase
+    public partial class MediaSiteManager : VerticalPlatform.Admin.Web.UI.PageBase
     {
         #region Service References
 

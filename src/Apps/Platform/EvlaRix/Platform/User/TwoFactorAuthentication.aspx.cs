@@ -34,7 +34,7 @@ namespace EvlaRix.Platform.User
             Title = "Two-Factor Authentication";
 
             lnkConfigureAuthenticatorApp.NavigateUrl =
-                 Navigation.GetPopupNavigationUrl(VerticalPlatform.Admin.Web.UI.PopupControl.ConfigureTwoFactorAuthentication);
+                 Navigation.GetPopupNavigationUrl(PopupControl.ConfigureTwoFactorAuthentication);
 
             VerticalPlatform.Core.Data.Entities.User targetUser = AdminContext.Current.LoggedUser;
             

@@ -5,13 +5,13 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MelraDex.Admin.Core;
-using MelraDex.Admin.Web.UI;
-using MelraDex.Core.Collections;
-using MelraDex.Core.Data.Collections;
-using MelraDex.Core.Data.Entities;
-using MelraDex.Core.Helpers;
-using MelraDex.Core.Services;
+using VerticalPlatform.Admin.Core;
+using VerticalPlatform.Admin.Web.UI;
+using VerticalPlatform.Core.Collections;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Helpers;
+using VerticalPlatform.Core.Services;
 using EvlaRix.ModuleAdmin.Order;
 
 namespace EvlaRix.ModuleAdmin.Product

@@ -3,13 +3,13 @@ using System.Globalization;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using MelraDex.Admin.Core;
-using MelraDex.Admin.Web;
-using MelraDex.Admin.Web.UI;
-using MelraDex.Core.Data.Collections;
-using MelraDex.Core.Data.CompositeEntities;
-using MelraDex.Core.Data.Entities;
-using MelraDex.Core.Services;
+using VerticalPlatform.Admin.Core;
+using VerticalPlatform.Admin.Web;
+using VerticalPlatform.Admin.Web.UI;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.CompositeEntities;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Services;
 
 namespace EvlaRix.ModuleAdmin.Product
 {

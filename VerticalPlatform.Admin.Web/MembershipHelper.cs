@@ -1,0 +1,20 @@
+using System.Web.Security;
+
+namespace VerticalPlatform.Admin.Web
+{
+    /// <summary>
+    /// Membership tasks of the admin pages.
+    /// </summary>
+    public static class MembershipHelper
+    {
+        /// <summary>
+        /// Creates an approved membership user; null when the provider refuses it (user name taken, password too weak ...).
+        /// </summary>
+        public static MembershipUser CreateMembershipUser(string userName, string password, string email)
+        {
+            MembershipCreateStatus status;
+            MembershipUser user = Membership.CreateUser(userName, password, email, null, null, true, out status);
+            return status == MembershipCreateStatus.Success ? user : null;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Configuration;
+using System.Globalization;
+
+namespace VerticalPlatform.Core
+{
+    /// <summary>
+    /// The platform's settings, read from the appSettings of the site's Web.config; each key is the member's name
+    /// without a leading "Get".
+    /// </summary>
+    public static class Configuration
+    {
+        public static bool GetActiveDirectyEnable()
+        {
+            string value = GetSetting("ActiveDirectyEnable");
+            return !string.IsNullOrEmpty(value) && bool.Parse(value);
+        }
+
+        public static string GetActiveDirectoryDomain()
+        {
+            return GetSetting("ActiveDirectoryDomain");
+        }
+
+        public static string ActiveDirectyUser
+        {
+            get { return GetSetting("ActiveDirectyUser"); }
+        }
+
+        public static string ActiveDirectyPassword
+        {
+            get { return GetSetting("ActiveDirectyPassword"); }
+        }
+
+        public static string AdminLoginPasswordRegex
+        {
+            get { return GetSetting("AdminLoginPasswordRegex"); }
+        }
+
+        public static string LockedAccountsContactAdmin
+        {
+            get { return GetSetting("LockedAccountsContactAdmin"); }
+        }
+
+        /// <summary>
+        /// Days a password stays valid after it was changed.
+        /// </summary>
+        public static int PasswordValidDuration
+        {
+            get { return int.Parse(GetSetting("PasswordValidDuration"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
+        /// Days before a password expires from which the user is told to change it.
+        /// </summary>
+        public static int PasswordExpirationNotificationDuration
+        {
+            get { return int.Parse(GetSetting("PasswordExpirationNotificationDuration"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
+        /// The log file; a path starting with "~/" or a relative one is taken from the site root.
+        /// </summary>
+        internal static string LogFilePath
+        {
+            get { return GetSetting("LogFilePath"); }
+        }
+
+        private static string GetSetting(string key)
+        {
+            return ConfigurationManager.AppSettings[key];
+        }
+    }
+}

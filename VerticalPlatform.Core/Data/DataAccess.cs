@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Reflection;
+using Npgsql;
+
+namespace VerticalPlatform.Core.Data
+{
+    /// <summary>
+    /// Runs SQL on the platform's PostgreSQL database (connection string "VerticalPlatform").
+    /// The properties of <c>args</c> (an anonymous object) are the @parameters of the SQL; a null value is sent as NULL.
+    /// Database failures are thrown as <see cref="Services.DataException"/>.
+    /// </summary>
+    public static class DataAccess
+    {
+        private const string ConnectionStringName = "VerticalPlatform";
+
+        public static List<T> Query<T>(string sql, object args, Func<IDataRecord, T> read)
+        {
+            return Run(sql, args, command =>
+            {
+                List<T> items = new List<T>();
+                using (NpgsqlDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        items.Add(read(reader));
+                    }
+                }
+
+                return items;
+            });
+        }
+
+        /// <summary>
+        /// The first row read, or the default of T (null) when the query returns none.
+        /// </summary>
+        public static T QuerySingle<T>(string sql, object args, Func<IDataRecord, T> read)
+        {
+            List<T> items = Query(sql, args, read);
+            return items.Count > 0 ? items[0] : default(T);
+        }
+
+        public static int Execute(string sql, object args)
+        {
+            return Run(sql, args, command => command.ExecuteNonQuery());
+        }
+
+        public static object ExecuteScalar(string sql, object args)
+        {
+            return Run(sql, args, command => command.ExecuteScalar());
+        }
+
+        /// <summary>
+        /// The column's value, or null (the default of T) for a database NULL.
+        /// </summary>
+        public static T Get<T>(this IDataRecord record, string column)
+        {
+            object value = record[column];
+            if (value == DBNull.Value)
+            {
+                return default(T);
+            }
+
+            if (value is DateTime)
+            {
+                value = DateTime.SpecifyKind((DateTime)value, DateTimeKind.Utc);
+            }
+
+            return (T)value;
+        }
+
+        private static T Run<T>(string sql, object args, Func<NpgsqlCommand, T> work)
+        {
+            try
+            {
+                using (NpgsqlConnection connection = new NpgsqlConnection(ConfigurationManager.ConnectionStrings[ConnectionStringName].ConnectionString))
+                using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
+                {
+                    if (args != null)
+                    {
+                        foreach (PropertyInfo property in args.GetType().GetProperties())
+                        {
+                            command.Parameters.AddWithValue(property.Name, property.GetValue(args, null) ?? DBNull.Value);
+                        }
+                    }
+
+                    connection.Open();
+                    return work(command);
+                }
+            }
+            catch (NpgsqlException ex)
+            {
+                throw new Services.DataException(ex.Message, ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// Admin operations; each value is the operation_id of the operation table.
+    /// </summary>
+    public enum AdminOperation
+    {
+        Add = 1,
+        AddData = 2,
+        AddEdit = 3,
+        AddNew = 4,
+        AssignAccounts = 5,
+        Browse = 6,
+        Content = 7,
+        Create = 8,
+        CreateEmailTemplate = 9,
+        Delete = 10,
+        DeleteAccess = 11,
+        DeleteData = 12,
+        Detail = 13,
+        Disable = 14,
+        Display = 15,
+        Edit = 16,
+        EditAccess = 17,
+        EditTemplate = 18,
+        Editor = 19,
+        Insert = 20,
+        LOGIN = 21,
+        List = 22,
+        ListView = 23,
+        Maintain = 24,
+        Maintenance = 25,
+        Manage = 26,
+        Modify = 27,
+        ModifyData = 28,
+        None = 29,
+        Read = 30,
+        ReadAccess = 31,
+        Remove = 32,
+        Search = 33,
+        Select = 34,
+        Show = 35,
+        ShowAdd = 36,
+        ShowDelete = 37,
+        ShowEdit = 38,
+        ShowSelect = 39,
+        Update = 40,
+        Upload = 41,
+        View = 42,
+        ViewData = 43,
+        ViewSubsystem = 44,
+        Visit = 45,
+        Write = 46,
+        WriteAccess = 47
+    }
+}

@@ -1,0 +1,16 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A message shown to admin users (table application_message).
+    /// </summary>
+    public class ApplicationMessage
+    {
+        public int Id { get; set; }
+
+        public ApplicationType ApplicationType { get; set; }
+
+        public MessageType MessageType { get; set; }
+
+        public string MessageText { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// Content types; the value is a content type id. Holds the members that the joined files name.
+    /// </summary>
+    public enum ContentType
+    {
+        Product = 1,
+        ExpertReviewStandardField = 2
+    }
+}

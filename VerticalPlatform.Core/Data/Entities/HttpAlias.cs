@@ -1,0 +1,10 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A host name of a site (table http_alias).
+    /// </summary>
+    public class HttpAlias
+    {
+        public string HttpAliasName { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A site of the platform (table site).
+    /// </summary>
+    public class Site
+    {
+        public int Id { get; set; }
+
+        public string Name { get; set; }
+
+        public int SiteTypeId { get; set; }
+
+        public bool IsHttps { get; set; }
+    }
+}

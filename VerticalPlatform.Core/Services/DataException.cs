@@ -1,0 +1,15 @@
+using System;
+
+namespace VerticalPlatform.Core.Services
+{
+    /// <summary>
+    /// Thrown when the database refuses or fails a service's work.
+    /// </summary>
+    public class DataException : Exception
+    {
+        public DataException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}

@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+
+namespace EvlaRix.Tests
+{
+    /// <summary>
+    /// Uses the started site as a browser does: GET, post back a WebForms form with all its fields
+    /// and the button pressed, cookies, redirects.
+    /// </summary>
+    public sealed class Browser : IDisposable
+    {
+        private static readonly Regex InputTag = new Regex(@"<input\b[^>]*>", RegexOptions.IgnoreCase);
+        private static readonly Regex SelectTag = new Regex(@"<select\b([^>]*)>(.*?)</select>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        private static readonly Regex OptionTag = new Regex(@"<option\b([^>]*)>([^<]*)", RegexOptions.IgnoreCase);
+        private static readonly Regex TextAreaTag = new Regex(@"<textarea\b([^>]*)>(.*?)</textarea>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        private static readonly Regex FormTag = new Regex(@"<form\b([^>]*)>", RegexOptions.IgnoreCase);
+
+        private readonly HttpClient _client;
+
+        public Browser()
+        {
+            HttpClientHandler handler = new HttpClientHandler
+            {
+                AllowAutoRedirect = false,
+                UseCookies = true,
+                CookieContainer = new CookieContainer()
+            };
+            _client = new HttpClient(handler) { Timeout = TimeSpan.FromMinutes(3) };
+        }
+
+        /// <summary>The address of the page shown now (after redirects).</summary>
+        public Uri Url { get; private set; }
+
+        public string Html { get; private set; }
+
+        public HttpStatusCode Status { get; private set; }
+
+        public Browser Get(string pathOrUrl)
+        {
+            return Send(HttpMethod.Get, new Uri(Url ?? Site.Url, pathOrUrl), null);
+        }
+
+        /// <summary>
+        /// Posts back the page's form: its hidden fields, inputs, checked boxes and selected options,
+        /// changed by <paramref name="set"/> (a name or the last part of a name after '$'), with the submit
+        /// button whose name or caption is <paramref name="button"/> (null: the first submit button).
+        /// </summary>
+        public Browser Submit(string button, params string[] set)
+        {
+            Dictionary<string, string> fields = Fields();
+            for (int i = 0; i + 1 < set.Length; i += 2)
+            {
+                fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+            }
+
+            KeyValuePair<string, string> pressed = SubmitButtons()
+                .FirstOrDefault(b => button == null || Matches(b.Key, button) || b.Value == button);
+            Assert(pressed.Key != null, "no submit button " + button);
+            fields[pressed.Key] = pressed.Value;
+            return Post(fields);
+        }
+
+        /// <summary>The options (value, text) of the select whose name is or ends with <paramref name="name"/>.</summary>
+        public List<KeyValuePair<string, string>> Options(string name)
+        {
+            Match select = SelectTag.Matches(Html).Cast<Match>().First(m => Matches(Attr(m.Groups[1].Value, "name"), name));
+            return OptionTag.Matches(select.Groups[2].Value).Cast<Match>()
+                .Select(o => new KeyValuePair<string, string>(Attr(o.Groups[1].Value, "value") ?? Decode(o.Groups[2].Value), Decode(o.Groups[2].Value).Trim()))
+                .ToList();
+        }
+
+        public bool Has(string text)
+        {
+            return Html != null && Html.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+
+        public bool At(string path)
+        {
+            return Url.AbsolutePath.EndsWith(path, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public void Dispose()
+        {
+            _client.Dispose();
+        }
+
+        private Browser Post(Dictionary<string, string> fields)
+        {
+            Match form = FormTag.Match(Html);
+            Assert(form.Success, "no form on " + Url);
+            string action = Attr(form.Groups[1].Value, "action");
+            Uri target = string.IsNullOrEmpty(action) ? Url : new Uri(Url, action);
+            return Send(HttpMethod.Post, target, new FormUrlEncodedContent(fields));
+        }
+
+        private Browser Send(HttpMethod method, Uri url, HttpContent content)
+        {
+            for (int hops = 0; hops < 10; hops++)
+            {
+                using (HttpRequestMessage request = new HttpRequestMessage(method, url) { Content = content })
+                using (HttpResponseMessage response = _client.SendAsync(request).GetAwaiter().GetResult())
+                {
+                    Url = url;
+                    Status = response.StatusCode;
+                    Html = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                    int code = (int)response.StatusCode;
+                    if (code < 300 || code > 399 || response.Headers.Location == null)
+                    {
+                        return this;
+                    }
+
+                    url = new Uri(url, response.Headers.Location);
+                    method = HttpMethod.Get;
+                    content = null;
+                }
+            }
+
+            throw new InvalidOperationException("too many redirects from " + url);
+        }
+
+        private Dictionary<string, string> Fields()
+        {
+            Dictionary<string, string> fields = new Dictionary<string, string>();
+            foreach (Match input in InputTag.Matches(Html))
+            {
+                string name = Attr(input.Value, "name");
+                string type = (Attr(input.Value, "type") ?? "text").ToLowerInvariant();
+                if (name == null || type == "submit" || type == "button" || type == "image" || type == "file" || type == "reset")
+                {
+                    continue;
+                }
+
+                if ((type == "checkbox" || type == "radio") && !Regex.IsMatch(input.Value, @"\schecked\b", RegexOptions.IgnoreCase))
+                {
+                    continue;
+                }
+
+                fields[name] = Attr(input.Value, "value") ?? (type == "checkbox" || type == "radio" ? "on" : string.Empty);
+            }
+
+            foreach (Match select in SelectTag.Matches(Html))
+            {
+                string name = Attr(select.Groups[1].Value, "name");
+                List<Match> options = OptionTag.Matches(select.Groups[2].Value).Cast<Match>().ToList();
+                Match chosen = options.FirstOrDefault(o => Regex.IsMatch(o.Groups[1].Value, @"\bselected\b", RegexOptions.IgnoreCase))
+                    ?? options.FirstOrDefault();
+                if (name != null && chosen != null)
+                {
+                    fields[name] = Attr(chosen.Groups[1].Value, "value") ?? Decode(chosen.Groups[2].Value);
+                }
+            }
+
+            foreach (Match area in TextAreaTag.Matches(Html))
+            {
+                string name = Attr(area.Groups[1].Value, "name");
+                if (name != null)
+                {
+                    fields[name] = Decode(area.Groups[2].Value);
+                }
+            }
+
+            return fields;
+        }
+
+        private IEnumerable<KeyValuePair<string, string>> SubmitButtons()
+        {
+            foreach (Match input in InputTag.Matches(Html))
+            {
+                string type = (Attr(input.Value, "type") ?? string.Empty).ToLowerInvariant();
+                string name = Attr(input.Value, "name");
+                if (type == "submit" && name != null)
+                {
+                    yield return new KeyValuePair<string, string>(name, Attr(input.Value, "value") ?? string.Empty);
+                }
+            }
+        }
+
+        private string FieldName(IEnumerable<string> names, string name)
+        {
+            string found = names.FirstOrDefault(n => Matches(n, name));
+            Assert(found != null, "no field " + name + " on " + Url);
+            return found;
+        }
+
+        private static bool Matches(string fieldName, string name)
+        {
+            return fieldName != null && (fieldName == name || fieldName.EndsWith("$" + name, StringComparison.Ordinal));
+        }
+
+        private static string Attr(string tag, string attribute)
+        {
+            Match m = Regex.Match(tag, @"\s" + attribute + @"\s*=\s*(?:""([^""]*)""|'([^']*)')", RegexOptions.IgnoreCase);
+            return m.Success ? Decode(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value) : null;
+        }
+
+        private static string Decode(string text)
+        {
+            return WebUtility.HtmlDecode(text);
+        }
+
+        private void Assert(bool condition, string message)
+        {
+            if (!condition)
+            {
+                throw new InvalidOperationException(message + "\n" + Html);
+            }
+        }
+    }
+}

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="EvlaRix.Controls.PopupDialogSmartScroller" %>
+<asp:HiddenField ID="hdnYCoordinateHolder" runat="server" />

@@ -1,0 +1,19 @@
+<%@ Page Language="C#" Inherits="EvlaRix.ModuleAdmin.PopupManager" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>EvlaRix</title>
+    <link href="../css/site.css" rel="stylesheet" type="text/css" />
+    <script src="../Js/Utility.js" type="text/javascript"></script>
+    <script src="../Js/JQuery/jquery-1.4.2.min.js" type="text/javascript"></script>
+    <script src="../Js/PopupDialog.js" type="text/javascript"></script>
+    <script src="../Js/Notify.js" type="text/javascript"></script>
+</head>
+<body class="dialogHost">
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:Label ID="lblMessage" runat="server" EnableViewState="false" />
+        <asp:PlaceHolder ID="phPopupContainer" runat="server" />
+    </form>
+</body>
+</html>
