@@ -20,6 +20,7 @@ namespace EvlaRix.Tests
         private static readonly Regex FormTag = new Regex(@"<form\b([^>]*)>", RegexOptions.IgnoreCase);
 
         private readonly HttpClient _client;
+        private readonly CookieContainer _cookies = new CookieContainer();
 
         public Browser()
         {
@@ -27,7 +28,7 @@ namespace EvlaRix.Tests
             {
                 AllowAutoRedirect = false,
                 UseCookies = true,
-                CookieContainer = new CookieContainer()
+                CookieContainer = _cookies
             };
             _client = new HttpClient(handler) { Timeout = TimeSpan.FromMinutes(3) };
         }
@@ -71,6 +72,18 @@ namespace EvlaRix.Tests
             return OptionTag.Matches(select.Groups[2].Value).Cast<Match>()
                 .Select(o => new KeyValuePair<string, string>(Attr(o.Groups[1].Value, "value") ?? Decode(o.Groups[2].Value), Decode(o.Groups[2].Value).Trim()))
                 .ToList();
+        }
+
+        /// <summary>Drops the session cookie, as when the session on the server has ended; the sign-in cookie stays.</summary>
+        public void ForgetSession()
+        {
+            foreach (Cookie cookie in _cookies.GetCookies(Site.Url))
+            {
+                if (cookie.Name == "ASP.NET_SessionId")
+                {
+                    cookie.Expired = true;
+                }
+            }
         }
 
         public bool Has(string text)

@@ -118,6 +118,16 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void SignedInUserWhoseSessionEndedGoesToSessionTimeout()
+        {
+            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            {
+                browser.ForgetSession();
+                Assert.True(browser.Get("LogTester.aspx").At("/SessionTimeout.aspx"), browser.Url.ToString());
+            }
+        }
+
+        [Fact]
         public void RequestWithoutASessionGoesToSignIn()
         {
             using (Browser browser = new Browser())
