@@ -16,6 +16,7 @@ namespace EvlaRix.Tests
         public const string TwoFactor = "twofactor";
         public const string TwoFactorPassword = "TwoFactor#2026";
         public const string TwoFactorSecret = "evlarixtestkey";
+        public const string TwoFactorOff = "twofactoroff";
         public const string Limited = "limited";
         public const string LimitedPassword = "Limited#2026";
 
@@ -24,6 +25,15 @@ namespace EvlaRix.Tests
             Browser browser = new Browser();
             browser.Get("Login.aspx").Submit("LoginButton", "UserName", userName, "Password", password);
             return browser;
+        }
+
+        /// <summary>Signs in a two-factor user: the password, then the current code of the user's secret.</summary>
+        public static Browser SignInWithCode(string userName, string password)
+        {
+            Browser browser = SignIn(userName, password);
+            Assert.True(browser.At("/Login.aspx") && browser.Has("tfaCode"), browser.Html);
+            string code = new Totp(Encoding.UTF8.GetBytes(TwoFactorSecret)).ComputeTotp(DateTime.UtcNow);
+            return browser.Submit(null, "tfaCode", code);
         }
     }
 
@@ -53,14 +63,24 @@ namespace EvlaRix.Tests
         [Fact]
         public void TwoFactorUserSignsInWithTheCurrentCode()
         {
-            using (Browser browser = Users.SignIn(Users.TwoFactor, Users.TwoFactorPassword))
+            using (Browser browser = Users.SignInWithCode(Users.TwoFactor, Users.TwoFactorPassword))
             {
-                Assert.True(browser.At("/Login.aspx") && browser.Has("tfaCode"), browser.Html);
-
-                string code = new Totp(Encoding.UTF8.GetBytes(Users.TwoFactorSecret)).ComputeTotp(DateTime.UtcNow);
-                browser.Submit(null, "tfaCode", code);
-
                 Assert.False(browser.At("/Login.aspx"), browser.Url + "\n" + browser.Html);
+                Assert.True(browser.Has("siteLink"), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void TwoFactorUserTurnsTwoFactorOffAndThenSignsInWithoutACode()
+        {
+            using (Browser browser = Users.SignInWithCode(Users.TwoFactorOff, Users.TwoFactorPassword))
+            {
+                browser.Get("Platform/User/TwoFactorAuthentication.aspx").Submit("btnDisableTwoFactorAuth");
+                Assert.False(browser.Has("btnDisableTwoFactorAuth"), browser.Html);
+            }
+
+            using (Browser browser = Users.SignIn(Users.TwoFactorOff, Users.TwoFactorPassword))
+            {
                 Assert.True(browser.Has("siteLink"), browser.Html);
             }
         }
