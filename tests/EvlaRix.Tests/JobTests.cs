@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -113,14 +114,33 @@ namespace EvlaRix.Tests
             {
                 Assert.False(browser.Get("Default.aspx").Has("mnuMain"), browser.Html);
 
-                browser.Get("DialogHost.aspx?pconid=" + SelectSitePopup);
-                var site = browser.Options("ddlSite").First(o => int.TryParse(o.Key, out int id) && id > 0);
-                browser.Submit("btnOk", "ddlSite", site.Key);
+                var site = ChooseSite(browser);
 
                 browser.Get("Default.aspx");
                 Assert.True(browser.Has(WebUtility.HtmlEncode(site.Value)), browser.Html);
                 Assert.True(browser.Has("mnuMain"), browser.Html);
             }
+        }
+
+        [Fact]
+        public void ShellShowsTheUsersMessagesAndThePasswordExpiry()
+        {
+            using (Browser browser = Users.SignIn(Users.Limited, Users.LimitedPassword))
+            {
+                ChooseSite(browser);
+
+                browser.Get("Default.aspx");
+                Assert.True(browser.Has("Maintenance tonight at 22:00."), browser.Html);
+                Assert.True(browser.Has("Your password expires in 5 day(s)."), browser.Html);
+            }
+        }
+
+        private static KeyValuePair<string, string> ChooseSite(Browser browser)
+        {
+            browser.Get("DialogHost.aspx?pconid=" + SelectSitePopup);
+            var site = browser.Options("ddlSite").First(o => int.TryParse(o.Key, out int id) && id > 0);
+            browser.Submit("btnOk", "ddlSite", site.Key);
+            return site;
         }
     }
 

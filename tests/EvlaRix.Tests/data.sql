@@ -33,3 +33,10 @@ WHERE r.role_name = 'Site viewer' AND s.subsystem_name = 'Site' AND o.operation_
 INSERT INTO user_role (user_id, role_id)
 SELECT u.user_id, r.role_id FROM admin_user u, role r
 WHERE u.aspnet_user_id = '6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b02' AND r.role_name = 'Site viewer';
+
+-- limited's messages in the shell: one application message, and its password changed 85 days ago (valid 90, told 7 days ahead).
+INSERT INTO application_message (application_type_id, message_type_id, message_text) VALUES (1, 3, 'Maintenance tonight at 22:00.');
+INSERT INTO user_application_message (user_id, application_message_id)
+SELECT u.user_id, m.application_message_id FROM admin_user u, application_message m
+WHERE u.aspnet_user_id = '6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b02' AND m.message_text = 'Maintenance tonight at 22:00.';
+UPDATE membership_user SET last_password_changed_date = (now() AT TIME ZONE 'utc') - interval '85 days' WHERE user_name = 'limited';
