@@ -1,23 +1,17 @@
 -- The tests' own users, loaded by ./evlarix.sh test into the started database after db/seed.sql.
 -- Passwords hashed as db/seed.sql says: Base64(SHA-256(salt bytes + UTF-8 password)); the salts are fixed 16-byte strings.
 
--- twofactor / TwoFactor#2026: two-factor sign-in on, TOTP secret 'evlarixtestkey' (the key is its UTF-8 bytes).
+-- twofactor and twofactoroff (for the test that turns it off) / TwoFactor#2026: two-factor sign-in on, TOTP secret
+-- 'evlarixtestkey' (the key is its UTF-8 bytes).
 INSERT INTO membership_user (user_id, user_name, email, password_hash, password_salt, creation_date, last_password_changed_date)
-VALUES ('6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b01', 'twofactor', 'twofactor@evlarix.example',
-        'xIfMOKkMSCVAot93IkvusnmXv1lhRZIeHhFTuI2Hkn0=', 'ZXZsYXJpeC10ZXN0LTJmYQ==', now() AT TIME ZONE 'utc', now() AT TIME ZONE 'utc');
+SELECT id::uuid, name, name || '@evlarix.example', 'xIfMOKkMSCVAot93IkvusnmXv1lhRZIeHhFTuI2Hkn0=', 'ZXZsYXJpeC10ZXN0LTJmYQ==',
+       now() AT TIME ZONE 'utc', now() AT TIME ZONE 'utc'
+FROM (VALUES ('6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b01', 'twofactor'), ('6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b03', 'twofactoroff')) AS t (id, name);
 INSERT INTO admin_user (aspnet_user_id, first_name, last_name, is_super_user, two_factor_auth_enabled)
-VALUES ('6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b01', 'Two', 'Factor', TRUE, TRUE);
+VALUES ('6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b01', 'Two', 'Factor', TRUE, TRUE),
+       ('6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b03', 'Two', 'Factor Off', TRUE, TRUE);
 INSERT INTO user_token (user_id, token)
-SELECT user_id, 'evlarixtestkey' FROM admin_user WHERE aspnet_user_id = '6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b01';
-
--- twofactoroff / TwoFactor#2026: as twofactor (same salt, hash and secret), for the test that turns two-factor sign-in off.
-INSERT INTO membership_user (user_id, user_name, email, password_hash, password_salt, creation_date, last_password_changed_date)
-VALUES ('6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b03', 'twofactoroff', 'twofactoroff@evlarix.example',
-        'xIfMOKkMSCVAot93IkvusnmXv1lhRZIeHhFTuI2Hkn0=', 'ZXZsYXJpeC10ZXN0LTJmYQ==', now() AT TIME ZONE 'utc', now() AT TIME ZONE 'utc');
-INSERT INTO admin_user (aspnet_user_id, first_name, last_name, is_super_user, two_factor_auth_enabled)
-VALUES ('6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b03', 'Two', 'Factor Off', TRUE, TRUE);
-INSERT INTO user_token (user_id, token)
-SELECT user_id, 'evlarixtestkey' FROM admin_user WHERE aspnet_user_id = '6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b03';
+SELECT user_id, 'evlarixtestkey' FROM admin_user WHERE two_factor_auth_enabled;
 
 -- limited / Limited#2026: one role for all sites that holds (Site, View) but not (ACCESSMANAG, LOGIN), LogTester's pair.
 INSERT INTO membership_user (user_id, user_name, email, password_hash, password_salt, creation_date, last_password_changed_date)
