@@ -10,7 +10,7 @@ namespace VerticalPlatform.Core.Data
     /// <summary>
     /// Runs SQL on the platform's PostgreSQL database (connection string "VerticalPlatform").
     /// The properties of <c>args</c> (an anonymous object) are the @parameters of the SQL; a null value is sent as NULL.
-    /// Database failures are thrown as <see cref="Services.DataException"/>.
+    /// Database failures are thrown as <see cref="DataException"/>.
     /// </summary>
     public static class DataAccess
     {
@@ -92,7 +92,7 @@ namespace VerticalPlatform.Core.Data
             }
             catch (NpgsqlException ex)
             {
-                throw new Services.DataException(ex.Message, ex);
+                throw new DataException(ex.Message, ex);
             }
         }
     }

@@ -1,6 +1,6 @@
 using System;
 
-namespace VerticalPlatform.Core.Services
+namespace VerticalPlatform.Core.Data
 {
     /// <summary>
     /// Thrown when the database refuses or fails a service's work.
