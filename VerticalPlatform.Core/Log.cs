@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Globalization;
 using System.IO;
 using System.Web.Hosting;
@@ -35,7 +36,7 @@ namespace VerticalPlatform.Core
 
         private static string GetFilePath()
         {
-            string path = Configuration.LogFilePath;
+            string path = ConfigurationManager.AppSettings["LogFilePath"];
             if (string.IsNullOrEmpty(path))
             {
                 path = "~/App_Data/logs/evlarix.log";

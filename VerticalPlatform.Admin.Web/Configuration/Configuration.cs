@@ -2,13 +2,13 @@ using System;
 using System.Configuration;
 using System.Globalization;
 
-namespace VerticalPlatform.Core
+namespace VerticalPlatform.Admin.Web.Configuration
 {
     /// <summary>
-    /// The platform's settings, read from the appSettings of the site's Web.config; each key is the member's name
-    /// without a leading "Get".
+    /// The admin site's settings, read from the appSettings of the site's Web.config; each key is the member's name
+    /// without a leading "Get". EvlaRix's pages reach it as EvlaRix.Configuration.
     /// </summary>
-    public static class Configuration
+    public class Configuration
     {
         public static bool GetActiveDirectyEnable()
         {
@@ -55,14 +55,6 @@ namespace VerticalPlatform.Core
         public static int PasswordExpirationNotificationDuration
         {
             get { return int.Parse(GetSetting("PasswordExpirationNotificationDuration"), CultureInfo.InvariantCulture); }
-        }
-
-        /// <summary>
-        /// The log file; a path starting with "~/" or a relative one is taken from the site root.
-        /// </summary>
-        internal static string LogFilePath
-        {
-            get { return GetSetting("LogFilePath"); }
         }
 
         private static string GetSetting(string key)
