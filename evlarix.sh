@@ -69,7 +69,7 @@ build() {
     dotnet build "$ROOT/src/EvlaRix.csproj" -c Release -nologo -v q -clp:ErrorsOnly
 }
 
-# --- folders that web/Web.config names -----------------------------------------------------------
+# --- the connection string, and the folders that web/Web.config names ------------------------------
 
 # A path of Web.config: ~/x and x are under web/, /x stays.
 web_path() {
@@ -82,6 +82,14 @@ web_path() {
 
 site_folders() {
     local config="$WEB/Web.config" dir log
+    cat > "$WEB/connectionStrings.config" <<EOF
+<?xml version="1.0" encoding="utf-8"?>
+<!-- Written by evlarix.sh start from settings.env. -->
+<connectionStrings>
+  <add name="VerticalPlatform" providerName="Npgsql"
+       connectionString="Host=127.0.0.1;Port=$EVLARIX_PG_PORT;Database=$EVLARIX_DB;Username=$EVLARIX_DB_USER;Password=$EVLARIX_DB_PASSWORD;Pooling=true" />
+</connectionStrings>
+EOF
     [ -f "$config" ] || return 0
     dir="$(sed -n 's/.*pickupDirectoryLocation="\([^"]*\)".*/\1/p' "$config" | head -n 1)"
     [ -z "$dir" ] || mkdir -p "$(web_path "$dir")"
