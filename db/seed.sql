@@ -162,3 +162,11 @@ INSERT INTO operation (operation_id, operation_name) VALUES
 
 INSERT INTO subsystem_operation (subsystem_id, operation_id)
 SELECT s.subsystem_id, o.operation_id FROM subsystem s CROSS JOIN operation o ORDER BY s.subsystem_id, o.operation_id;
+
+-- Categories and search (J21, J22; issue 8): the specification type that a new facet (leaf) category gets by default.
+INSERT INTO specification_type (site_id, spec_type) SELECT site_id, 'Description' FROM site WHERE site_name = 'EvlaRix Demo';
+-- The demo site's pages that categories show on, which the category pages look up by name (a new site gets them from its
+-- predefined pages).
+INSERT INTO page (site_id, page_name)
+SELECT site_id, name FROM site, (VALUES ('ProductDirectoryBranch'), ('VerticalMatrix'), ('VendorMatrix'), ('CategoryMatrix'), ('SearchCategory')) AS p (name)
+WHERE site_name = 'EvlaRix Demo';

@@ -61,5 +61,37 @@ namespace VerticalPlatform.Admin.Web.Configuration
         {
             return ConfigurationManager.AppSettings[key];
         }
+
+        /// <summary>
+        /// The rows a page of the admin lists shows.
+        /// </summary>
+        public static int GetDefaultPageSize()
+        {
+            return int.Parse(GetSetting("DefaultPageSize"), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Gets the count of products above which a category's Excel file is made offline and mailed.
+        /// </summary>
+        public static int GetExcelReportGenarateProductLimit
+        {
+            get { return int.Parse(GetSetting("ExcelReportGenarateProductLimit"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
+        /// Gets the count of search options above which a search group's options report is made offline and mailed.
+        /// </summary>
+        public static int SearchOptionsGenerateLimit
+        {
+            get { return int.Parse(GetSetting("SearchOptionsGenerateLimit"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
+        /// The token that the site sends to the media server.
+        /// </summary>
+        public static string GetMediaSiteAuthToken()
+        {
+            return GetSetting("MediaSiteAuthToken");
+        }
     }
 }

@@ -266,7 +266,7 @@ namespace VerticalPlatform.Admin.Web.UI
 
         /// <summary>
         /// Closes the dialog. In the modal iframe: runs the client callbacks, then sends the parent page to ParentRedirectUrl or
-        /// reloads it (RefreshParentOnClose; not on cancel) with the message kept for it in Session, else shows the message there
+        /// posts it back (RefreshParentOnClose; not on cancel) with the message kept for it in Session, else shows the message there
         /// and closes the modal. As a plain page: keeps the message and redirects to ParentRedirectUrl, the opener or the home page.
         /// </summary>
         private void Close(string message, string messageType, bool isCancel)
@@ -290,7 +290,10 @@ namespace VerticalPlatform.Admin.Web.UI
                 }
                 else if (reloadsParent)
                 {
-                    script.Append("window.top.location.href = window.top.location.pathname + window.top.location.search;");
+                    // A postback of the parent page, which keeps what its pages hold in the session until they save (e.g. the
+                    // tabs of a category); a page without a form loads again.
+                    script.Append("var parentForm = window.top.document.forms[0]; if (parentForm) { parentForm.submit(); } ");
+                    script.Append("else { window.top.location.href = window.top.location.pathname + window.top.location.search; }");
                 }
                 else
                 {

@@ -14,6 +14,14 @@ namespace VerticalPlatform.Admin.Web.UI
 
         protected abstract AdminOperation Operation { get; }
 
+        /// <summary>
+        /// Gets the id of the site chosen in the shell.
+        /// </summary>
+        protected int SiteId
+        {
+            get { return AdminContext.Current.Site.Id; }
+        }
+
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);
@@ -44,5 +52,11 @@ namespace VerticalPlatform.Admin.Web.UI
                 }
             }
         }
+
+        /// <summary>
+        /// Hides Page.ContentType (the response's MIME type, which the admin pages leave as it is), so that ContentType.X in a
+        /// page's code names the platform's content types (a member whose type has its name stands for the type as well).
+        /// </summary>
+        protected new ContentType ContentType { get; set; }
     }
 }

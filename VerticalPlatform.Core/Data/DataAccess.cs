@@ -10,7 +10,7 @@ namespace VerticalPlatform.Core.Data
     /// <summary>
     /// Runs SQL on the platform's PostgreSQL database (connection string "VerticalPlatform").
     /// The properties of <c>args</c> (an anonymous object) are the @parameters of the SQL; a null value is sent as NULL.
-    /// Database failures are thrown as <see cref="DataException"/>.
+    /// Database failures are thrown as <see cref="DataException"/>, a unique constraint's as <see cref="ConstraintException"/>.
     /// </summary>
     public static class DataAccess
     {
@@ -40,6 +40,22 @@ namespace VerticalPlatform.Core.Data
         {
             List<T> items = Query(sql, args, read);
             return items.Count > 0 ? items[0] : default(T);
+        }
+
+        /// <summary>
+        /// Runs a query of one page of a list, which selects count(*) OVER () AS total_count beside its columns: the rows read,
+        /// and in totalCount the count of all the rows that the query matches (0 when the page is empty).
+        /// </summary>
+        public static List<T> QueryPage<T>(string sql, object args, Func<IDataRecord, T> read, out int totalCount)
+        {
+            int total = 0;
+            List<T> items = Query(sql, args, r =>
+            {
+                total = (int)r.Get<long>("total_count");
+                return read(r);
+            });
+            totalCount = total;
+            return items;
         }
 
         public static int Execute(string sql, object args)
@@ -89,6 +105,10 @@ namespace VerticalPlatform.Core.Data
                     connection.Open();
                     return work(command);
                 }
+            }
+            catch (PostgresException ex) when (ex.SqlState == PostgresErrorCodes.UniqueViolation)
+            {
+                throw new ConstraintException(ex.Message, ex);
             }
             catch (NpgsqlException ex)
             {

@@ -58,5 +58,47 @@ namespace VerticalPlatform.Core.Services
                 IsHttps = record.Get<bool>("is_https")
             };
         }
+
+        public FixedUrl GetFixedUrl(ContentType contentType, int contentId)
+        {
+            return new FixedUrlService().GetFixedUrl(contentType, contentId);
+        }
+
+        /// <summary>
+        /// The site's page of this name, or null.
+        /// </summary>
+        public Page GetPage(int siteId, string pageName)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT page_id, site_id, page_name FROM page WHERE site_id = @siteId AND page_name = @pageName ORDER BY page_id",
+                new { siteId, pageName },
+                PageService.ReadPage);
+        }
+
+        /// <summary>
+        /// The id of the site's page of this name, or 0.
+        /// </summary>
+        public int GetPageIdForSiteByName(int siteId, string pageName)
+        {
+            Page page = this.GetPage(siteId, pageName);
+            return page == null ? 0 : page.Id;
+        }
+
+        /// <summary>
+        /// The site's parameter of the type, or null.
+        /// </summary>
+        public SiteParameter GetSiteParameter(int siteId, ParameterType parameterType)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT site_parameter_id, site_id, parameter_type_id, parameter_value FROM site_parameter WHERE site_id = @siteId AND parameter_type_id = @type",
+                new { siteId, type = (int)parameterType },
+                r => new SiteParameter
+                {
+                    Id = r.Get<int>("site_parameter_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    ParameterType = (ParameterType)r.Get<int>("parameter_type_id"),
+                    ParameterValue = r.Get<string>("parameter_value")
+                });
+        }
     }
 }

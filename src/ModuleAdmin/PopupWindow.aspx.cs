@@ -35,7 +35,7 @@ namespace EvlaRix.ModuleAdmin
 
         protected void btnNewSpec_Click(object sender, EventArgs e)
         {
-            List<Category> _selectedCategories = new List<Category>();
+            List<VerticalPlatform.Core.Data.Entities.Category> _selectedCategories = new List<VerticalPlatform.Core.Data.Entities.Category>();
             foreach (GridViewRow row in gvListItems.Rows)
             {
                 int _itemId = int.Parse(row.Cells[0].Text,CultureInfo.InvariantCulture);
@@ -59,7 +59,7 @@ namespace EvlaRix.ModuleAdmin
                     {
                         if (_itemId != -1)
                         {
-                            Category category = new Category();
+                            VerticalPlatform.Core.Data.Entities.Category category = new VerticalPlatform.Core.Data.Entities.Category();
                             category.Id = _itemId;
                             category.Name = _itemName;
                             _selectedCategories.Add(category);

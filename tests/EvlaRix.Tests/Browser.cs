@@ -96,6 +96,45 @@ namespace EvlaRix.Tests
             return Url.AbsolutePath.EndsWith(path, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// Posts back the page's form as a link button or an auto-postback list does (__doPostBack): the event target is the control
+        /// whose name is or ends with <paramref name="target"/>, as the page's script names it; the fields are changed by
+        /// <paramref name="set"/>.
+        /// </summary>
+        public Browser PostBack(string target, params string[] set)
+        {
+            Dictionary<string, string> fields = Fields();
+            for (int i = 0; i + 1 < set.Length; i += 2)
+            {
+                fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+            }
+
+            string name = Regex.Matches(WebUtility.HtmlDecode(Html), @"__doPostBack\(\\?'([^'\\]*)").Cast<Match>()
+                .Select(m => m.Groups[1].Value).FirstOrDefault(n => Matches(n, target));
+            Assert(name != null, "no postback control " + target);
+            fields["__EVENTTARGET"] = name;
+            fields["__EVENTARGUMENT"] = string.Empty;
+            return Post(fields);
+        }
+
+        /// <summary>The last answer of a dialog opened with <see cref="InDialog"/>.</summary>
+        public string DialogHtml { get; private set; }
+
+        /// <summary>
+        /// Opens a dialog (DialogHost.aspx?pconid=N...) in the modal frame of the page shown now (inframe=1, as Js/PopupDialog.js
+        /// does), posts it back with the button and the fields, then posts back the page as the dialog's closing script does.
+        /// </summary>
+        public Browser InDialog(string dialogPath, string button, params string[] set)
+        {
+            Uri pageUrl = Url;
+            string pageHtml = Html;
+            Get(dialogPath + (dialogPath.Contains("?") ? "&" : "?") + "inframe=1").Submit(button, set);
+            DialogHtml = Html;
+            Url = pageUrl;
+            Html = pageHtml;
+            return Post(Fields());
+        }
+
         public void Dispose()
         {
             _client.Dispose();
@@ -194,7 +233,9 @@ namespace EvlaRix.Tests
 
         private string FieldName(IEnumerable<string> names, string name)
         {
-            string found = names.FirstOrDefault(n => Matches(n, name));
+            // A field of the form, else an input that posts nothing as it stands (an unchecked box).
+            string found = names.FirstOrDefault(n => Matches(n, name))
+                ?? InputTag.Matches(Html).Cast<Match>().Select(m => Attr(m.Value, "name")).FirstOrDefault(n => Matches(n, name));
             Assert(found != null, "no field " + name + " on " + Url);
             return found;
         }

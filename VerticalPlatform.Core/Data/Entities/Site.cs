@@ -12,5 +12,10 @@ namespace VerticalPlatform.Core.Data.Entities
         public int SiteTypeId { get; set; }
 
         public bool IsHttps { get; set; }
+
+        /// <summary>
+        /// Gets or sets the site's short code, which names its search index and its media folder.
+        /// </summary>
+        public string Code { get; set; }
     }
 }

@@ -443,7 +443,7 @@ namespace EvlaRix.ModuleAdmin.Category
 				}
 
 				this.Session["CategoryList.ParentCategoryIdList"] = new Stack<int>();
-				return new Stack<int>();
+				return (Stack<int>)this.Session["CategoryList.ParentCategoryIdList"];
 			}
 
 			set { this.Session["CategoryList.ParentCategoryIdList"] = value; }

@@ -9,7 +9,6 @@ using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Entities.Parameters;
-using VerticalPlatform.Core.CacheKeys;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
 using EvlaRix.Helpers;

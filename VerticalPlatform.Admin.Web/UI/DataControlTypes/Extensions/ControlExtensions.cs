@@ -1,11 +1,13 @@
 using System.Web.UI;
+using System.Web.UI.WebControls;
 
 namespace VerticalPlatform.Admin.Web.UI.DataControlTypes.Extensions
 {
     public static class ControlExtensions
     {
         /// <summary>
-        /// Runs the validators inside the control and tells whether all of them are valid.
+        /// Runs the validators of the default validation group inside the control (as Page.Validate() does; a group of its own
+        /// belongs to the button that names it) and tells whether all of them are valid.
         /// </summary>
         public static bool ValidateChildren(this Control control)
         {
@@ -13,7 +15,8 @@ namespace VerticalPlatform.Admin.Web.UI.DataControlTypes.Extensions
             foreach (Control child in control.Controls)
             {
                 IValidator validator = child as IValidator;
-                if (validator != null)
+                BaseValidator baseValidator = child as BaseValidator;
+                if (validator != null && (baseValidator == null || string.IsNullOrEmpty(baseValidator.ValidationGroup)))
                 {
                     validator.Validate();
                     isValid &= validator.IsValid;

@@ -8,15 +8,12 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using VerticalPlatform.Admin.Business;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.Core.CustomExceptions;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Entities.Parameters;
-using VerticalPlatform.Core.EntityMetaData;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
 using EvlaRix.Helpers;

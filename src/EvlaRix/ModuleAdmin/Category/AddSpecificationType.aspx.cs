@@ -86,7 +86,7 @@ namespace EvlaRix.ModuleAdmin.Category
         {
             VerticalPlatform.Core.Data.Collections.SpecificationTypeCollection specificationTypesCollection = _productService.GetSpecificationTypeBySiteId(AdminContext.Current.Site.Id);
 
-            foreach (SpecificationType specificationType in specificationTypesCollection)
+            foreach (VerticalPlatform.Core.Data.Entities.SpecificationType specificationType in specificationTypesCollection)
             {
                 ddlSpecType.Items.Add(new ListItem(specificationType.SpecType, specificationType.Id.ToString(CultureInfo.InvariantCulture)));
             }
@@ -135,7 +135,7 @@ namespace EvlaRix.ModuleAdmin.Category
 
                     // Create a new spec type.
                     specificationInformation = new SpecificationInformation();
-                    specificationInformation.SpecificationType = new SpecificationType();
+                    specificationInformation.SpecificationType = new VerticalPlatform.Core.Data.Entities.SpecificationType();
                     specificationInformation.CategorySpecificationType = new CategorySpecificationType();
 
                     CategoryInfoModel.Specifications.Add(specificationInformation);

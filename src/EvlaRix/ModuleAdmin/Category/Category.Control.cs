@@ -209,7 +209,7 @@ namespace EvlaRix.ModuleAdmin.Category
         private void SaveTemporaryFile()
         {
             //save the temporary file,if image has been uploaded
-            if (this.CategoryInfoModel.Category.HasImage && this.fuImage.HasFile)
+            if (CategoryInfoModel.Category.HasImage && this.fuImage.HasFile)
             {
                 if (VerticalPlatform.Core.Helpers.PathHelper.IsAllowedImageType(this.fuImage.FileName))
                 {
@@ -314,7 +314,7 @@ namespace EvlaRix.ModuleAdmin.Category
 
         private void ShowFirstLevelBranchData()
         {
-            VerticalPlatform.Core.Data.Entities.Category pc = this._categoryService.GetById(this.CategoryInfoModel.ParentCategoryId);
+            VerticalPlatform.Core.Data.Entities.Category pc = this._categoryService.GetById(CategoryInfoModel.ParentCategoryId);
             if (pc != null && (pc.IsTrunk()))
             {
                 this.trDisplayInDigestView.Visible = true;
@@ -330,7 +330,7 @@ namespace EvlaRix.ModuleAdmin.Category
                 this.isGenerated.Visible = true;
             }
 
-            if (this.CategoryInfoModel.Category != null && this.CategoryInfoModel.Category.Id > 0 && this.CategoryInfoModel.Category.IsSearchCategory)
+            if (CategoryInfoModel.Category != null && CategoryInfoModel.Category.Id > 0 && CategoryInfoModel.Category.IsSearchCategory)
             {
                 this.chkIsSearchCategory.Enabled = false;
             }
@@ -371,14 +371,14 @@ namespace EvlaRix.ModuleAdmin.Category
         private VerticalPlatform.Core.Data.Entities.Parameters.CategoryParameter GetCategoryParameter(ParameterType parameterType)
         {
             VerticalPlatform.Core.Data.Entities.Parameters.CategoryParameter categoryParameter =
-                this.CategoryInfoModel.Parameters.FirstOrDefault<VerticalPlatform.Core.Data.Entities.Parameters.CategoryParameter>(p => p.ParameterType == parameterType);
+                CategoryInfoModel.Parameters.FirstOrDefault<VerticalPlatform.Core.Data.Entities.Parameters.CategoryParameter>(p => p.ParameterType == parameterType);
 
             if (categoryParameter == null)
             {
                 categoryParameter = new VerticalPlatform.Core.Data.Entities.Parameters.CategoryParameter();
                 categoryParameter.ParameterType = parameterType;
                 categoryParameter.Enabled = true;
-                this.CategoryInfoModel.Parameters.Add(categoryParameter);
+                CategoryInfoModel.Parameters.Add(categoryParameter);
             }
 
             return categoryParameter;
@@ -396,13 +396,13 @@ namespace EvlaRix.ModuleAdmin.Category
 
         private void InitializeCloneLink()
         {
-            if (this.CategoryInfoModel.Category == null || this.CategoryInfoModel.Category.Id == 0) //New Category
+            if (CategoryInfoModel.Category == null || CategoryInfoModel.Category.Id == 0) //New Category
             {
                 var values = new Dictionary<string, string>();
 
-                if (this.CategoryInfoModel.ParentCategoryId > 0)
+                if (CategoryInfoModel.ParentCategoryId > 0)
                 {
-                    values.Add("pcatid", this.CategoryInfoModel.ParentCategoryId.ToString(CultureInfo.InvariantCulture));
+                    values.Add("pcatid", CategoryInfoModel.ParentCategoryId.ToString(CultureInfo.InvariantCulture));
                 }
 
                 this.lnkCloneCategory.NavigateUrl = Navigation.GetPopupNavigationUrl(PopupControl.CloneCategory, values);
@@ -414,11 +414,11 @@ namespace EvlaRix.ModuleAdmin.Category
         {
             if (this.ValidateDetails())
             {
-                VerticalPlatform.Core.Data.Entities.Category parentCategory = this._categoryService.GetById(this.CategoryInfoModel.ParentCategoryId);
+                VerticalPlatform.Core.Data.Entities.Category parentCategory = this._categoryService.GetById(CategoryInfoModel.ParentCategoryId);
 
-                if (this.CategoryInfoModel.Category == null)
+                if (CategoryInfoModel.Category == null)
                 {
-                    this.CategoryInfoModel.Category = new VerticalPlatform.Core.Data.Entities.Category();
+                    CategoryInfoModel.Category = new VerticalPlatform.Core.Data.Entities.Category();
                 }
 
                 //Check if is modified
@@ -430,62 +430,62 @@ namespace EvlaRix.ModuleAdmin.Category
                 int newSortOrder;
                 int.TryParse(this.SortOrder.Text, out newSortOrder);
 
-                if (this.CategoryInfoModel.Category.Name != newName ||
-                    this.CategoryInfoModel.Category.ShortName != newShortName ||
-                    this.CategoryInfoModel.Category.Description != newDescription ||
-                    this.CategoryInfoModel.Category.Enabled != newEnabled ||
-                    this.CategoryInfoModel.Category.Hidden != newHidden)
+                if (CategoryInfoModel.Category.Name != newName ||
+                    CategoryInfoModel.Category.ShortName != newShortName ||
+                    CategoryInfoModel.Category.Description != newDescription ||
+                    CategoryInfoModel.Category.Enabled != newEnabled ||
+                    CategoryInfoModel.Category.Hidden != newHidden)
                 {
-                    this.CategoryInfoModel.SearchContentModified = true;
+                    CategoryInfoModel.SearchContentModified = true;
                 }
 
-                this.CategoryInfoModel.Category.SiteId = AdminContext.Current.Site.Id;
-                this.CategoryInfoModel.Category.Name = newName;
-                this.CategoryInfoModel.Category.ShortName = newShortName;
-                this.CategoryInfoModel.Category.Description = newDescription;
-                this.CategoryInfoModel.Category.IsSearchCategory = this.chkIsSearchCategory.Checked;
-                this.CategoryInfoModel.Category.HasImage = this.chkHasImage.Checked;
-                this.CategoryInfoModel.Category.SortOrder = newSortOrder;
+                CategoryInfoModel.Category.SiteId = AdminContext.Current.Site.Id;
+                CategoryInfoModel.Category.Name = newName;
+                CategoryInfoModel.Category.ShortName = newShortName;
+                CategoryInfoModel.Category.Description = newDescription;
+                CategoryInfoModel.Category.IsSearchCategory = this.chkIsSearchCategory.Checked;
+                CategoryInfoModel.Category.HasImage = this.chkHasImage.Checked;
+                CategoryInfoModel.Category.SortOrder = newSortOrder;
 
-                if (this.CategoryInfoModel.Category.Id > 0)
+                if (CategoryInfoModel.Category.Id > 0)
                 {
-                    this.CategoryInfoModel.Category.Enabled = newEnabled;
-                    this.CategoryInfoModel.Category.Hidden = newHidden;
+                    CategoryInfoModel.Category.Enabled = newEnabled;
+                    CategoryInfoModel.Category.Hidden = newHidden;
                 }
 
-                this.CategoryInfoModel.Category.Type = (CategoryType)Enum.Parse(
+                CategoryInfoModel.Category.Type = (CategoryType)Enum.Parse(
                     typeof(CategoryType), this.ddlType.SelectedValue);
 
                 if (this.ddlMatrixType.Enabled)
                 {
-                    this.CategoryInfoModel.Category.MatrixType = (MatrixType)Enum.Parse(
+                    CategoryInfoModel.Category.MatrixType = (MatrixType)Enum.Parse(
                         typeof(MatrixType), this.ddlMatrixType.SelectedValue);
                 }
                 else
                 {
-                    this.CategoryInfoModel.Category.MatrixType = MatrixType.NonMatrix;
+                    CategoryInfoModel.Category.MatrixType = MatrixType.NonMatrix;
                 }
 
                 if (parentCategory != null)
                 {
-                    if (this.CategoryInfoModel.CategoryBranch == null)
+                    if (CategoryInfoModel.CategoryBranch == null)
                     {
-                        this.CategoryInfoModel.CategoryBranch = new VerticalPlatform.Core.Data.Entities.CategoryBranch();
+                        CategoryInfoModel.CategoryBranch = new VerticalPlatform.Core.Data.Entities.CategoryBranch();
                     }
 
-                    this.CategoryInfoModel.CategoryBranch.Enabled = true;
-                    this.CategoryInfoModel.CategoryBranch.DisplayName = this.txtDisplayName.Text.Trim();
+                    CategoryInfoModel.CategoryBranch.Enabled = true;
+                    CategoryInfoModel.CategoryBranch.DisplayName = this.txtDisplayName.Text.Trim();
                     int displayStatus;
 
                     if (int.TryParse(this.rblIsDisplayed.SelectedValue, out displayStatus))
                     {
                         if (displayStatus == 1)
                         {
-                            this.CategoryInfoModel.CategoryBranch.DisplayInDigestView = true;
+                            CategoryInfoModel.CategoryBranch.DisplayInDigestView = true;
                         }
                         else if (displayStatus == 0)
                         {
-                            this.CategoryInfoModel.CategoryBranch.DisplayInDigestView = false;
+                            CategoryInfoModel.CategoryBranch.DisplayInDigestView = false;
                         }
                     }
                 }
@@ -494,8 +494,8 @@ namespace EvlaRix.ModuleAdmin.Category
                 categoryProductCountDisplayParameter.ParameterValue = rblDisplayProductCount.SelectedValue;
 
                 //For new facet categories,add description specification by default
-                if (this.CategoryInfoModel.Category.Id == 0 &&
-                    this.CategoryInfoModel.Category.Type == CategoryType.Facet &&
+                if (CategoryInfoModel.Category.Id == 0 &&
+                    CategoryInfoModel.Category.Type == CategoryType.Facet &&
                     !CategoryInfoModel.Cloned)
                 {
                     this.AddDescriptionSpecification();
@@ -538,7 +538,7 @@ namespace EvlaRix.ModuleAdmin.Category
             if (descriptionSpc != null)
             {
                 var desriptionCategorySpc =
-                    this.CategoryInfoModel.Specifications
+                    CategoryInfoModel.Specifications
                     .FirstOrDefault(cs => cs.SpecificationType.Id == descriptionSpc.Id);
 
                 if (desriptionCategorySpc == null)
@@ -551,7 +551,7 @@ namespace EvlaRix.ModuleAdmin.Category
                     newSpecificationInfo.CategorySpecificationType.SortOrder = 1;
                     newSpecificationInfo.CategorySpecificationType.ShowInMatrix = false;
 
-                    this.CategoryInfoModel.Specifications.Add(newSpecificationInfo);
+                    CategoryInfoModel.Specifications.Add(newSpecificationInfo);
                 }
             }
         }

@@ -1349,7 +1349,7 @@ namespace EvlaRix.ModuleAdmin.Category
         private void AddDescriptionSpecification()
         {
             string description = "Description";
-            SpecificationType specificationType = _productService.GetSpecificationType(AdminContext.Current.Site.Id, description);
+            VerticalPlatform.Core.Data.Entities.SpecificationType specificationType = _productService.GetSpecificationType(AdminContext.Current.Site.Id, description);
             if (specificationType != null)
             {
                 SpecificationInformation specificationInformation = new SpecificationInformation();

@@ -129,7 +129,7 @@ namespace EvlaRix.ModuleAdmin.Category
 
         protected void gvListItems_RowDataBound(object sender, GridViewRowEventArgs e)
         {
-            SpecificationType item = e.Row.DataItem as SpecificationType;
+            VerticalPlatform.Core.Data.Entities.SpecificationType item = e.Row.DataItem as VerticalPlatform.Core.Data.Entities.SpecificationType;
 
             HyperLink lnkEdit = e.Row.FindControl("lnkEdit") as HyperLink;
             if (lnkEdit != null)

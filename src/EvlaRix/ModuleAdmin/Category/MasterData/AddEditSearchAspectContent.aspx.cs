@@ -195,7 +195,7 @@ namespace EvlaRix.ModuleAdmin.Category
             int specTypeId;
             if (int.TryParse(ddlContent.SelectedValue, out specTypeId))
             {
-                SpecificationType spec = _productService.GetSpecificationType(specTypeId);
+                VerticalPlatform.Core.Data.Entities.SpecificationType spec = _productService.GetSpecificationType(specTypeId);
                 if (searchAspect.Contents.FirstOrDefault(x => x.ContentType == ContentType.Product_Specifications && x.ContentId == specTypeId) == null)
                 {
                     AddCategorySearchAspectContent(ContentType.Product_Specifications, specTypeId, spec.SpecType);

@@ -4,8 +4,6 @@ using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Services;
-using EvlaRix.Enums;
-using EvlaRix.ModuleAdmin.Home;
 
 namespace EvlaRix.ModuleAdmin.Category
 {

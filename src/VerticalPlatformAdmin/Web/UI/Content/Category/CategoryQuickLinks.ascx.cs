@@ -4,13 +4,8 @@ using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Entities.Parameters;
-using VerticalPlatform.Core.Data.Entities.Specifications;
-using VerticalPlatform.Core.Data.Entities.Tags;
-using VerticalPlatform.Core.Events;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Utils;
-using EvlaRix.ModuleAdmin.Home;
 using VerticalPlatform.Core.Data.CompositeEntities;
 namespace EvlaRix.ModuleAdmin.Category
 {

@@ -15,8 +15,6 @@ using System.Xml.Serialization;
 using VerticalPlatform.Core.Data;
 using EvlaRix;
 using EvlaRix.ModuleAdmin;
-using EvlaRix.Enums;
-using EvlaRix.ModuleAdmin.Home;
 using System.Globalization;
 
 namespace EvlaRix.ModuleAdmin.Category

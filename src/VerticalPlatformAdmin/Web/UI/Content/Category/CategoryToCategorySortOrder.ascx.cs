@@ -11,7 +11,6 @@ using System.Web.Security;
 using System.Web.UI.HtmlControls;
 using EvlaRix;
 using EvlaRix.ModuleAdmin;
-using EvlaRix.Enums;
 
 namespace EvlaRix.ModuleAdmin.Category
 {

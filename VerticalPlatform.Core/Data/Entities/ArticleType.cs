@@ -1,0 +1,14 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// An article type of a site (table article_type).
+    /// </summary>
+    public class ArticleType
+    {
+        public int Id { get; set; }
+
+        public int SiteId { get; set; }
+
+        public string ArticleTypeName { get; set; }
+    }
+}

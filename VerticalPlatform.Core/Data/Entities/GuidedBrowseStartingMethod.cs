@@ -1,0 +1,11 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// Which options a guided browse starts from.
+    /// </summary>
+    public enum GuidedBrowseStartingMethod
+    {
+        First = 1,
+        MostPopular = 2
+    }
+}

@@ -1,0 +1,6 @@
+namespace VerticalPlatform.Core.Services
+{
+    public class LocationService
+    {
+    }
+}

@@ -1,0 +1,413 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Web.Hosting;
+using Syncfusion.XlsIO;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.CompositeEntities;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
+
+namespace VerticalPlatform.Core.Services
+{
+    /// <summary>
+    /// Products (table product) in their categories (product_category), specification types (specification_type) and the
+    /// categories' specification types (category_specification_type), vendors, completeness factors and the products' Excel files.
+    /// </summary>
+    public class ProductService
+    {
+        /// <summary>
+        /// The columns that an uploaded product template must have (header row, any case).
+        /// </summary>
+        public const string ProductUploadTemplateMandatoryFields = "Product Id,Product Name,Catalog Number";
+
+        private const string SpecificationTypeColumns =
+            "SELECT specification_type_id, site_id, spec_type, validation_expression, enabled, search_enabled, is_visible, is_expanded_view, display_empty, " +
+            "auto_truncate_elastic_search FROM specification_type";
+
+        #region Specification types
+
+        /// <summary>
+        /// The specification type, or null.
+        /// </summary>
+        public SpecificationType GetSpecificationType(int specificationTypeId)
+        {
+            return DataAccess.QuerySingle(SpecificationTypeColumns + " WHERE specification_type_id = @specificationTypeId", new { specificationTypeId }, ReadSpecificationType);
+        }
+
+        /// <summary>
+        /// The site's specification type of this name (any case), or null.
+        /// </summary>
+        public SpecificationType GetSpecificationType(int siteId, string specType)
+        {
+            return DataAccess.QuerySingle(SpecificationTypeColumns + " WHERE site_id = @siteId AND lower(spec_type) = lower(@specType)", new { siteId, specType }, ReadSpecificationType);
+        }
+
+        public SpecificationTypeCollection GetSpecificationTypeBySiteId(int siteId)
+        {
+            return SpecificationTypes(SpecificationTypeColumns + " WHERE site_id = @siteId ORDER BY spec_type", new { siteId });
+        }
+
+        /// <summary>
+        /// The site's enabled specification types.
+        /// </summary>
+        public SpecificationTypeCollection GetSpecifications(int siteId)
+        {
+            return SpecificationTypes(SpecificationTypeColumns + " WHERE site_id = @siteId AND enabled ORDER BY spec_type", new { siteId });
+        }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's specification types whose name holds searchText (null: all); TotalCount is
+        /// the count of all matches.
+        /// </summary>
+        public SpecificationTypeCollection GetSpecificationTypesBySiteIdPageIndexPageSize(int siteId, int pageIndex, int pageSize, string searchText)
+        {
+            SpecificationTypeCollection types = new SpecificationTypeCollection();
+            int total;
+            types.AddRange(DataAccess.QueryPage(
+                SpecificationTypeColumns.Replace(" FROM ", ", count(*) OVER () AS total_count FROM ") +
+                " WHERE site_id = @siteId AND (@searchText::text IS NULL OR spec_type ILIKE '%' || @searchText::text || '%') ORDER BY spec_type OFFSET @offset LIMIT @pageSize",
+                new { siteId, searchText, offset = (pageIndex - 1) * pageSize, pageSize },
+                ReadSpecificationType,
+                out total));
+            types.TotalCount = total;
+            return types;
+        }
+
+        /// <summary>
+        /// Inserts the specification type (Id 0) or updates it; a name that the site already has is a ConstraintException.
+        /// </summary>
+        public void SaveSpecificationType(SpecificationType specificationType)
+        {
+            var args = new
+            {
+                specificationType.Id,
+                specificationType.SiteId,
+                specificationType.SpecType,
+                specificationType.ValidationExpression,
+                specificationType.Enabled,
+                specificationType.SearchEnabled,
+                specificationType.IsVisible,
+                specificationType.IsExpandedView,
+                specificationType.DisplayEmpty,
+                specificationType.AutoTruncateElasticSearch
+            };
+            if (specificationType.Id == 0)
+            {
+                specificationType.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO specification_type (site_id, spec_type, validation_expression, enabled, search_enabled, is_visible, is_expanded_view, display_empty, " +
+                    "auto_truncate_elastic_search) VALUES (@SiteId, @SpecType, @ValidationExpression, @Enabled, @SearchEnabled, @IsVisible, @IsExpandedView, " +
+                    "@DisplayEmpty, @AutoTruncateElasticSearch) RETURNING specification_type_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE specification_type SET spec_type = @SpecType, validation_expression = @ValidationExpression, enabled = @Enabled, " +
+                    "search_enabled = @SearchEnabled, is_visible = @IsVisible, is_expanded_view = @IsExpandedView, display_empty = @DisplayEmpty, " +
+                    "auto_truncate_elastic_search = @AutoTruncateElasticSearch WHERE specification_type_id = @Id",
+                    args);
+            }
+        }
+
+        /// <summary>
+        /// The specification types of the categories, each with the category's settings, in the categories' sort order.
+        /// </summary>
+        public SpecificationInformationCollection GetSpecificationInformation(int[] categoryIds)
+        {
+            SpecificationInformationCollection specifications = new SpecificationInformationCollection();
+            specifications.AddRange(DataAccess.Query(
+                "SELECT cst.category_specification_type_id, cst.category_id, cst.enabled AS category_enabled, cst.sort_order, cst.show_in_matrix, cst.display_name, " +
+                "cst.spec_display_length, cst.css_width, cst.show_in_horizontal_matrix, st.specification_type_id, st.site_id, st.spec_type, st.validation_expression, " +
+                "st.enabled, st.search_enabled, st.is_visible, st.is_expanded_view, st.display_empty, st.auto_truncate_elastic_search " +
+                "FROM category_specification_type cst JOIN specification_type st ON st.specification_type_id = cst.specification_type_id " +
+                "WHERE cst.category_id = ANY (@categoryIds) ORDER BY cst.category_id, cst.sort_order, st.spec_type",
+                new { categoryIds },
+                r => new SpecificationInformation
+                {
+                    SpecificationType = ReadSpecificationType(r),
+                    CategorySpecificationType = new CategorySpecificationType
+                    {
+                        Id = r.Get<int>("category_specification_type_id"),
+                        CategoryId = r.Get<int>("category_id"),
+                        SpecificationTypeId = r.Get<int>("specification_type_id"),
+                        Enabled = r.Get<bool>("category_enabled"),
+                        SortOrder = r.Get<int>("sort_order"),
+                        ShowInMatrix = r.Get<bool>("show_in_matrix"),
+                        DisplayName = r.Get<string>("display_name"),
+                        SpecDisplayLength = r.Get<int>("spec_display_length"),
+                        CssWidth = r.Get<double>("css_width"),
+                        ShowInHorizontalMatrix = r.Get<bool>("show_in_horizontal_matrix")
+                    }
+                }));
+            return specifications;
+        }
+
+        /// <summary>
+        /// Removes a specification type from its category.
+        /// </summary>
+        public void DeleteCategorySpecification(int categorySpecificationTypeId)
+        {
+            DataAccess.Execute("DELETE FROM category_specification_type WHERE category_specification_type_id = @categorySpecificationTypeId", new { categorySpecificationTypeId });
+        }
+
+        #endregion
+
+        #region Products
+
+        /// <summary>
+        /// The count of the category's products of the status (Enabled, Disabled or All).
+        /// </summary>
+        public int GetAllProductCountByCategoryId(int categoryId, ProductStatus productStatus)
+        {
+            return new CategoryService().GetNoOfProducts(categoryId, productStatus);
+        }
+
+        /// <summary>
+        /// The count of the category's products: all of them, or the enabled (live) ones.
+        /// </summary>
+        public int GetProductCountByCategoryId(bool allProducts, int categoryId)
+        {
+            return this.GetAllProductCountByCategoryId(categoryId, allProducts ? ProductStatus.All : ProductStatus.Enabled);
+        }
+
+        /// <summary>
+        /// Whether the product can stay in a category of the matrix type: no other enabled category of the product is a matrix of
+        /// the other kind (vertical or category matrix).
+        /// </summary>
+        public bool IsMatchingProductCategoryType(int productId, MatrixType matrixType)
+        {
+            return !(bool)DataAccess.ExecuteScalar(
+                "SELECT EXISTS (SELECT 1 FROM product_category pc JOIN category c ON c.category_id = pc.category_id WHERE pc.product_id = @productId " +
+                "AND pc.enabled AND c.matrix_type_id = ANY (@matrixTypes) AND c.matrix_type_id <> @matrixType)",
+                new { productId, matrixType = (int)matrixType, matrixTypes = new[] { (int)MatrixType.VerticalMatrix, (int)MatrixType.CategoryMatrix } });
+        }
+
+        /// <summary>
+        /// The vendor, or null.
+        /// </summary>
+        public Vendor GetVendor(int vendorId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT vendor_id, site_id, vendor_name, internal_name, enabled FROM vendor WHERE vendor_id = @vendorId",
+                new { vendorId },
+                r => new Vendor
+                {
+                    Id = r.Get<int>("vendor_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    Name = r.Get<string>("vendor_name"),
+                    InternalName = r.Get<string>("internal_name"),
+                    Enabled = r.Get<bool>("enabled")
+                });
+        }
+
+        #endregion
+
+        #region Excel files
+
+        /// <summary>
+        /// Writes the product template of a category: a row for each of its products of the status, with the mandatory columns and
+        /// (unless simplified) the URL, rank and the category's specification types. Returns the file's path.
+        /// </summary>
+        public string CreateProductExcelForCategory(ExcelDownloadInformation downloadInformation)
+        {
+            List<string> columns = ProductUploadTemplateMandatoryFields.Split(',').ToList();
+            List<SpecificationInformation> specifications = new List<SpecificationInformation>();
+            if (!downloadInformation.IsSimplified)
+            {
+                columns.AddRange(new[] { "Url Name", "Url", "Rank" });
+                specifications = this.GetSpecificationInformation(new[] { downloadInformation.ContentId }).ToList();
+                columns.AddRange(specifications.Select(s => s.SpecificationType.SpecType));
+            }
+
+            List<object[]> rows = ReadProducts(downloadInformation.ContentId, downloadInformation.ProductStatus, specifications);
+            return WriteExcel(downloadInformation, "ProductBook", columns, rows.Select(r => r.Take(columns.Count).ToArray()));
+        }
+
+        /// <summary>
+        /// Writes the report of a category's products: all of them (RequestedReport AllProducts) or the live ones. Returns the
+        /// file's path.
+        /// </summary>
+        public string CreateProductExcelReportForCategory(ExcelDownloadInformation downloadInformation)
+        {
+            ProductStatus status = downloadInformation.RequestedReport == "LiveProducts" ? ProductStatus.Enabled : ProductStatus.All;
+            List<string> columns = new List<string> { "Product Id", "Product Name", "Catalog Number", "Url Name", "Url", "Rank", "Enabled" };
+            List<object[]> rows = ReadProducts(downloadInformation.ContentId, status, new List<SpecificationInformation>());
+            return WriteExcel(downloadInformation, downloadInformation.RequestedReport ?? "Products", columns, rows);
+        }
+
+        #endregion
+
+        #region Completeness factors
+
+        /// <summary>
+        /// The completeness factors of a content (a category or a site).
+        /// </summary>
+        public ProductCompletenessFactorCollection GetProductCompletenessFactors(ContentType contentType, int contentId)
+        {
+            ProductCompletenessFactorCollection factors = new ProductCompletenessFactorCollection();
+            factors.AddRange(DataAccess.Query(
+                "SELECT product_completeness_factor_id, content_type_id, content_id, factor_content_type_id, factor_content_id, factor_content_name, " +
+                "completeness_score, incompleteness_score, enabled FROM product_completeness_factor WHERE content_type_id = @contentType AND content_id = @contentId " +
+                "ORDER BY product_completeness_factor_id",
+                new { contentType = (int)contentType, contentId },
+                r => new ProductCompletenessFactor
+                {
+                    Id = r.Get<int>("product_completeness_factor_id"),
+                    ContentType = (ContentType)r.Get<int>("content_type_id"),
+                    ContentId = r.Get<int>("content_id"),
+                    FactorContentType = (ContentType)r.Get<int>("factor_content_type_id"),
+                    FactorContentId = r.Get<int>("factor_content_id"),
+                    FactorContentName = r.Get<string>("factor_content_name"),
+                    CompletenessScore = r.Get<int>("completeness_score"),
+                    IncompletenessScore = r.Get<int>("incompleteness_score"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return factors;
+        }
+
+        /// <summary>
+        /// Makes the content's completeness factors those of the list.
+        /// </summary>
+        public void SaveProductCompletenessFactors(ContentType contentType, int contentId, ProductCompletenessFactorCollection factors)
+        {
+            DataAccess.Execute(
+                "DELETE FROM product_completeness_factor WHERE content_type_id = @contentType AND content_id = @contentId AND NOT (product_completeness_factor_id = ANY (@keep))",
+                new { contentType = (int)contentType, contentId, keep = factors.Select(f => f.Id).Where(id => id > 0).ToArray() });
+            foreach (ProductCompletenessFactor factor in factors)
+            {
+                factor.ContentType = contentType;
+                factor.ContentId = contentId;
+                var args = new
+                {
+                    factor.Id,
+                    ContentType = (int)contentType,
+                    contentId,
+                    FactorContentType = (int)factor.FactorContentType,
+                    factor.FactorContentId,
+                    factor.FactorContentName,
+                    factor.CompletenessScore,
+                    factor.IncompletenessScore,
+                    factor.Enabled
+                };
+                if (factor.Id == 0)
+                {
+                    factor.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO product_completeness_factor (content_type_id, content_id, factor_content_type_id, factor_content_id, factor_content_name, " +
+                        "completeness_score, incompleteness_score, enabled) VALUES (@ContentType, @contentId, @FactorContentType, @FactorContentId, @FactorContentName, " +
+                        "@CompletenessScore, @IncompletenessScore, @Enabled) RETURNING product_completeness_factor_id",
+                        args);
+                }
+                else
+                {
+                    DataAccess.Execute(
+                        "UPDATE product_completeness_factor SET factor_content_type_id = @FactorContentType, factor_content_id = @FactorContentId, " +
+                        "factor_content_name = @FactorContentName, completeness_score = @CompletenessScore, incompleteness_score = @IncompletenessScore, " +
+                        "enabled = @Enabled WHERE product_completeness_factor_id = @Id",
+                        args);
+                }
+            }
+        }
+
+        #endregion
+
+        #region Private methods
+
+        /// <summary>
+        /// The category's products of the status: id, name, catalog number, URL name, URL, rank, enabled, then the values of the
+        /// specification types.
+        /// </summary>
+        private static List<object[]> ReadProducts(int categoryId, ProductStatus status, List<SpecificationInformation> specifications)
+        {
+            int[] specificationTypeIds = specifications.Select(s => s.SpecificationType.Id).ToArray();
+            return DataAccess.Query(
+                "SELECT p.product_id, p.product_name, p.catalog_number, p.url_name, p.url, p.rank, p.enabled, " +
+                "ARRAY(SELECT coalesce((SELECT ps.specification_value FROM product_specification ps WHERE ps.product_id = p.product_id " +
+                "AND ps.specification_type_id = t.id), '') FROM unnest(@specificationTypeIds::int[]) WITH ORDINALITY AS t (id, n) ORDER BY t.n) AS specification_values " +
+                "FROM product p JOIN product_category pc ON pc.product_id = p.product_id WHERE pc.category_id = @categoryId " +
+                "AND (@status = 3 OR p.enabled = (@status = 1)) ORDER BY p.product_name, p.product_id",
+                new { categoryId, status = (int)status, specificationTypeIds },
+                r => new object[]
+                {
+                    r.Get<int>("product_id"),
+                    r.Get<string>("product_name"),
+                    r.Get<string>("catalog_number"),
+                    r.Get<string>("url_name"),
+                    r.Get<string>("url"),
+                    r.Get<int>("rank"),
+                    r.Get<bool>("enabled")
+                }.Concat(r.Get<string[]>("specification_values")).ToArray());
+        }
+
+        /// <summary>
+        /// Writes a header row and the rows into a new workbook of the download's format in ~/App_Data/Excel; returns its path.
+        /// </summary>
+        private static string WriteExcel(ExcelDownloadInformation downloadInformation, string name, List<string> columns, IEnumerable<object[]> rows)
+        {
+            string folder = HostingEnvironment.MapPath("~/App_Data/Excel") ?? Path.Combine(Path.GetTempPath(), "Excel");
+            Directory.CreateDirectory(folder);
+            bool xls = downloadInformation.ExcelFormat == ExcelFormat.Excel2003;
+            string path = Path.Combine(
+                folder,
+                string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2:yyyyMMdd_HHmmss}.{3}", name, downloadInformation.ContentId, DateTime.Now, xls ? "xls" : "xlsx"));
+            using (ExcelEngine engine = new ExcelEngine())
+            {
+                IWorkbook workbook = engine.Excel.Workbooks.Create(1);
+                workbook.Version = xls ? ExcelVersion.Excel97to2003 : ExcelVersion.Excel2007;
+                IWorksheet sheet = workbook.Worksheets[0];
+                for (int c = 0; c < columns.Count; c++)
+                {
+                    sheet.Range[1, c + 1].Value = columns[c];
+                    sheet.Range[1, c + 1].CellStyle.Font.Bold = true;
+                }
+
+                int row = 2;
+                foreach (object[] values in rows)
+                {
+                    for (int c = 0; c < values.Length; c++)
+                    {
+                        sheet.Range[row, c + 1].Value = Convert.ToString(values[c], CultureInfo.InvariantCulture);
+                    }
+
+                    row++;
+                }
+
+                workbook.SaveAs(path);
+                workbook.Close();
+            }
+
+            return path;
+        }
+
+        private static SpecificationTypeCollection SpecificationTypes(string sql, object args)
+        {
+            SpecificationTypeCollection types = new SpecificationTypeCollection();
+            types.AddRange(DataAccess.Query(sql, args, ReadSpecificationType));
+            types.TotalCount = types.Count;
+            return types;
+        }
+
+        private static SpecificationType ReadSpecificationType(IDataRecord record)
+        {
+            return new SpecificationType
+            {
+                Id = record.Get<int>("specification_type_id"),
+                SiteId = record.Get<int>("site_id"),
+                SpecType = record.Get<string>("spec_type"),
+                ValidationExpression = record.Get<string>("validation_expression"),
+                Enabled = record.Get<bool>("enabled"),
+                SearchEnabled = record.Get<bool>("search_enabled"),
+                IsVisible = record.Get<bool>("is_visible"),
+                IsExpandedView = record.Get<bool>("is_expanded_view"),
+                DisplayEmpty = record.Get<bool>("display_empty"),
+                AutoTruncateElasticSearch = record.Get<bool>("auto_truncate_elastic_search")
+            };
+        }
+
+        #endregion
+    }
+}
