@@ -162,3 +162,97 @@ INSERT INTO operation (operation_id, operation_name) VALUES
 
 INSERT INTO subsystem_operation (subsystem_id, operation_id)
 SELECT s.subsystem_id, o.operation_id FROM subsystem s CROSS JOIN operation o ORDER BY s.subsystem_id, o.operation_id;
+
+-- ==== Sites, pages and modules, application settings (J04, J05, J06) ====
+
+-- The seeded site's code: the folder of its media.
+UPDATE site SET site_code = 'demo' WHERE site_name = 'EvlaRix Demo';
+
+-- The database's version, shown by Site Configuration.
+INSERT INTO metadata (metadata_name, metadata_value) VALUES ('Version', '1.0');
+
+-- The image sizes (ThumbImagesSize: Small 1, Medium 2, Large 3) that the media server makes of product images (ContentType.Product 1).
+INSERT INTO content_type_image_size (content_type_id, image_size_id) VALUES (1, 1), (1, 2), (1, 3);
+
+-- The modules of the public sites: each name is that of its settings view, ~/Platform/ModuleInstanceSettings/{name}Settings.ascx;
+-- the containers hold other module instances.
+INSERT INTO module (module_name, control_name, is_container) VALUES
+    ('AccordionContainer', '~/Modules/AccordionContainer.ascx', TRUE),
+    ('Advertisement', '~/Modules/Advertisement.ascx', FALSE),
+    ('AnchorLinkContainer', '~/Modules/AnchorLinkContainer.ascx', TRUE),
+    ('ArticleDetail', '~/Modules/ArticleDetail.ascx', FALSE),
+    ('ArticleList', '~/Modules/ArticleList.ascx', FALSE),
+    ('ArticleRelatedProducts', '~/Modules/ArticleRelatedProducts.ascx', FALSE),
+    ('ArticleTypeAssociatedCategoryList', '~/Modules/ArticleTypeAssociatedCategoryList.ascx', FALSE),
+    ('AuthorProfile', '~/Modules/AuthorProfile.ascx', FALSE),
+    ('CampaignArchivesList', '~/Modules/CampaignArchivesList.ascx', FALSE),
+    ('CategoryBrowser', '~/Modules/CategoryBrowser.ascx', FALSE),
+    ('CategoryDetail', '~/Modules/CategoryDetail.ascx', FALSE),
+    ('Citations', '~/Modules/Citations.ascx', FALSE),
+    ('ContentSharing', '~/Modules/ContentSharing.ascx', FALSE),
+    ('ContextualArticle', '~/Modules/ContextualArticle.ascx', FALSE),
+    ('DefaultContainer', '~/Modules/DefaultContainer.ascx', TRUE),
+    ('DeleteSubscription', '~/Modules/DeleteSubscription.ascx', FALSE),
+    ('Directory', '~/Modules/Directory.ascx', FALSE),
+    ('DisqusComment', '~/Modules/DisqusComment.ascx', FALSE),
+    ('ElasticSearchResult', '~/Modules/ElasticSearchResult.ascx', FALSE),
+    ('ExhibitionCategoryList', '~/Modules/ExhibitionCategoryList.ascx', FALSE),
+    ('ExhibitionVendorList', '~/Modules/ExhibitionVendorList.ascx', FALSE),
+    ('FeaturedVendorArticles', '~/Modules/FeaturedVendorArticles.ascx', FALSE),
+    ('FeaturedVendors', '~/Modules/FeaturedVendors.ascx', FALSE),
+    ('Feedback', '~/Modules/Feedback.ascx', FALSE),
+    ('FixedGuidedBrowseIndex', '~/Modules/FixedGuidedBrowseIndex.ascx', FALSE),
+    ('Footer', '~/Modules/Footer.ascx', FALSE),
+    ('ForumRecentThreadList', '~/Modules/ForumRecentThreadList.ascx', FALSE),
+    ('ForumThread', '~/Modules/ForumThread.ascx', FALSE),
+    ('ForumThreadList', '~/Modules/ForumThreadList.ascx', FALSE),
+    ('ForumThreadPostList', '~/Modules/ForumThreadPostList.ascx', FALSE),
+    ('ForumTopic', '~/Modules/ForumTopic.ascx', FALSE),
+    ('ForumUserProfile', '~/Modules/ForumUserProfile.ascx', FALSE),
+    ('HorizontalMatrix', '~/Modules/HorizontalMatrix.ascx', FALSE),
+    ('HorizontalSearchCategoryPanel', '~/Modules/HorizontalSearchCategoryPanel.ascx', FALSE),
+    ('LeadForm', '~/Modules/LeadForm.ascx', FALSE),
+    ('LeadFormThankYou', '~/Modules/LeadFormThankYou.ascx', FALSE),
+    ('LoginRegister', '~/Modules/LoginRegister.ascx', FALSE),
+    ('OasAdvertisement', '~/Modules/OasAdvertisement.ascx', FALSE),
+    ('OfficeSetup', '~/Modules/OfficeSetup.ascx', FALSE),
+    ('OtherRequestedProducts', '~/Modules/OtherRequestedProducts.ascx', FALSE),
+    ('PasswordProtected', '~/Modules/PasswordProtected.ascx', FALSE),
+    ('PasswordReset', '~/Modules/PasswordReset.ascx', FALSE),
+    ('PrebuiltGuidedBrowseIndex', '~/Modules/PrebuiltGuidedBrowseIndex.ascx', FALSE),
+    ('PrimaryContainer', '~/Modules/PrimaryContainer.ascx', TRUE),
+    ('ProductContactInformation', '~/Modules/ProductContactInformation.ascx', FALSE),
+    ('ProductDescription', '~/Modules/ProductDescription.ascx', FALSE),
+    ('ProductDetail', '~/Modules/ProductDetail.ascx', FALSE),
+    ('ProductDetailSpecification', '~/Modules/ProductDetailSpecification.ascx', FALSE),
+    ('ProductImageGallery', '~/Modules/ProductImageGallery.ascx', FALSE),
+    ('ProductList', '~/Modules/ProductList.ascx', FALSE),
+    ('ProductRating', '~/Modules/ProductRating.ascx', FALSE),
+    ('ProductSharing', '~/Modules/ProductSharing.ascx', FALSE),
+    ('ProductTracking', '~/Modules/ProductTracking.ascx', FALSE),
+    ('ProviderContainer', '~/Modules/ProviderContainer.ascx', TRUE),
+    ('Questionnaire', '~/Modules/Questionnaire.ascx', FALSE),
+    ('RandomizedArticleList', '~/Modules/RandomizedArticleList.ascx', FALSE),
+    ('RelatedArticle', '~/Modules/RelatedArticle.ascx', FALSE),
+    ('RelatedProduct', '~/Modules/RelatedProduct.ascx', FALSE),
+    ('RequestInformation', '~/Modules/RequestInformation.ascx', FALSE),
+    ('ReviewForm', '~/Modules/ReviewForm.ascx', FALSE),
+    ('ReviewList', '~/Modules/ReviewList.ascx', FALSE),
+    ('Search', '~/Modules/Search.ascx', FALSE),
+    ('SearchCategoryPanel', '~/Modules/SearchCategoryPanel.ascx', FALSE),
+    ('SearchHeader', '~/Modules/SearchHeader.ascx', FALSE),
+    ('SearchResult', '~/Modules/SearchResult.ascx', FALSE),
+    ('SearchResultContainer', '~/Modules/SearchResultContainer.ascx', TRUE),
+    ('SelectedProducts', '~/Modules/SelectedProducts.ascx', FALSE),
+    ('SliderContainer', '~/Modules/SliderContainer.ascx', TRUE),
+    ('SpecializedSearches', '~/Modules/SpecializedSearches.ascx', FALSE),
+    ('StaticHtml', '~/Modules/StaticHtml.ascx', FALSE),
+    ('StickyHeader', '~/Modules/StickyHeader.ascx', FALSE),
+    ('TabContainer', '~/Modules/TabContainer.ascx', TRUE),
+    ('UserProfile', '~/Modules/UserProfile.ascx', FALSE),
+    ('VendorDetail', '~/Modules/VendorDetail.ascx', FALSE),
+    ('VendorProductCategory', '~/Modules/VendorProductCategory.ascx', FALSE),
+    ('VendorSearchNotifier', '~/Modules/VendorSearchNotifier.ascx', FALSE),
+    ('VendorTopContent', '~/Modules/VendorTopContent.ascx', FALSE),
+    ('VerticalMatrix', '~/Modules/VerticalMatrix.ascx', FALSE),
+    ('VideoPlaylist', '~/Modules/VideoPlaylist.ascx', FALSE);

@@ -57,6 +57,22 @@ namespace VerticalPlatform.Admin.Web.Configuration
             get { return int.Parse(GetSetting("PasswordExpirationNotificationDuration"), CultureInfo.InvariantCulture); }
         }
 
+        /// <summary>
+        /// The token that the admin site sends to the media server.
+        /// </summary>
+        public static string GetMediaSiteAuthToken()
+        {
+            return GetSetting("MediaSiteAuthToken");
+        }
+
+        /// <summary>
+        /// Rows of a list page.
+        /// </summary>
+        public static int GetDefaultPageSize()
+        {
+            return int.Parse(GetSetting("DefaultPageSize"), CultureInfo.InvariantCulture);
+        }
+
         private static string GetSetting(string key)
         {
             return ConfigurationManager.AppSettings[key];

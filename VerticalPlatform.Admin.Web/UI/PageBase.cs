@@ -14,6 +14,20 @@ namespace VerticalPlatform.Admin.Web.UI
 
         protected abstract AdminOperation Operation { get; }
 
+        /// <summary>
+        /// The chosen site's id.
+        /// </summary>
+        protected int SiteId
+        {
+            get { return AdminContext.Current.Site.Id; }
+        }
+
+        /// <summary>
+        /// Hides Page.ContentType (the response's MIME type, which no admin page sets), so that ContentType.X in the pages
+        /// names the platform's content types, as the pages use it.
+        /// </summary>
+        protected new ContentType ContentType { get; set; }
+
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);

@@ -10,7 +10,8 @@ namespace VerticalPlatform.Core.Data
     /// <summary>
     /// Runs SQL on the platform's PostgreSQL database (connection string "VerticalPlatform").
     /// The properties of <c>args</c> (an anonymous object) are the @parameters of the SQL; a null value is sent as NULL.
-    /// Database failures are thrown as <see cref="DataException"/>.
+    /// Database failures are thrown as <see cref="DataException"/>, a broken unique, foreign key or check constraint as its
+    /// <see cref="ConstraintException"/>.
     /// </summary>
     public static class DataAccess
     {
@@ -89,6 +90,10 @@ namespace VerticalPlatform.Core.Data
                     connection.Open();
                     return work(command);
                 }
+            }
+            catch (PostgresException ex) when (ex.SqlState.StartsWith("23", StringComparison.Ordinal))
+            {
+                throw new ConstraintException(ex.Message, ex);
             }
             catch (NpgsqlException ex)
             {

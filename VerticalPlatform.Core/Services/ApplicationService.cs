@@ -30,5 +30,16 @@ namespace VerticalPlatform.Core.Services
                 }));
             return messages;
         }
+
+        /// <summary>
+        /// The named value about the database (table metadata), or null.
+        /// </summary>
+        public Metadata GetMetadata(string name)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT metadata_name, metadata_value, modified FROM metadata WHERE metadata_name = @name",
+                new { name },
+                r => new Metadata { Name = r.Get<string>("metadata_name"), Value = r.Get<string>("metadata_value"), Modified = r.Get<System.DateTime>("modified") });
+        }
     }
 }

@@ -11,10 +11,7 @@ using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Admin.Web;
-using VerticalPlatform.Core.Publishing;
-using VerticalPlatform.Core.Data.Validation;
 using VerticalPlatform.Core;
-using VerticalPlatform.Web;
 using System.Web.Configuration;
 using EvlaRix.VpFileServiceReference;
 

@@ -6,6 +6,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
+using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
@@ -105,7 +106,7 @@ namespace EvlaRix.Platform
         
         private bool IsModuleHasSettings(string moduleName)
         {
-            string moduleSettingsFileName = Server.MapPath("~") + "\\Platform\\ModuleInstanceSettings\\" + moduleName + "Settings.ascx";
+            string moduleSettingsFileName = Server.MapPath("~/Platform/ModuleInstanceSettings/" + moduleName + "Settings.ascx");
 
             return File.Exists(moduleSettingsFileName);            
         }

@@ -47,7 +47,7 @@ namespace EvlaRix.Tests
 
         /// <summary>
         /// Posts back the page's form: its hidden fields, inputs, checked boxes and selected options,
-        /// changed by <paramref name="set"/> (a name or the last part of a name after '$'), with the submit
+        /// changed by <paramref name="set"/> (a name or the last part of a name after '$'; an unchecked box too), with the submit
         /// button whose name or caption is <paramref name="button"/> (null: the first submit button).
         /// </summary>
         public Browser Submit(string button, params string[] set)
@@ -55,7 +55,7 @@ namespace EvlaRix.Tests
             Dictionary<string, string> fields = Fields();
             for (int i = 0; i + 1 < set.Length; i += 2)
             {
-                fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+                fields[FieldName(fields.Keys.Concat(InputTag.Matches(Html).Cast<Match>().Select(m => Attr(m.Value, "name"))), set[i])] = set[i + 1];
             }
 
             KeyValuePair<string, string> pressed = SubmitButtons()

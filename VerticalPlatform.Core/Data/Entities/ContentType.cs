@@ -1,11 +1,29 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Content types; the value is a content type id. Holds the members that the joined files name.
+    /// Content types; the value is a content type id. Holds the members that the joined files name; Article is 16 in
+    /// the content picker's SQL. The form field designer (Field.aspx) is reached with the names of its callers (LeadField, LeadForm,
+    /// Registration, ReviewFormField) and tells its cases apart by the names of its own switch: each pair is one value.
     /// </summary>
     public enum ContentType
     {
         Product = 1,
-        ExpertReviewStandardField = 2
+        ExpertReviewStandardField = 2,
+        Site = 3,
+        Home = 4,
+        Category = 5,
+        Vendor = 6,
+        Page = 7,
+        Specification = 8,
+        CompletenessFactor = 9,
+        ProductCompressionGroup = 10,
+        LeadType = 11,
+        LeadField = LeadType,
+        LeadForm = LeadType,
+        RegistrationPageFields = 12,
+        Registration = RegistrationPageFields,
+        ReviewPageFields = 13,
+        ReviewFormField = ReviewPageFields,
+        Article = 16
     }
 }

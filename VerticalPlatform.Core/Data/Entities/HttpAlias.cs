@@ -6,5 +6,13 @@ namespace VerticalPlatform.Core.Data.Entities
     public class HttpAlias
     {
         public string HttpAliasName { get; set; }
+
+        public int Id { get; set; }
+
+        public int SiteId { get; set; }
+
+        public bool IsPrimary { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

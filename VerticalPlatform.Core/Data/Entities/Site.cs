@@ -12,5 +12,15 @@ namespace VerticalPlatform.Core.Data.Entities
         public int SiteTypeId { get; set; }
 
         public bool IsHttps { get; set; }
+
+        public string Code { get; set; }
+
+        public string Theme { get; set; }
+
+        public string MediaUrl { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public string HeaderImage { get; set; }
     }
 }

@@ -2,10 +2,8 @@ using System;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.Security;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.Core.Business.Security;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Web;
 using System.Web.UI.WebControls;
 using EvlaRix.Helpers;
 

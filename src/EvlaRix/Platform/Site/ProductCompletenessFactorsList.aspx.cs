@@ -60,7 +60,7 @@ namespace EvlaRix.Platform.Site
 
         private void LoadProductCompletenessFactors()
         {
-            productCompletenessFactorsList.DataSource = _productService.GetProductCompletenessFactors(ContentType.Home, AdminContext.Current.Site.Id);
+            productCompletenessFactorsList.DataSource = _productService.GetProductCompletenessFactors(ContentType.Site, AdminContext.Current.Site.Id);
             productCompletenessFactorsList.DataBind();
         }
 

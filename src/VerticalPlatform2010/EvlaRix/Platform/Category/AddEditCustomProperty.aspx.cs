@@ -5,8 +5,6 @@ using System.Web.UI.WebControls;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Web;
-using VerticalPlatform.Core.Web.UI;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using System.Globalization;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Web.UI;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using System.Globalization;

@@ -6,15 +6,11 @@ using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Web.UI;
 using VerticalPlatform.Core.Web.UI.Articles;
 using EvlaRix.Helpers;
 using System.Globalization;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.Admin.Web.Models;
-using EvlaRix.Helpers.UI;
-using EvlaRix.Helpers.Models;
 
 namespace EvlaRix.Platform.Site
 {

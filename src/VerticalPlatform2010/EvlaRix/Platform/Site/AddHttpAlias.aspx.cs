@@ -6,8 +6,6 @@ using System.Web.UI.WebControls;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Web;
-using VerticalPlatform.Core.Web.UI;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Admin.Web.UI;

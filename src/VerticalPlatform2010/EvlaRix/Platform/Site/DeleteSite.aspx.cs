@@ -8,14 +8,10 @@ using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Transactions;
-using VerticalPlatform.Core.Web.UI;
 using EvlaRix.Helpers;
 using System.Globalization;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.Admin.Web.Models;
-using EvlaRix.Helpers.UI;
-using EvlaRix.Helpers.Models;
 
 namespace EvlaRix.Platform.Site
 {

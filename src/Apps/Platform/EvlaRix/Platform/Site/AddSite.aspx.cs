@@ -9,11 +9,9 @@ using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core;
 using VerticalPlatform.Core.Data;
-using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Collections.ParameterCollections;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.Filters;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
 using EvlaRix.Helpers;
@@ -74,8 +72,6 @@ namespace EvlaRix.Platform.Site
             Title = "Add/Edit Site";
             if (!IsPostBack)
             {
-                //Clear session variables
-                ClearSessionVariables();
                 //Populate site templates
                 PopulateNewSiteTemplates();
 
@@ -91,8 +87,8 @@ namespace EvlaRix.Platform.Site
                     btnEditSite.Visible = false;
                     btnCancelSite.Visible = false;
                     imgSite.Visible = false;
-                    HttpAliasCollection = null;
                     SuggestUrl();
+                    BindHttpAliasToGrid();
                 }
                 else
                 {
@@ -126,7 +122,7 @@ namespace EvlaRix.Platform.Site
         {
             try
             {
-                string[] files = Directory.GetFiles(Server.MapPath("~") + @"\App_Data\NewSiteTemplates");
+                string[] files = Directory.GetFiles(Server.MapPath("~/App_Data/NewSiteTemplates"));
 
                 foreach (string file in files)
                 {
@@ -254,6 +250,7 @@ namespace EvlaRix.Platform.Site
             if (AdminContext.Current.Site == null)
             {
                 AdminContext.Current.Site = site;
+                ClearSessionVariables();
                 string url = Navigation.GetHomePageUrl();
                 Response.Redirect(url);
             }
@@ -365,7 +362,7 @@ namespace EvlaRix.Platform.Site
 
         protected void btnCancelSite_Click(object sender, EventArgs e)
         {
-            HttpAliasCollection = null;
+            ClearSessionVariables();
             string url = Navigation.GetHomePageUrl();
             Response.Redirect(url);
         }

@@ -1,0 +1,13 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// Kinds of actions (lead types, clickthrough types); the value is action.action_type_id.
+    /// </summary>
+    public enum ActionType
+    {
+        Lead = 1,
+        LeadType = Lead,
+        Clickthrough = 2,
+        DirectClickthrough = 3
+    }
+}

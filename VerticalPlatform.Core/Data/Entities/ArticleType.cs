@@ -1,0 +1,16 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A type of article of a site (table article_type).
+    /// </summary>
+    public class ArticleType
+    {
+        public int Id { get; set; }
+
+        public int SiteId { get; set; }
+
+        public string ArticleTypeName { get; set; }
+
+        public bool Enabled { get; set; }
+    }
+}

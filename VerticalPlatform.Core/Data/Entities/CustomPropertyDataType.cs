@@ -1,0 +1,13 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// Data types of custom properties; EnumHelper.GetCustomPropertyDataType gives the value kept in custom_property.property_data_type.
+    /// </summary>
+    public enum CustomPropertyDataType
+    {
+        TextType = 1,
+        NumberType = 2,
+        DateType = 3,
+        RatingType = 4
+    }
+}

@@ -1,0 +1,48 @@
+using System.Text.RegularExpressions;
+using VerticalPlatform.Core.Common;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Helpers
+{
+    /// <summary>
+    /// The names that the admin shows for enum values, and the values that it keeps for some of them.
+    /// </summary>
+    public static class EnumHelper
+    {
+        public static string GetContentTypeName(ContentType contentType)
+        {
+            return SplitWords(contentType.ToString());
+        }
+
+        public static string GetCompletenessFactorName(CompletenessFactor completenessFactor)
+        {
+            return SplitWords(completenessFactor.ToString());
+        }
+
+        /// <summary>
+        /// The value kept in custom_property.property_data_type: the data type's name without "Type".
+        /// </summary>
+        public static string GetCustomPropertyDataType(CustomPropertyDataType dataType)
+        {
+            return dataType.ToString().Replace("Type", string.Empty);
+        }
+
+        public static string GetImageSizeExtensionName(ThumbImagesSize size)
+        {
+            return SplitWords(size.ToString());
+        }
+
+        public static string GetUserFriendlyDisplayNameForSearchProviderType(SearchProviderType searchProviderType)
+        {
+            return searchProviderType.ToString();
+        }
+
+        /// <summary>
+        /// "ProductCompressionGroup" becomes "Product Compression Group".
+        /// </summary>
+        private static string SplitWords(string name)
+        {
+            return Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", " ");
+        }
+    }
+}

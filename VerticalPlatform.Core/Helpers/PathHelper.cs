@@ -1,0 +1,23 @@
+using System;
+using System.IO;
+using System.Linq;
+
+namespace VerticalPlatform.Core.Helpers
+{
+    /// <summary>
+    /// Checks on file names and paths.
+    /// </summary>
+    public static class PathHelper
+    {
+        private static readonly string[] ImageExtensions = { ".jpg", ".jpeg", ".gif", ".png", ".bmp" };
+
+        /// <summary>
+        /// True when the file name ends with an image extension that the media server takes.
+        /// </summary>
+        public static bool IsAllowedImageType(string fileName)
+        {
+            string extension = Path.GetExtension(fileName ?? string.Empty);
+            return ImageExtensions.Any(e => string.Equals(e, extension, StringComparison.OrdinalIgnoreCase));
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace VerticalPlatform.Core.Helpers
+{
+    /// <summary>
+    /// Text checks and repairs for the values that the admin saves.
+    /// </summary>
+    public static class StringHelper
+    {
+        private static readonly Regex Tag = new Regex(@"<(/?)([a-zA-Z][a-zA-Z0-9]*)[^>]*?(/?)>");
+        private static readonly HashSet<string> VoidTags = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "br", "hr", "img", "input", "meta", "link", "area", "base", "col", "embed", "param", "source", "track", "wbr"
+        };
+
+        /// <summary>
+        /// Closes the tags that the html opens and leaves open, and drops closing tags that close nothing.
+        /// </summary>
+        public static string FixHtmlTagErrors(string html)
+        {
+            if (string.IsNullOrEmpty(html))
+            {
+                return html;
+            }
+
+            Stack<string> open = new Stack<string>();
+            StringBuilder fixedHtml = new StringBuilder();
+            int position = 0;
+            foreach (Match match in Tag.Matches(html))
+            {
+                fixedHtml.Append(html, position, match.Index - position);
+                position = match.Index + match.Length;
+                string name = match.Groups[2].Value.ToLowerInvariant();
+                if (match.Groups[1].Value.Length == 0)
+                {
+                    fixedHtml.Append(match.Value);
+                    if (match.Groups[3].Value.Length == 0 && !VoidTags.Contains(name))
+                    {
+                        open.Push(name);
+                    }
+                }
+                else if (open.Contains(name))
+                {
+                    while (open.Peek() != name)
+                    {
+                        fixedHtml.Append("</").Append(open.Pop()).Append('>');
+                    }
+
+                    open.Pop();
+                    fixedHtml.Append(match.Value);
+                }
+            }
+
+            fixedHtml.Append(html, position, html.Length - position);
+            while (open.Count > 0)
+            {
+                fixedHtml.Append("</").Append(open.Pop()).Append('>');
+            }
+
+            return fixedHtml.ToString();
+        }
+
+        /// <summary>
+        /// Checks a Ruby rule (e.g. the guided browse module title naming rule) as far as can be without a Ruby engine:
+        /// its strings are closed and its brackets pair up. An empty rule is valid.
+        /// </summary>
+        public static bool ValidateRubyScript(string script)
+        {
+            Stack<char> brackets = new Stack<char>();
+            char quote = '\0';
+            for (int i = 0; i < (script ?? string.Empty).Length; i++)
+            {
+                char c = script[i];
+                if (quote != '\0')
+                {
+                    if (c == '\\')
+                    {
+                        i++;
+                    }
+                    else if (c == quote)
+                    {
+                        quote = '\0';
+                    }
+                }
+                else if (c == '"' || c == '\'')
+                {
+                    quote = c;
+                }
+                else if (c == '(' || c == '[' || c == '{')
+                {
+                    brackets.Push(c == '(' ? ')' : c == '[' ? ']' : '}');
+                }
+                else if ((c == ')' || c == ']' || c == '}') && (brackets.Count == 0 || brackets.Pop() != c))
+                {
+                    return false;
+                }
+            }
+
+            return quote == '\0' && brackets.Count == 0;
+        }
+    }
+}

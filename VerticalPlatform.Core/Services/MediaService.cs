@@ -1,0 +1,39 @@
+using System.Globalization;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Services
+{
+    /// <summary>
+    /// Where the media server keeps the contents' images: their file names and addresses, and the sizes it makes of them.
+    /// </summary>
+    public class MediaService
+    {
+        /// <summary>
+        /// The file name under which the media server keeps a content's uploaded image: the content's id and the extension.
+        /// </summary>
+        public string GetContentImageFileName(int contentId, ThumbImagesSize imageSize, string fileExtension)
+        {
+            return contentId.ToString(CultureInfo.InvariantCulture) + fileExtension;
+        }
+
+        /// <summary>
+        /// The address of a content's image on the site's media server: media url / site code / content type id / file name.
+        /// </summary>
+        public string GetContentImage(Site site, ContentType contentType, string fileName)
+        {
+            return (site.MediaUrl ?? string.Empty).TrimEnd('/') + "/" + site.Code + "/" + ((int)contentType).ToString(CultureInfo.InvariantCulture) + "/" + fileName;
+        }
+
+        /// <summary>
+        /// The sizes that the media server makes of the content type's images (table content_type_image_size).
+        /// </summary>
+        public ThumbImagesSize[] GetImageSizesForContentType(ContentType contentType)
+        {
+            return DataAccess.Query(
+                "SELECT image_size_id FROM content_type_image_size WHERE content_type_id = @contentTypeId ORDER BY image_size_id",
+                new { contentTypeId = (int)contentType },
+                r => (ThumbImagesSize)r.Get<int>("image_size_id")).ToArray();
+        }
+    }
+}

@@ -1,0 +1,272 @@
+using System;
+using System.Data;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Services
+{
+    /// <summary>
+    /// Products and what the product lists of a site use: compression groups, completeness factors, specification types, vendors.
+    /// </summary>
+    public class ProductService
+    {
+        private const string CompressionGroupColumns = "SELECT product_compression_group_id, site_id, group_name, group_title, show_in_matrix, show_product_count, " +
+            "expand_products, is_default, enabled, sort_order, created, modified FROM product_compression_group";
+
+        private const string CompletenessFactorColumns = "SELECT product_completeness_factor_id, content_type_id, content_id, factor_content_type_id, factor_content_id, " +
+            "factor_content_name, completeness_score, incompleteness_score, enabled FROM product_completeness_factor";
+
+        private const string SpecificationTypeColumns = "SELECT specification_type_id, site_id, spec_type, enabled FROM specification_type";
+
+        #region Products and vendors
+
+        public Product GetProduct(int productId)
+        {
+            return DataAccess.QuerySingle("SELECT product_id, site_id, product_name, enabled FROM product WHERE product_id = @productId", new { productId }, ReadProduct);
+        }
+
+        public ProductCollection GetProductsByProductCompressionGroupId(int productCompressionGroupId)
+        {
+            ProductCollection products = new ProductCollection();
+            products.AddRange(DataAccess.Query(
+                "SELECT product_id, site_id, product_name, enabled FROM product WHERE product_compression_group_id = @productCompressionGroupId ORDER BY product_name",
+                new { productCompressionGroupId },
+                ReadProduct));
+            return products;
+        }
+
+        public Vendor GetVendor(int vendorId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT vendor_id, site_id, vendor_name, enabled FROM vendor WHERE vendor_id = @vendorId",
+                new { vendorId },
+                r => new Vendor { Id = r.Get<int>("vendor_id"), SiteId = r.Get<int>("site_id"), Name = r.Get<string>("vendor_name"), Enabled = r.Get<bool>("enabled") });
+        }
+
+        #endregion
+
+        #region Compression groups
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's groups by sort order, with the count of all in TotalCount.
+        /// </summary>
+        public ProductCompressionGroupCollection GetProductCompressionGroups(int siteId, int pageSize, int pageIndex)
+        {
+            ProductCompressionGroupCollection groups = new ProductCompressionGroupCollection();
+            groups.AddRange(DataAccess.Query(
+                CompressionGroupColumns + " WHERE site_id = @siteId ORDER BY sort_order, group_name OFFSET @skip LIMIT @pageSize",
+                new { siteId, pageSize, skip = (pageIndex - 1) * pageSize },
+                ReadCompressionGroup));
+            groups.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM product_compression_group WHERE site_id = @siteId", new { siteId }));
+            return groups;
+        }
+
+        public ProductCompressionGroup GetProductCompressionGroupById(int productCompressionGroupId)
+        {
+            return DataAccess.QuerySingle(CompressionGroupColumns + " WHERE product_compression_group_id = @productCompressionGroupId", new { productCompressionGroupId }, ReadCompressionGroup);
+        }
+
+        public void SaveProductCompressionGroup(ProductCompressionGroup group)
+        {
+            if (group.Id > 0)
+            {
+                DataAccess.Execute(
+                    "UPDATE product_compression_group SET group_name = @GroupName, group_title = @GroupTitle, show_in_matrix = @ShowInMatrix, " +
+                    "show_product_count = @ShowProductCount, expand_products = @ExpandProducts, is_default = @IsDefault, enabled = @Enabled, " +
+                    "sort_order = @SortOrder, modified = now() AT TIME ZONE 'utc' WHERE product_compression_group_id = @Id",
+                    group);
+            }
+            else
+            {
+                group.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO product_compression_group (site_id, group_name, group_title, show_in_matrix, show_product_count, expand_products, is_default, enabled, sort_order) " +
+                    "VALUES (@SiteId, @GroupName, @GroupTitle, @ShowInMatrix, @ShowProductCount, @ExpandProducts, @IsDefault, @Enabled, @SortOrder) RETURNING product_compression_group_id",
+                    group);
+            }
+        }
+
+        public void DeleteCompressionGroup(int productCompressionGroupId)
+        {
+            DataAccess.Execute("DELETE FROM product_compression_group WHERE product_compression_group_id = @productCompressionGroupId", new { productCompressionGroupId });
+        }
+
+        #endregion
+
+        #region Specification types
+
+        public SpecificationTypeCollection GetSpecifications(int siteId)
+        {
+            SpecificationTypeCollection specificationTypes = new SpecificationTypeCollection();
+            specificationTypes.AddRange(DataAccess.Query(SpecificationTypeColumns + " WHERE site_id = @siteId ORDER BY spec_type", new { siteId }, ReadSpecificationType));
+            return specificationTypes;
+        }
+
+        public SpecificationType GetSpecificationType(int specificationTypeId)
+        {
+            return DataAccess.QuerySingle(SpecificationTypeColumns + " WHERE specification_type_id = @specificationTypeId", new { specificationTypeId }, ReadSpecificationType);
+        }
+
+        public ContentSpecificationTypeCollection GetContentSpecificationTypesByContentIdContentType(ContentType contentType, int contentId)
+        {
+            ContentSpecificationTypeCollection types = new ContentSpecificationTypeCollection();
+            types.AddRange(DataAccess.Query(
+                "SELECT content_specification_type_id, content_type_id, content_id, specification_type_id, enabled FROM content_specification_type " +
+                "WHERE content_type_id = @contentTypeId AND content_id = @contentId ORDER BY content_specification_type_id",
+                new { contentTypeId = (int)contentType, contentId },
+                r => new ContentSpecificationType
+                {
+                    Id = r.Get<int>("content_specification_type_id"),
+                    ContentType = (ContentType)r.Get<int>("content_type_id"),
+                    ContentId = r.Get<int>("content_id"),
+                    SpecificationTypeId = r.Get<int>("specification_type_id"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return types;
+        }
+
+        public void SaveContentSpecificationType(ContentSpecificationType contentSpecificationType)
+        {
+            contentSpecificationType.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO content_specification_type (content_type_id, content_id, specification_type_id, enabled) " +
+                "VALUES (@contentTypeId, @contentId, @specificationTypeId, @enabled) RETURNING content_specification_type_id",
+                new
+                {
+                    contentTypeId = (int)contentSpecificationType.ContentType,
+                    contentId = contentSpecificationType.ContentId,
+                    specificationTypeId = contentSpecificationType.SpecificationTypeId,
+                    enabled = contentSpecificationType.Enabled
+                });
+        }
+
+        public void DeleteContentSpecificationType(int contentSpecificationTypeId)
+        {
+            DataAccess.Execute("DELETE FROM content_specification_type WHERE content_specification_type_id = @contentSpecificationTypeId", new { contentSpecificationTypeId });
+        }
+
+        #endregion
+
+        #region Completeness factors
+
+        public ProductCompletenessFactorCollection GetProductCompletenessFactors(ContentType contentType, int contentId)
+        {
+            ProductCompletenessFactorCollection factors = new ProductCompletenessFactorCollection();
+            factors.AddRange(DataAccess.Query(
+                CompletenessFactorColumns + " WHERE content_type_id = @contentTypeId AND content_id = @contentId ORDER BY product_completeness_factor_id",
+                new { contentTypeId = (int)contentType, contentId },
+                ReadCompletenessFactor));
+            return factors;
+        }
+
+        public ProductCompletenessFactor GetProductCompletenessFactor(int productCompletenessFactorId)
+        {
+            return DataAccess.QuerySingle(CompletenessFactorColumns + " WHERE product_completeness_factor_id = @productCompletenessFactorId", new { productCompletenessFactorId }, ReadCompletenessFactor);
+        }
+
+        /// <summary>
+        /// The content's factor for the factor content, or null.
+        /// </summary>
+        public ProductCompletenessFactor GetProductCompletenessFactor(ContentType contentType, int contentId, ContentType factorContentType, int factorContentId)
+        {
+            return DataAccess.QuerySingle(
+                CompletenessFactorColumns + " WHERE content_type_id = @contentTypeId AND content_id = @contentId AND factor_content_type_id = @factorContentTypeId AND factor_content_id = @factorContentId",
+                new { contentTypeId = (int)contentType, contentId, factorContentTypeId = (int)factorContentType, factorContentId },
+                ReadCompletenessFactor);
+        }
+
+        public void SaveProductCompletenessFactor(ProductCompletenessFactor factor)
+        {
+            object args = new
+            {
+                factor.Id,
+                contentTypeId = (int)factor.ContentType,
+                factor.ContentId,
+                factorContentTypeId = (int)factor.FactorContentType,
+                factor.FactorContentId,
+                factor.FactorContentName,
+                factor.CompletenessScore,
+                factor.IncompletenessScore,
+                factor.Enabled
+            };
+            if (factor.Id > 0)
+            {
+                DataAccess.Execute(
+                    "UPDATE product_completeness_factor SET completeness_score = @CompletenessScore, incompleteness_score = @IncompletenessScore, enabled = @Enabled " +
+                    "WHERE product_completeness_factor_id = @Id",
+                    args);
+            }
+            else
+            {
+                factor.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO product_completeness_factor (content_type_id, content_id, factor_content_type_id, factor_content_id, factor_content_name, " +
+                    "completeness_score, incompleteness_score, enabled) VALUES (@contentTypeId, @ContentId, @factorContentTypeId, @FactorContentId, " +
+                    "@FactorContentName, @CompletenessScore, @IncompletenessScore, @Enabled) RETURNING product_completeness_factor_id",
+                    args);
+            }
+        }
+
+        public void DeleteProductCompletenessFactor(int productCompletenessFactorId)
+        {
+            DataAccess.Execute("DELETE FROM product_completeness_factor WHERE product_completeness_factor_id = @productCompletenessFactorId", new { productCompletenessFactorId });
+        }
+
+        #endregion
+
+        private static Product ReadProduct(IDataRecord record)
+        {
+            return new Product
+            {
+                Id = record.Get<int>("product_id"),
+                SiteId = record.Get<int>("site_id"),
+                Name = record.Get<string>("product_name"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        private static ProductCompressionGroup ReadCompressionGroup(IDataRecord record)
+        {
+            return new ProductCompressionGroup
+            {
+                Id = record.Get<int>("product_compression_group_id"),
+                SiteId = record.Get<int>("site_id"),
+                GroupName = record.Get<string>("group_name"),
+                GroupTitle = record.Get<string>("group_title"),
+                ShowInMatrix = record.Get<bool>("show_in_matrix"),
+                ShowProductCount = record.Get<bool>("show_product_count"),
+                ExpandProducts = record.Get<bool>("expand_products"),
+                IsDefault = record.Get<bool>("is_default"),
+                Enabled = record.Get<bool>("enabled"),
+                SortOrder = record.Get<int>("sort_order"),
+                Created = record.Get<DateTime>("created"),
+                Modified = record.Get<DateTime>("modified")
+            };
+        }
+
+        private static SpecificationType ReadSpecificationType(IDataRecord record)
+        {
+            return new SpecificationType
+            {
+                Id = record.Get<int>("specification_type_id"),
+                SiteId = record.Get<int>("site_id"),
+                SpecType = record.Get<string>("spec_type"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        private static ProductCompletenessFactor ReadCompletenessFactor(IDataRecord record)
+        {
+            return new ProductCompletenessFactor
+            {
+                Id = record.Get<int>("product_completeness_factor_id"),
+                ContentType = (ContentType)record.Get<int>("content_type_id"),
+                ContentId = record.Get<int>("content_id"),
+                FactorContentType = (ContentType)record.Get<int>("factor_content_type_id"),
+                FactorContentId = record.Get<int>("factor_content_id"),
+                FactorContentName = record.Get<string>("factor_content_name"),
+                CompletenessScore = record.Get<int>("completeness_score"),
+                IncompletenessScore = record.Get<int>("incompleteness_score"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+
+namespace VerticalPlatform.Core.Web.UI.Extensions
+{
+    /// <summary>
+    /// Display names of enum values for the admin's lists.
+    /// </summary>
+    public static class EnumExtensions
+    {
+        /// <summary>
+        /// The value's Description attribute, else its name.
+        /// </summary>
+        public static string DisplayName(this Enum value)
+        {
+            FieldInfo field = value.GetType().GetField(value.ToString());
+            DescriptionAttribute description = field == null ? null : (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
+            return description == null ? value.ToString() : description.Description;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for the file server client (EvlaRix.VpFileServiceReference.VpFileService): the file server of the public
+// sites can't be had, so the client answers for it on this machine: its folders are those of MediaFolder, and its
+// configuration is the one this site runs with (the public sites share the platform's settings and database).
+using System.Configuration;
+using System.Globalization;
+using System.IO;
+using System.Net.Configuration;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using VerticalPlatform.Core;
+
+namespace EvlaRix.VpFileServiceReference
+{
+    public class VpFileService
+    {
+        /// <summary>
+        /// Creates the media folder of a new site.
+        /// </summary>
+        public void CreateMediaFolder(string siteCode)
+        {
+            Directory.CreateDirectory(MediaFolder.GetPath(siteCode));
+        }
+
+        public ConfigInformation GetConfigurations()
+        {
+            SmtpSection smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+            string connectionString = ConfigurationManager.ConnectionStrings["VerticalPlatform"].ConnectionString;
+            return new ConfigInformation
+            {
+                Version = ConfigurationManager.AppSettings["Version"],
+                SmtpServer = smtp.DeliveryMethod == System.Net.Mail.SmtpDeliveryMethod.Network ? smtp.Network.Host : smtp.SpecifiedPickupDirectory.PickupDirectoryLocation,
+                LastModified = File.GetLastWriteTime(Assembly.GetExecutingAssembly().Location).ToString(CultureInfo.InvariantCulture),
+                InterceptionEnabled = ConfigurationManager.AppSettings["InterceptionEnabled"],
+                ElasticSearchServerUrl = ConfigurationManager.AppSettings["VerticalPlatform.ElasticSearch.SearchProvider.ServerAddress"] + ":" + ConfigurationManager.AppSettings["VerticalPlatform.ElasticSearch.SearchProvider.ServerPort"],
+                Database = SecurityManager.Encrypt(Regex.Match(connectionString, @"Database=([^;]*)", RegexOptions.IgnoreCase).Groups[1].Value)
+            };
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace EvlaRix.Tests
+{
+    // J04: sites. A new site is made from "<New Site>" of the site dialog: AddSite.aspx?sid=0, its HTTP aliases added
+    // through the AddHttpAlias dialog (pconid 30) and kept until the site is saved.
+    public class J04Sites
+    {
+        private const int SelectSitePopup = 181;
+        private const int AddHttpAliasPopup = 30;
+
+        [Fact]
+        public void NewSiteIsSavedWithItsAliasAndChosen()
+        {
+            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            {
+                string code = NewCode();
+                CreateSite(browser, "Site " + code, code);
+
+                browser.Get("/Default.aspx");
+                Assert.True(browser.Has(">Site " + code + "<"), browser.Html);
+                Assert.True(browser.Has("href=\"http://" + code + ".evlarix.localhost\""), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void AliasesAreSavedOnlyWithTheSite()
+        {
+            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            {
+                string code = NewCode();
+                StartNewSite(browser, code);
+                browser.Get("/Platform/Site/AddSite.aspx?sid=0");
+                Assert.Matches(@"<td[^>]*>0</td><td[^>]*>" + code + @"\.evlarix\.localhost</td>", Regex.Replace(browser.Html, @"\s+", string.Empty));
+
+                browser.Submit("btnSaveSite", "txtSiteName", "Site " + code, "txtCode", code);
+                browser.Get("/Platform/Site/AddSite.aspx");
+                Assert.Matches(@"<td[^>]*>[1-9]\d*</td><td[^>]*>" + code + @"\.evlarix\.localhost</td>", Regex.Replace(browser.Html, @"\s+", string.Empty));
+            }
+        }
+
+        [Fact]
+        public void NewSiteHasItsDefaultCompressionGroups()
+        {
+            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            {
+                string code = NewCode();
+                CreateSite(browser, "Site " + code, code);
+
+                browser.Get("/Platform/Site/CompressionGroups.aspx");
+                Assert.True(browser.Has("Default Group"), browser.Html);
+                Assert.True(browser.Has("Related Products"), browser.Html);
+            }
+        }
+
+        internal static void CreateSite(Browser browser, string name, string code)
+        {
+            StartNewSite(browser, code);
+            browser.Get("/Platform/Site/AddSite.aspx?sid=0").Submit("btnSaveSite", "txtSiteName", name, "txtCode", code);
+        }
+
+        internal static string NewCode()
+        {
+            return "s" + Guid.NewGuid().ToString("N").Substring(0, 10);
+        }
+
+        private static void StartNewSite(Browser browser, string code)
+        {
+            browser.Get("/DialogHost.aspx?pconid=" + SelectSitePopup).Submit("btnOk", "ddlSite", "-1");
+            Assert.True(browser.At("/Platform/Site/AddSite.aspx"), browser.Url.ToString());
+            browser.Get("/DialogHost.aspx?pconid=" + AddHttpAliasPopup).Submit("btnSave", "txtHttpAliasName", code + ".evlarix.localhost", "chkIsPrimary", "on");
+        }
+    }
+}
