@@ -256,3 +256,8 @@ INSERT INTO module (module_name, control_name, is_container) VALUES
     ('VendorTopContent', '~/Modules/VendorTopContent.ascx', FALSE),
     ('VerticalMatrix', '~/Modules/VerticalMatrix.ascx', FALSE),
     ('VideoPlaylist', '~/Modules/VideoPlaylist.ascx', FALSE);
+
+-- The page templates of the public sites (the id is the page designer's template type).
+INSERT INTO page_template (page_template_id, template_name, virtual_path) VALUES
+    (1, 'One Column', '~/Templates/OneColumn.aspx'),
+    (2, 'Two Columns', '~/Templates/TwoColumns.aspx');

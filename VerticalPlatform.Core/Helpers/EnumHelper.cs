@@ -32,6 +32,11 @@ namespace VerticalPlatform.Core.Helpers
             return SplitWords(size.ToString());
         }
 
+        public static string GetPageCategoryName(PageCategory pageCategory)
+        {
+            return SplitWords(pageCategory.ToString());
+        }
+
         public static string GetUserFriendlyDisplayNameForSearchProviderType(SearchProviderType searchProviderType)
         {
             return searchProviderType.ToString();

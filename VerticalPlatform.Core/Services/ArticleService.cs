@@ -98,6 +98,19 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
+        private static Article ReadArticle(IDataRecord record)
+        {
+            return new Article
+            {
+                Id = record.Get<int>("article_id"),
+                SiteId = record.Get<int>("site_id"),
+                ArticleTypeId = record.Get<int>("article_type_id"),
+                Title = record.Get<string>("article_title"),
+                IsArticleTemplate = record.Get<bool>("is_article_template"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
         private static ArticleType ReadArticleType(IDataRecord record)
         {
             return new ArticleType
@@ -120,6 +133,33 @@ namespace VerticalPlatform.Core.Services
                 IsNullable = record.Get<bool>("is_nullable"),
                 Enabled = record.Get<bool>("enabled")
             };
+        }
+
+        /// <summary>
+        /// The site's articles of the type: its templates, or the articles that are not templates.
+        /// </summary>
+        public ArticleCollection GetArticles(int siteId, int articleTypeId, bool isArticleTemplate)
+        {
+            ArticleCollection articles = new ArticleCollection();
+            articles.AddRange(DataAccess.Query(
+                "SELECT article_id, site_id, article_type_id, article_title, is_article_template, enabled FROM article " +
+                "WHERE site_id = @siteId AND article_type_id = @articleTypeId AND is_article_template = @isArticleTemplate ORDER BY article_id",
+                new { siteId, articleTypeId, isArticleTemplate },
+                ReadArticle));
+            return articles;
+        }
+
+        /// <summary>
+        /// Copies the article as a template of the article type; returns the copy.
+        /// </summary>
+        public Article CloneArticle(int articleId, int articleTypeId)
+        {
+            return DataAccess.QuerySingle(
+                "INSERT INTO article (site_id, article_type_id, article_title, is_article_template, enabled) " +
+                "SELECT site_id, @articleTypeId, article_title, TRUE, enabled FROM article WHERE article_id = @articleId " +
+                "RETURNING article_id, site_id, article_type_id, article_title, is_article_template, enabled",
+                new { articleId, articleTypeId },
+                ReadArticle);
         }
     }
 }

@@ -70,5 +70,34 @@ namespace VerticalPlatform.Core.Services
                 Enabled = record.Get<bool>("enabled")
             };
         }
+
+        public Action GetAction(int actionId)
+        {
+            return this.GetActionByActionId(actionId);
+        }
+
+        /// <summary>
+        /// The lead form of the lead type for the content (for logged-in users or not), or null.
+        /// </summary>
+        public LeadForm GetLeadForm(int leadTypeId, ContentType contentType, int contentId, bool forLoggedInUser)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT lead_form_id, action_id, content_type_id, content_id, for_logged_in_user, title, thank_msg, email_subject, email_body, enabled FROM lead_form " +
+                "WHERE action_id = @leadTypeId AND content_type_id = @contentTypeId AND content_id = @contentId AND for_logged_in_user = @forLoggedInUser",
+                new { leadTypeId, contentTypeId = (int)contentType, contentId, forLoggedInUser },
+                r => new LeadForm
+                {
+                    Id = r.Get<int>("lead_form_id"),
+                    ActionId = r.Get<int>("action_id"),
+                    ContentType = (ContentType)r.Get<int>("content_type_id"),
+                    ContentId = r.Get<int>("content_id"),
+                    ForLoggedInUser = r.Get<bool>("for_logged_in_user"),
+                    Title = r.Get<string>("title"),
+                    ThankMsg = r.Get<string>("thank_msg"),
+                    EmailSubject = r.Get<string>("email_subject"),
+                    EmailBody = r.Get<string>("email_body"),
+                    Enabled = r.Get<bool>("enabled")
+                });
+        }
     }
 }

@@ -1,4 +1,7 @@
 using System.Data;
+using System.Collections.Generic;
+using System.Linq;
+using System.Transactions;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
@@ -77,6 +80,138 @@ namespace VerticalPlatform.Core.Services
                 SortOrder = record.Get<int>("sort_order"),
                 Enabled = record.Get<bool>("enabled")
             };
+        }
+
+        public ModuleCollection GetAllModules()
+        {
+            ModuleCollection modules = new ModuleCollection();
+            modules.AddRange(DataAccess.Query(ModuleColumns + " ORDER BY module_name", null, ReadModule));
+            return modules;
+        }
+
+        /// <summary>
+        /// The enabled modules that are not yet default modules of the predefined page.
+        /// </summary>
+        public ModuleCollection GetModulesForPredefinedPage(int predefinedPageId)
+        {
+            ModuleCollection modules = new ModuleCollection();
+            modules.AddRange(DataAccess.Query(
+                ModuleColumns + " WHERE enabled AND module_id NOT IN (SELECT module_id FROM predefined_page_module WHERE predefined_page_id = @predefinedPageId) ORDER BY module_name",
+                new { predefinedPageId },
+                ReadModule));
+            return modules;
+        }
+
+        public void SaveModule(Module module)
+        {
+            if (module.Id > 0)
+            {
+                DataAccess.Execute("UPDATE module SET module_name = @Name, control_name = @ControlName, enabled = @Enabled WHERE module_id = @Id", module);
+            }
+            else
+            {
+                module.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO module (module_name, control_name, is_container, enabled) VALUES (@Name, @ControlName, @IsContainer, @Enabled) RETURNING module_id", module);
+            }
+        }
+
+        public ModuleInstance GetModuleInstance(int moduleInstanceId)
+        {
+            return DataAccess.QuerySingle(ModuleInstanceColumns + " WHERE module_instance_id = @moduleInstanceId", new { moduleInstanceId }, ReadModuleInstance);
+        }
+
+        public void SaveModuleInstance(ModuleInstance moduleInstance)
+        {
+            const string Columns = "site_id, page_id, module_id, parent_module_instance_id, title, title_link_url, pane, custom_css_class, sort_order, enabled";
+            const string Values = "@SiteId, @PageId, @ModuleId, @ParentModuleInstanceId, @Title, @TitleLinkUrl, @Pane, @CustomCssClass, @SortOrder, @Enabled";
+            if (moduleInstance.Id > 0)
+            {
+                DataAccess.Execute("UPDATE module_instance SET (" + Columns + ") = (" + Values + ") WHERE module_instance_id = @Id", moduleInstance);
+            }
+            else
+            {
+                moduleInstance.Id = (int)DataAccess.ExecuteScalar("INSERT INTO module_instance (" + Columns + ") VALUES (" + Values + ") RETURNING module_instance_id", moduleInstance);
+            }
+        }
+
+        /// <summary>
+        /// The module instances of the page (of the whole site when pageId is null) as the page designer shows them.
+        /// </summary>
+        public UIModuleInstance[] GetPageUIModules(int siteId, int? pageId)
+        {
+            return DataAccess.Query(
+                "SELECT i.module_instance_id, i.module_id, m.module_name, i.title, i.pane, i.sort_order, m.is_container, i.enabled, i.parent_module_instance_id " +
+                "FROM module_instance i JOIN module m ON m.module_id = i.module_id WHERE i.site_id = @siteId AND i.page_id IS NOT DISTINCT FROM @pageId " +
+                "ORDER BY i.pane, i.sort_order, i.module_instance_id",
+                new { siteId, pageId },
+                r => new UIModuleInstance
+                {
+                    ModuleInstanceId = r.Get<int>("module_instance_id"),
+                    ModuleId = r.Get<int>("module_id"),
+                    ModuleText = r.Get<string>("module_name"),
+                    Title = r.Get<string>("title"),
+                    Pane = r.Get<string>("pane"),
+                    SortOrder = r.Get<int>("sort_order"),
+                    IsContainer = r.Get<bool>("is_container"),
+                    Enabled = r.Get<bool>("enabled"),
+                    ParentModuleInstanceId = r.Get<int?>("parent_module_instance_id")
+                }).ToArray();
+        }
+
+        /// <summary>
+        /// Saves the designer's module instance on the page (the site when pageId is null); sets its ModuleInstanceId.
+        /// </summary>
+        public void SaveModuleInstance(UIModuleInstance uiModuleInstance, int siteId, int? pageId)
+        {
+            ModuleInstance instance = uiModuleInstance.ModuleInstanceId > 0 ? this.GetModuleInstance(uiModuleInstance.ModuleInstanceId) : new ModuleInstance { SiteId = siteId, PageId = pageId };
+            instance.ModuleId = uiModuleInstance.ModuleId;
+            instance.Title = uiModuleInstance.Title;
+            instance.Pane = uiModuleInstance.Pane;
+            instance.SortOrder = uiModuleInstance.SortOrder;
+            instance.Enabled = uiModuleInstance.Enabled;
+            instance.ParentModuleInstanceId = uiModuleInstance.ParentModuleInstanceId;
+            this.SaveModuleInstance(instance);
+            uiModuleInstance.ModuleInstanceId = instance.Id;
+        }
+
+        /// <summary>
+        /// Saves the designer's arrangement of the page's module instances and deletes those it removed.
+        /// </summary>
+        public void SavePageModuleInstances(UIModuleInstance[] moduleInstances, int[] deletedModuleInstances, int? pageId, int siteId)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                foreach (int moduleInstanceId in deletedModuleInstances ?? new int[0])
+                {
+                    this.DeleteModuleInstance(moduleInstanceId);
+                }
+
+                foreach (UIModuleInstance instance in moduleInstances ?? new UIModuleInstance[0])
+                {
+                    this.SaveModuleInstance(instance, siteId, pageId);
+                }
+
+                scope.Complete();
+            }
+        }
+
+        internal List<ModuleInstance> GetPageModuleInstances(int siteId, int pageId)
+        {
+            return DataAccess.Query(ModuleInstanceColumns + " WHERE site_id = @siteId AND page_id = @pageId ORDER BY module_instance_id", new { siteId, pageId }, ReadModuleInstance);
+        }
+
+        internal List<ModuleInstanceSetting> GetModuleInstanceSettings(int moduleInstanceId)
+        {
+            return DataAccess.Query(
+                "SELECT module_instance_setting_id, module_instance_id, setting_name, setting_value FROM module_instance_setting WHERE module_instance_id = @moduleInstanceId",
+                new { moduleInstanceId },
+                r => new ModuleInstanceSetting
+                {
+                    Id = r.Get<int>("module_instance_setting_id"),
+                    ModuleInstanceId = r.Get<int>("module_instance_id"),
+                    Name = r.Get<string>("setting_name"),
+                    Value = r.Get<string>("setting_value")
+                });
         }
     }
 }

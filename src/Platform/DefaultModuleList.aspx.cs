@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.Admin.Web.UI.Provider;
 using System.Globalization;
 using EvlaRix.Helpers;
 using VerticalPlatform.Core.Data.Entities;

@@ -51,7 +51,7 @@ namespace EvlaRix.Platform
                 
         protected void gvPage_RowDataBound(object sender, GridViewRowEventArgs e)
         {
-            var page = e.Row.DataItem as PredefinedPage;
+            var page = e.Row.DataItem as VerticalPlatform.Core.Data.Entities.PredefinedPage;
             if (page != null)
             {
                 var qsList = new Dictionary<string, string> 

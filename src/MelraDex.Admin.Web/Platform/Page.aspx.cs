@@ -13,7 +13,6 @@ using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Collections.ParameterCollections;
-using VerticalPlatform.Web.SEO;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Web.UI;
 using EvlaRix.Helpers;

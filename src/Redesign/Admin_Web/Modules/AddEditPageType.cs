@@ -54,7 +54,7 @@ namespace EvlaRix.Platform
                 if (!string.IsNullOrEmpty(Request["ptid"]))
                 {
                     PageTypeId = int.Parse(Request["ptid"], System.Globalization.CultureInfo.InvariantCulture);
-                    PageType pageType = (PageType)_pageService.GetPageType(PageTypeId);
+                    VerticalPlatform.Core.Data.Entities.PageType pageType = (VerticalPlatform.Core.Data.Entities.PageType)_pageService.GetPageType(PageTypeId);
                     ddlPage.SelectedValue = pageType.PageId.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     ddlPageCategory.SelectedValue = ((int)pageType.PageCategory).ToString(System.Globalization.CultureInfo.InvariantCulture);
                     chkEnabled.Checked = pageType.Enabled;
@@ -84,11 +84,11 @@ namespace EvlaRix.Platform
         {
             base.OnSave();
 
-            PageType pageType;
+            VerticalPlatform.Core.Data.Entities.PageType pageType;
 
             if (PageTypeId == 0)
             {
-                pageType = new PageType();
+                pageType = new VerticalPlatform.Core.Data.Entities.PageType();
             }
             else
             {
@@ -113,7 +113,7 @@ namespace EvlaRix.Platform
             {
                 PageTypeCollection pageTypes = _pageService.GetPageTypes(AdminContext.Current.Site.Id, int.Parse(ddlPageCategory.SelectedValue, System.Globalization.CultureInfo.InvariantCulture));
                 int pageId = int.Parse(ddlPage.SelectedValue, System.Globalization.CultureInfo.InvariantCulture);
-                PageType pageType = pageTypes.SingleOrDefault(p => p.PageId == pageId && p.Id != PageTypeId);
+                VerticalPlatform.Core.Data.Entities.PageType pageType = pageTypes.SingleOrDefault(p => p.PageId == pageId && p.Id != PageTypeId);
 
                 if (pageType != null)
                 {

@@ -99,7 +99,7 @@ namespace EvlaRix.Platform
                 }
                 var lblPage = e.Row.FindControl("lblPage") as System.Web.UI.WebControls.Label;
 
-                Page page = _pageService.GetPage(pageType.PageId);
+                VerticalPlatform.Core.Data.Entities.Page page = _pageService.GetPage(pageType.PageId);
                 if (lblPage != null && page != null)
                 {
                     lblPage.Text = page.Name;

@@ -154,7 +154,7 @@ namespace EvlaRix.Platform.Site
             action.AlternateLinkText = txtAlternativeLinkText.Text.Trim();
             if (int.TryParse(txtLandingPage.Text, out landingPage))
             {
-                Page page = _pageService.GetPage(landingPage);
+                VerticalPlatform.Core.Data.Entities.Page page = _pageService.GetPage(landingPage);
                 if (page != null)
                 {
                     action.LandingPageId = landingPage;

@@ -4,9 +4,9 @@ using VerticalPlatform.Core.Data.Entities;
 namespace VerticalPlatform.Core.Data.Collections
 {
     /// <summary>
-    /// A list of Module entities.
+    /// A list of PageType entities.
     /// </summary>
-    public class ModuleCollection : List<Module>
+    public class PageTypeCollection : List<PageType>
     {
     }
 }

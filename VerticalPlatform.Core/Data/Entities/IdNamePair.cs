@@ -1,0 +1,12 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// An id and a name, for the pages' scripts.
+    /// </summary>
+    public class IdNamePair
+    {
+        public int Id { get; set; }
+
+        public string Name { get; set; }
+    }
+}
