@@ -56,7 +56,7 @@ namespace VerticalPlatform.Admin.Web
         /// </summary>
         public Site Site { get; set; }
 
-        public User LoggedUser { get; private set; }
+        public User LoggedUser { get; set; }
 
         public bool IsUserPasswordChangeRequired { get; set; }
 

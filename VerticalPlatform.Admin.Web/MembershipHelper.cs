@@ -8,13 +8,19 @@ namespace VerticalPlatform.Admin.Web
     public static class MembershipHelper
     {
         /// <summary>
-        /// Creates an approved membership user; null when the provider refuses it (user name taken, password too weak ...).
+        /// Creates an approved membership user; a WebException names the status when the provider refuses it (user name taken,
+        /// password too weak ...).
         /// </summary>
         public static MembershipUser CreateMembershipUser(string userName, string password, string email)
         {
             MembershipCreateStatus status;
             MembershipUser user = Membership.CreateUser(userName, password, email, null, null, true, out status);
-            return status == MembershipCreateStatus.Success ? user : null;
+            if (status != MembershipCreateStatus.Success)
+            {
+                throw new WebException(status.ToString());
+            }
+
+            return user;
         }
     }
 }

@@ -162,3 +162,33 @@ INSERT INTO operation (operation_id, operation_name) VALUES
 
 INSERT INTO subsystem_operation (subsystem_id, operation_id)
 SELECT s.subsystem_id, o.operation_id FROM subsystem s CROSS JOIN operation o ORDER BY s.subsystem_id, o.operation_id;
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Users, public users, regions, advertisements, media and files, reports (jobs J08 to J13): lookups.
+
+-- J08: salutations; countries, each with its own bit among the four 64-bit flag words (the n-th country: bit n-1 of flag1);
+-- the role whose users are site super admins (UserService.SiteSuperAdminRoleName).
+INSERT INTO salutation (salutation_id, salutation_text) VALUES (1, 'Mr.'), (2, 'Ms.'), (3, 'Mrs.'), (4, 'Dr.'), (5, 'Prof.');
+
+INSERT INTO country (country_id, country_name, iso_code, culture_name, flag1)
+SELECT n, name, code, culture, (1::bigint << (n - 1))
+FROM (VALUES
+    (1, 'United States', 'US', 'en-US'),
+    (2, 'Canada', 'CA', 'en-CA'),
+    (3, 'United Kingdom', 'GB', 'en-GB'),
+    (4, 'Germany', 'DE', 'de-DE'),
+    (5, 'France', 'FR', 'fr-FR'),
+    (6, 'Italy', 'IT', 'it-IT'),
+    (7, 'Spain', 'ES', 'es-ES'),
+    (8, 'Netherlands', 'NL', 'nl-NL'),
+    (9, 'Switzerland', 'CH', 'de-CH'),
+    (10, 'Sweden', 'SE', 'sv-SE'),
+    (11, 'Japan', 'JP', 'ja-JP'),
+    (12, 'China', 'CN', 'zh-CN'),
+    (13, 'India', 'IN', 'en-IN'),
+    (14, 'Australia', 'AU', 'en-AU'),
+    (15, 'Brazil', 'BR', 'pt-BR'),
+    (16, 'Mexico', 'MX', 'es-MX')) AS c (n, name, code, culture);
+SELECT setval(pg_get_serial_sequence('country', 'country_id'), (SELECT max(country_id) FROM country));
+
+INSERT INTO role (role_name) VALUES ('Site Super Admin');

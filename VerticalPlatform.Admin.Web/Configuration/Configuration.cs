@@ -57,6 +57,14 @@ namespace VerticalPlatform.Admin.Web.Configuration
             get { return int.Parse(GetSetting("PasswordExpirationNotificationDuration"), CultureInfo.InvariantCulture); }
         }
 
+        /// <summary>
+        /// Rows on a page of the admin lists.
+        /// </summary>
+        public static int GetDefaultPageSize()
+        {
+            return int.Parse(GetSetting("DefaultPageSize"), CultureInfo.InvariantCulture);
+        }
+
         private static string GetSetting(string key)
         {
             return ConfigurationManager.AppSettings[key];

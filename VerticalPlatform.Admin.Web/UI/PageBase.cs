@@ -14,6 +14,14 @@ namespace VerticalPlatform.Admin.Web.UI
 
         protected abstract AdminOperation Operation { get; }
 
+        /// <summary>
+        /// Gets the id of the site chosen in the shell.
+        /// </summary>
+        protected int SiteId
+        {
+            get { return AdminContext.Current.Site.Id; }
+        }
+
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);

@@ -10,7 +10,7 @@ namespace VerticalPlatform.Core.Data
     /// <summary>
     /// Runs SQL on the platform's PostgreSQL database (connection string "VerticalPlatform").
     /// The properties of <c>args</c> (an anonymous object) are the @parameters of the SQL; a null value is sent as NULL.
-    /// Database failures are thrown as <see cref="DataException"/>.
+    /// Database failures are thrown as <see cref="DataException"/>, a refused foreign or unique key as <see cref="ConstraintException"/>.
     /// </summary>
     public static class DataAccess
     {
@@ -89,6 +89,10 @@ namespace VerticalPlatform.Core.Data
                     connection.Open();
                     return work(command);
                 }
+            }
+            catch (PostgresException ex) when (ex.SqlState == PostgresErrorCodes.ForeignKeyViolation || ex.SqlState == PostgresErrorCodes.UniqueViolation)
+            {
+                throw new ConstraintException(ex.Message, ex);
             }
             catch (NpgsqlException ex)
             {

@@ -30,5 +30,38 @@ namespace VerticalPlatform.Core.Services
                 }));
             return messages;
         }
+
+        /// <summary>
+        /// Every enabled message, for one site or all sites.
+        /// </summary>
+        public ApplicationMessageCollection GetAllApplicationMessages()
+        {
+            ApplicationMessageCollection messages = new ApplicationMessageCollection();
+            messages.AddRange(DataAccess.Query(
+                "SELECT application_message_id, site_id, application_type_id, message_type_id, message_text, show FROM application_message " +
+                "WHERE enabled ORDER BY application_message_id",
+                null,
+                r => new ApplicationMessage
+                {
+                    Id = r.Get<int>("application_message_id"),
+                    SiteId = r.Get<int?>("site_id"),
+                    ApplicationType = (ApplicationType)r.Get<int>("application_type_id"),
+                    MessageType = (MessageType)r.Get<int>("message_type_id"),
+                    MessageText = r.Get<string>("message_text"),
+                    Show = r.Get<bool>("show")
+                }));
+            return messages;
+        }
+
+        /// <summary>
+        /// Gives the message to the user, or updates the user's copy of it.
+        /// </summary>
+        public void SaveUserApplicationMessage(UserApplicationMessage userApplicationMessage)
+        {
+            DataAccess.Execute(
+                "INSERT INTO user_application_message (user_id, application_message_id, show, enabled) VALUES (@userId, @messageId, @show, @enabled) " +
+                "ON CONFLICT (user_id, application_message_id) DO UPDATE SET show = EXCLUDED.show, enabled = EXCLUDED.enabled",
+                new { userId = userApplicationMessage.UserId, messageId = userApplicationMessage.MessageId, show = userApplicationMessage.Show, enabled = userApplicationMessage.Enabled });
+        }
     }
 }

@@ -4,6 +4,8 @@ using System.Data;
 using System.Linq;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.CompositeEntities;
+using VerticalPlatform.Core.Data.Dao.Implementations;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Services
@@ -13,6 +15,12 @@ namespace VerticalPlatform.Core.Services
     /// </summary>
     public class UserService : IUserService
     {
+        private const string UserColumns =
+            "SELECT user_id, aspnet_user_id, first_name, last_name, salutation_id, country_id, is_super_user, two_factor_auth_enabled, " +
+            "enabled, status_type_id FROM admin_user";
+
+        private const string RoleColumns = "SELECT role_id, role_name, enabled FROM role";
+
         #region Users
 
         /// <summary>
@@ -20,17 +28,7 @@ namespace VerticalPlatform.Core.Services
         /// </summary>
         public User GetUser(Guid aspnetUserId)
         {
-            return DataAccess.QuerySingle(
-                "SELECT user_id, aspnet_user_id, first_name, is_super_user, two_factor_auth_enabled FROM admin_user WHERE aspnet_user_id = @aspnetUserId",
-                new { aspnetUserId },
-                r => new User
-                {
-                    Id = r.Get<int>("user_id"),
-                    AspnetUserId = r.Get<Guid?>("aspnet_user_id"),
-                    FirstName = r.Get<string>("first_name"),
-                    IsSupperUser = r.Get<bool>("is_super_user"),
-                    TwoFactorAuthEnabled = r.Get<bool>("two_factor_auth_enabled")
-                });
+            return DataAccess.QuerySingle(UserColumns + " WHERE aspnet_user_id = @aspnetUserId", new { aspnetUserId }, ReadUser);
         }
 
         public void UpdateUserTwoFactorAuthStatus(int userId, bool enabled)
@@ -135,6 +133,426 @@ namespace VerticalPlatform.Core.Services
         public void DeleteUserAuthToken(int userId)
         {
             DataAccess.Execute("DELETE FROM user_token WHERE user_id = @userId", new { userId });
+        }
+
+        #endregion
+
+        #region Admin users
+
+        /// <summary>
+        /// The admin user, or null.
+        /// </summary>
+        public User GetUser(int userId)
+        {
+            return DataAccess.QuerySingle(UserColumns + " WHERE user_id = @userId", new { userId }, ReadUser);
+        }
+
+        public UserCollection GetSupperUsers()
+        {
+            UserCollection users = new UserCollection();
+            users.AddRange(DataAccess.Query(UserColumns + " WHERE is_super_user ORDER BY user_id", null, ReadUser));
+            return users;
+        }
+
+        /// <summary>
+        /// A page of the users who are not super users, whose names start with the filters, with their roles; for a site,
+        /// only the users with a role for it or for all sites.
+        /// </summary>
+        public UserInformationCollection GetUserInformationCollection(AdminUserListQueryParameter parameter)
+        {
+            string sortColumn = parameter.SortColumn == "FirstName" ? "first_name" : parameter.SortColumn == "LastName" ? "last_name" : "user_id";
+            string sortOrder = string.Equals(parameter.SortOrder, "desc", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC";
+            var args = new
+            {
+                firstName = (parameter.FirstName ?? string.Empty) + "%",
+                lastName = (parameter.LastName ?? string.Empty) + "%",
+                siteId = parameter.SiteId,
+                offset = Math.Max(parameter.StartIndex - 1, 0),
+                count = Math.Max(parameter.EndIndex - parameter.StartIndex + 1, 0)
+            };
+            string where = " WHERE NOT is_super_user AND COALESCE(first_name, '') ILIKE @firstName AND COALESCE(last_name, '') ILIKE @lastName " +
+                "AND (@siteId::integer IS NULL OR EXISTS (SELECT 1 FROM user_role ur WHERE ur.user_id = admin_user.user_id " +
+                "AND (ur.site_id IS NULL OR ur.site_id = @siteId::integer)))";
+
+            UserInformationCollection users = new UserInformationCollection();
+            users.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM admin_user" + where, args));
+            foreach (User user in DataAccess.Query(
+                UserColumns + where + " ORDER BY " + sortColumn + " " + sortOrder + ", user_id OFFSET @offset LIMIT @count", args, ReadUser))
+            {
+                RoleInformationCollection roles = new RoleInformationCollection();
+                roles.AddRange(DataAccess.Query(
+                    "SELECT r.role_id, r.role_name, r.enabled, ur.user_id, ur.site_id, ur.enabled AS user_role_enabled FROM user_role ur " +
+                    "JOIN role r ON r.role_id = ur.role_id WHERE ur.user_id = @userId ORDER BY ur.site_id NULLS FIRST, r.role_name",
+                    new { userId = user.Id },
+                    r => new RoleInformation
+                    {
+                        Role = ReadRole(r),
+                        UserRole = new UserRole
+                        {
+                            UserId = r.Get<int>("user_id"),
+                            RoleId = r.Get<int>("role_id"),
+                            SiteId = r.Get<int?>("site_id"),
+                            Enabled = r.Get<bool>("user_role_enabled")
+                        }
+                    }));
+                users.Add(new UserInformation { User = user, Roles = roles });
+            }
+
+            return users;
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the user.
+        /// </summary>
+        public void SaveUser(User user)
+        {
+            var args = new
+            {
+                userId = user.Id,
+                aspnetUserId = user.AspnetUserId,
+                firstName = user.FirstName,
+                lastName = user.LastName,
+                salutationId = user.Salutation,
+                countryId = user.CountryId > 0 ? (int?)user.CountryId : null,
+                isSuperUser = user.IsSupperUser,
+                enabled = user.Enabled,
+                statusTypeId = (int)user.StatusTypeId
+            };
+            if (user.Id > 0)
+            {
+                DataAccess.Execute(
+                    "UPDATE admin_user SET first_name = @firstName, last_name = @lastName, salutation_id = @salutationId, country_id = @countryId, " +
+                    "is_super_user = @isSuperUser, enabled = @enabled, status_type_id = @statusTypeId WHERE user_id = @userId",
+                    args);
+            }
+            else
+            {
+                user.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO admin_user (aspnet_user_id, first_name, last_name, salutation_id, country_id, is_super_user, enabled, status_type_id) " +
+                    "VALUES (@aspnetUserId, @firstName, @lastName, @salutationId, @countryId, @isSuperUser, @enabled, @statusTypeId) RETURNING user_id",
+                    args);
+            }
+        }
+
+        /// <summary>
+        /// Saves the user, then gives the user the roles.
+        /// </summary>
+        public void SaveUser(User user, UserRoleCollection roles)
+        {
+            SaveUser(user);
+            foreach (UserRole role in roles)
+            {
+                role.UserId = user.Id;
+                InsertUserRole(role);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the user with the user's roles, token, messages, contact and sign-in; a ConstraintException when other content
+        /// still refers to the user.
+        /// </summary>
+        public void DeleteAdminUser(int userId)
+        {
+            DataAccess.Execute(
+                "DELETE FROM user_role WHERE user_id = @userId; DELETE FROM user_token WHERE user_id = @userId; " +
+                "DELETE FROM user_application_message WHERE user_id = @userId; " +
+                "DELETE FROM contact WHERE contact_entity_type_id = @contactEntityType AND contact_entity_id = @userId; " +
+                "WITH deleted AS (DELETE FROM admin_user WHERE user_id = @userId RETURNING aspnet_user_id) " +
+                "DELETE FROM membership_user WHERE user_id IN (SELECT aspnet_user_id FROM deleted)",
+                new { userId, contactEntityType = (int)ContactEntityType.User });
+        }
+
+        public SalutationCollection GetSalutations()
+        {
+            SalutationCollection salutations = new SalutationCollection();
+            salutations.AddRange(DataAccess.Query(
+                "SELECT salutation_id, salutation_text FROM salutation ORDER BY salutation_id",
+                null,
+                r => new Salutation { Id = r.Get<int>("salutation_id"), Text = r.Get<string>("salutation_text") }));
+            return salutations;
+        }
+
+        public CountryCollection GetEnabledCountries()
+        {
+            CountryCollection countries = new CountryCollection();
+            countries.AddRange(DataAccess.Query(
+                "SELECT country_id, country_name, culture_name FROM country WHERE enabled ORDER BY country_name",
+                null,
+                r => new Country { Id = r.Get<int>("country_id"), Name = r.Get<string>("country_name"), CultureName = r.Get<string>("culture_name") }));
+            return countries;
+        }
+
+        #endregion
+
+        #region Roles and permissions
+
+        /// <summary>
+        /// The name of the role that makes its users site super admins.
+        /// </summary>
+        public string SiteSuperAdminRoleName()
+        {
+            return "Site Super Admin";
+        }
+
+        /// <summary>
+        /// True when the user holds the enabled site super admin role, for any site.
+        /// </summary>
+        public bool IsSiteSuperAdmin(int userId)
+        {
+            return (bool)DataAccess.ExecuteScalar(
+                "SELECT EXISTS (SELECT 1 FROM user_role ur JOIN role r ON r.role_id = ur.role_id " +
+                "WHERE ur.user_id = @userId AND ur.enabled AND r.enabled AND r.role_name = @roleName)",
+                new { userId, roleName = SiteSuperAdminRoleName() });
+        }
+
+        public RoleCollection GetRolesList()
+        {
+            RoleCollection roles = new RoleCollection();
+            roles.AddRange(DataAccess.Query(RoleColumns + " ORDER BY role_name", null, ReadRole));
+            return roles;
+        }
+
+        /// <summary>
+        /// The role, or null.
+        /// </summary>
+        public Role GetRole(int roleId)
+        {
+            return DataAccess.QuerySingle(RoleColumns + " WHERE role_id = @roleId", new { roleId }, ReadRole);
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the role.
+        /// </summary>
+        public void SaveRole(Role role)
+        {
+            if (role.Id > 0)
+            {
+                DataAccess.Execute("UPDATE role SET role_name = @name, enabled = @enabled WHERE role_id = @id", new { id = role.Id, name = role.Name, enabled = role.Enabled });
+            }
+            else
+            {
+                role.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO role (role_name, enabled) VALUES (@name, @enabled) RETURNING role_id", new { name = role.Name, enabled = role.Enabled });
+            }
+        }
+
+        /// <summary>
+        /// Deletes the role with its permissions and its users' and groups' assignments.
+        /// </summary>
+        public void DeleteRoleInformation(int roleId)
+        {
+            DataAccess.Execute(
+                "DELETE FROM role_to_subsystem_operation WHERE role_id = @roleId; DELETE FROM user_role WHERE role_id = @roleId; " +
+                "DELETE FROM ad_group_role WHERE role_id = @roleId; DELETE FROM role WHERE role_id = @roleId",
+                new { roleId });
+        }
+
+        /// <summary>
+        /// The user's roles for the site, or (siteId null) for all sites.
+        /// </summary>
+        public UserRoleCollection GetUserRoles(int userId, int? siteId)
+        {
+            UserRoleCollection roles = new UserRoleCollection();
+            roles.AddRange(DataAccess.Query(
+                "SELECT user_id, role_id, site_id, enabled FROM user_role WHERE user_id = @userId AND site_id IS NOT DISTINCT FROM @siteId::integer ORDER BY user_role_id",
+                new { userId, siteId },
+                r => new UserRole { UserId = r.Get<int>("user_id"), RoleId = r.Get<int>("role_id"), SiteId = r.Get<int?>("site_id"), Enabled = r.Get<bool>("enabled") }));
+            return roles;
+        }
+
+        /// <summary>
+        /// Replaces the user's roles for the site with the given ones, and, when allSiteRoles is not null, the user's roles for
+        /// all sites with those.
+        /// </summary>
+        public void SaveUserSiteRoleInformation(int userId, int siteId, UserRoleCollection roles, UserRoleCollection allSiteRoles)
+        {
+            DataAccess.Execute("DELETE FROM user_role WHERE user_id = @userId AND site_id = @siteId", new { userId, siteId });
+            if (allSiteRoles != null)
+            {
+                DataAccess.Execute("DELETE FROM user_role WHERE user_id = @userId AND site_id IS NULL", new { userId });
+                foreach (UserRole role in allSiteRoles)
+                {
+                    InsertUserRole(role);
+                }
+            }
+
+            foreach (UserRole role in roles)
+            {
+                InsertUserRole(role);
+            }
+        }
+
+        public SubsystemCollection GetSubsystems()
+        {
+            SubsystemCollection subsystems = new SubsystemCollection();
+            subsystems.AddRange(DataAccess.Query(
+                "SELECT subsystem_id, subsystem_name FROM subsystem ORDER BY subsystem_name",
+                null,
+                r => new Subsystem { Id = r.Get<int>("subsystem_id"), Name = r.Get<string>("subsystem_name") }));
+            return subsystems;
+        }
+
+        /// <summary>
+        /// The operations of a subsystem.
+        /// </summary>
+        public OperationCollection GetOperations(int subsystemId)
+        {
+            OperationCollection operations = new OperationCollection();
+            operations.AddRange(DataAccess.Query(
+                "SELECT o.operation_id, o.operation_name FROM subsystem_operation so JOIN operation o ON o.operation_id = so.operation_id " +
+                "WHERE so.subsystem_id = @subsystemId ORDER BY o.operation_name",
+                new { subsystemId },
+                r => new Operation { Id = r.Get<int>("operation_id"), Name = r.Get<string>("operation_name") }));
+            return operations;
+        }
+
+        /// <summary>
+        /// The subsystem's operation, or null.
+        /// </summary>
+        public SubsystemOperation GetSubsystemOperation(int subsystemId, int operationId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT subsystem_operation_id, subsystem_id, operation_id FROM subsystem_operation WHERE subsystem_id = @subsystemId AND operation_id = @operationId",
+                new { subsystemId, operationId },
+                r => new SubsystemOperation { Id = r.Get<int>("subsystem_operation_id"), SubsystemId = r.Get<int>("subsystem_id"), OperationId = r.Get<int>("operation_id") });
+        }
+
+        /// <summary>
+        /// The role's permission for the subsystem's operation, or null.
+        /// </summary>
+        public RoleToSubsystemOperation GetRoleToSubsystemOperation(int roleId, int subsystemId, int operationId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT rso.role_to_subsystem_operation_id, rso.role_id, rso.subsystem_operation_id, rso.enabled FROM role_to_subsystem_operation rso " +
+                "JOIN subsystem_operation so ON so.subsystem_operation_id = rso.subsystem_operation_id " +
+                "WHERE rso.role_id = @roleId AND so.subsystem_id = @subsystemId AND so.operation_id = @operationId",
+                new { roleId, subsystemId, operationId },
+                r => new RoleToSubsystemOperation
+                {
+                    Id = r.Get<int>("role_to_subsystem_operation_id"),
+                    RoleId = r.Get<int>("role_id"),
+                    SubsystemOperationId = r.Get<int>("subsystem_operation_id"),
+                    Enabled = r.Get<bool>("enabled")
+                });
+        }
+
+        /// <summary>
+        /// Adds the first list's permissions and deletes the second list's; true when done.
+        /// </summary>
+        public bool SaveRoleToSubsystemOperations(RoleToSubsystemOperationCollection roleToSubsystemOperations, RoleToSubsystemOperationCollection deletedRoleToSubsystemOperations)
+        {
+            foreach (RoleToSubsystemOperation permission in roleToSubsystemOperations)
+            {
+                DataAccess.Execute(
+                    "INSERT INTO role_to_subsystem_operation (role_id, subsystem_operation_id, enabled) VALUES (@roleId, @subsystemOperationId, @enabled) " +
+                    "ON CONFLICT (role_id, subsystem_operation_id) DO UPDATE SET enabled = EXCLUDED.enabled",
+                    new { roleId = permission.RoleId, subsystemOperationId = permission.SubsystemOperationId, enabled = permission.Enabled });
+            }
+
+            foreach (RoleToSubsystemOperation permission in deletedRoleToSubsystemOperations)
+            {
+                DataAccess.Execute("DELETE FROM role_to_subsystem_operation WHERE role_to_subsystem_operation_id = @id", new { id = permission.Id });
+            }
+
+            return true;
+        }
+
+        #endregion
+
+        #region Active Directory group roles
+
+        public ADGroupRoleInformationCollection GetADGroupRoleList()
+        {
+            ADGroupRoleInformationCollection mappings = new ADGroupRoleInformationCollection();
+            mappings.AddRange(DataAccess.Query(
+                "SELECT g.ad_group_role_id, g.domain_user_group, g.role_id, g.site_id, g.enabled, r.role_name, r.enabled AS role_enabled " +
+                "FROM ad_group_role g JOIN role r ON r.role_id = g.role_id ORDER BY g.domain_user_group, r.role_name",
+                null,
+                r => new ADGroupRoleInformation
+                {
+                    ADGroupRoleInfo = ReadADGroupRole(r),
+                    Role = new Role { Id = r.Get<int>("role_id"), Name = r.Get<string>("role_name"), Enabled = r.Get<bool>("role_enabled") }
+                }));
+            return mappings;
+        }
+
+        /// <summary>
+        /// The mapping, or null.
+        /// </summary>
+        public ADGroupRole GetADGroupRole(int adGroupRoleId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT ad_group_role_id, domain_user_group, role_id, site_id, enabled FROM ad_group_role WHERE ad_group_role_id = @adGroupRoleId",
+                new { adGroupRoleId },
+                ReadADGroupRole);
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the mapping.
+        /// </summary>
+        public void SaveADGroupRole(ADGroupRole adGroupRole)
+        {
+            var args = new { id = adGroupRole.Id, group = adGroupRole.DomainUserGroup, roleId = adGroupRole.RoleId, siteId = adGroupRole.SiteId, enabled = adGroupRole.Enabled };
+            if (adGroupRole.Id > 0)
+            {
+                DataAccess.Execute(
+                    "UPDATE ad_group_role SET domain_user_group = @group, role_id = @roleId, site_id = @siteId, enabled = @enabled WHERE ad_group_role_id = @id", args);
+            }
+            else
+            {
+                adGroupRole.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO ad_group_role (domain_user_group, role_id, site_id, enabled) VALUES (@group, @roleId, @siteId, @enabled) RETURNING ad_group_role_id", args);
+            }
+        }
+
+        public void DeleteADGroupRole(int adGroupRoleId)
+        {
+            DataAccess.Execute("DELETE FROM ad_group_role WHERE ad_group_role_id = @adGroupRoleId", new { adGroupRoleId });
+        }
+
+        #endregion
+
+        #region Readers
+
+        private static User ReadUser(IDataRecord record)
+        {
+            return new User
+            {
+                Id = record.Get<int>("user_id"),
+                AspnetUserId = record.Get<Guid?>("aspnet_user_id"),
+                FirstName = record.Get<string>("first_name"),
+                LastName = record.Get<string>("last_name"),
+                Salutation = record.Get<int?>("salutation_id"),
+                CountryId = record.Get<int?>("country_id") ?? 0,
+                IsSupperUser = record.Get<bool>("is_super_user"),
+                TwoFactorAuthEnabled = record.Get<bool>("two_factor_auth_enabled"),
+                Enabled = record.Get<bool>("enabled"),
+                StatusTypeId = (UserStatusType)record.Get<int>("status_type_id")
+            };
+        }
+
+        private static Role ReadRole(IDataRecord record)
+        {
+            return new Role { Id = record.Get<int>("role_id"), Name = record.Get<string>("role_name"), Enabled = record.Get<bool>("enabled") };
+        }
+
+        private static ADGroupRole ReadADGroupRole(IDataRecord record)
+        {
+            return new ADGroupRole
+            {
+                Id = record.Get<int>("ad_group_role_id"),
+                DomainUserGroup = record.Get<string>("domain_user_group"),
+                RoleId = record.Get<int>("role_id"),
+                SiteId = record.Get<int?>("site_id"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        private static void InsertUserRole(UserRole role)
+        {
+            DataAccess.Execute(
+                "INSERT INTO user_role (user_id, role_id, site_id, enabled) VALUES (@userId, @roleId, @siteId, @enabled)",
+                new { userId = role.UserId, roleId = role.RoleId, siteId = role.SiteId, enabled = role.Enabled });
         }
 
         #endregion

@@ -1,6 +1,7 @@
 // Stand-in for System.DirectoryServices.AccountManagement (the .NET Framework assembly, not in Mono):
-// PrincipalContext, ContextType, Principal, UserPrincipal and PrincipalSearchResult<T> as src/EvlaRix/Login.aspx.cs
-// calls them. No domain answers here: credentials never validate, and a user is found in no domain.
+// PrincipalContext, ContextType, Principal, UserPrincipal, GroupPrincipal, PrincipalSearcher and PrincipalSearchResult<T> as
+// src/EvlaRix/Login.aspx.cs and ADGroupRole call them. No domain answers here: credentials never validate, a user is found in
+// no domain, and a search finds no group.
 // The code's own switch (Configuration.GetActiveDirectyEnable) keeps this path off.
 using System.Collections;
 using System.Collections.Generic;
@@ -56,6 +57,24 @@ namespace System.DirectoryServices.AccountManagement
         public static UserPrincipal FindByIdentity(PrincipalContext context, string identityValue)
         {
             return null;
+        }
+    }
+
+    public class GroupPrincipal : Principal
+    {
+        public GroupPrincipal(PrincipalContext context)
+        {
+        }
+    }
+
+    public class PrincipalSearcher
+    {
+        public Principal QueryFilter { get; set; }
+
+        // No directory server answers: the search finds nothing.
+        public PrincipalSearchResult<Principal> FindAll()
+        {
+            return new PrincipalSearchResult<Principal>(new List<Principal>());
         }
     }
 

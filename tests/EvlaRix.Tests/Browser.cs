@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace EvlaRix.Tests
@@ -47,7 +48,7 @@ namespace EvlaRix.Tests
 
         /// <summary>
         /// Posts back the page's form: its hidden fields, inputs, checked boxes and selected options,
-        /// changed by <paramref name="set"/> (a name or the last part of a name after '$'), with the submit
+        /// changed by <paramref name="set"/> (a name or the last part of a name after '$', an unchecked box's too), with the submit
         /// button whose name or caption is <paramref name="button"/> (null: the first submit button).
         /// </summary>
         public Browser Submit(string button, params string[] set)
@@ -107,7 +108,9 @@ namespace EvlaRix.Tests
             Assert(form.Success, "no form on " + Url);
             string action = Attr(form.Groups[1].Value, "action");
             Uri target = string.IsNullOrEmpty(action) ? Url : new Uri(Url, action);
-            return Send(HttpMethod.Post, target, new FormUrlEncodedContent(fields));
+            // Encoded here: Mono's FormUrlEncodedContent refuses a value as long as a big page's view state.
+            string body = string.Join("&", fields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)));
+            return Send(HttpMethod.Post, target, new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded"));
         }
 
         private Browser Send(HttpMethod method, Uri url, HttpContent content)
@@ -194,7 +197,7 @@ namespace EvlaRix.Tests
 
         private string FieldName(IEnumerable<string> names, string name)
         {
-            string found = names.FirstOrDefault(n => Matches(n, name));
+            string found = names.Concat(InputTag.Matches(Html).Cast<Match>().Select(m => Attr(m.Value, "name"))).FirstOrDefault(n => Matches(n, name));
             Assert(found != null, "no field " + name + " on " + Url);
             return found;
         }

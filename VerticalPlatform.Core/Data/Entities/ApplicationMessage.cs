@@ -12,5 +12,9 @@ namespace VerticalPlatform.Core.Data.Entities
         public MessageType MessageType { get; set; }
 
         public string MessageText { get; set; }
+
+        public int? SiteId { get; set; }
+
+        public bool Show { get; set; }
     }
 }

@@ -6,5 +6,7 @@ namespace VerticalPlatform.Core.Data.Entities
     public class Operation
     {
         public int Id { get; set; }
+
+        public string Name { get; set; }
     }
 }

@@ -16,5 +16,15 @@ namespace VerticalPlatform.Core.Data.Entities
         public bool IsSupperUser { get; set; }
 
         public bool TwoFactorAuthEnabled { get; set; }
+
+        public string LastName { get; set; }
+
+        public int? Salutation { get; set; }
+
+        public int CountryId { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public UserStatusType StatusTypeId { get; set; }
     }
 }

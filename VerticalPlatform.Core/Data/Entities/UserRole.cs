@@ -10,5 +10,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public int RoleId { get; set; }
 
         public int? SiteId { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

@@ -14,5 +14,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public bool IsRememberMeEnabled { get; set; }
 
         public DateTime? LastAuthenticatedTimestamp { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

@@ -57,8 +57,11 @@ namespace EvlaRix.Platform.User
                 this.lblHeader.Text = "Role Permissions - " + role.Name;
 
                 SubsystemCollection subsystems = _userService.GetSubsystems();
+                if (!this.IsPostBack)
+                {
                 this.gvUserRolePermissions.DataSource = subsystems;
                 this.gvUserRolePermissions.DataBind();
+                }
             }            
         }
 

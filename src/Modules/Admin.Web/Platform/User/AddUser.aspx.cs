@@ -10,7 +10,6 @@ using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Collections;
-using VerticalPlatform.Messaging;
 using VerticalPlatform.Core.Data.CompositeEntities;
 
 namespace EvlaRix.Platform.User

@@ -8,10 +8,8 @@ using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
 using EvlaRix.Helpers;
-using EvlaRix.VpSiteServiceReference;
 using UserService = VerticalPlatform.Core.Services.UserService;
 
 namespace EvlaRix.Platform.User

@@ -1,0 +1,179 @@
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.CompositeEntities;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Services
+{
+    /// <summary>
+    /// The contacts of users, vendors and the rest: their e-mails, addresses and phones.
+    /// </summary>
+    public class ContactService
+    {
+        /// <summary>
+        /// The entity's contact with its e-mails, addresses and phones (primary first); for an entity without a contact, Contact
+        /// is null and the lists are empty.
+        /// </summary>
+        public ContactInformation GetContactInformation(ContactEntityType contactEntityType, int contactEntityId)
+        {
+            ContactInformation information = new ContactInformation();
+            information.Contact = DataAccess.QuerySingle(
+                "SELECT contact_id, contact_entity_type_id, contact_entity_id, enabled FROM contact " +
+                "WHERE contact_entity_type_id = @type AND contact_entity_id = @id",
+                new { type = (int)contactEntityType, id = contactEntityId },
+                r => new Contact
+                {
+                    Id = r.Get<int>("contact_id"),
+                    ContactEntityTypeId = (ContactEntityType)r.Get<int>("contact_entity_type_id"),
+                    ContactEntityId = r.Get<int>("contact_entity_id"),
+                    Enabled = r.Get<bool>("enabled")
+                });
+            if (information.Contact == null)
+            {
+                return information;
+            }
+
+            var args = new { contactId = information.Contact.Id };
+            information.Emails.AddRange(DataAccess.Query(
+                "SELECT ce.contact_email_id, ce.contact_id, ce.is_primary, ce.enabled, e.email_id, e.contact_type_id, e.email_address " +
+                "FROM contact_email ce JOIN email e ON e.email_id = ce.email_id WHERE ce.contact_id = @contactId ORDER BY ce.is_primary DESC, ce.contact_email_id",
+                args,
+                r => new EmailInformation
+                {
+                    Email = new Email { Id = r.Get<int>("email_id"), ContactType = (ContactType)r.Get<int>("contact_type_id"), EmailAddress = r.Get<string>("email_address") },
+                    ContactEmail = new ContactEmail
+                    {
+                        Id = r.Get<int>("contact_email_id"),
+                        ContactId = r.Get<int>("contact_id"),
+                        EmailId = r.Get<int>("email_id"),
+                        IsPrimary = r.Get<bool>("is_primary"),
+                        Enabled = r.Get<bool>("enabled")
+                    }
+                }));
+            information.Addresses.AddRange(DataAccess.Query(
+                "SELECT ca.contact_address_id, ca.contact_id, ca.is_primary, ca.enabled, a.address_id, a.contact_type_id, a.address1, a.address2, a.city, " +
+                "a.state, a.postal_code, a.company, a.country_id FROM contact_address ca JOIN address a ON a.address_id = ca.address_id " +
+                "WHERE ca.contact_id = @contactId ORDER BY ca.is_primary DESC, ca.contact_address_id",
+                args,
+                r => new AddressInformation
+                {
+                    Address = new Address
+                    {
+                        Id = r.Get<int>("address_id"),
+                        ContactType = (ContactType)r.Get<int>("contact_type_id"),
+                        Address1 = r.Get<string>("address1"),
+                        Address2 = r.Get<string>("address2"),
+                        City = r.Get<string>("city"),
+                        State = r.Get<string>("state"),
+                        PostalCode = r.Get<string>("postal_code"),
+                        Company = r.Get<string>("company"),
+                        Country = r.Get<int?>("country_id") ?? 0
+                    },
+                    ContactAddress = new ContactAddress
+                    {
+                        Id = r.Get<int>("contact_address_id"),
+                        ContactId = r.Get<int>("contact_id"),
+                        AddressId = r.Get<int>("address_id"),
+                        IsPrimary = r.Get<bool>("is_primary"),
+                        Enabled = r.Get<bool>("enabled")
+                    }
+                }));
+            information.Phones.AddRange(DataAccess.Query(
+                "SELECT cp.contact_phone_id, cp.contact_id, cp.is_primary, cp.enabled, p.phone_id, p.contact_type_id, p.number, p.country_id " +
+                "FROM contact_phone cp JOIN phone p ON p.phone_id = cp.phone_id WHERE cp.contact_id = @contactId ORDER BY cp.is_primary DESC, cp.contact_phone_id",
+                args,
+                r => new PhoneInformation
+                {
+                    Phone = new Phone
+                    {
+                        Id = r.Get<int>("phone_id"),
+                        ContactType = (ContactType)r.Get<int>("contact_type_id"),
+                        Number = r.Get<string>("number"),
+                        Country = r.Get<int?>("country_id") ?? 0
+                    },
+                    ContactPhone = new ContactPhone
+                    {
+                        Id = r.Get<int>("contact_phone_id"),
+                        ContactId = r.Get<int>("contact_id"),
+                        PhoneId = r.Get<int>("phone_id"),
+                        IsPrimary = r.Get<bool>("is_primary"),
+                        Enabled = r.Get<bool>("enabled")
+                    }
+                }));
+            return information;
+        }
+
+        /// <summary>
+        /// Adds or updates the contact and each of its e-mails, addresses and phones (Id 0: added and linked to the contact).
+        /// </summary>
+        public void SaveContactInformation(ContactInformation contactInformation)
+        {
+            Contact contact = contactInformation.Contact;
+            contact.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO contact (contact_entity_type_id, contact_entity_id, enabled) VALUES (@type, @entityId, @enabled) " +
+                "ON CONFLICT (contact_entity_type_id, contact_entity_id) DO UPDATE SET enabled = EXCLUDED.enabled RETURNING contact_id",
+                new { type = (int)contact.ContactEntityTypeId, entityId = contact.ContactEntityId, enabled = contact.Enabled });
+
+            foreach (EmailInformation email in contactInformation.Emails)
+            {
+                var args = new { id = email.Email.Id, type = (int)email.Email.ContactType, address = email.Email.EmailAddress };
+                email.Email.Id = email.Email.Id > 0
+                    ? Update("UPDATE email SET contact_type_id = @type, email_address = @address WHERE email_id = @id", args, email.Email.Id)
+                    : (int)DataAccess.ExecuteScalar("INSERT INTO email (contact_type_id, email_address) VALUES (@type, @address) RETURNING email_id", args);
+                email.ContactEmail.Id = SaveLink("contact_email", "email_id", email.ContactEmail.Id, contact.Id, email.Email.Id, email.ContactEmail.IsPrimary, email.ContactEmail.Enabled);
+            }
+
+            foreach (AddressInformation address in contactInformation.Addresses)
+            {
+                Address a = address.Address;
+                var args = new
+                {
+                    id = a.Id,
+                    type = (int)a.ContactType,
+                    address1 = a.Address1,
+                    address2 = a.Address2,
+                    city = a.City,
+                    state = a.State,
+                    postalCode = a.PostalCode,
+                    company = a.Company,
+                    countryId = a.Country > 0 ? (int?)a.Country : null
+                };
+                a.Id = a.Id > 0
+                    ? Update(
+                        "UPDATE address SET contact_type_id = @type, address1 = @address1, address2 = @address2, city = @city, state = @state, " +
+                        "postal_code = @postalCode, company = @company, country_id = @countryId WHERE address_id = @id", args, a.Id)
+                    : (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO address (contact_type_id, address1, address2, city, state, postal_code, company, country_id) " +
+                        "VALUES (@type, @address1, @address2, @city, @state, @postalCode, @company, @countryId) RETURNING address_id", args);
+                address.ContactAddress.Id = SaveLink("contact_address", "address_id", address.ContactAddress.Id, contact.Id, a.Id, address.ContactAddress.IsPrimary, address.ContactAddress.Enabled);
+            }
+
+            foreach (PhoneInformation phone in contactInformation.Phones)
+            {
+                var args = new { id = phone.Phone.Id, type = (int)phone.Phone.ContactType, number = phone.Phone.Number, countryId = phone.Phone.Country > 0 ? (int?)phone.Phone.Country : null };
+                phone.Phone.Id = phone.Phone.Id > 0
+                    ? Update("UPDATE phone SET contact_type_id = @type, number = @number, country_id = @countryId WHERE phone_id = @id", args, phone.Phone.Id)
+                    : (int)DataAccess.ExecuteScalar("INSERT INTO phone (contact_type_id, number, country_id) VALUES (@type, @number, @countryId) RETURNING phone_id", args);
+                phone.ContactPhone.Id = SaveLink("contact_phone", "phone_id", phone.ContactPhone.Id, contact.Id, phone.Phone.Id, phone.ContactPhone.IsPrimary, phone.ContactPhone.Enabled);
+            }
+        }
+
+        private static int Update(string sql, object args, int id)
+        {
+            DataAccess.Execute(sql, args);
+            return id;
+        }
+
+        /// <summary>
+        /// Adds (linkId 0) or updates the link of an e-mail, address or phone to the contact; the link table's key.
+        /// </summary>
+        private static int SaveLink(string table, string itemColumn, int linkId, int contactId, int itemId, bool isPrimary, bool enabled)
+        {
+            var args = new { linkId, contactId, itemId, isPrimary, enabled };
+            return linkId > 0
+                ? Update("UPDATE " + table + " SET is_primary = @isPrimary, enabled = @enabled WHERE " + table + "_id = @linkId", args, linkId)
+                : (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO " + table + " (contact_id, " + itemColumn + ", is_primary, enabled) VALUES (@contactId, @itemId, @isPrimary, @enabled) " +
+                    "RETURNING " + table + "_id", args);
+        }
+    }
+}
