@@ -67,6 +67,7 @@ namespace VerticalPlatform.Admin.Web.Configuration
 
         /// <summary>
         /// Rows of a list page.
+        /// Rows on a page of the admin lists.
         /// </summary>
         public static int GetDefaultPageSize()
         {

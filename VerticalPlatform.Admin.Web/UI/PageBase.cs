@@ -15,7 +15,7 @@ namespace VerticalPlatform.Admin.Web.UI
         protected abstract AdminOperation Operation { get; }
 
         /// <summary>
-        /// The chosen site's id.
+        /// Gets the id of the site chosen in the shell.
         /// </summary>
         protected int SiteId
         {

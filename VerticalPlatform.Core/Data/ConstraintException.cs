@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data
 {
     /// <summary>
-    /// Thrown when a service's work breaks a constraint of the database: a unique value in use, a row that others refer to.
+    /// Thrown when the database refuses a change that other rows depend on or that repeats a unique value.
     /// </summary>
     public class ConstraintException : DataException
     {
