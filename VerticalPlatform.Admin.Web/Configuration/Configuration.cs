@@ -57,17 +57,26 @@ namespace VerticalPlatform.Admin.Web.Configuration
             get { return int.Parse(GetSetting("PasswordExpirationNotificationDuration"), CultureInfo.InvariantCulture); }
         }
 
-        private static string GetSetting(string key)
+        /// <summary>
+        /// The token that the admin site sends to the media server.
+        /// </summary>
+        public static string GetMediaSiteAuthToken()
         {
-            return ConfigurationManager.AppSettings[key];
+            return GetSetting("MediaSiteAuthToken");
         }
 
         /// <summary>
-        /// The rows a page of the admin lists shows.
+        /// Rows of a list page.
+        /// Rows on a page of the admin lists.
         /// </summary>
         public static int GetDefaultPageSize()
         {
             return int.Parse(GetSetting("DefaultPageSize"), CultureInfo.InvariantCulture);
+        }
+
+        private static string GetSetting(string key)
+        {
+            return ConfigurationManager.AppSettings[key];
         }
 
         /// <summary>
@@ -84,14 +93,6 @@ namespace VerticalPlatform.Admin.Web.Configuration
         public static int SearchOptionsGenerateLimit
         {
             get { return int.Parse(GetSetting("SearchOptionsGenerateLimit"), CultureInfo.InvariantCulture); }
-        }
-
-        /// <summary>
-        /// The token that the site sends to the media server.
-        /// </summary>
-        public static string GetMediaSiteAuthToken()
-        {
-            return GetSetting("MediaSiteAuthToken");
         }
     }
 }

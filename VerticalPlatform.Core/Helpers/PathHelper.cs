@@ -6,16 +6,25 @@ using System.Linq;
 namespace VerticalPlatform.Core.Helpers
 {
     /// <summary>
-    /// Helpers for file names and URLs of uploaded content.
+    /// Checks on file names and paths.
     /// </summary>
     public static class PathHelper
     {
-        private static readonly string[] ImageExtensions = { ".jpg", ".jpeg", ".png", ".gif" };
+        private static readonly string[] ImageExtensions = { ".jpg", ".jpeg", ".gif", ".png", ".bmp" };
 
         /// <summary>
         /// The names of the product's own fields in the search index, which a specification type can't take.
         /// </summary>
         private static readonly string[] ReservedSpecificationTypes = { "name", "catalog", "vendor_name", "vendor_keywords", "short_name" };
+
+        /// <summary>
+        /// True when the file name ends with an image extension that the media server takes.
+        /// </summary>
+        public static bool IsAllowedImageType(string fileName)
+        {
+            string extension = Path.GetExtension(fileName ?? string.Empty);
+            return ImageExtensions.Any(e => string.Equals(e, extension, StringComparison.OrdinalIgnoreCase));
+        }
 
         /// <summary>
         /// The URL with a query that changes with each call, so that a browser loads it again; an empty URL stays empty.
@@ -28,14 +37,6 @@ namespace VerticalPlatform.Core.Helpers
             }
 
             return url + (url.Contains("?") ? "&" : "?") + "v=" + DateTime.UtcNow.Ticks.ToString(CultureInfo.InvariantCulture);
-        }
-
-        /// <summary>
-        /// Whether the file is an image of a type the site shows (jpg, jpeg, png, gif).
-        /// </summary>
-        public static bool IsAllowedImageType(string fileName)
-        {
-            return ImageExtensions.Contains((Path.GetExtension(fileName) ?? string.Empty).ToLowerInvariant());
         }
 
         /// <summary>

@@ -551,16 +551,23 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// Saves on which pages the category's metadata shows.
+        /// Saves on which pages the metadata shows (page_to_content_metadata of the metadata's content).
         /// </summary>
         public void SaveCategoryPageContentMetadata(ContentMetadataPageCollection pages)
         {
             foreach (ContentMetadataPage page in pages)
             {
-                page.Id = (int)DataAccess.ExecuteScalar(
-                    "INSERT INTO content_metadata_page (content_metadata_id, page_id, displayed, enabled) VALUES (@ContentMetadataId, @PageId, @Displayed, @Enabled) " +
-                    "ON CONFLICT (content_metadata_id, page_id) DO UPDATE SET displayed = excluded.displayed, enabled = excluded.enabled RETURNING content_metadata_page_id",
-                    new { page.ContentMetadataId, page.PageId, page.Displayed, page.Enabled });
+                var args = new { page.ContentMetadataId, page.PageId, page.Displayed };
+                if (DataAccess.Execute(
+                    "UPDATE page_to_content_metadata p SET displayed = @Displayed FROM content_metadata m WHERE m.content_metadata_id = @ContentMetadataId " +
+                    "AND p.content_type_id = m.content_type_id AND p.content_id = m.content_id AND p.page_id = @PageId",
+                    args) == 0)
+                {
+                    DataAccess.Execute(
+                        "INSERT INTO page_to_content_metadata (page_id, content_type_id, content_id, displayed) SELECT @PageId, content_type_id, content_id, @Displayed " +
+                        "FROM content_metadata WHERE content_metadata_id = @ContentMetadataId",
+                        args);
+                }
             }
         }
 

@@ -1,39 +1,55 @@
-using System;
-using System.Configuration;
 using System.Globalization;
-using System.IO;
-using System.Linq;
-using System.Web.Hosting;
+using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Services
 {
     /// <summary>
-    /// The images of content items, as the media server keeps them: {MediaFolder}/{site code}/{content type id}/{content id}.{extension}
-    /// (appSetting MediaFolder, a ~/ path of the site).
+    /// Where the media server keeps the contents' images: their file names and addresses, and the sizes it makes of them.
     /// </summary>
     public class MediaService
     {
         /// <summary>
-        /// Gets the extension of the images that the site names by content id.
+        /// The file name under which the media server keeps a content's uploaded image: the content's id and the extension.
         /// </summary>
-        public string DefaultImageExtension
+        public string GetContentImageFileName(int contentId, ThumbImagesSize imageSize, string fileExtension)
         {
-            get { return "jpg"; }
+            return contentId.ToString(CultureInfo.InvariantCulture) + fileExtension;
         }
 
         /// <summary>
-        /// The site-relative URL (~/...) of the content item's image, or an empty string when it has none.
+        /// The address of a content's image on the site's media server: media url / site code / content type id / file name.
+        /// </summary>
+        public string GetContentImage(Site site, ContentType contentType, string fileName)
+        {
+            return (site.MediaUrl ?? string.Empty).TrimEnd('/') + "/" + site.Code + "/" + ((int)contentType).ToString(CultureInfo.InvariantCulture) + "/" + fileName;
+        }
+
+        /// <summary>
+        /// The sizes that the media server makes of the content type's images (table content_type_image_size).
+        /// </summary>
+        public ThumbImagesSize[] GetImageSizesForContentType(ContentType contentType)
+        {
+            return DataAccess.Query(
+                "SELECT image_size_id FROM content_type_image_size WHERE content_type_id = @contentTypeId ORDER BY image_size_id",
+                new { contentTypeId = (int)contentType },
+                r => (ThumbImagesSize)r.Get<int>("image_size_id")).ToArray();
+        }
+
+        /// <summary>
+        /// Gets the extension of a content's uploaded image that the site names by the content's id.
+        /// </summary>
+        public string DefaultImageExtension
+        {
+            get { return ".jpg"; }
+        }
+
+        /// <summary>
+        /// The address of the image that a content (named by its id) has on the site's media server.
         /// </summary>
         public string GetContentImage(Site site, ContentType contentType, int contentId)
         {
-            string folder = (ConfigurationManager.AppSettings["MediaFolder"] ?? "~/Media").TrimEnd('/') + "/" + site.Code + "/" + ((int)contentType).ToString(CultureInfo.InvariantCulture);
-            string physical = HostingEnvironment.MapPath(folder);
-            string id = contentId.ToString(CultureInfo.InvariantCulture);
-            string file = physical != null && Directory.Exists(physical)
-                ? Directory.GetFiles(physical, id + ".*").Select(Path.GetFileName).FirstOrDefault()
-                : null;
-            return file == null ? string.Empty : folder + "/" + file;
+            return this.GetContentImage(site, contentType, contentId.ToString(CultureInfo.InvariantCulture) + this.DefaultImageExtension);
         }
     }
 }

@@ -1,9 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Services
 {
     /// <summary>
-    /// Thrown by a service when its work is refused, e.g. a name that already exists.
+    /// Thrown when a service refuses work that breaks one of its rules (e.g. a page name in use in the site).
     /// </summary>
-    public class ServiceException : VerticalPlatformException
+    public class ServiceException : Exception
     {
         public ServiceException(string message)
             : base(message)

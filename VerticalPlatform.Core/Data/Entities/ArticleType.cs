@@ -1,7 +1,7 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// An article type of a site (table article_type).
+    /// A type of article of a site (table article_type).
     /// </summary>
     public class ArticleType
     {
@@ -10,5 +10,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public int SiteId { get; set; }
 
         public string ArticleTypeName { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

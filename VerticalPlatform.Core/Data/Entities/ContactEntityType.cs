@@ -1,11 +1,11 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Whose contact information: an admin user (User, or UserProfile: the user's own profile).
+    /// The kind of entity that a contact belongs to (contact.contact_entity_type_id); a user's profile is the user's contact.
     /// </summary>
     public enum ContactEntityType
     {
         User = 1,
-        UserProfile = 2
+        UserProfile = User
     }
 }

@@ -1,28 +1,43 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Content types; the value is a content type id (ArticleType is 16, as the content picker's SQL has it). Holds the members
-    /// that the joined files name; a second name of one value is the same type under the name that other pages use.
+    /// Content types; the value is a content type id. Holds the members that the joined files name; Article is 16 in
+    /// the content picker's SQL. The form field designer (Field.aspx) is reached with the names of its callers (LeadField, LeadForm,
+    /// Registration, ReviewFormField) and tells its cases apart by the names of its own switch: each pair is one value. The search
+    /// relevance list names Products, ProductTabs and SearchGroups what its dialog names Product, Specification and SearchGroup.
     /// </summary>
     public enum ContentType
     {
         Product = 1,
         ExpertReviewStandardField = 2,
-        Article = 3,
-        ArticleType = 16,
-        Catalog = 5,
-        Category = 6,
-        FixedGuidedBrowse = 7,
-        GuidedBrowse = 8,
-        Instruction = 9,
-        Manual = 10,
-        ProductProperty = 11,
-        Resource = 12,
-        SearchGroup = 13,
-        SearchOption = 14,
-        Specification = 15,
-        SpecificationType = 4,
-        Text = 17,
+        Site = 3,
+        Home = 4,
+        Category = 5,
+        Vendor = 6,
+        Page = 7,
+        Specification = 8,
+        CompletenessFactor = 9,
+        ProductCompressionGroup = 10,
+        LeadType = 11,
+        LeadField = LeadType,
+        LeadForm = LeadType,
+        RegistrationPageFields = 12,
+        Registration = RegistrationPageFields,
+        ReviewPageFields = 13,
+        ReviewFormField = ReviewPageFields,
+        Article = 16,
+        ArticleType = 14,
+        Catalog = 15,
+        FixedGuidedBrowse = 17,
+        GuidedBrowse = 18,
+        Instruction = 19,
+        Manual = 20,
+        ProductProperty = 21,
+        Resource = 22,
+        SearchGroup = 23,
+        SearchOption = 24,
+        SpecificationType = 25,
+        Text = 26,
         Products = Product,
         ProductTabs = Specification,
         SearchGroups = SearchGroup

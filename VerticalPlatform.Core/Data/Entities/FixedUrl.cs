@@ -1,7 +1,7 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// The fixed URL of a content item (table fixed_url): the site's relative URL and the page that shows the item.
+    /// The fixed url of a content of a site (table fixed_url), e.g. of a page.
     /// </summary>
     public class FixedUrl
     {
@@ -15,12 +15,12 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public string Url { get; set; }
 
-        public int PageId { get; set; }
-
         public string QueryString { get; set; }
 
         public bool IncludeInSitemap { get; set; }
 
         public bool Enabled { get; set; }
+
+        public int PageId { get; set; }
     }
 }

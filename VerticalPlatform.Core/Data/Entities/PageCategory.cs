@@ -1,10 +1,20 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// The kind of a page; the value is page.page_category_id. Site pages are the site's own (not a module's or an application's).
+    /// Categories of page types; the value is page_type.page_category_id.
     /// </summary>
     public enum PageCategory
     {
-        Site = 1
+        Unknown = 0,
+        Undefined = Unknown,
+        HtmlPage = 1,
+        StructuredContentPage = 2,
+        GenPage = 3,
+        SearchPage = 4,
+        Patient = 5,
+        Physician = 6,
+        Global = 7,
+        SSO = 8,
+        Site = 9
     }
 }

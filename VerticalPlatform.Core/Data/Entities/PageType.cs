@@ -1,7 +1,7 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A page type of a site (table page_type): a page that shows content of a usage (PageUsage), e.g. the category pages.
+    /// A page of a site given a page category (table page_type).
     /// </summary>
     public class PageType
     {
@@ -11,8 +11,8 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public int PageId { get; set; }
 
-        public string Name { get; set; }
+        public PageCategory PageCategory { get; set; }
 
-        public int PageUsage { get; set; }
+        public bool Enabled { get; set; }
     }
 }

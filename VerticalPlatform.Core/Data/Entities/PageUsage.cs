@@ -1,12 +1,12 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// What a page type shows; the value is page_type.page_usage_id.
+    /// What the pages of a page type show, as a page category of the page type (page_type.page_category_id).
     /// </summary>
     public enum PageUsage
     {
-        Article = 1,
-        Brand = 2,
-        Category = 3
+        Article = 20,
+        Brand = 21,
+        Category = 22
     }
 }

@@ -1,7 +1,7 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A factor of a product's completeness score (table product_completeness_factor): for a content (a category or a site), a factor content (a specification type, an article type or an instruction set) that adds CompletenessScore when a product has it and IncompletenessScore when not.
+    /// What a product's completeness score counts, for a content (table product_completeness_factor).
     /// </summary>
     public class ProductCompletenessFactor
     {

@@ -13,9 +13,14 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public bool IsHttps { get; set; }
 
-        /// <summary>
-        /// Gets or sets the site's short code, which names its search index and its media folder.
-        /// </summary>
         public string Code { get; set; }
+
+        public string Theme { get; set; }
+
+        public string MediaUrl { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public string HeaderImage { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A specification type of a site (table specification_type), e.g. Description.
+    /// A specification type of a site (table specification_type).
     /// </summary>
     public class SpecificationType
     {
@@ -11,9 +11,9 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public string SpecType { get; set; }
 
-        public string ValidationExpression { get; set; }
-
         public bool Enabled { get; set; }
+
+        public string ValidationExpression { get; set; }
 
         public bool SearchEnabled { get; set; }
 

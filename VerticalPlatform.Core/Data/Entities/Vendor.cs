@@ -1,7 +1,7 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A vendor (manufacturer or distributor) of a site (table vendor).
+    /// A vendor of a site (table vendor).
     /// </summary>
     public class Vendor
     {
@@ -11,8 +11,8 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public string Name { get; set; }
 
-        public string InternalName { get; set; }
-
         public bool Enabled { get; set; }
+
+        public string InternalName { get; set; }
     }
 }

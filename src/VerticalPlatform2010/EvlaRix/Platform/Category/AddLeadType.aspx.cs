@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Web.UI;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using System.Globalization;
@@ -155,7 +154,7 @@ namespace EvlaRix.Platform.Site
             action.AlternateLinkText = txtAlternativeLinkText.Text.Trim();
             if (int.TryParse(txtLandingPage.Text, out landingPage))
             {
-                Page page = _pageService.GetPage(landingPage);
+                VerticalPlatform.Core.Data.Entities.Page page = _pageService.GetPage(landingPage);
                 if (page != null)
                 {
                     action.LandingPageId = landingPage;

@@ -1,7 +1,9 @@
-namespace VerticalPlatform.Core.Data.Entities
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Data.Entities.Parameters
 {
     /// <summary>
-    /// A parameter of a site (table site_parameter): its value under a parameter type.
+    /// A parameter of a site (table site_parameter): a value of a ParameterType.
     /// </summary>
     public class SiteParameter
     {

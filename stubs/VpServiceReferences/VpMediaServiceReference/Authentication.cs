@@ -1,4 +1,4 @@
-// Stand-in for the media server client's Authentication header (EvlaRix.VpMediaServiceReference): the token it sends.
+// Stand-in for the media server client's SOAP header (EvlaRix.VpMediaServiceReference): the token the admin site sends.
 namespace EvlaRix.VpMediaServiceReference
 {
     public class Authentication

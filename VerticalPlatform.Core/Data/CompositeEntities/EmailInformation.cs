@@ -3,10 +3,12 @@ using VerticalPlatform.Core.Data.Entities;
 namespace VerticalPlatform.Core.Data.CompositeEntities
 {
     /// <summary>
-    /// An e-mail address of a contact's information.
+    /// An e-mail of a contact with its link.
     /// </summary>
-    public class ContactEmailInformation
+    public class EmailInformation
     {
         public Email Email { get; set; }
+
+        public ContactEmail ContactEmail { get; set; }
     }
 }
