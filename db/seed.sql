@@ -192,3 +192,28 @@ FROM (VALUES
 SELECT setval(pg_get_serial_sequence('country', 'country_id'), (SELECT max(country_id) FROM country));
 
 INSERT INTO role (role_name) VALUES ('Site Super Admin');
+
+-- J10: states, each with its own bit of flag1 (the n-th state: bit n-1); currencies and their countries.
+INSERT INTO state (state_id, country_id, state_name, flag1)
+SELECT n, country, name, (1::bigint << (n - 1))
+FROM (VALUES
+    (1, 1, 'California'),
+    (2, 1, 'New York'),
+    (3, 1, 'Texas'),
+    (4, 1, 'Massachusetts'),
+    (5, 1, 'Illinois'),
+    (6, 2, 'Ontario'),
+    (7, 2, 'Quebec'),
+    (8, 2, 'British Columbia')) AS s (n, country, name);
+SELECT setval(pg_get_serial_sequence('state', 'state_id'), (SELECT max(state_id) FROM state));
+
+INSERT INTO currency (currency_id, description, local_symbol, international_symbol) VALUES
+    (1, 'US Dollar', '$', 'USD'),
+    (2, 'Euro', '€', 'EUR'),
+    (3, 'Pound Sterling', '£', 'GBP'),
+    (4, 'Canadian Dollar', '$', 'CAD'),
+    (5, 'Yen', '¥', 'JPY');
+SELECT setval(pg_get_serial_sequence('currency', 'currency_id'), (SELECT max(currency_id) FROM currency));
+
+INSERT INTO country_to_currency (country_id, currency_id, is_primary) VALUES
+    (1, 1, TRUE), (2, 4, TRUE), (3, 3, TRUE), (4, 2, TRUE), (5, 2, TRUE), (6, 2, TRUE), (7, 2, TRUE), (8, 2, TRUE), (11, 5, TRUE);

@@ -556,5 +556,26 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Regions
+
+        /// <summary>
+        /// Deletes the region's locations; true when done.
+        /// </summary>
+        public bool DeleteRegionLocationsByRegionId(int regionId)
+        {
+            DataAccess.Execute("DELETE FROM region_location WHERE region_id = @regionId", new { regionId });
+            return true;
+        }
+
+        /// <summary>
+        /// Deletes the region; true when there was one.
+        /// </summary>
+        public bool DeleteRegionByRegionId(int regionId)
+        {
+            return DataAccess.Execute("DELETE FROM region WHERE region_id = @regionId", new { regionId }) > 0;
+        }
+
+        #endregion
     }
 }

@@ -66,6 +66,24 @@ namespace EvlaRix.Tests
             return Post(fields);
         }
 
+        /// <summary>
+        /// Posts back the page's form as a LinkButton or an AutoPostBack list does: __EVENTTARGET is the control whose name is or
+        /// ends with <paramref name="target"/> (the first such on the page), with the fields changed by <paramref name="set"/>.
+        /// </summary>
+        public Browser PostBack(string target, params string[] set)
+        {
+            Dictionary<string, string> fields = Fields();
+            for (int i = 0; i + 1 < set.Length; i += 2)
+            {
+                fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+            }
+
+            IEnumerable<string> targets = Regex.Matches(Html, @"__doPostBack\((?:'|&#39;)([^'&]+)").Cast<Match>().Select(m => m.Groups[1].Value);
+            fields["__EVENTTARGET"] = FieldName(targets.Concat(fields.Keys), target);
+            fields["__EVENTARGUMENT"] = string.Empty;
+            return Post(fields);
+        }
+
         /// <summary>The options (value, text) of the select whose name is or ends with <paramref name="name"/>.</summary>
         public List<KeyValuePair<string, string>> Options(string name)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
 
@@ -41,6 +42,27 @@ namespace EvlaRix.Tests
                 string config = File.ReadAllText(Path.Combine(web, "Web.config"));
                 string path = Regex.Match(config, @"key=""LogFilePath""[^>]*value=""([^""]*)""").Groups[1].Value;
                 return Path.IsPathRooted(path) ? path : Path.Combine(web, path.TrimStart('~', '/'));
+            }
+        }
+
+        /// <summary>
+        /// The first column of the first row of the query, run by psql on the started site's database (web/connectionStrings.config).
+        /// </summary>
+        public static string Sql(string query)
+        {
+            string config = File.ReadAllText(Path.Combine(Root, "web", "connectionStrings.config"));
+            Func<string, string> part = key => Regex.Match(config, key + @"=([^;""]*)").Groups[1].Value;
+            ProcessStartInfo start = new ProcessStartInfo("psql", "-X -A -t -h " + part("Host") + " -p " + part("Port") + " -U " + part("Username") + " -d " + part("Database") + " -c \"" + query + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            start.EnvironmentVariables["PGPASSWORD"] = part("Password");
+            using (Process psql = Process.Start(start))
+            {
+                string output = psql.StandardOutput.ReadToEnd();
+                psql.WaitForExit();
+                return output.Split('\n')[0].Trim();
             }
         }
     }

@@ -10,5 +10,13 @@ namespace VerticalPlatform.Core.Data.Entities
         public string Name { get; set; }
 
         public string CultureName { get; set; }
+
+        public long Flag1 { get; set; }
+
+        public long Flag2 { get; set; }
+
+        public long Flag3 { get; set; }
+
+        public long Flag4 { get; set; }
     }
 }

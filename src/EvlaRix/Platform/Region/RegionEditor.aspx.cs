@@ -10,13 +10,13 @@ using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
 using EvlaRix.Helpers;
 using VerticalPlatform.Core.Data.Collections;
-using Newtonsoft.Json;
 using System.Globalization;
 
 
 namespace EvlaRix.Platform.Region
 {
     using Region = VerticalPlatform.Core.Data.Entities.Region;
+    using Country = VerticalPlatform.Core.Data.Entities.Country;
 
     public partial class RegionEditor : PageBase
     {

@@ -1,0 +1,16 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A location (region, country or state) that a content item is shown in (table content_location).
+    /// </summary>
+    public class ContentLocation
+    {
+        public int Id { get; set; }
+
+        public int ContentId { get; set; }
+
+        public LocationType LocationType { get; set; }
+
+        public int LocationId { get; set; }
+    }
+}

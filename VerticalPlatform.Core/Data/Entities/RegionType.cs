@@ -1,0 +1,11 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// What a region holds; each value is a region_type_id of table region.
+    /// </summary>
+    public enum RegionType
+    {
+        Country = 1,
+        State = 2
+    }
+}

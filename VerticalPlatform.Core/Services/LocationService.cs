@@ -1,0 +1,220 @@
+using System;
+using System.Data;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Services
+{
+    /// <summary>
+    /// Countries, states, regions and the locations of content.
+    /// </summary>
+    public class LocationService
+    {
+        private const string CountryColumns = "SELECT country_id, country_name, culture_name, flag1, flag2, flag3, flag4 FROM country";
+
+        private const string RegionColumns =
+            "SELECT region_id, site_id, region_name, description, region_type_id, enabled, flag1, flag2, flag3, flag4 FROM region";
+
+        #region Countries and states
+
+        public CountryCollection GetCountries()
+        {
+            CountryCollection countries = new CountryCollection();
+            countries.AddRange(DataAccess.Query(CountryColumns + " ORDER BY country_name", null, ReadCountry));
+            return countries;
+        }
+
+        /// <summary>
+        /// The country, or null.
+        /// </summary>
+        public Country GetCountry(int countryId)
+        {
+            return DataAccess.QuerySingle(CountryColumns + " WHERE country_id = @countryId", new { countryId }, ReadCountry);
+        }
+
+        public void SaveCountry(Country country)
+        {
+            DataAccess.Execute(
+                "UPDATE country SET country_name = @name, culture_name = @cultureName WHERE country_id = @id",
+                new { id = country.Id, name = country.Name, cultureName = country.CultureName });
+        }
+
+        public StateCollection GetStates()
+        {
+            StateCollection states = new StateCollection();
+            states.AddRange(DataAccess.Query("SELECT state_id, country_id, state_name, flag1 FROM state WHERE enabled ORDER BY state_name", null, ReadState));
+            return states;
+        }
+
+        /// <summary>
+        /// The state, or null.
+        /// </summary>
+        public State GetState(int stateId)
+        {
+            return DataAccess.QuerySingle("SELECT state_id, country_id, state_name, flag1 FROM state WHERE state_id = @stateId", new { stateId }, ReadState);
+        }
+
+        #endregion
+
+        #region Regions
+
+        /// <summary>
+        /// A page (1-based pageIndex) of the site's regions and the regions of all sites.
+        /// </summary>
+        public RegionCollection GetAllRegionsForSite(int siteId, int pageSize, int pageIndex, string sortExpression, string sortOrder)
+        {
+            return GetRegions("(site_id = @siteId OR site_id IS NULL)", siteId, pageSize, pageIndex, sortExpression, sortOrder);
+        }
+
+        /// <summary>
+        /// A page (1-based pageIndex) of the site's own regions.
+        /// </summary>
+        public RegionCollection GetRegionsList(int siteId, int pageSize, int pageIndex, string sortExpression, string sortOrder)
+        {
+            return GetRegions("site_id = @siteId", siteId, pageSize, pageIndex, sortExpression, sortOrder);
+        }
+
+        /// <summary>
+        /// The region, or null.
+        /// </summary>
+        public Region GetRegionById(int regionId)
+        {
+            return DataAccess.QuerySingle(RegionColumns + " WHERE region_id = @regionId", new { regionId }, ReadRegion);
+        }
+
+        public RegionLocationCollection GetLocationsForRegionId(int regionId)
+        {
+            RegionLocationCollection locations = new RegionLocationCollection();
+            locations.AddRange(DataAccess.Query(
+                "SELECT region_location_id, region_id, location_id, enabled FROM region_location WHERE region_id = @regionId ORDER BY region_location_id",
+                new { regionId },
+                r => new RegionLocation
+                {
+                    Id = r.Get<int>("region_location_id"),
+                    RegionId = r.Get<int>("region_id"),
+                    LocationId = r.Get<int>("location_id"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return locations;
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the region, and makes the given locations its locations.
+        /// </summary>
+        public void SaveRegionInformation(Region region, RegionLocationCollection locations)
+        {
+            var args = new
+            {
+                id = region.Id,
+                siteId = region.SiteId,
+                name = region.Name,
+                description = region.Description,
+                type = (int)region.Type,
+                enabled = region.Enabled,
+                flag1 = region.Flag1,
+                flag2 = region.Flag2,
+                flag3 = region.Flag3,
+                flag4 = region.Flag4
+            };
+            if (region.Id > 0)
+            {
+                DataAccess.Execute(
+                    "UPDATE region SET region_name = @name, description = @description, enabled = @enabled, flag1 = @flag1, flag2 = @flag2, " +
+                    "flag3 = @flag3, flag4 = @flag4 WHERE region_id = @id",
+                    args);
+            }
+            else
+            {
+                region.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO region (site_id, region_name, description, region_type_id, enabled, flag1, flag2, flag3, flag4) " +
+                    "VALUES (@siteId, @name, @description, @type, @enabled, @flag1, @flag2, @flag3, @flag4) RETURNING region_id",
+                    args);
+            }
+
+            DataAccess.Execute("DELETE FROM region_location WHERE region_id = @regionId", new { regionId = region.Id });
+            foreach (RegionLocation location in locations)
+            {
+                location.RegionId = region.Id;
+                location.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO region_location (region_id, location_id, enabled) VALUES (@regionId, @locationId, @enabled) RETURNING region_location_id",
+                    new { regionId = region.Id, locationId = location.LocationId, enabled = location.Enabled });
+            }
+        }
+
+        /// <summary>
+        /// The content items shown in the location.
+        /// </summary>
+        public ContentLocationCollection GetContentLocations(LocationType locationType, int locationId)
+        {
+            ContentLocationCollection locations = new ContentLocationCollection();
+            locations.AddRange(DataAccess.Query(
+                "SELECT content_location_id, content_id, location_type_id, location_id FROM content_location " +
+                "WHERE location_type_id = @locationType AND location_id = @locationId ORDER BY content_location_id",
+                new { locationType = (int)locationType, locationId },
+                r => new ContentLocation
+                {
+                    Id = r.Get<int>("content_location_id"),
+                    ContentId = r.Get<int>("content_id"),
+                    LocationType = (LocationType)r.Get<int>("location_type_id"),
+                    LocationId = r.Get<int>("location_id")
+                }));
+            return locations;
+        }
+
+        #endregion
+
+        #region Readers
+
+        private static RegionCollection GetRegions(string where, int siteId, int pageSize, int pageIndex, string sortExpression, string sortOrder)
+        {
+            string sortColumn = sortExpression == "type" ? "region_type_id" : sortExpression == "description" ? "description" : "region_name";
+            string order = string.Equals(sortOrder, "desc", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC";
+            RegionCollection regions = new RegionCollection();
+            regions.AddRange(DataAccess.Query(
+                RegionColumns + " WHERE " + where + " ORDER BY " + sortColumn + " " + order + ", region_id OFFSET @offset LIMIT @pageSize",
+                new { siteId, pageSize, offset = Math.Max(pageIndex - 1, 0) * pageSize },
+                ReadRegion));
+            regions.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM region WHERE " + where, new { siteId }));
+            return regions;
+        }
+
+        private static Country ReadCountry(IDataRecord record)
+        {
+            return new Country
+            {
+                Id = record.Get<int>("country_id"),
+                Name = record.Get<string>("country_name"),
+                CultureName = record.Get<string>("culture_name"),
+                Flag1 = record.Get<long>("flag1"),
+                Flag2 = record.Get<long>("flag2"),
+                Flag3 = record.Get<long>("flag3"),
+                Flag4 = record.Get<long>("flag4")
+            };
+        }
+
+        private static State ReadState(IDataRecord record)
+        {
+            return new State { Id = record.Get<int>("state_id"), CountryId = record.Get<int>("country_id"), Name = record.Get<string>("state_name"), Flag1 = record.Get<long>("flag1") };
+        }
+
+        private static Region ReadRegion(IDataRecord record)
+        {
+            return new Region
+            {
+                Id = record.Get<int>("region_id"),
+                SiteId = record.Get<int?>("site_id"),
+                Name = record.Get<string>("region_name"),
+                Description = record.Get<string>("description"),
+                Type = (RegionType)record.Get<int>("region_type_id"),
+                Enabled = record.Get<bool>("enabled"),
+                Flag1 = record.Get<long>("flag1"),
+                Flag2 = record.Get<long>("flag2"),
+                Flag3 = record.Get<long>("flag3"),
+                Flag4 = record.Get<long>("flag4")
+            };
+        }
+
+        #endregion
+    }
+}
