@@ -163,5 +163,33 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Vendors
+
+        /// <summary>
+        /// The vendor, or null.
+        /// </summary>
+        public Vendor GetVendor(int vendorId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT vendor_id, vendor_name FROM vendor WHERE vendor_id = @vendorId",
+                new { vendorId },
+                r => new Vendor { Id = r.Get<int>("vendor_id"), Name = r.Get<string>("vendor_name") });
+        }
+
+        /// <summary>
+        /// The site's enabled vendors whose names start with the given text (all for an empty one).
+        /// </summary>
+        public VendorCollection GetVendorsBySiteId(int siteId, string vendorName)
+        {
+            VendorCollection vendors = new VendorCollection();
+            vendors.AddRange(DataAccess.Query(
+                "SELECT vendor_id, vendor_name FROM vendor WHERE site_id = @siteId AND enabled AND vendor_name ILIKE @name ORDER BY vendor_name",
+                new { siteId, name = (vendorName ?? string.Empty) + "%" },
+                r => new Vendor { Id = r.Get<int>("vendor_id"), Name = r.Get<string>("vendor_name") }));
+            return vendors;
+        }
+
+        #endregion
     }
 }

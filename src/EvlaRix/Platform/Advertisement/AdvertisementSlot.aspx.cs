@@ -39,7 +39,10 @@ namespace EvlaRix.Platform.Advertisement
             Title = "Add Advertisement";
             AdvertisementTypeCollection adTypeCollection = _adService.GetAdvertisementTypeList(AdminContext.Current.Site.Id);
 
-            if (adTypeCollection.Count > 0)
+            if (this.IsPostBack)
+            {
+            }
+            else if (adTypeCollection.Count > 0)
             {
                 ddlAdvertisementType.DataSource = adTypeCollection;
                 ddlAdvertisementType.DataTextField = "AdvertisementTypeName";

@@ -1,0 +1,16 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A URL (table url); an advertisement slot's link is an external one.
+    /// </summary>
+    public class Url
+    {
+        public int Id { get; set; }
+
+        public string UrlName { get; set; }
+
+        public string UrlText { get; set; }
+
+        public UrlType UrlTypeId { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A vendor of a site (table vendor).
+    /// </summary>
+    public class Vendor
+    {
+        public int Id { get; set; }
+
+        public string Name { get; set; }
+    }
+}
