@@ -63,5 +63,16 @@ namespace VerticalPlatform.Core.Services
                 "ON CONFLICT (user_id, application_message_id) DO UPDATE SET show = EXCLUDED.show, enabled = EXCLUDED.enabled",
                 new { userId = userApplicationMessage.UserId, messageId = userApplicationMessage.MessageId, show = userApplicationMessage.Show, enabled = userApplicationMessage.Enabled });
         }
+
+        /// <summary>
+        /// The application setting of the name, or null.
+        /// </summary>
+        public ApplicationSetting GetApplicationSetting(string name)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT setting_name, setting_value FROM application_setting WHERE setting_name = @name",
+                new { name },
+                r => new ApplicationSetting { Name = r.Get<string>("setting_name"), Value = r.Get<string>("setting_value") });
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Data;
 using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Entities.Parameters;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 
@@ -57,6 +58,35 @@ namespace VerticalPlatform.Core.Services
                 SiteTypeId = record.Get<int>("site_type_id"),
                 IsHttps = record.Get<bool>("is_https")
             };
+        }
+
+        /// <summary>
+        /// The site's parameter of the type, or null.
+        /// </summary>
+        public SiteParameter GetSiteParameter(int siteId, ParameterType parameterType)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT site_parameter_id, site_id, parameter_type_id, parameter_value FROM site_parameter WHERE site_id = @siteId AND parameter_type_id = @parameterType",
+                new { siteId, parameterType = (int)parameterType },
+                r => new SiteParameter
+                {
+                    Id = r.Get<int>("site_parameter_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    ParameterType = (ParameterType)r.Get<int>("parameter_type_id"),
+                    ParameterValue = r.Get<string>("parameter_value"),
+                    Enabled = true
+                });
+        }
+
+        /// <summary>
+        /// Adds or updates the site's parameter of its type.
+        /// </summary>
+        public void SaveSiteParameter(SiteParameter parameter)
+        {
+            parameter.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO site_parameter (site_id, parameter_type_id, parameter_value) VALUES (@siteId, @parameterType, @value) " +
+                "ON CONFLICT (site_id, parameter_type_id) DO UPDATE SET parameter_value = EXCLUDED.parameter_value RETURNING site_parameter_id",
+                new { siteId = parameter.SiteId, parameterType = (int)parameter.ParameterType, value = parameter.ParameterValue });
         }
     }
 }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
@@ -574,6 +576,121 @@ namespace VerticalPlatform.Core.Services
         public bool DeleteRegionByRegionId(int regionId)
         {
             return DataAccess.Execute("DELETE FROM region WHERE region_id = @regionId", new { regionId }) > 0;
+        }
+
+        #endregion
+
+        #region Public users
+
+        /// <summary>
+        /// The site's login of the e-mail, or null.
+        /// </summary>
+        public PublicUserLogin GetPublicUserLogin(string email, int siteId)
+        {
+            return DataAccess.QuerySingle(PublicUserLoginColumns + " WHERE lower(email) = lower(@email) AND site_id = @siteId", new { email, siteId }, ReadPublicUserLogin);
+        }
+
+        /// <summary>
+        /// The login, or null.
+        /// </summary>
+        public PublicUserLogin GetPublicUserLogin(int publicUserLoginId)
+        {
+            return DataAccess.QuerySingle(PublicUserLoginColumns + " WHERE public_user_login_id = @publicUserLoginId", new { publicUserLoginId }, ReadPublicUserLogin);
+        }
+
+        /// <summary>
+        /// The site's logins of rows startRow to endRow (1-based) whose e-mail holds the name, sorted by "Email" or the id.
+        /// </summary>
+        public PublicUserLoginCollection GetPublicUserLogins(int siteId, int startRow, int endRow, string sortExpression, string sortOrder, string name)
+        {
+            string sortColumn = sortExpression == "Email" ? "email" : sortExpression == "PublicUserId" ? "public_user_id" : "public_user_login_id";
+            string order = string.Equals(sortOrder, "desc", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC";
+            var args = new { siteId, name = "%" + (name ?? string.Empty).Trim() + "%", offset = Math.Max(startRow - 1, 0), count = Math.Max(endRow - startRow + 1, 0) };
+            const string Where = " WHERE site_id = @siteId AND email ILIKE @name";
+
+            PublicUserLoginCollection logins = new PublicUserLoginCollection();
+            logins.AddRange(DataAccess.Query(
+                PublicUserLoginColumns + Where + " ORDER BY " + sortColumn + " " + order + ", public_user_login_id OFFSET @offset LIMIT @count", args, ReadPublicUserLogin));
+            logins.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM public_user_login" + Where, args));
+            return logins;
+        }
+
+        /// <summary>
+        /// Makes a public user of the login's site and gives it the login, its password hashed; sets the login's Id and PublicUserId.
+        /// </summary>
+        public void RegisterPublicUser(PublicUserLogin login)
+        {
+            byte[] salt = new byte[16];
+            using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+            {
+                random.GetBytes(salt);
+            }
+
+            login.PublicUserId = (int)DataAccess.ExecuteScalar("INSERT INTO public_user (site_id) VALUES (@siteId) RETURNING public_user_id", new { siteId = login.SiteId });
+            login.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO public_user_login (public_user_id, site_id, email, password_hash, password_salt, enabled) " +
+                "VALUES (@publicUserId, @siteId, @email, @hash, @salt, @enabled) RETURNING public_user_login_id",
+                new { publicUserId = login.PublicUserId, siteId = login.SiteId, email = login.Email, hash = HashPassword(salt, login.Password), salt = Convert.ToBase64String(salt), enabled = login.Enabled });
+        }
+
+        /// <summary>
+        /// Updates the login's e-mail, enabled and lock state and failed attempts (the password stays).
+        /// </summary>
+        public void SavePublicUserLogin(PublicUserLogin login)
+        {
+            DataAccess.Execute(
+                "UPDATE public_user_login SET email = @email, enabled = @enabled, is_locked = @isLocked, login_attempts = @loginAttempts WHERE public_user_login_id = @id",
+                new { id = login.Id, email = login.Email, enabled = login.Enabled, isLocked = login.IsLocked, loginAttempts = login.LoginAttempts });
+        }
+
+        /// <summary>
+        /// Adds or updates the public user's profile.
+        /// </summary>
+        public void SavePublicUserProfile(PublicUserProfile profile)
+        {
+            profile.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO public_user_profile (public_user_id, enabled) VALUES (@publicUserId, @enabled) " +
+                "ON CONFLICT (public_user_id) DO UPDATE SET enabled = EXCLUDED.enabled RETURNING public_user_profile_id",
+                new { publicUserId = profile.PublicUserId, enabled = profile.Enabled });
+        }
+
+        /// <summary>
+        /// Deletes the public user with its logins and profile.
+        /// </summary>
+        public void DeletePublicUserInformation(int publicUserId)
+        {
+            DataAccess.Execute(
+                "DELETE FROM public_user_profile WHERE public_user_id = @publicUserId; DELETE FROM public_user_login WHERE public_user_id = @publicUserId; " +
+                "DELETE FROM public_user WHERE public_user_id = @publicUserId",
+                new { publicUserId });
+        }
+
+        private const string PublicUserLoginColumns =
+            "SELECT public_user_login_id, public_user_id, site_id, email, enabled, is_locked, login_attempts FROM public_user_login";
+
+        private static PublicUserLogin ReadPublicUserLogin(IDataRecord record)
+        {
+            return new PublicUserLogin
+            {
+                Id = record.Get<int>("public_user_login_id"),
+                PublicUserId = record.Get<int>("public_user_id"),
+                SiteId = record.Get<int>("site_id"),
+                Email = record.Get<string>("email"),
+                Enabled = record.Get<bool>("enabled"),
+                IsLocked = record.Get<bool>("is_locked"),
+                LoginAttempts = record.Get<int>("login_attempts")
+            };
+        }
+
+        /// <summary>
+        /// Base64 of SHA-256 over the salt and the UTF-8 password, as the membership users' passwords are kept.
+        /// </summary>
+        private static string HashPassword(byte[] salt, string password)
+        {
+            using (SHA256 sha = SHA256.Create())
+            {
+                return Convert.ToBase64String(sha.ComputeHash(salt.Concat(Encoding.UTF8.GetBytes(password)).ToArray()));
+            }
         }
 
         #endregion

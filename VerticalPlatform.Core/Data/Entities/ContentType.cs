@@ -6,6 +6,8 @@ namespace VerticalPlatform.Core.Data.Entities
     public enum ContentType
     {
         Product = 1,
-        ExpertReviewStandardField = 2
+        ExpertReviewStandardField = 2,
+        Registration = 12,
+        Mailinglist = 14
     }
 }

@@ -14,7 +14,6 @@ using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 
-using EvlaRix.UserAdmin;
 using EvlaRix.Helpers;
 
 

@@ -10,7 +10,6 @@ using System.Globalization;
 
 
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Messaging;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Collections;
@@ -19,7 +18,6 @@ using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 
 using EvlaRix.Helpers;
-using EvlaRix.UserAdmin;
 
 
 namespace EvlaRix.Platform.PublicUser

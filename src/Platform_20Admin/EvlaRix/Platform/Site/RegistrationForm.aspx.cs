@@ -76,7 +76,7 @@ namespace EvlaRix.Platform.Site
             if (!this.Page.ClientScript.IsStartupScriptRegistered("SetClientIds"))
             {
                 string script = "<script>siteId = " + siteId.ToString()
-                    + ";fieldContentTypeId = " + ContentType.Registration.ToString("d") + ";"
+                    + ";fieldContentTypeId = " + VerticalPlatform.Core.Data.Entities.ContentType.Registration.ToString("d") + ";"
                     + "webServiceUrl = '" + this.ResolveUrl(Navigation.GetFormServiceUrl())
                     + "';redirectUrl = '" + this.ResolveUrl(Navigation.GetHomePageUrl()) + "';"
                     + "applicationForm = " + this._isApplicationRegistrationForm.ToString().ToLowerInvariant() + ";</script>";
@@ -87,7 +87,7 @@ namespace EvlaRix.Platform.Site
             if (!IsPostBack)
             {
                 // set address for adding registartion form fields
-                this.lnkField.NavigateUrl = Navigation.GetFieldDesignerUrl(ContentType.Registration, ContentType.Mailinglist, 0, 0);
+                this.lnkField.NavigateUrl = Navigation.GetFieldDesignerUrl(VerticalPlatform.Core.Data.Entities.ContentType.Registration, VerticalPlatform.Core.Data.Entities.ContentType.Mailinglist, 0, 0);
                 this.lnkField.ToolTip = "Add new user fields.";
             }
         }

@@ -1,0 +1,12 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A setting of the whole application (table application_setting).
+    /// </summary>
+    public class ApplicationSetting
+    {
+        public string Name { get; set; }
+
+        public string Value { get; set; }
+    }
+}

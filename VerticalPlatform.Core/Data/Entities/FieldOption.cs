@@ -1,0 +1,14 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// An option of a field (table field_option).
+    /// </summary>
+    public class FieldOption
+    {
+        public int Id { get; set; }
+
+        public int FieldId { get; set; }
+
+        public string FieldOptionValue { get; set; }
+    }
+}

@@ -1,0 +1,202 @@
+using System.Data;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Services
+{
+    /// <summary>
+    /// Form fields, their options, and the mappings between user fields and between their options.
+    /// </summary>
+    public class FieldService
+    {
+        private const string FieldToFieldColumns =
+            "SELECT field_to_field_id, source_field_id, destination_field_id, prerequisite_field_id, prerequisite_field_option_id, enabled FROM field_to_field";
+
+        private const string OptionMappingColumns =
+            "SELECT field_option_to_field_option_id, source_field_id, destination_field_id, source_field_option_id, destination_field_option_id, enabled " +
+            "FROM field_option_to_field_option";
+
+        #region Fields and options
+
+        /// <summary>
+        /// The field, or null.
+        /// </summary>
+        public Field GetFieldById(int fieldId)
+        {
+            return DataAccess.QuerySingle("SELECT field_id, field_name FROM field WHERE field_id = @fieldId", new { fieldId }, ReadField);
+        }
+
+        /// <summary>
+        /// The site's enabled fields of the type.
+        /// </summary>
+        public FieldCollection GetFieldsBySiteAndType(int siteId, FieldType fieldType)
+        {
+            FieldCollection fields = new FieldCollection();
+            fields.AddRange(DataAccess.Query(
+                "SELECT field_id, field_name FROM field WHERE site_id = @siteId AND field_type_id = @fieldType AND enabled ORDER BY field_name",
+                new { siteId, fieldType = (int)fieldType },
+                ReadField));
+            return fields;
+        }
+
+        /// <summary>
+        /// The option, or null.
+        /// </summary>
+        public FieldOption GetFieldOption(int fieldOptionId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT field_option_id, field_id, field_option_value FROM field_option WHERE field_option_id = @fieldOptionId", new { fieldOptionId }, ReadFieldOption);
+        }
+
+        /// <summary>
+        /// The field's enabled options in their order.
+        /// </summary>
+        public FieldOptionCollection GetFieldOptions(int fieldId)
+        {
+            FieldOptionCollection options = new FieldOptionCollection();
+            options.AddRange(DataAccess.Query(
+                "SELECT field_option_id, field_id, field_option_value FROM field_option WHERE field_id = @fieldId AND enabled ORDER BY sort_order, field_option_id",
+                new { fieldId },
+                ReadFieldOption));
+            return options;
+        }
+
+        #endregion
+
+        #region Field mappings
+
+        /// <summary>
+        /// The mappings between the site's fields.
+        /// </summary>
+        public FieldToFieldCollection GetAllFieldToFieldMappings(int siteId)
+        {
+            FieldToFieldCollection mappings = new FieldToFieldCollection();
+            mappings.AddRange(DataAccess.Query(
+                FieldToFieldColumns + " WHERE source_field_id IN (SELECT field_id FROM field WHERE site_id = @siteId) ORDER BY field_to_field_id",
+                new { siteId },
+                ReadFieldToField));
+            return mappings;
+        }
+
+        /// <summary>
+        /// The mapping, or null.
+        /// </summary>
+        public FieldToField GetFieldToField(int fieldToFieldId)
+        {
+            return DataAccess.QuerySingle(FieldToFieldColumns + " WHERE field_to_field_id = @fieldToFieldId", new { fieldToFieldId }, ReadFieldToField);
+        }
+
+        /// <summary>
+        /// The mapping from the source field to the destination field, or null.
+        /// </summary>
+        public FieldToField GetFieldToField(int sourceFieldId, int destinationFieldId)
+        {
+            return DataAccess.QuerySingle(
+                FieldToFieldColumns + " WHERE source_field_id = @sourceFieldId AND destination_field_id = @destinationFieldId",
+                new { sourceFieldId, destinationFieldId },
+                ReadFieldToField);
+        }
+
+        public void SaveFieldToField(FieldToField fieldToField)
+        {
+            fieldToField.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO field_to_field (source_field_id, destination_field_id, prerequisite_field_id, prerequisite_field_option_id, enabled) " +
+                "VALUES (@sourceFieldId, @destinationFieldId, @prerequisiteFieldId, @prerequisiteFieldOptionId, @enabled) RETURNING field_to_field_id",
+                new
+                {
+                    sourceFieldId = fieldToField.SourceFieldId,
+                    destinationFieldId = fieldToField.DestinationFieldId,
+                    prerequisiteFieldId = fieldToField.PrerequisiteFieldId,
+                    prerequisiteFieldOptionId = fieldToField.PrerequisiteFieldOptionId,
+                    enabled = fieldToField.Enabled
+                });
+        }
+
+        public void DeleteFieldToField(int fieldToFieldId)
+        {
+            DataAccess.Execute("DELETE FROM field_to_field WHERE field_to_field_id = @fieldToFieldId", new { fieldToFieldId });
+        }
+
+        #endregion
+
+        #region Option mappings
+
+        public FieldOptionToFieldOptionCollection GetFieldOptionMappings(int sourceFieldId, int destinationFieldId)
+        {
+            FieldOptionToFieldOptionCollection mappings = new FieldOptionToFieldOptionCollection();
+            mappings.AddRange(DataAccess.Query(
+                OptionMappingColumns + " WHERE source_field_id = @sourceFieldId AND destination_field_id = @destinationFieldId ORDER BY field_option_to_field_option_id",
+                new { sourceFieldId, destinationFieldId },
+                r => new FieldOptionToFieldOption
+                {
+                    Id = r.Get<int>("field_option_to_field_option_id"),
+                    SourceFieldId = r.Get<int>("source_field_id"),
+                    DestinationFieldId = r.Get<int>("destination_field_id"),
+                    SourceFieldOptionId = r.Get<int>("source_field_option_id"),
+                    DestinationFieldOptionId = r.Get<int>("destination_field_option_id"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return mappings;
+        }
+
+        public void SaveFieldOptionMapping(FieldOptionToFieldOption mapping)
+        {
+            mapping.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO field_option_to_field_option (source_field_id, destination_field_id, source_field_option_id, destination_field_option_id, enabled) " +
+                "VALUES (@sourceFieldId, @destinationFieldId, @sourceOptionId, @destinationOptionId, @enabled) RETURNING field_option_to_field_option_id",
+                new
+                {
+                    sourceFieldId = mapping.SourceFieldId,
+                    destinationFieldId = mapping.DestinationFieldId,
+                    sourceOptionId = mapping.SourceFieldOptionId,
+                    destinationOptionId = mapping.DestinationFieldOptionId,
+                    enabled = mapping.Enabled
+                });
+        }
+
+        public void DeleteFieldOptionMapping(int fieldOptionToFieldOptionId)
+        {
+            DataAccess.Execute("DELETE FROM field_option_to_field_option WHERE field_option_to_field_option_id = @fieldOptionToFieldOptionId", new { fieldOptionToFieldOptionId });
+        }
+
+        /// <summary>
+        /// Deletes the option mappings between the two fields.
+        /// </summary>
+        public void DeleteFieldOptionMappings(int sourceFieldId, int destinationFieldId)
+        {
+            DataAccess.Execute(
+                "DELETE FROM field_option_to_field_option WHERE source_field_id = @sourceFieldId AND destination_field_id = @destinationFieldId",
+                new { sourceFieldId, destinationFieldId });
+        }
+
+        #endregion
+
+        #region Readers
+
+        private static Field ReadField(IDataRecord record)
+        {
+            return new Field { Id = record.Get<int>("field_id"), FieldText = record.Get<string>("field_name") };
+        }
+
+        private static FieldOption ReadFieldOption(IDataRecord record)
+        {
+            return new FieldOption { Id = record.Get<int>("field_option_id"), FieldId = record.Get<int>("field_id"), FieldOptionValue = record.Get<string>("field_option_value") };
+        }
+
+        private static FieldToField ReadFieldToField(IDataRecord record)
+        {
+            return new FieldToField
+            {
+                Id = record.Get<int>("field_to_field_id"),
+                SourceFieldId = record.Get<int>("source_field_id"),
+                DestinationFieldId = record.Get<int>("destination_field_id"),
+                PrerequisiteFieldId = record.Get<int?>("prerequisite_field_id"),
+                PrerequisiteFieldOptionId = record.Get<int?>("prerequisite_field_option_id"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
+    }
+}
