@@ -8,6 +8,11 @@ namespace VerticalPlatform.Core.Data.Entities
         Product = 1,
         ExpertReviewStandardField = 2,
         Registration = 12,
-        Mailinglist = 14
+        Mailinglist = 14,
+        Article = 16,
+        News = 17,
+        ShortArticle = 18,
+        Blog = 19,
+        Event = 20
     }
 }

@@ -3,7 +3,6 @@ using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.Entities.Filters;
 using VerticalPlatform.Core.Data.Entities.Reporting;
 using VerticalPlatform.Core.Services;
 using System.Globalization;

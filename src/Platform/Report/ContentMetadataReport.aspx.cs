@@ -64,11 +64,11 @@ namespace EvlaRix.Platform.Report
 
         private void LoadContentTypes()
         {
-            ddlContentType.Items.Add(new ListItem(ContentType.News.ToString(), Convert.ToInt32(ContentType.News, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
-            ddlContentType.Items.Add(new ListItem(ContentType.Article.ToString(), Convert.ToInt32(ContentType.Article, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
-            ddlContentType.Items.Add(new ListItem(ContentType.ShortArticle.ToString(), Convert.ToInt32(ContentType.ShortArticle, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
-            ddlContentType.Items.Add(new ListItem(ContentType.Blog.ToString(), Convert.ToInt32(ContentType.Blog, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
-            ddlContentType.Items.Add(new ListItem(ContentType.Event.ToString(), Convert.ToInt32(ContentType.Event, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
+            ddlContentType.Items.Add(new ListItem(VerticalPlatform.Core.Data.Entities.ContentType.News.ToString(), Convert.ToInt32(VerticalPlatform.Core.Data.Entities.ContentType.News, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
+            ddlContentType.Items.Add(new ListItem(VerticalPlatform.Core.Data.Entities.ContentType.Article.ToString(), Convert.ToInt32(VerticalPlatform.Core.Data.Entities.ContentType.Article, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
+            ddlContentType.Items.Add(new ListItem(VerticalPlatform.Core.Data.Entities.ContentType.ShortArticle.ToString(), Convert.ToInt32(VerticalPlatform.Core.Data.Entities.ContentType.ShortArticle, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
+            ddlContentType.Items.Add(new ListItem(VerticalPlatform.Core.Data.Entities.ContentType.Blog.ToString(), Convert.ToInt32(VerticalPlatform.Core.Data.Entities.ContentType.Blog, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
+            ddlContentType.Items.Add(new ListItem(VerticalPlatform.Core.Data.Entities.ContentType.Event.ToString(), Convert.ToInt32(VerticalPlatform.Core.Data.Entities.ContentType.Event, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)));
             ddlContentType.Items.Insert(0, new ListItem("- All -", string.Empty));
         }
 

@@ -137,7 +137,7 @@ namespace EvlaRix.Platform.Tools
                 }
                 sortList();
             }
-            catch (WebException e)
+            catch (System.Net.WebException e)
             {
                 NotifyHelper.SetMessage(e.Message, "error");
             }
