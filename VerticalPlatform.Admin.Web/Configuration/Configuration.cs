@@ -58,6 +58,15 @@ namespace VerticalPlatform.Admin.Web.Configuration
         }
 
         /// <summary>
+        /// The token that the admin site sends to the media server.
+        /// </summary>
+        public static string GetMediaSiteAuthToken()
+        {
+            return GetSetting("MediaSiteAuthToken");
+        }
+
+        /// <summary>
+        /// Rows of a list page.
         /// Rows on a page of the admin lists.
         /// </summary>
         public static int GetDefaultPageSize()

@@ -7,6 +7,10 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         public int Id { get; set; }
 
+        public int SiteId { get; set; }
+
         public string Name { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

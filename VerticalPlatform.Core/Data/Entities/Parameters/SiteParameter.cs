@@ -3,7 +3,7 @@ using VerticalPlatform.Core.Data.Entities;
 namespace VerticalPlatform.Core.Data.Entities.Parameters
 {
     /// <summary>
-    /// A parameter of a site (table site_parameter); one of each type a site.
+    /// A parameter of a site (table site_parameter): a value of a ParameterType.
     /// </summary>
     public class SiteParameter
     {
