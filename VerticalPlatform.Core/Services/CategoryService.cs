@@ -469,7 +469,7 @@ namespace VerticalPlatform.Core.Services
                 CategoryBranch = this.GetCategoryBranch(parentCategoryId, categoryId) ?? new CategoryBranch(),
                 FixedUrlInformation = new FixedUrlService().GetFixedUrlInformation(ContentType.Category, categoryId) ?? new FixedUrlInformation(),
                 Metadata = contentService.GetContentMetadata((int)ContentType.Category, categoryId),
-                CategoryUrl = category.UrlId.HasValue ? new UrlService().GetUrl(category.UrlId.Value) : null
+                CategoryUrl = category.UrlId.HasValue ? new UrlService().GetUrlByUrlId(category.UrlId.Value) : null
             };
             information.Parameters.AddRange(this.GetCategoryParametersByCategoryId(categoryId));
             information.Specifications.AddRange(new ProductService().GetSpecificationInformation(new[] { categoryId }));

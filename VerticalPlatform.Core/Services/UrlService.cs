@@ -1,57 +1,58 @@
+using System.Data;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Services
 {
     /// <summary>
-    /// External URLs (table url), e.g. the URL that a category links to instead of its own page.
+    /// URLs (table url): the links of advertisement slots, the external URLs of categories and the rest.
     /// </summary>
     public class UrlService
     {
+        private const string UrlColumns = "SELECT url_id, url_name, url_text, url_type_id, new_window FROM url";
+
         /// <summary>
         /// The URL, or null.
         /// </summary>
-        public Url GetUrl(int urlId)
+        public Url GetUrlByUrlId(int urlId)
         {
-            return DataAccess.QuerySingle(
-                "SELECT url_id, url_name, url_text, url_type_id, new_window FROM url WHERE url_id = @urlId",
-                new { urlId },
-                r => new Url
-                {
-                    Id = r.Get<int>("url_id"),
-                    UrlName = r.Get<string>("url_name"),
-                    UrlText = r.Get<string>("url_text"),
-                    UrlTypeId = (UrlType)r.Get<int>("url_type_id"),
-                    NewWindow = r.Get<bool>("new_window")
-                });
+            return DataAccess.QuerySingle(UrlColumns + " WHERE url_id = @urlId", new { urlId }, ReadUrl);
         }
 
         /// <summary>
-        /// Inserts the URL (Id 0; Id is set to the new row's) or updates it.
+        /// Adds (Id 0) or updates the URL.
         /// </summary>
         public void SaveUrl(Url url)
         {
-            var args = new { url.Id, url.UrlName, url.UrlText, UrlTypeId = (int)url.UrlTypeId, url.NewWindow };
+            object args = new { id = url.Id, name = url.UrlName, text = url.UrlText, type = (int)url.UrlTypeId, newWindow = url.NewWindow };
             if (url.Id == 0)
             {
-                url.Id = (int)DataAccess.ExecuteScalar(
-                    "INSERT INTO url (url_name, url_text, url_type_id, new_window) VALUES (@UrlName, @UrlText, @UrlTypeId, @NewWindow) RETURNING url_id",
-                    args);
+                url.Id = (int)DataAccess.ExecuteScalar("INSERT INTO url (url_name, url_text, url_type_id, new_window) VALUES (@name, @text, @type, @newWindow) RETURNING url_id", args);
             }
             else
             {
-                DataAccess.Execute(
-                    "UPDATE url SET url_name = @UrlName, url_text = @UrlText, url_type_id = @UrlTypeId, new_window = @NewWindow WHERE url_id = @Id",
-                    args);
+                DataAccess.Execute("UPDATE url SET url_name = @name, url_text = @text, url_type_id = @type, new_window = @newWindow WHERE url_id = @id", args);
             }
         }
 
         /// <summary>
-        /// Deletes the URL; the categories that link to it stop linking.
+        /// Deletes the URL; a category that links to it stops linking.
         /// </summary>
         public void DeleteUrl(int urlId)
         {
             DataAccess.Execute("UPDATE category SET url_id = NULL WHERE url_id = @urlId; DELETE FROM url WHERE url_id = @urlId", new { urlId });
+        }
+
+        private static Url ReadUrl(IDataRecord record)
+        {
+            return new Url
+            {
+                Id = record.Get<int>("url_id"),
+                UrlName = record.Get<string>("url_name"),
+                UrlText = record.Get<string>("url_text"),
+                UrlTypeId = (UrlType)record.Get<int>("url_type_id"),
+                NewWindow = record.Get<bool>("new_window")
+            };
         }
     }
 }

@@ -1,7 +1,7 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// An external URL (table url), e.g. the URL that a category links to.
+    /// A URL (table url); an advertisement slot's link is an external one, a category's external URL is one of the category.
     /// </summary>
     public class Url
     {

@@ -1,10 +1,11 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// What an external URL belongs to; the value is url.url_type_id.
+    /// Kinds of URLs; each value is a url_type_id of table url.
     /// </summary>
     public enum UrlType
     {
-        Category = 1
+        External = 1,
+        Category = 2
     }
 }

@@ -3,7 +3,8 @@ using VerticalPlatform.Core.Data.Entities;
 namespace VerticalPlatform.Core.Web.Dto.TemplatesDownload
 {
     /// <summary>
-    /// What an Excel download of a content's products (a category's product template or report, a search group's options) is made of.
+    /// What an Excel download is made of: its format, the site and user it is made for, and the content whose products or
+    /// options it holds.
     /// </summary>
     public class ExcelDownloadInformation
     {
