@@ -27,6 +27,16 @@ namespace VerticalPlatform.Core.Helpers
             return dataType.ToString().Replace("Type", string.Empty);
         }
 
+        public static string GetGuidedBrowseStartingMethodName(GuidedBrowseStartingMethod method)
+        {
+            return SplitWords(method.ToString());
+        }
+
+        public static string GetRank(Rank rank)
+        {
+            return rank.ToString();
+        }
+
         public static string GetImageSizeExtensionName(ThumbImagesSize size)
         {
             return SplitWords(size.ToString());

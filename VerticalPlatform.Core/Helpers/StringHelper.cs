@@ -166,5 +166,10 @@ namespace VerticalPlatform.Core.Helpers
         {
             return text == null ? null : text.TrimEnd('|');
         }
+
+        public static string RemoveEndingComma(string text)
+        {
+            return text == null ? null : text.TrimEnd(',');
+        }
     }
 }

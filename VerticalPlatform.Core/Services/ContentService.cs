@@ -229,7 +229,7 @@ namespace VerticalPlatform.Core.Services
                 "VALUES (@ContentTypeId, @ContentId, @ContentParameterType, @ContentParameterValue, @Enabled) " +
                 "ON CONFLICT (content_type_id, content_id, content_parameter_type) DO UPDATE SET content_parameter_value = excluded.content_parameter_value, " +
                 "enabled = excluded.enabled RETURNING content_parameter_id",
-                new { parameter.ContentTypeId, parameter.ContentId, parameter.ContentParameterType, parameter.ContentParameterValue, parameter.Enabled });
+                new { ContentTypeId = (int)parameter.ContentTypeId, parameter.ContentId, parameter.ContentParameterType, parameter.ContentParameterValue, parameter.Enabled });
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace VerticalPlatform.Core.Services
                 new { contentType = (int)contentType, contentId, keep = parameters.Select(p => p.ContentParameterType).ToArray() });
             foreach (ContentParameter parameter in parameters)
             {
-                parameter.ContentTypeId = (int)contentType;
+                parameter.ContentTypeId = contentType;
                 parameter.ContentId = contentId;
                 this.SaveContentParameter(parameter);
             }
@@ -256,7 +256,7 @@ namespace VerticalPlatform.Core.Services
             return new ContentParameter
             {
                 Id = record.Get<int>("content_parameter_id"),
-                ContentTypeId = record.Get<int>("content_type_id"),
+                ContentTypeId = (ContentType)record.Get<int>("content_type_id"),
                 ContentId = record.Get<int>("content_id"),
                 ContentParameterType = record.Get<string>("content_parameter_type"),
                 ContentParameterValue = record.Get<string>("content_parameter_value"),

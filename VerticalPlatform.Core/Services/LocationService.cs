@@ -33,6 +33,14 @@ namespace VerticalPlatform.Core.Services
             return DataAccess.QuerySingle(CountryColumns + " WHERE country_id = @countryId", new { countryId }, ReadCountry);
         }
 
+        /// <summary>
+        /// The country of the ISO code (e.g. US), or null.
+        /// </summary>
+        public Country GetCountryByIsoCode(string isoCode)
+        {
+            return DataAccess.QuerySingle(CountryColumns + " WHERE iso_code = @isoCode", new { isoCode }, ReadCountry);
+        }
+
         public void SaveCountry(Country country)
         {
             DataAccess.Execute(

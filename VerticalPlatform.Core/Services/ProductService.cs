@@ -26,6 +26,9 @@ namespace VerticalPlatform.Core.Services
         private const string CompletenessFactorColumns = "SELECT product_completeness_factor_id, content_type_id, content_id, factor_content_type_id, factor_content_id, " +
             "factor_content_name, completeness_score, incompleteness_score, enabled FROM product_completeness_factor";
 
+        private const string CompletenessColumns = "SELECT product_completeness_id, site_id, content_type_id, content_property_id, content_property_name, " +
+            "completeness_score, incompleteness_score, enabled, count(*) OVER () AS total_count FROM product_completeness";
+
         private const string SpecificationTypeColumns =
             "SELECT specification_type_id, site_id, spec_type, validation_expression, enabled, search_enabled, is_visible, is_expanded_view, display_empty, " +
             "auto_truncate_elastic_search FROM specification_type";
@@ -219,6 +222,72 @@ namespace VerticalPlatform.Core.Services
         public void DeleteProductCompletenessFactor(int productCompletenessFactorId)
         {
             DataAccess.Execute("DELETE FROM product_completeness_factor WHERE product_completeness_factor_id = @productCompletenessFactorId", new { productCompletenessFactorId });
+        }
+
+        public ProductCompleteness GetProductCompletenessById(int productCompletenessId)
+        {
+            return DataAccess.QuerySingle(CompletenessColumns + " WHERE product_completeness_id = @productCompletenessId", new { productCompletenessId }, ReadCompleteness);
+        }
+
+        public ProductCompletenessCollection GetProductCompleteness(int siteId, int pageSize, int pageIndex)
+        {
+            return SearchProductCompleteness(siteId, null, null, pageSize, pageIndex);
+        }
+
+        public ProductCompletenessCollection GetProductCompleteness(int siteId, ContentType contentType, int pageSize, int pageIndex)
+        {
+            return SearchProductCompleteness(siteId, contentType, null, pageSize, pageIndex);
+        }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's product completeness properties of the content type (null: all) whose name
+        /// holds searchText (its list sends it in brackets; null: all); TotalCount is the count of all matches.
+        /// </summary>
+        public ProductCompletenessCollection SearchProductCompleteness(int siteId, ContentType? contentType, string searchText, int pageSize, int pageIndex)
+        {
+            ProductCompletenessCollection list = new ProductCompletenessCollection();
+            int total;
+            list.AddRange(DataAccess.QueryPage(CompletenessColumns +
+                " WHERE site_id = @siteId AND (@type::int IS NULL OR content_type_id = @type::int) " +
+                "AND (@searchText::text IS NULL OR content_property_name ILIKE '%' || btrim(@searchText::text, '[]') || '%') " +
+                "ORDER BY content_type_id, content_property_name OFFSET @offset LIMIT @pageSize",
+                new { siteId, type = (int?)contentType, searchText, offset = (pageIndex - 1) * pageSize, pageSize }, ReadCompleteness, out total));
+            list.TotalCount = total;
+            return list;
+        }
+
+        /// <summary>
+        /// Inserts the property (Id 0) or updates it; a property the site has already is a ConstraintException.
+        /// </summary>
+        public void SaveProductCompleteness(ProductCompleteness completeness)
+        {
+            completeness.Id = (int)DataAccess.ExecuteScalar(completeness.Id == 0
+                ? "INSERT INTO product_completeness (site_id, content_type_id, content_property_id, content_property_name, completeness_score, incompleteness_score, enabled) " +
+                  "VALUES (@SiteId, @type, @ContentPropertyId, @ContentPropertyName, @CompletenessScore, @IncompletenessScore, @Enabled) RETURNING product_completeness_id"
+                : "UPDATE product_completeness SET content_type_id = @type, content_property_id = @ContentPropertyId, content_property_name = @ContentPropertyName, " +
+                  "completeness_score = @CompletenessScore, incompleteness_score = @IncompletenessScore, enabled = @Enabled WHERE product_completeness_id = @Id RETURNING product_completeness_id",
+                new { completeness.Id, completeness.SiteId, type = (int)completeness.ContentType, completeness.ContentPropertyId, completeness.ContentPropertyName,
+                    completeness.CompletenessScore, completeness.IncompletenessScore, completeness.Enabled });
+        }
+
+        public void DeleteProductCompletenessById(int productCompletenessId)
+        {
+            DataAccess.Execute("DELETE FROM product_completeness WHERE product_completeness_id = @productCompletenessId", new { productCompletenessId });
+        }
+
+        private static ProductCompleteness ReadCompleteness(IDataRecord r)
+        {
+            return new ProductCompleteness
+            {
+                Id = r.Get<int>("product_completeness_id"),
+                SiteId = r.Get<int>("site_id"),
+                ContentType = (ContentType)r.Get<int>("content_type_id"),
+                ContentPropertyId = r.Get<int>("content_property_id"),
+                ContentPropertyName = r.Get<string>("content_property_name"),
+                CompletenessScore = r.Get<int>("completeness_score"),
+                IncompletenessScore = r.Get<int>("incompleteness_score"),
+                Enabled = r.Get<bool>("enabled")
+            };
         }
 
         #endregion

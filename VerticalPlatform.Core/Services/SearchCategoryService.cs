@@ -729,6 +729,7 @@ namespace VerticalPlatform.Core.Services
         {
             int[] keep = fixedGuidedBrowses.Select(b => b.FixedGuidedBrowse.Id).Where(id => id > 0).ToArray();
             DeleteBrowses("fixed_guided_browse", "fixed_guided_browse_id", GuidedBrowseType.FixedGuidedBrowse, ContentType.FixedGuidedBrowse, categoryId, keep);
+            int siteId = (int)DataAccess.ExecuteScalar("SELECT site_id FROM category WHERE category_id = @categoryId", new { categoryId });
             foreach (FixedGuidedBrowseInformation information in fixedGuidedBrowses)
             {
                 int previousId = information.FixedGuidedBrowse.Id;
@@ -743,6 +744,7 @@ namespace VerticalPlatform.Core.Services
                     information.FixedUrl.ContentType = ContentType.FixedGuidedBrowse;
                     information.FixedUrl.ContentId = id;
                     information.FixedUrl.Enabled = true;
+                    information.FixedUrl.SiteId = siteId;
                     new FixedUrlService().SaveFixedUrl(new FixedUrlInformation { FixedUrl = information.FixedUrl });
                 }
 
@@ -750,6 +752,7 @@ namespace VerticalPlatform.Core.Services
                 {
                     information.Metadata.ContentType = ContentType.FixedGuidedBrowse;
                     information.Metadata.ContentId = id;
+                    information.Metadata.SiteId = siteId;
                     new ContentService().SaveContentMetadata(information.Metadata);
                 }
             }

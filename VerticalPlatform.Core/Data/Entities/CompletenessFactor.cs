@@ -5,6 +5,7 @@ namespace VerticalPlatform.Core.Data.Entities
     /// </summary>
     public enum CompletenessFactor
     {
-        Images = 1
+        Images = 1,
+        InstructionSet = 2
     }
 }

@@ -7,7 +7,7 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         public int Id { get; set; }
 
-        public int ContentTypeId { get; set; }
+        public ContentType ContentTypeId { get; set; }
 
         public int ContentId { get; set; }
 

@@ -43,6 +43,9 @@ namespace VerticalPlatform.Core.Data.Entities
         SearchOption = 29,
         SpecificationType = 30,
         Text = 31,
+        Product_Specifications = 32,
+        Product_Search_Groups = 33,
+        Product_Properties = 34,
         Products = Product,
         ProductTabs = Specification,
         SearchGroups = SearchGroup

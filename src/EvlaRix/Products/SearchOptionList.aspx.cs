@@ -16,6 +16,7 @@ using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
 using VerticalPlatform.Messaging;
 using EvlaRix.Helpers;
 using NotificationIconClassName = VerticalPlatform.Admin.Web.NotificationIconClassName;
+using SearchOption = VerticalPlatform.Core.Data.Entities.SearchOption;
 
 namespace EvlaRix.ModuleAdmin.Search
 {

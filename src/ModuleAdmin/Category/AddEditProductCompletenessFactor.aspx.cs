@@ -5,7 +5,6 @@ using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.Entities.Settings;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
 using System.Linq;

@@ -4,9 +4,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using EvlaRix.Components;
 using EvlaRix.ModuleAdmin;
-using EvlaRix.ModuleAdmin.Common;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using System.Globalization;
 

@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Core.Data.Entities;
-using EvlaRix.Components;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Data.Collections;
 

@@ -41,6 +41,7 @@ namespace EvlaRix.ModuleAdmin.Search
 
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             if (!IsPostBack)
             {
                 LoadChildOptions();
@@ -202,7 +203,7 @@ namespace EvlaRix.ModuleAdmin.Search
         #endregion
 
         public override string Title { get { return "Search Option Settings - " + SearchOption.Name; } }
-        public override DialogButtons Buttons { get { return DialogButtons.None; } }
+        public override DialogButtons Buttons { get { return DialogButtons.Save | DialogButtons.Cancel; } }
         public override void OnOk()
         {
             base.OnOk();

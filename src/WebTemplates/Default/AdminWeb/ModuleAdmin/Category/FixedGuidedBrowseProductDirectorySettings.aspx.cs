@@ -10,10 +10,8 @@ using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.Filters;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Admin.Services;
 
 namespace EvlaRix.ModuleAdmin.Category
 {

@@ -12,7 +12,6 @@ using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
 using EvlaRix.Controls;
 using EvlaRix.Helpers;
-using VerticalPlatform.Admin.Services;
 using VerticalPlatform.Core.Data.CompositeEntities;
 
 namespace EvlaRix.ModuleAdmin.Category
@@ -32,7 +31,7 @@ namespace EvlaRix.ModuleAdmin.Category
         /// <value>The title.</value>
         public override string Title
         {
-            get { return "'" + this.CategoryInfoModel.FixedGuidedBrowses[this.CollectionIndex].FixedGuidedBrowse.Name + "' Fixed Guided Browse Settings"; }
+            get { return "'" + CategoryInfoModel.FixedGuidedBrowses[this.CollectionIndex].FixedGuidedBrowse.Name + "' Fixed Guided Browse Settings"; }
         }
 
         public override bool RefreshParentOnClose
@@ -64,7 +63,7 @@ namespace EvlaRix.ModuleAdmin.Category
 
         public FixedGuidedBrowseInformation FixedGuidedBrowseInfo
         {
-            get { return this.CategoryInfoModel.FixedGuidedBrowses[this.CollectionIndex]; }
+            get { return CategoryInfoModel.FixedGuidedBrowses[this.CollectionIndex]; }
         }
         #endregion
 

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Data.Collections
+{
+    /// <summary>
+    /// A list of ContentRelevancy entities; TotalCount is the count of all matches when the list is one page.
+    /// </summary>
+    public class ContentRelevancyCollection : List<ContentRelevancy>
+    {
+        public int? TotalCount { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Data.Collections
+{
+    /// <summary>
+    /// A list of ProductCompleteness entities; TotalCount is the count of all matches when the list is one page.
+    /// </summary>
+    public class ProductCompletenessCollection : List<ProductCompleteness>
+    {
+        public int? TotalCount { get; set; }
+    }
+}
