@@ -30,6 +30,8 @@ install_missing() {
     [ -x "$(pg_bin)/initdb" ] && command -v psql >/dev/null || need+=(postgresql)
     command -v npm >/dev/null || need+=(npm)
     command -v curl >/dev/null || need+=(curl)
+    # System.Drawing on Mono (the image manager's resize and crop, the media stand-in's image sizes)
+    ls /usr/lib/libgdiplus.so* /usr/lib/*/libgdiplus.so* >/dev/null 2>&1 || need+=(libgdiplus)
     if [ ${#need[@]} -gt 0 ]; then
         say "installing ${need[*]}"
         # Keep the packages' own services (PostgreSQL's main cluster, nginx on port 80) from starting.
@@ -81,7 +83,7 @@ web_path() {
 }
 
 site_folders() {
-    local config="$WEB/Web.config" dir log
+    local config="$WEB/Web.config" dir log code
     cat > "$WEB/connectionStrings.config" <<EOF
 <?xml version="1.0" encoding="utf-8"?>
 <!-- Written by evlarix.sh start from settings.env. -->
@@ -95,6 +97,11 @@ EOF
     [ -z "$dir" ] || mkdir -p "$(web_path "$dir")"
     log="$(sed -n 's/.*key="LogFilePath"[^>]*value="\([^"]*\)".*/\1/p' "$config" | head -n 1)"
     [ -z "$log" ] || mkdir -p "$(dirname "$(web_path "$log")")"
+    # The media folder (VpMediaFolder), with a folder for each site code that db/seed.sql sets.
+    dir="$(sed -n 's/.*key="VpMediaFolder"[^>]*value="\([^"]*\)".*/\1/p' "$config" | head -n 1)"
+    [ -z "$dir" ] || for code in $(sed -n "s/.*SET site_code = '\([^']*\)'.*/\1/p" "$ROOT/db/seed.sql"); do
+        mkdir -p "$(web_path "$dir")/$code"
+    done
 }
 
 # --- PostgreSQL ----------------------------------------------------------------------------------

@@ -316,3 +316,6 @@ SELECT setval(pg_get_serial_sequence('currency', 'currency_id'), (SELECT max(cur
 
 INSERT INTO country_to_currency (country_id, currency_id, is_primary) VALUES
     (1, 1, TRUE), (2, 4, TRUE), (3, 3, TRUE), (4, 2, TRUE), (5, 2, TRUE), (6, 2, TRUE), (7, 2, TRUE), (8, 2, TRUE), (11, 5, TRUE);
+
+-- J12: the seeded site's media url: the media folder (appSetting VpMediaFolder, web/Media) that the site serves at /Media/.
+UPDATE site SET media_url = '/Media/' WHERE site_code = 'demo';

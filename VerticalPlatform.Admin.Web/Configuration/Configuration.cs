@@ -66,7 +66,6 @@ namespace VerticalPlatform.Admin.Web.Configuration
         }
 
         /// <summary>
-        /// Rows of a list page.
         /// Rows on a page of the admin lists.
         /// </summary>
         public static int GetDefaultPageSize()
@@ -77,6 +76,22 @@ namespace VerticalPlatform.Admin.Web.Configuration
         private static string GetSetting(string key)
         {
             return ConfigurationManager.AppSettings[key];
+        }
+
+        /// <summary>
+        /// Rows on a page of the media site manager's files and folders.
+        /// </summary>
+        public static int GetMediaPageSize()
+        {
+            return int.Parse(GetSetting("MediaPageSize"), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The largest request, in kilobytes, that an upload may send (httpRuntime's maxRequestLength).
+        /// </summary>
+        public static int GetHttpRequestLength()
+        {
+            return int.Parse(GetSetting("HttpRequestLength"), CultureInfo.InvariantCulture);
         }
     }
 }

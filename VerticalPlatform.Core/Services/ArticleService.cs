@@ -161,5 +161,16 @@ namespace VerticalPlatform.Core.Services
                 new { articleId, articleTypeId },
                 ReadArticle);
         }
+
+        /// <summary>
+        /// The article, or null.
+        /// </summary>
+        public Article GetArticle(int articleId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT article_id, site_id, article_type_id, article_title, is_article_template, enabled FROM article WHERE article_id = @articleId",
+                new { articleId },
+                ReadArticle);
+        }
     }
 }

@@ -35,5 +35,13 @@ namespace VerticalPlatform.Core.Services
                 new { contentTypeId = (int)contentType },
                 r => (ThumbImagesSize)r.Get<int>("image_size_id")).ToArray();
         }
+
+        /// <summary>
+        /// The address of the site's folder on its media server: media url / site code /.
+        /// </summary>
+        public string GetSiteMediaPath(Site site)
+        {
+            return (site.MediaUrl ?? string.Empty).TrimEnd('/') + "/" + site.Code + "/";
+        }
     }
 }

@@ -108,7 +108,7 @@ namespace EvlaRix.Platform
         {
             string moduleSettingsFileName = Server.MapPath("~/Platform/ModuleInstanceSettings/" + moduleName + "Settings.ascx");
 
-            return File.Exists(moduleSettingsFileName);            
+            return System.IO.File.Exists(moduleSettingsFileName);            
         }
 
         private void SetModuleInstancePopupLink(HyperLink lnkModuleInstance, int moduleInstanceId)

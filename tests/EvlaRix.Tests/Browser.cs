@@ -53,16 +53,36 @@ namespace EvlaRix.Tests
         /// </summary>
         public Browser Submit(string button, params string[] set)
         {
-            Dictionary<string, string> fields = Fields();
-            for (int i = 0; i + 1 < set.Length; i += 2)
+            return Post(SubmitFields(button, set));
+        }
+
+        /// <summary>
+        /// Submits the form as <see cref="Submit"/> does (multipart), with a file of that name and content chosen in the file input
+        /// <paramref name="fileInput"/>.
+        /// </summary>
+        public Browser Upload(string button, string fileInput, string fileName, byte[] content, params string[] set)
+        {
+            MultipartFormDataContent body = new MultipartFormDataContent();
+            foreach (KeyValuePair<string, string> field in SubmitFields(button, set))
             {
-                fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+                body.Add(new StringContent(field.Value), field.Key);
             }
 
-            KeyValuePair<string, string> pressed = SubmitButtons()
-                .FirstOrDefault(b => button == null || Matches(b.Key, button) || b.Value == button);
-            Assert(pressed.Key != null, "no submit button " + button);
-            fields[pressed.Key] = pressed.Value;
+            body.Add(new ByteArrayContent(content), FieldName(new string[0], fileInput), fileName);
+            return Send(HttpMethod.Post, FormTarget(), body);
+        }
+
+        /// <summary>
+        /// Posts back as a click on the link whose text is <paramref name="text"/> does (a LinkButton, a TreeView node): its
+        /// __doPostBack target and argument.
+        /// </summary>
+        public Browser Click(string text)
+        {
+            Match link = Regex.Match(Html, @"__doPostBack\((?:'|&#39;)([^'&]+)(?:'|&#39;),(?:'|&#39;)([^'&]*)(?:'|&#39;)\)""[^>]*>" + Regex.Escape(text) + "</a>");
+            Assert(link.Success, "no link " + text);
+            Dictionary<string, string> fields = Fields();
+            fields["__EVENTTARGET"] = link.Groups[1].Value;
+            fields["__EVENTARGUMENT"] = link.Groups[2].Value;
             return Post(fields);
         }
 
@@ -122,13 +142,33 @@ namespace EvlaRix.Tests
 
         private Browser Post(Dictionary<string, string> fields)
         {
+            // Encoded here: Mono's FormUrlEncodedContent refuses a value as long as a big page's view state.
+            string body = string.Join("&", fields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)));
+            return Send(HttpMethod.Post, FormTarget(), new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded"));
+        }
+
+        private Uri FormTarget()
+        {
             Match form = FormTag.Match(Html);
             Assert(form.Success, "no form on " + Url);
             string action = Attr(form.Groups[1].Value, "action");
-            Uri target = string.IsNullOrEmpty(action) ? Url : new Uri(Url, action);
-            // Encoded here: Mono's FormUrlEncodedContent refuses a value as long as a big page's view state.
-            string body = string.Join("&", fields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)));
-            return Send(HttpMethod.Post, target, new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded"));
+            return string.IsNullOrEmpty(action) ? Url : new Uri(Url, action);
+        }
+
+        /// <summary>The form's fields changed by <paramref name="set"/>, with the submit button pressed.</summary>
+        private Dictionary<string, string> SubmitFields(string button, string[] set)
+        {
+            Dictionary<string, string> fields = Fields();
+            for (int i = 0; i + 1 < set.Length; i += 2)
+            {
+                fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+            }
+
+            KeyValuePair<string, string> pressed = SubmitButtons()
+                .FirstOrDefault(b => button == null || Matches(b.Key, button) || b.Value == button);
+            Assert(pressed.Key != null, "no submit button " + button);
+            fields[pressed.Key] = pressed.Value;
+            return fields;
         }
 
         private Browser Send(HttpMethod method, Uri url, HttpContent content)

@@ -29,6 +29,8 @@ namespace VerticalPlatform.Core.Data.Entities
         News = 17,
         ShortArticle = 18,
         Blog = 19,
-        Event = 20
+        Event = 20,
+        Asset = 21,
+        Media = 22
     }
 }

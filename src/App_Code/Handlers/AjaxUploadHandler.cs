@@ -5,7 +5,6 @@ using System.Globalization;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core;
-using VerticalPlatform.Global;
 
 namespace EvlaRix.Handlers
 {

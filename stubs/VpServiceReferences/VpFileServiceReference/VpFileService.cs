@@ -4,6 +4,7 @@
 using System.Configuration;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net.Configuration;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -34,6 +35,59 @@ namespace EvlaRix.VpFileServiceReference
                 ElasticSearchServerUrl = ConfigurationManager.AppSettings["VerticalPlatform.ElasticSearch.SearchProvider.ServerAddress"] + ":" + ConfigurationManager.AppSettings["VerticalPlatform.ElasticSearch.SearchProvider.ServerPort"],
                 Database = SecurityManager.Encrypt(Regex.Match(connectionString, @"Database=([^;]*)", RegexOptions.IgnoreCase).Groups[1].Value)
             };
+        }
+
+        public MediaPathEntry[] GetDirectories(string path)
+        {
+            return MediaFolder.GetEntries(path, true, null);
+        }
+
+        /// <summary>
+        /// A page of the folder's files whose names hold the text; no items past the last page.
+        /// </summary>
+        public MediaPathInfo GetFilteredFiles(string path, int pageSize, int pageNumber, string search)
+        {
+            MediaPathEntry[] files = MediaFolder.GetEntries(path, false, search);
+            MediaPathEntry[] page = files.Skip((pageNumber - 1) * pageSize).Take(pageSize).ToArray();
+            return new MediaPathInfo { MediaItems = page.Length > 0 ? page : null, TotalCount = files.Length };
+        }
+
+        public void CreateDirectory(string path)
+        {
+            Directory.CreateDirectory(MediaFolder.GetPath(path));
+        }
+
+        public void DeleteDirectory(string path)
+        {
+            Directory.Delete(MediaFolder.GetPath(path), true);
+        }
+
+        public void DeleteFile(string path)
+        {
+            File.Delete(MediaFolder.GetPath(path));
+        }
+
+        public void RenameFile(string oldPath, string newPath)
+        {
+            File.Move(MediaFolder.GetPath(oldPath), MediaFolder.GetPath(newPath));
+        }
+
+        public void UploadFile(byte[] bytes, string fileName, string path)
+        {
+            MediaFolder.WriteFile(Path.Combine(path, fileName), bytes);
+        }
+
+        public void UploadZipFileAndExtractMedia(string path, byte[] bytes)
+        {
+            MediaFolder.Extract(path, bytes);
+        }
+
+        /// <summary>
+        /// The file's bytes, or null when there is no such file.
+        /// </summary>
+        public byte[] GetFile(string path)
+        {
+            return File.Exists(MediaFolder.GetPath(path)) ? File.ReadAllBytes(MediaFolder.GetPath(path)) : null;
         }
     }
 }

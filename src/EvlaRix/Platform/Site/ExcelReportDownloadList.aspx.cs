@@ -81,7 +81,7 @@ namespace EvlaRix.Platform.Site
                 filePath = Server.MapPath(folderPath);
             }
 
-            if (File.Exists(filePath))
+            if (System.IO.File.Exists(filePath))
             {
                 Response.ContentType = "application/octet-stream";
                 Response.AppendHeader("Content-Disposition", "attachment; filename=" + excelFileName);

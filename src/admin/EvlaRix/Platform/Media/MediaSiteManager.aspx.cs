@@ -12,7 +12,6 @@ using VerticalPlatform.Core.Services;
 using EvlaRix.VpMediaServiceReference;
 using EvlaRix.Helpers;
 using VerticalPlatform.Admin.Web;
-using VerticalPlatform.Configuration.Web;
 using EvlaRix.ModuleAdmin;
 using System.Globalization;
 using VerticalPlatform.Core.Data.Collections;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
+using VerticalPlatform.Core.Data.Entities;
 
-namespace VerticalPlatform.Core.Data.Entities
+namespace VerticalPlatform.Core.Data.Collections
 {
     /// <summary>
     /// A list of Site entities.

@@ -1,0 +1,59 @@
+using System.Data;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Services
+{
+    /// <summary>
+    /// The files of the sites.
+    /// </summary>
+    public class FileService
+    {
+        private const string FileColumns = "SELECT file_id, site_id, file_name, mime_type, enabled FROM file";
+
+        /// <summary>
+        /// The file, or null.
+        /// </summary>
+        public File GetFile(int fileId)
+        {
+            return DataAccess.QuerySingle(FileColumns + " WHERE file_id = @fileId", new { fileId }, ReadFile);
+        }
+
+        public FileCollection GetFilesBySiteId(int siteId)
+        {
+            FileCollection files = new FileCollection();
+            files.AddRange(DataAccess.Query(FileColumns + " WHERE site_id = @siteId ORDER BY file_name", new { siteId }, ReadFile));
+            return files;
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the file.
+        /// </summary>
+        public void SaveFile(File file)
+        {
+            var args = new { id = file.Id, siteId = file.SiteId, fileName = file.FileName, mimeType = file.MimeType, enabled = file.Enabled };
+            if (file.Id > 0)
+            {
+                DataAccess.Execute("UPDATE file SET file_name = @fileName, mime_type = @mimeType, enabled = @enabled WHERE file_id = @id", args);
+            }
+            else
+            {
+                file.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO file (site_id, file_name, mime_type, enabled) VALUES (@siteId, @fileName, @mimeType, @enabled) RETURNING file_id", args);
+            }
+        }
+
+        private static File ReadFile(IDataRecord record)
+        {
+            return new File
+            {
+                Id = record.Get<int>("file_id"),
+                SiteId = record.Get<int>("site_id"),
+                FileName = record.Get<string>("file_name"),
+                MimeType = record.Get<string>("mime_type"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+    }
+}
