@@ -291,3 +291,8 @@ FROM (VALUES
 SELECT setval(pg_get_serial_sequence('country', 'country_id'), (SELECT max(country_id) FROM country));
 
 INSERT INTO role (role_name) VALUES ('Site Super Admin');
+
+-- ==== Module instance settings (J07) ====
+
+-- The module whose settings view has no Settings suffix in its class name: ~/Platform/ModuleInstanceSettings/RelatedCategoriesSettings.ascx.
+INSERT INTO module (module_name, control_name, is_container) VALUES ('RelatedCategories', '~/Modules/RelatedCategories.ascx', FALSE);

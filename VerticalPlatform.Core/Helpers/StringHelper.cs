@@ -101,5 +101,13 @@ namespace VerticalPlatform.Core.Helpers
 
             return quote == '\0' && brackets.Count == 0;
         }
+
+        /// <summary>
+        /// The text without the character at its end, if it ends with it.
+        /// </summary>
+        public static string RemoveEndingCharacter(string text, char character)
+        {
+            return !string.IsNullOrEmpty(text) && text[text.Length - 1] == character ? text.Substring(0, text.Length - 1) : text;
+        }
     }
 }

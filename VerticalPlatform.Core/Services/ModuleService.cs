@@ -144,18 +144,23 @@ namespace VerticalPlatform.Core.Services
                 "FROM module_instance i JOIN module m ON m.module_id = i.module_id WHERE i.site_id = @siteId AND i.page_id IS NOT DISTINCT FROM @pageId " +
                 "ORDER BY i.pane, i.sort_order, i.module_instance_id",
                 new { siteId, pageId },
-                r => new UIModuleInstance
-                {
-                    ModuleInstanceId = r.Get<int>("module_instance_id"),
-                    ModuleId = r.Get<int>("module_id"),
-                    ModuleText = r.Get<string>("module_name"),
-                    Title = r.Get<string>("title"),
-                    Pane = r.Get<string>("pane"),
-                    SortOrder = r.Get<int>("sort_order"),
-                    IsContainer = r.Get<bool>("is_container"),
-                    Enabled = r.Get<bool>("enabled"),
-                    ParentModuleInstanceId = r.Get<int?>("parent_module_instance_id")
-                }).ToArray();
+                ReadUIModuleInstance).ToArray();
+        }
+
+        private static UIModuleInstance ReadUIModuleInstance(IDataRecord r)
+        {
+            return new UIModuleInstance
+            {
+                ModuleInstanceId = r.Get<int>("module_instance_id"),
+                ModuleId = r.Get<int>("module_id"),
+                ModuleText = r.Get<string>("module_name"),
+                Title = r.Get<string>("title"),
+                Pane = r.Get<string>("pane"),
+                SortOrder = r.Get<int>("sort_order"),
+                IsContainer = r.Get<bool>("is_container"),
+                Enabled = r.Get<bool>("enabled"),
+                ParentModuleInstanceId = r.Get<int?>("parent_module_instance_id")
+            };
         }
 
         /// <summary>
@@ -200,9 +205,13 @@ namespace VerticalPlatform.Core.Services
             return DataAccess.Query(ModuleInstanceColumns + " WHERE site_id = @siteId AND page_id = @pageId ORDER BY module_instance_id", new { siteId, pageId }, ReadModuleInstance);
         }
 
-        internal List<ModuleInstanceSetting> GetModuleInstanceSettings(int moduleInstanceId)
+        /// <summary>
+        /// The settings of the module instance (none yet: an empty collection).
+        /// </summary>
+        public ModuleInstanceSettingsCollection GetModuleInstanceSettings(int moduleInstanceId)
         {
-            return DataAccess.Query(
+            ModuleInstanceSettingsCollection settings = new ModuleInstanceSettingsCollection();
+            settings.AddRange(DataAccess.Query(
                 "SELECT module_instance_setting_id, module_instance_id, setting_name, setting_value FROM module_instance_setting WHERE module_instance_id = @moduleInstanceId",
                 new { moduleInstanceId },
                 r => new ModuleInstanceSetting
@@ -211,7 +220,52 @@ namespace VerticalPlatform.Core.Services
                     ModuleInstanceId = r.Get<int>("module_instance_id"),
                     Name = r.Get<string>("setting_name"),
                     Value = r.Get<string>("setting_value")
-                });
+                }));
+            return settings;
+        }
+
+        /// <summary>
+        /// Saves the settings: one row per setting name and module instance, so a setting saved again is updated.
+        /// </summary>
+        public void SaveModuleInstanceSettings(ModuleInstanceSettingsCollection settings)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                foreach (ModuleInstanceSetting setting in settings)
+                {
+                    setting.Id = (int)DataAccess.ExecuteScalar(
+                        "WITH updated AS (UPDATE module_instance_setting SET setting_value = @Value WHERE module_instance_id = @ModuleInstanceId AND setting_name = @Name " +
+                        "RETURNING module_instance_setting_id), inserted AS (INSERT INTO module_instance_setting (module_instance_id, setting_name, setting_value) " +
+                        "SELECT @ModuleInstanceId, @Name, @Value WHERE NOT EXISTS (SELECT 1 FROM updated) RETURNING module_instance_setting_id) " +
+                        "SELECT module_instance_setting_id FROM updated UNION ALL SELECT module_instance_setting_id FROM inserted",
+                        setting);
+                }
+
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// The module instances on the page.
+        /// </summary>
+        public ModuleInstanceCollection GetModuleInstanceByPageId(int pageId)
+        {
+            ModuleInstanceCollection instances = new ModuleInstanceCollection();
+            instances.AddRange(DataAccess.Query(ModuleInstanceColumns + " WHERE page_id = @pageId ORDER BY pane, sort_order, module_instance_id", new { pageId }, ReadModuleInstance));
+            return instances;
+        }
+
+        /// <summary>
+        /// The given module instances of the page as the page designer shows them, in their order on the page.
+        /// </summary>
+        public UIModuleInstance[] GetSortedUIModuleInstances(int pageId, ModuleInstanceCollection moduleInstances)
+        {
+            HashSet<int> ids = new HashSet<int>(moduleInstances.Select(i => i.Id));
+            return DataAccess.Query(
+                "SELECT i.module_instance_id, i.module_id, m.module_name, i.title, i.pane, i.sort_order, m.is_container, i.enabled, i.parent_module_instance_id " +
+                "FROM module_instance i JOIN module m ON m.module_id = i.module_id WHERE i.page_id = @pageId ORDER BY i.pane, i.sort_order, i.module_instance_id",
+                new { pageId },
+                ReadUIModuleInstance).Where(i => ids.Contains(i.ModuleInstanceId)).ToArray();
         }
     }
 }

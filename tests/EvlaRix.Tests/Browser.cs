@@ -48,7 +48,7 @@ namespace EvlaRix.Tests
 
         /// <summary>
         /// Posts back the page's form: its hidden fields, inputs, checked boxes and selected options,
-        /// changed by <paramref name="set"/> (a name or the last part of a name after '$', an unchecked box's too), with the submit
+        /// changed by <paramref name="set"/> (a name or the last part of a name after '$', an unchecked box's too; a null value unticks a box), with the submit
         /// button whose name or caption is <paramref name="button"/> (null: the first submit button).
         /// </summary>
         public Browser Submit(string button, params string[] set)
@@ -56,7 +56,14 @@ namespace EvlaRix.Tests
             Dictionary<string, string> fields = Fields();
             for (int i = 0; i + 1 < set.Length; i += 2)
             {
-                fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+                if (set[i + 1] == null)
+                {
+                    fields.Remove(FieldName(fields.Keys, set[i]));
+                }
+                else
+                {
+                    fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+                }
             }
 
             KeyValuePair<string, string> pressed = SubmitButtons()

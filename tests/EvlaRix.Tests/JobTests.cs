@@ -28,6 +28,16 @@ namespace EvlaRix.Tests
             return browser;
         }
 
+        /// <summary>Signs in the admin and chooses the seeded site, EvlaRix Demo.</summary>
+        public static Browser SignInWithSite()
+        {
+            Browser browser = SignIn(Admin, AdminPassword);
+            browser.Get("/DialogHost.aspx?pconid=181");
+            string siteId = browser.Options("ddlSite").First(o => o.Value == "EvlaRix Demo").Key;
+            browser.Submit("btnOk", "ddlSite", siteId);
+            return browser;
+        }
+
         /// <summary>Signs in a two-factor user: the password, then the current code of the user's secret.</summary>
         public static Browser SignInWithCode(string userName, string password)
         {

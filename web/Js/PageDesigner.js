@@ -1,5 +1,5 @@
 // EvlaRix: the page designer (Platform/PageDesigner.aspx). Lists the page's module instances by pane through
-// PageDesignerService (GetPageModules), lets a module be added to a pane and an instance be removed, and saves the
+// PageDesignerService (GetPageModules), lets a module be added to a pane and an instance be removed or its settings be opened, and saves the
 // arrangement (SavePageModuleInstances). VP.Pages.Designer.PageId is set by the page's startup script.
 $(function () {
     var designer = $('#designer'), root = VP.ApplicationRoot || '/', url = root + 'Services/PageDesignerService.asmx/', state = { modules: [], deleted: [] };
@@ -22,7 +22,9 @@ $(function () {
                 state.modules.splice(i, 1);
                 render(moduleList);
             });
-            table.append($('<tr></tr>').append($('<td></td>').text(m.Pane), $('<td></td>').text(m.ModuleText), $('<td></td>').text(m.Title || ''), $('<td></td>').text(m.SortOrder), $('<td></td>').append(remove)));
+            // A saved instance opens its settings dialog (~/Platform/ModuleInstanceSettings/{module}Settings.ascx).
+            var settings = m.ModuleInstanceId > 0 ? $('<a class="aDialog">Settings</a>').attr('href', root + 'DialogHost.aspx?pconid=150&mn=' + encodeURIComponent(m.ModuleText) + '&minsid=' + m.ModuleInstanceId) : '';
+            table.append($('<tr></tr>').append($('<td></td>').text(m.Pane), $('<td></td>').text(m.ModuleText), $('<td></td>').text(m.Title || ''), $('<td></td>').text(m.SortOrder), $('<td></td>').append(settings, ' ', remove)));
         });
         var select = $('<select></select>');
         $.each(moduleList, function (i, m) { select.append($('<option></option>').val(m.Id).text(m.Name)); });

@@ -24,6 +24,12 @@ namespace VerticalPlatform.Core.Data.Entities
         Registration = RegistrationPageFields,
         ReviewPageFields = 13,
         ReviewFormField = ReviewPageFields,
-        Article = 16
+        Article = 16,
+        Html = 17,
+        Blog = 18,
+        Link = 19,
+        News = 20,
+        Media = 21,
+        File = 22
     }
 }

@@ -12,5 +12,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public string Name { get; set; }
 
         public string Value { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace EvlaRix.Tests
+{
+    // J07: the settings dialogs of module instances, opened from Site Modules of the seeded site.
+    public class J07ModuleSettings
+    {
+        [Fact]
+        public void SettingsSavedFromSiteModulesAreShownAgain()
+        {
+            using (Browser browser = Users.SignInWithSite())
+            {
+                string settingsUrl = AddSiteModule(browser, "ContentSharing");
+
+                browser.Get(settingsUrl).Submit("btnSave", "contextShareTextValue", "Share this page", "enablePrint", "on");
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+
+                browser.Get(settingsUrl);
+                Assert.Equal("Share this page", Value(browser, "contextShareTextValue"));
+                Assert.True(IsTicked(browser, "enablePrint"), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void SavingAgainUpdatesTheSameSettingsAndKeepsFalse()
+        {
+            using (Browser browser = Users.SignInWithSite())
+            {
+                string settingsUrl = AddSiteModule(browser, "ContentSharing");
+                browser.Get(settingsUrl).Submit("btnSave", "contextShareTextValue", "First", "enablePrint", "on");
+                string textSettingId = Value(browser.Get(settingsUrl), "hiddenContextShareText");
+
+                // Saved again without the kept ids: the settings are found by name and instance, not added twice.
+                browser.Submit("btnSave", "contextShareTextValue", "Second", "enablePrint", null, "hiddenContextShareText", string.Empty, "hiddenEnablePrint", string.Empty);
+                browser.Get(settingsUrl);
+                Assert.Equal("Second", Value(browser, "contextShareTextValue"));
+                Assert.Equal(textSettingId, Value(browser, "hiddenContextShareText"));
+                Assert.False(IsTicked(browser, "enablePrint"), browser.Html);
+            }
+        }
+
+        /// <summary>Adds an instance of the module to the site and returns the address of its Settings link on Site Modules.</summary>
+        private static string AddSiteModule(Browser browser, string moduleName)
+        {
+            string title = moduleName + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            browser.Get("/DialogHost.aspx?pconid=35");
+            string moduleId = browser.Options("ddlModuleList").First(o => o.Value == moduleName).Key;
+            browser.Submit("btnSave", "ddlModuleList", moduleId, "txtModuleTitle", title, "ddlModulePane", "contentPane");
+
+            browser.Get("/Platform/SiteModules.aspx");
+            Match row = Regex.Match(browser.Html, @"<tr>(?:(?!</tr>).)*" + Regex.Escape(title) + @"(?:(?!</tr>).)*</tr>", RegexOptions.Singleline);
+            Match link = Regex.Match(row.Value, @"href=""([^""]*pconid=150[^""]*)""");
+            Assert.True(link.Success, browser.Html);
+            return WebUtility.HtmlDecode(link.Groups[1].Value);
+        }
+
+        private static string Value(Browser browser, string id)
+        {
+            Match input = Regex.Match(browser.Html, @"<input\b[^>]*id=""[^""]*_" + id + @"""[^>]*>");
+            Assert.True(input.Success, browser.Html);
+            Match value = Regex.Match(input.Value, @"value=""([^""]*)""");
+            return value.Success ? WebUtility.HtmlDecode(value.Groups[1].Value) : string.Empty;
+        }
+
+        private static bool IsTicked(Browser browser, string id)
+        {
+            Match input = Regex.Match(browser.Html, @"<input\b[^>]*id=""[^""]*_" + id + @"""[^>]*>");
+            Assert.True(input.Success, browser.Html);
+            return input.Value.Contains("checked");
+        }
+    }
+}
