@@ -296,3 +296,8 @@ INSERT INTO role (role_name) VALUES ('Site Super Admin');
 
 -- The module whose settings view has no Settings suffix in its class name: ~/Platform/ModuleInstanceSettings/RelatedCategoriesSettings.ascx.
 INSERT INTO module (module_name, control_name, is_container) VALUES ('RelatedCategories', '~/Modules/RelatedCategories.ascx', FALSE);
+
+-- The image sizes (ThumbImagesSize Small 1, Medium 2, Large 3) that the media server makes for the content types whose sizes the
+-- module settings offer: Category 5, Article 16, Image 23, VendorListResults 24, Slide 25.
+INSERT INTO content_type_image_size (content_type_id, image_size_id)
+SELECT c, s FROM unnest(ARRAY[5, 16, 23, 24, 25]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;

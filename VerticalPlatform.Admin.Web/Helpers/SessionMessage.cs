@@ -15,6 +15,16 @@ namespace VerticalPlatform.Admin.Web.Helpers
             get { return !string.IsNullOrEmpty(HttpContext.Current.Session[MessageKey] as string); }
         }
 
+        public static string Message
+        {
+            get { return HttpContext.Current.Session[MessageKey] as string; }
+        }
+
+        public static string MessageType
+        {
+            get { return HttpContext.Current.Session[MessageTypeKey] as string; }
+        }
+
         public static void Set(string message, string messageType)
         {
             HttpContext.Current.Session[MessageKey] = message;

@@ -28,6 +28,7 @@ namespace VerticalPlatform.Admin.Web.UI
         private readonly Button _btnCancel = new Button();
         private readonly StringBuilder _clientCallbacks = new StringBuilder();
         private bool _causedValidation;
+        private bool _closed;
 
         #region Properties
 
@@ -207,6 +208,14 @@ namespace VerticalPlatform.Admin.Web.UI
             _btnSaveAndContinue.Text = this.SaveAndContinueButtonCaption;
             _btnCancel.Text = (buttons & DialogButtons.Cancel) == 0 ? "Close" : "Cancel";
 
+            // A message that the dialog kept with NotifyHelper while it stays open shows in it, not on a later page.
+            if (!_closed && string.IsNullOrEmpty(_message.Message) && SessionMessage.HasMessage)
+            {
+                _message.Message = SessionMessage.Message;
+                _message.MessageType = SessionMessage.MessageType;
+                SessionMessage.Clear();
+            }
+
             if (this.Page.Header != null)
             {
                 this.Page.Title = HttpUtility.HtmlEncode(this.Title);
@@ -271,6 +280,7 @@ namespace VerticalPlatform.Admin.Web.UI
         /// </summary>
         private void Close(string message, string messageType, bool isCancel)
         {
+            _closed = true;
             this.RegisterClientCallbackFunctionOnDialogClose();
 
             string redirectUrl = string.IsNullOrEmpty(this.ParentRedirectUrl) ? null : this.Page.ResolveUrl(this.ParentRedirectUrl);

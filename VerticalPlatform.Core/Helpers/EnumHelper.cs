@@ -42,6 +42,11 @@ namespace VerticalPlatform.Core.Helpers
             return searchProviderType.ToString();
         }
 
+        public static string ReviewListDisplaySettings(ReviewListDisplaySetting setting)
+        {
+            return SplitWords(setting.ToString());
+        }
+
         /// <summary>
         /// "ProductCompressionGroup" becomes "Product Compression Group".
         /// </summary>

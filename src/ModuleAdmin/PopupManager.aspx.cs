@@ -22,6 +22,13 @@ namespace EvlaRix.ModuleAdmin
                 if (control != null)
                 {
                     this.SetModuleInstance(control as EvlaRix.Platform.ModuleInstanceSettings.DialogSettingBase);
+                    if (!(control is EvlaRix.Platform.ModuleInstanceSettings.DialogSettingBase))
+                    {
+                        // Module settings (StaticHtml, VerticalMatrix) post HTML; every other dialog's post is validated as the form is read.
+                        Request.ValidateInput();
+                        var validatedForm = Request.Form;
+                    }
+
                     control.ID = "PopupControl";
                     this.phPopupContainer.Controls.Clear();
                     this.phPopupContainer.Controls.Add(control);

@@ -8,6 +8,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Lead = 1,
         LeadType = Lead,
         Clickthrough = 2,
-        DirectClickthrough = 3
+        DirectClickthrough = 3,
+        LeadResponse = 4
     }
 }

@@ -30,6 +30,11 @@ namespace VerticalPlatform.Core.Data.Entities
         Link = 19,
         News = 20,
         Media = 21,
-        File = 22
+        File = 22,
+        Image = 23,
+        VendorListResults = 24,
+        Slide = 25,
+        Post = 26,
+        Review = 27
     }
 }

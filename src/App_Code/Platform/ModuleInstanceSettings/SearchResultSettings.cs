@@ -10,7 +10,6 @@ using EvlaRix.Helpers;
 using VerticalPlatform.Core.Helpers;
 using System.Globalization;
 using VerticalPlatform.Core;
-using VerticalPlatform.Global;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings
 {

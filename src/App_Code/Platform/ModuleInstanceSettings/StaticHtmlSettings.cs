@@ -6,7 +6,6 @@ using VerticalPlatform.Core.Data.Entities;
 using System.Globalization;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core;
-using VerticalPlatform.Global;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings
 {

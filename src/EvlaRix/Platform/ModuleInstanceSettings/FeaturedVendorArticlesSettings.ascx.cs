@@ -1,7 +1,5 @@
-using VerticalPlatform.Core.Builders;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Facades;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
 using System;

@@ -1,8 +1,6 @@
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.QueryModels;
 using System;
 using System.Globalization;
-using VerticalPlatform.Core.Data.Services;
 using VerticalPlatform.Core.Helpers;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings

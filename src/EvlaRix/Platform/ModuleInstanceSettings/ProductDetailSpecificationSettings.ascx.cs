@@ -2,7 +2,6 @@ using System;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Utilities.Validation;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings
 {

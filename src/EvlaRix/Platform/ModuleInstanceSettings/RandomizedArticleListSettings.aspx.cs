@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.KeyValues;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Web.UI.Articles;
 

@@ -5,8 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Text;
 using System.Web.UI.HtmlControls;
-using VerticalPlatform.Web.Controllers;
-using VerticalPlatform.Web.Services;
 using EvlaRix.Helpers;
 using VerticalPlatform.Core.Data.Entities;
 using System.Globalization;

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Core.Data.Entities;
-using ValidationResult = VerticalPlatform.Core.Services.ValidationResult;
 using EvlaRix.Helpers;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings

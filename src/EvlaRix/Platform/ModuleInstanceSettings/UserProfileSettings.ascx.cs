@@ -7,18 +7,12 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using VerticalPlatform.Admin.Web;
-using VerticalPlatform.Core.Data.Common;
-using VerticalPlatform.Core.Data.Criteria;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.Queries.BaseClasses;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Services;
 using System.Globalization;
 using EvlaRix.Helpers;
 using VerticalPlatform.Web;
-using VerticalPlatform.Web.Controllers;
-using VerticalPlatform.Web.Models.ViewModels;
-using VerticalPlatform.Web.Services;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings
 {

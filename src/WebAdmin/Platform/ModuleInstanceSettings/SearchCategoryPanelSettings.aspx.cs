@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web;
-using VerticalPlatform.Admin.Web.WebForms;
 using VerticalPlatform.Core.Data.Entities;
 using EvlaRix.Helpers;
 

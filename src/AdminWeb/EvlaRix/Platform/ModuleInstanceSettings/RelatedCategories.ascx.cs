@@ -6,12 +6,7 @@ using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
 
 using EvlaRix.Helpers;
-using EvlaRix.Platform.Wizard;
 using System.Web.UI.WebControls;
-using VerticalPlatform.Core.Extenders;
-using VerticalPlatform.Core.Workspaces;
-using VerticalPlatform.Contracts.Helpers;
-using EvlaRix.Logs;
 
 
 namespace EvlaRix.Platform.ModuleInstanceSettings {

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Extensions;
 using VerticalPlatform.Core.Services;
 using EvlaRix.Helpers;
 using System.Web.UI.WebControls;

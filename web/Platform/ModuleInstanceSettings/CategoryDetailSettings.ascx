@@ -1,0 +1,8 @@
+<%@ Control Language="C#" Inherits="EvlaRix.Platform.ModuleInstanceSettings.CategoryDetailSettings" %>
+<table class="form">
+    <tr><th>Category Description Display Settings</th><td><asp:DropDownList ID="categoryDescriptionDisplaySettingsDropDown" runat="server" /><asp:Button ID="addDisplaySettings" runat="server" Text="Add Display Settings" CausesValidation="false" OnClick="AddDisplaySettings_Click" /></td></tr>
+    <tr><th>Category Description Display Setting</th><td><asp:ListBox ID="categoryDescriptionDisplaySettingList" runat="server" Rows="5" /><asp:Button ID="moveUpDisplaySetting" runat="server" Text="Move Up Display Setting" CausesValidation="false" OnClick="MoveUpDisplaySetting_Click" /><asp:Button ID="moveDownDisplaySetting" runat="server" Text="Move Down Display Setting" CausesValidation="false" OnClick="MoveDownDisplaySetting_Click" /><asp:Button ID="removeDisplaySetting" runat="server" Text="Remove Display Setting" CausesValidation="false" OnClick="RemoveDisplaySetting_Click" /><asp:HiddenField ID="categoryDescriptionDisplaySettingsValueHidden" runat="server" /></td></tr>
+    <tr><th>Length</th><td><asp:TextBox ID="txtLength" runat="server" /><asp:HiddenField ID="hdnLength" runat="server" /><asp:RegularExpressionValidator ID="revLength" runat="server" ControlToValidate="txtLength" ErrorMessage="Enter a valid length." ValidationExpression="\d+" Display="Dynamic" /></td></tr>
+    <tr><th>Page Module</th><td><asp:DropDownList ID="pageModuleList" runat="server" /><asp:HiddenField ID="hdnPageModuleList" runat="server" /></td></tr>
+    <tr><th>Provider Condition Type</th><td><asp:DropDownList ID="providerConditionType" runat="server" /><asp:HiddenField ID="hdnProviderConditionType" runat="server" /></td></tr>
+</table>
