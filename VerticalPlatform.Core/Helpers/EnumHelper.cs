@@ -47,6 +47,11 @@ namespace VerticalPlatform.Core.Helpers
             return SplitWords(setting.ToString());
         }
 
+        public static string GetRegionTypeName(RegionType regionType)
+        {
+            return regionType == RegionType.State ? "State" : "Country";
+        }
+
         /// <summary>
         /// "ProductCompressionGroup" becomes "Product Compression Group".
         /// </summary>

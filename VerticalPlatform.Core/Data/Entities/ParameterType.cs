@@ -109,6 +109,8 @@ namespace VerticalPlatform.Core.Data.Entities
         ViewPrices = 102,
         WebAnalyticsCode = 103,
         WebAnalyticsSupportOn = 104,
-        WriteForumPost = 105
+        WriteForumPost = 105,
+        ApplicationRegistrationFormDefinition = 106,
+        UserRegistrationEmailRubyScript = 107
     }
 }
