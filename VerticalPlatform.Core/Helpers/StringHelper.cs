@@ -109,5 +109,13 @@ namespace VerticalPlatform.Core.Helpers
         {
             return !string.IsNullOrEmpty(text) && text[text.Length - 1] == character ? text.Substring(0, text.Length - 1) : text;
         }
+
+        /// <summary>
+        /// The text without the comma at its end, if it ends with one.
+        /// </summary>
+        public static string RemoveEndingComma(string text)
+        {
+            return RemoveEndingCharacter(text, ',');
+        }
     }
 }

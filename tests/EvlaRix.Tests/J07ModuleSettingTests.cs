@@ -43,6 +43,18 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void InstanceWithoutSettingsOpensWithItsDefaults()
+        {
+            using (Browser browser = Users.SignInWithSite())
+            {
+                browser.Get(AddSiteModule(browser, "ProductDetailSpecification"));
+                Assert.Equal("Price", Value(browser, "txtPriceLabelText"));
+                Assert.Equal(string.Empty, Value(browser, "hdnPriceLabelText"));
+                Assert.False(IsTicked(browser, "chkRedirectToVendorDetail"), browser.Html);
+            }
+        }
+
         /// <summary>Adds an instance of the module to the site and returns the address of its Settings link on Site Modules.</summary>
         private static string AddSiteModule(Browser browser, string moduleName)
         {

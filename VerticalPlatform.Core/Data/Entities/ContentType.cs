@@ -38,6 +38,7 @@ namespace VerticalPlatform.Core.Data.Entities
         VendorListResults = 26,
         Slide = 27,
         Post = 28,
-        Review = 29
+        Review = 29,
+        Editorial = 30
     }
 }

@@ -208,7 +208,7 @@ namespace EvlaRix.Platform.ModuleInstanceSettings
         {
             if (articleType != null)
             {
-                Site articleTypeSite = _siteService.GetSite(articleType.SiteId);
+                VerticalPlatform.Core.Data.Entities.Site articleTypeSite = _siteService.GetSite(articleType.SiteId);
                 lstArticleType.Items.Add(new ListItem(articleType.ArticleTypeName + "(" + articleTypeSite.Name + ")", articleType.Id.ToString(CultureInfo.InvariantCulture)));
             }
         }
