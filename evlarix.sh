@@ -67,6 +67,8 @@ web_packages() {
 build() {
     say "building src/EvlaRix.csproj into web/bin"
     dotnet build "$ROOT/src/EvlaRix.csproj" -c Release -nologo -v q -clp:ErrorsOnly
+    say "building stubs/SchedulerService"
+    dotnet build "$ROOT/stubs/SchedulerService/SchedulerService.csproj" -c Release -nologo -v q -clp:ErrorsOnly
 }
 
 # --- the connection string, and the folders that web/Web.config names ------------------------------
@@ -89,6 +91,13 @@ site_folders() {
   <add name="VerticalPlatform" providerName="Npgsql"
        connectionString="Host=127.0.0.1;Port=$EVLARIX_PG_PORT;Database=$EVLARIX_DB;Username=$EVLARIX_DB_USER;Password=$EVLARIX_DB_PASSWORD;Pooling=true" />
 </connectionStrings>
+EOF
+    cat > "$WEB/appSettings.config" <<EOF
+<?xml version="1.0" encoding="utf-8"?>
+<!-- Written by evlarix.sh start from settings.env: the addresses of the platform's background services' stand-ins. -->
+<appSettings>
+  <add key="VerticalPlatform.SchedulerService.WcfService.BaseUrl" value="http://127.0.0.1:$EVLARIX_SCHEDULER_PORT" />
+</appSettings>
 EOF
     [ -f "$config" ] || return 0
     dir="$(sed -n 's/.*pickupDirectoryLocation="\([^"]*\)".*/\1/p' "$config" | head -n 1)"
@@ -174,6 +183,16 @@ EOF
         [ -f "$ROOT/$f" ] || die "$f is missing"
         psql_as "$EVLARIX_DB_USER" "$EVLARIX_DB" -f "$ROOT/$f" > /dev/null
     done
+}
+
+# --- the scheduler service's stand-in (stubs/SchedulerService) ----------------------------------------
+
+scheduler_start() {
+    say "starting the scheduler service stand-in on 127.0.0.1:$EVLARIX_SCHEDULER_PORT"
+    nohup mono "$ROOT/stubs/SchedulerService/bin/Release/net48/SchedulerService.exe" "$EVLARIX_SCHEDULER_PORT" \
+        "Host=127.0.0.1;Port=$EVLARIX_PG_PORT;Database=$EVLARIX_DB;Username=$EVLARIX_DB_USER;Password=$EVLARIX_DB_PASSWORD" \
+        < /dev/null > "$RUN/scheduler.log" 2>&1 &
+    echo $! > "$RUN/scheduler.pid"
 }
 
 # --- fastcgi-mono-server4 and nginx --------------------------------------------------------------
@@ -276,6 +295,7 @@ wait_for_site() {
 cmd_stop() {
     stop_pid "$RUN/nginx.pid" nginx QUIT
     stop_pid "$RUN/fastcgi.pid" fastcgi-mono-server4 TERM
+    stop_pid "$RUN/scheduler.pid" SchedulerService.exe TERM
     pg_stop
 }
 
@@ -289,6 +309,7 @@ cmd_start() {
     site_folders
     pg_start
     db_load
+    scheduler_start
     fastcgi_start
     nginx_start
     wait_for_site

@@ -291,3 +291,7 @@ FROM (VALUES
 SELECT setval(pg_get_serial_sequence('country', 'country_id'), (SELECT max(country_id) FROM country));
 
 INSERT INTO role (role_name) VALUES ('Site Super Admin');
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Scheduled tasks (job J03): the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).
+INSERT INTO application_setting (setting_name, setting_value) VALUES ('SchedularServiceSpawnTaskStatus', 'True');

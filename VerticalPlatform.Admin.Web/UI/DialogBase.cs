@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.UI;
@@ -7,6 +8,8 @@ using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web.Extensions;
 using VerticalPlatform.Admin.Web.Helpers;
 using VerticalPlatform.Admin.Web.UI.DataControlTypes;
+using VerticalPlatform.Core.Data.Collections.SettingCollections;
+using VerticalPlatform.Core.Data.Entities.Settings;
 
 namespace VerticalPlatform.Admin.Web.UI
 {
@@ -247,7 +250,7 @@ namespace VerticalPlatform.Admin.Web.UI
             }
 
             _causedValidation = ((Button)sender).CausesValidation;
-            if (this.Validate() && this.ValidatorsPassed)
+            if (this.ValidatorsPassed && this.Validate())
             {
                 if (sender == _btnOk)
                 {
@@ -342,6 +345,25 @@ namespace VerticalPlatform.Admin.Web.UI
                 default:
                     return "ok";
             }
+        }
+
+        #endregion
+
+        #region Task settings
+
+        /// <summary>
+        /// Sets the value of the task's named setting, adding the setting when the task has none of the name.
+        /// </summary>
+        protected void AddSetting(TaskSettingCollection taskSettings, string settingName, string settingValue, int taskId)
+        {
+            TaskSetting setting = taskSettings.FirstOrDefault(s => s.SettingName == settingName);
+            if (setting == null)
+            {
+                setting = new TaskSetting { SettingName = settingName, TaskId = taskId };
+                taskSettings.Add(setting);
+            }
+
+            setting.SettingValue = settingValue;
         }
 
         #endregion

@@ -42,6 +42,26 @@ namespace VerticalPlatform.Core.Helpers
             return searchProviderType.ToString();
         }
 
+        public static string GetTaskTypeName(TaskType taskType)
+        {
+            return SplitWords(taskType.ToString());
+        }
+
+        public static string GetTaskEmailNotificationSetting(TaskEmailNotificationSetting setting)
+        {
+            return SplitWords(setting.ToString());
+        }
+
+        public static string GetTriggerTypeDisplayName(TriggerType triggerType)
+        {
+            return SplitWords(triggerType.ToString());
+        }
+
+        public static string GetDailyTriggerPerformTaskName(DailyTriggerPerformTask performTask)
+        {
+            return SplitWords(performTask.ToString());
+        }
+
         /// <summary>
         /// "ProductCompressionGroup" becomes "Product Compression Group".
         /// </summary>

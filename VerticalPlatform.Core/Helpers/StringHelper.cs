@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -100,6 +102,11 @@ namespace VerticalPlatform.Core.Helpers
             }
 
             return quote == '\0' && brackets.Count == 0;
+        }
+
+        public static string GetCommaSeparatedString<T>(IEnumerable<T> items)
+        {
+            return string.Join(",", items.Select(item => Convert.ToString(item, CultureInfo.InvariantCulture)));
         }
     }
 }

@@ -74,5 +74,27 @@ namespace VerticalPlatform.Core.Services
                 "ON CONFLICT (user_id, application_message_id) DO UPDATE SET show = EXCLUDED.show, enabled = EXCLUDED.enabled",
                 new { userId = userApplicationMessage.UserId, messageId = userApplicationMessage.MessageId, show = userApplicationMessage.Show, enabled = userApplicationMessage.Enabled });
         }
+
+        /// <summary>
+        /// The application setting of the name, or null.
+        /// </summary>
+        public ApplicationSetting GetApplicationSetting(string name)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT setting_name, setting_value FROM application_setting WHERE setting_name = @name",
+                new { name },
+                r => new ApplicationSetting { Name = r.Get<string>("setting_name"), Value = r.Get<string>("setting_value") });
+        }
+
+        /// <summary>
+        /// Saves the setting's value under its name, adding the setting when there is none of the name.
+        /// </summary>
+        public void SaveApplicationSetting(ApplicationSetting setting)
+        {
+            DataAccess.Execute(
+                "INSERT INTO application_setting (setting_name, setting_value) VALUES (@name, @value) " +
+                "ON CONFLICT (setting_name) DO UPDATE SET setting_value = EXCLUDED.setting_value",
+                new { name = setting.Name, value = setting.Value });
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Web;
+using VerticalPlatform.Core.Data.Entities;
 
 namespace EvlaRix
 {
@@ -686,6 +687,160 @@ namespace EvlaRix
                     break;
             }
             return controlPath;
+        }
+
+        /// <summary>
+        /// The settings dialog of a scheduled task of the type, or PopupControl.None.
+        /// </summary>
+        public static PopupControl GetTaskSettingsDialogPopupControl(TaskType taskType)
+        {
+            PopupControl popupControl = PopupControl.None;
+            switch (taskType)
+            {
+                case TaskType.CreateSiteMapTask:
+                    popupControl = PopupControl.CreateSiteMapTaskSetting;
+                    break;
+                case TaskType.DeployCampaign:
+                    popupControl = PopupControl.DeployCampaignTaskSetting;
+                    break;
+                case TaskType.RecreateCategoryProductCountTask:
+                    popupControl = PopupControl.RecreateCategoryProductCountTaskSetting;
+                    break;
+                case TaskType.RecreateFullTextCatalogTask:
+                    popupControl = PopupControl.RecreateFullTextCatalogTaskSetting;
+                    break;
+                case TaskType.RetrieveCampaignStatistics:
+                    popupControl = PopupControl.RetrieveCampaignStatisticsTaskSetting;
+                    break;
+                case TaskType.ManageCampaigns:
+                    popupControl = PopupControl.ManageCampaignsTaskSetting;
+                    break;
+                case TaskType.UpdateFullTextCatalogTask:
+                    popupControl = PopupControl.UpdateFullTextCatalogTaskSetting;
+                    break;
+                case TaskType.CreateContentViewSummary:
+                    popupControl = PopupControl.ContentViewSummaryTaskSetting;
+                    break;
+                case TaskType.DownloadBulkEmailSubscribers:
+                    popupControl = PopupControl.DownloadBulkEmailSubscriberListTaskSetting;
+                    break;
+                case TaskType.ClearLogTask:
+                    popupControl = PopupControl.ClearLogTaskSetting;
+                    break;
+                case TaskType.ClearTaskHistory:
+                    popupControl = PopupControl.ClearTaskHistoryTaskSetting;
+                    break;
+                case TaskType.DailyRegisteredUserList:
+                    popupControl = PopupControl.DailyRegisteredUserListTaskSetting;
+                    break;
+                case TaskType.UpdateElasticSearchIndex:
+                    popupControl = PopupControl.UpdateElasticSearchIndexSetting;
+                    break;
+                case TaskType.UpdateProductCompletenessTask:
+                    popupControl = PopupControl.UpdateProductCompletenessTaskSetting;
+                    break;
+                case TaskType.UpdateOrphanedContentTask:
+                    popupControl = PopupControl.UpdateContentLocationTaskSetting;
+                    break;
+                case TaskType.RecreateElasticSearchIndex:
+                    popupControl = PopupControl.RecreateElasticSearchIndexTaskSetting;
+                    break;
+                case TaskType.AssociateArticleToArticleTask:
+                    popupControl = PopupControl.AssociateArticleToArticleTaskSetting;
+                    break;
+                case TaskType.CreateTemplateReportFileTask:
+                    popupControl = PopupControl.CreateTemplateReportExcelFileTaskSetting;
+                    break;
+                case TaskType.AssociateVendorAllProductsToArticle:
+                    popupControl = PopupControl.AssociateVendorAllProductsToArticleTaskSetting;
+                    break;
+                case TaskType.UpdateAllProductsWithVendorSettingsTemplateTask:
+                    popupControl = PopupControl.UpdateAllProductsWithVendorSettingsTemplateTaskSetting;
+                    break;
+                case TaskType.UpdateProductDisplayStatesTask:
+                    popupControl = PopupControl.UpdateProductDisplayStatusTaskSetting;
+                    break;
+                case TaskType.UpdateUnsubscriptionsTask:
+                    popupControl = PopupControl.UpdateUnsubscriptionsTaskSetting;
+                    break;
+                case TaskType.CreatePublicUsersReport:
+                    popupControl = PopupControl.CreatePublicUserReportTaskSetting;
+                    break;
+                case TaskType.CreateSegmentRecipientsReport:
+                    popupControl = PopupControl.CreateSegmentRecipientsReportTaskSetting;
+                    break;
+                case TaskType.RecalculatePublicUserRatings:
+                    popupControl = PopupControl.CreateContentRatingTaskSetting;
+                    break;
+                case TaskType.CreateFixedGuidedBrowseData:
+                    popupControl = PopupControl.CreateFixedGuidedBrowsePermutationaskSetting;
+                    break;
+                case TaskType.ExecuteIntegrationServices:
+                    popupControl = PopupControl.ExecuteIntegrationServicesTaskSetting;
+                    break;
+                case TaskType.ToggleVendorAssociatedProduct:
+                    popupControl = PopupControl.ToggleVendorAssociatedProduct;
+                    break;
+                case TaskType.PreBuildGuidedBrowseTask:
+                    popupControl = PopupControl.PreBuildGuidedBrowseTaskSetting;
+                    break;
+                case TaskType.UpdateSearchMappingTask:
+                    popupControl = PopupControl.UpdateSearchMappingTaskSetting;
+                    break;
+                case TaskType.SpiderAlertTask:
+                    popupControl = PopupControl.SpiderAlertTaskSetting;
+                    break;
+                case TaskType.ConsumePageViewQueue:
+                    popupControl = PopupControl.SpiderPageViewQueueConsumer;
+                    break;
+                case TaskType.DisableCategoryHierarchy:
+                    popupControl = PopupControl.DisableCategoryHierarchy;
+                    break;
+                case TaskType.CreateSearchOptionsReport:
+                    popupControl = PopupControl.CreateSearchOptionsReportTaskSetting;
+                    break;
+                case TaskType.GenerateProductReportForScrazzel:
+                    popupControl = PopupControl.GenerateProductReportForScrazzelTaskSetting;
+                    break;
+                case TaskType.CleanupElasticSearchIndex:
+                    popupControl = PopupControl.CleanupElasticSearchIndexTaskSetting;
+                    break;
+                case TaskType.UpdateVendorProductRanksTask:
+                    popupControl = PopupControl.UpdateVendorProductRanksTaskSetting;
+                    break;
+                case TaskType.ArchiveSolutionProductArchive:
+                    popupControl = PopupControl.ArchiveSolutionProductArchiveTaskSetting;
+                    break;
+                case TaskType.ArchiveSolutionProductSync:
+                    popupControl = PopupControl.ArchiveSolutionProductSyncTaskSetting;
+                    break;
+                case TaskType.AssociateProductsToGeneratedCategoriesTask:
+                    popupControl = PopupControl.AssociateProductsToGeneratedCategoriesTaskSetting;
+                    break;
+                case TaskType.ArticleArchiveTask:
+                    popupControl = PopupControl.ArticleArchiveTaskSetting;
+                    break;
+                case TaskType.ProductChangeTrackingTask:
+                    popupControl = PopupControl.ProductChangeTrackingTaskSetting;
+                    break;
+                case TaskType.ArticleChangeTrackingTask:
+                    popupControl = PopupControl.ArticleChangeTrackingTaskSetting;
+                    break;
+                case TaskType.ArchiveSolutionProductRestore:
+                    popupControl = PopupControl.ArchiveSolutionProductRestoreSetting;
+                    break;
+                case TaskType.ArticleRestoreTask:
+                    popupControl = PopupControl.ArticleRestoreTaskSetting;
+                    break;
+                case TaskType.RapidMasterDataSync:
+                    popupControl = PopupControl.RapidMasterDataSyncTaskSetting;
+                    break;
+                case TaskType.RapidDataProcessor:
+                    popupControl = PopupControl.RapidDataProcessorTaskSetting;
+                    break;
+            }
+
+            return popupControl;
         }
 
         private static bool IsSinglePathSegment(string name)

@@ -12,8 +12,6 @@ namespace EvlaRix.Platform.Task
     using VerticalPlatform.Core.Data.Collections.SettingCollections;
     using VerticalPlatform.Core.Data.Entities;
     using VerticalPlatform.Core.Data.Entities.Settings;
-    using VerticalPlatform.Rapid.Application;
-    using VerticalPlatform.Rapid.Domain.Security;
     
     public partial class RecreateCategoryProductCountTaskSetting : DialogBase
     {

@@ -226,8 +226,8 @@ namespace EvlaRix.Platform.Task
         private Boolean SettingsAvailable(VerticalPlatform.Core.Data.Entities.Task task)
         {
             bool isSettingsAvailable = false;
-            string file = Server.MapPath(string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", "~/Platform/Task/", task.Type.ToString(), "TaskSetting.ascx"));
-            if (File.Exists(file))
+            string path = PopupControlPath.GetControlPath(PopupControlPath.GetTaskSettingsDialogPopupControl(task.Type));
+            if (!string.IsNullOrEmpty(path) && File.Exists(Server.MapPath(path)))
             {
                 isSettingsAvailable = true;
             }
@@ -280,7 +280,7 @@ namespace EvlaRix.Platform.Task
                     typeName.Attributes.Add("disabled", "disabled");
                     ddlSites.Items.Add(typeName);
                     bool itemsAdded = false;
-                    foreach (Site site in sitesByType)
+                    foreach (VerticalPlatform.Core.Data.Entities.Site site in sitesByType)
                     {
                         ListItem item = new ListItem(Server.HtmlDecode("&nbsp;&nbsp;&nbsp;&nbsp;") + site.Name, site.Id.ToString(CultureInfo.InvariantCulture));
                         ddlSites.Items.Add(item);

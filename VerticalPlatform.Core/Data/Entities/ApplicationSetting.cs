@@ -1,14 +1,10 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A named setting of a scheduled task (table task_setting).
+    /// A setting of the whole application (table application_setting).
     /// </summary>
-    public class TaskSetting
+    public class ApplicationSetting
     {
-        public int Id { get; set; }
-
-        public int TaskId { get; set; }
-
         public string Name { get; set; }
 
         public string Value { get; set; }

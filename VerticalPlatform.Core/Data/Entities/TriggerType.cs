@@ -1,0 +1,19 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// When a trigger runs its task (task_trigger.trigger_type_id). Daily, Hourly, Minutely, Onetime and Weekly have a settings dialog.
+    /// </summary>
+    public enum TriggerType
+    {
+        FixedInterval = 1,
+        RunOnce = 2,
+        RunEvery2Weeks = 3,
+        RunDaily = 4,
+        RunWeekly = 5,
+        Daily = 6,
+        Hourly = 7,
+        Minutely = 8,
+        Onetime = 9,
+        Weekly = 10
+    }
+}

@@ -1,0 +1,5 @@
+<%@ Control Language="C#" Inherits="EvlaRix.Platform.Task.SpiderAlertTaskSettings" %>
+<table class="form">
+    <tr><th>Slider window</th><td><asp:TextBox ID="sliderWindow" runat="server" /> <asp:RequiredFieldValidator ID="sliderWindowRequiredValidator" runat="server" ControlToValidate="sliderWindow" ErrorMessage="Required." Display="Dynamic" /> <asp:CompareValidator ID="sliderWindowValidator" runat="server" ControlToValidate="sliderWindow" Operator="DataTypeCheck" Type="Integer" ErrorMessage="A number, please." Display="Dynamic" /></td></tr>
+    <tr><th>Page views threshold</th><td><asp:TextBox ID="pageViewsThreshold" runat="server" /> <asp:RequiredFieldValidator ID="pageViewsRequiredValidator" runat="server" ControlToValidate="pageViewsThreshold" ErrorMessage="Required." Display="Dynamic" /> <asp:CompareValidator ID="pageViewsValidator" runat="server" ControlToValidate="pageViewsThreshold" Operator="DataTypeCheck" Type="Integer" ErrorMessage="A number, please." Display="Dynamic" /></td></tr>
+</table>

@@ -1,0 +1,4 @@
+<%@ Control Language="C#" Inherits="EvlaRix.Platform.Task.UpdateAllProductsWithVendorSettingsTemplateTaskSetting" %>
+<table class="form">
+    <tr><th>Batch size</th><td><asp:TextBox ID="txtBatchSize" runat="server" /></td></tr>
+</table>
