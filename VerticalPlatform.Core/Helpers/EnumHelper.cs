@@ -62,6 +62,11 @@ namespace VerticalPlatform.Core.Helpers
             return SplitWords(performTask.ToString());
         }
 
+        public static string GetRegionTypeName(RegionType regionType)
+        {
+            return regionType == RegionType.State ? "State" : "Country";
+        }
+
         /// <summary>
         /// "ProductCompressionGroup" becomes "Product Compression Group".
         /// </summary>

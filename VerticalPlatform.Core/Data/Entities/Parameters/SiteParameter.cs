@@ -14,5 +14,7 @@ namespace VerticalPlatform.Core.Data.Entities.Parameters
         public ParameterType ParameterType { get; set; }
 
         public string ParameterValue { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }
