@@ -34,3 +34,15 @@ INSERT INTO user_application_message (user_id, application_message_id)
 SELECT u.user_id, m.application_message_id FROM admin_user u, application_message m
 WHERE u.aspnet_user_id = '6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b02' AND m.message_text = 'Maintenance tonight at 22:00.';
 UPDATE membership_user SET last_password_changed_date = (now() AT TIME ZONE 'utc') - interval '85 days' WHERE user_name = 'limited';
+
+-- J03: tasks of types that the add dialog doesn't offer (task_type_id: TaskType), with their last runs, and a daily trigger.
+-- 9001 CreateSiteMapTask (101) of the demo site, last run completed; 9002 ClearLogTask (110) of no site, last run failed;
+-- 9003 RebuildSite (63) of the demo site, never run. Trigger 9001 (Daily, 6) of task 9001.
+INSERT INTO task (task_id, task_name, task_type_id, site_id, email_notification_setting)
+SELECT id, name, type, CASE WHEN demo THEN (SELECT site_id FROM site WHERE site_name = 'EvlaRix Demo') END, 4
+FROM (VALUES (9001, 'J03 Sitemap', 101, TRUE), (9002, 'J03 Clear log', 110, FALSE), (9003, 'J03 Rebuild', 63, TRUE)) AS t (id, name, type, demo);
+INSERT INTO task_history (task_id, start_time, end_time, status_code) VALUES
+    (9001, now() - interval '2 days', now() - interval '2 days', 3),
+    (9001, now() - interval '1 day', now() - interval '1 day', 2),
+    (9002, now() - interval '1 day', now() - interval '1 day', 3);
+INSERT INTO task_trigger (trigger_id, task_id, trigger_name, trigger_type_id) VALUES (9001, 9001, 'J03 daily', 6);
