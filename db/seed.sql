@@ -262,6 +262,15 @@ INSERT INTO page_template (page_template_id, template_name, virtual_path) VALUES
     (1, 'One Column', '~/Templates/OneColumn.aspx'),
     (2, 'Two Columns', '~/Templates/TwoColumns.aspx');
 
+-- J06: the settings that Application Settings shows and the bulk e-mail scoring reads by name (scores of a recipient's
+-- e-mail events, bounces and blocks; the daily depreciation and the maximum and opt-out scores).
+INSERT INTO application_setting (setting_name, setting_value) VALUES
+    ('EmailReceived', '1'), ('EmailOpened', '2'), ('LinkClicked', '3'), ('DailyDepreciation', '1'), ('MaxScore', '100'),
+    ('OptOutScore', '0'), ('UnsubscribeRequest', '-10'), ('GeneralBounce', '-5'), ('SoftBounceGeneral', '-2'),
+    ('SoftBounceDNSFailure', '-2'), ('SoftBounceMailboxFull', '-1'), ('SoftBounceMessageSizeTooLarge', '-1'), ('TransientBounce', '-1'),
+    ('BounceButNoEmailAddressReturned', '-1'), ('MailBlockRelayDenied', '-3'), ('MailBlockGeneral', '-3'),
+    ('MailBlockKnownSpammer', '-10'), ('MailBlockSpamDetected', '-5'), ('ChallengeResponse', '0');
+
 -- ---------------------------------------------------------------------------------------------------------------------
 -- Users, public users, regions, advertisements, media and files, reports (jobs J08 to J13): lookups.
 

@@ -49,5 +49,15 @@ namespace VerticalPlatform.Core.Helpers
         {
             return Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", " ");
         }
+
+        public static string GetApplicationTypeName(ApplicationType applicationType)
+        {
+            return SplitWords(applicationType.ToString());
+        }
+
+        public static string GetMessageTypeName(MessageType messageType)
+        {
+            return SplitWords(messageType.ToString());
+        }
     }
 }

@@ -556,5 +556,25 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        public UserCollection GetAllUsers()
+        {
+            UserCollection users = new UserCollection();
+            users.AddRange(DataAccess.Query(UserColumns + " ORDER BY user_id", null, ReadUser));
+            return users;
+        }
+
+        /// <summary>
+        /// The users who may work on the site: the super users and those with a role for the site or for all sites.
+        /// </summary>
+        public UserCollection GetUsersAssignedToSite(int siteId)
+        {
+            UserCollection users = new UserCollection();
+            users.AddRange(DataAccess.Query(
+                UserColumns + " WHERE is_super_user OR user_id IN (SELECT user_id FROM user_role WHERE site_id = @siteId OR site_id IS NULL) ORDER BY user_id",
+                new { siteId },
+                ReadUser));
+            return users;
+        }
     }
 }

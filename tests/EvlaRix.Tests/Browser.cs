@@ -66,6 +66,23 @@ namespace EvlaRix.Tests
             return Post(fields);
         }
 
+        /// <summary>
+        /// Posts back as a LinkButton does (__doPostBack): the link whose name ends with <paramref name="link"/> in the first
+        /// table row that holds <paramref name="rowText"/>.
+        /// </summary>
+        public Browser PostBack(string link, string rowText)
+        {
+            Match row = Regex.Matches(Html, @"<tr\b.*?</tr>", RegexOptions.IgnoreCase | RegexOptions.Singleline).Cast<Match>()
+                .FirstOrDefault(r => r.Value.IndexOf(rowText, StringComparison.Ordinal) >= 0);
+            Assert(row != null, "no row with " + rowText);
+            Match target = Regex.Match(row.Value, @"__doPostBack\((?:'|&#39;)([^'&]*\$" + Regex.Escape(link) + @")(?:'|&#39;)");
+            Assert(target.Success, "no link " + link + " in the row with " + rowText);
+            Dictionary<string, string> fields = Fields();
+            fields["__EVENTTARGET"] = target.Groups[1].Value;
+            fields["__EVENTARGUMENT"] = string.Empty;
+            return Post(fields);
+        }
+
         /// <summary>The options (value, text) of the select whose name is or ends with <paramref name="name"/>.</summary>
         public List<KeyValuePair<string, string>> Options(string name)
         {

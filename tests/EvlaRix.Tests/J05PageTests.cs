@@ -10,7 +10,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void PageAndItsPageTypeAreListed()
         {
-            using (Browser browser = SignInWithSite())
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string name = "Page " + Guid.NewGuid().ToString("N").Substring(0, 8);
                 string pageId = AddPage(browser, name, string.Empty);
@@ -25,7 +25,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void DeletedPageIsGoneWithItsChildren()
         {
-            using (Browser browser = SignInWithSite())
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string name = "Parent " + Guid.NewGuid().ToString("N").Substring(0, 8);
                 string parentId = AddPage(browser, name, string.Empty);
@@ -36,15 +36,6 @@ namespace EvlaRix.Tests
                 browser.Get("/Platform/Page.aspx");
                 Assert.DoesNotContain(browser.Options("ddlParentPage"), o => o.Value.StartsWith(name, StringComparison.Ordinal));
             }
-        }
-
-        private static Browser SignInWithSite()
-        {
-            Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword);
-            browser.Get("/DialogHost.aspx?pconid=181");
-            string siteId = browser.Options("ddlSite").First(o => o.Value == "EvlaRix Demo").Key;
-            browser.Submit("btnOk", "ddlSite", siteId);
-            return browser;
         }
 
         /// <summary>Adds a site page under the parent (empty: none) and returns its id, found in the parent page list.</summary>

@@ -28,6 +28,15 @@ namespace EvlaRix.Tests
             return browser;
         }
 
+        /// <summary>Signs in and chooses the seeded site, EvlaRix Demo.</summary>
+        public static Browser SignInWithSite(string userName, string password)
+        {
+            Browser browser = SignIn(userName, password);
+            browser.Get("/DialogHost.aspx?pconid=181");
+            browser.Submit("btnOk", "ddlSite", browser.Options("ddlSite").First(o => o.Value == "EvlaRix Demo").Key);
+            return browser;
+        }
+
         /// <summary>Signs in a two-factor user: the password, then the current code of the user's secret.</summary>
         public static Browser SignInWithCode(string userName, string password)
         {

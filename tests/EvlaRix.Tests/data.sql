@@ -34,3 +34,7 @@ INSERT INTO user_application_message (user_id, application_message_id)
 SELECT u.user_id, m.application_message_id FROM admin_user u, application_message m
 WHERE u.aspnet_user_id = '6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b02' AND m.message_text = 'Maintenance tonight at 22:00.';
 UPDATE membership_user SET last_password_changed_date = (now() AT TIME ZONE 'utc') - interval '85 days' WHERE user_name = 'limited';
+
+-- J06: a disabled user (registration form) field of the seeded site, for the field list's enable toggle.
+INSERT INTO field (site_id, field_name, field_type_id, field_content_type_id, enabled)
+SELECT site_id, 'Nickname', 1, 12, FALSE FROM site WHERE site_name = 'EvlaRix Demo';

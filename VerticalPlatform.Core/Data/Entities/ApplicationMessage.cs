@@ -16,5 +16,11 @@ namespace VerticalPlatform.Core.Data.Entities
         public int? SiteId { get; set; }
 
         public bool Show { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public System.DateTime? StartDate { get; set; }
+
+        public System.DateTime? EndDate { get; set; }
     }
 }

@@ -81,7 +81,7 @@ namespace EvlaRix.Platform
         private void PopulateSites()
         {
             ddlSites.Items.Add(new ListItem(DropDownDefaultText, DropDownDefaultValue));
-            foreach (Site site in _siteService.GetSiteList())
+            foreach (VerticalPlatform.Core.Data.Entities.Site site in _siteService.GetSiteList())
             {
                 ddlSites.Items.Add(new ListItem(site.Name, site.Id.ToString(System.Globalization.CultureInfo.InvariantCulture)));
             }
@@ -271,7 +271,7 @@ namespace EvlaRix.Platform
                 users = _userService.GetAllUsers();
             }
 
-            foreach (User user in users)
+            foreach (VerticalPlatform.Core.Data.Entities.User user in users)
             {
                 UserApplicationMessage userApplicationMessage = _applicationService.GetUserApplicationMessage(user.Id, message.Id);
                 if (userApplicationMessage == null)

@@ -73,7 +73,7 @@ namespace EvlaRix.Platform
                 {
                     if (message.SiteId.HasValue)
                     {
-                        Site site = (Site)_siteService.GetSite(message.SiteId.Value);
+                        VerticalPlatform.Core.Data.Entities.Site site = (VerticalPlatform.Core.Data.Entities.Site)_siteService.GetSite(message.SiteId.Value);
                         lblSite.Text = site.Name;
                     }
                     else
@@ -239,7 +239,7 @@ namespace EvlaRix.Platform
                 users = _userService.GetAllUsers();
             }
 
-            foreach (User user in users)
+            foreach (VerticalPlatform.Core.Data.Entities.User user in users)
             {
                 UserApplicationMessage userApplicationMessage = _applicationService.GetUserApplicationMessage(user.Id, message.Id);
                 if (userApplicationMessage == null)

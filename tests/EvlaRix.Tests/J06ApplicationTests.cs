@@ -1,0 +1,66 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace EvlaRix.Tests
+{
+    // J06: application settings, application messages (AddApplicationMessage, pconid 3) and form fields.
+    public class J06Application
+    {
+        [Fact]
+        public void SavedApplicationSettingIsShownAgain()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string url = "http://admin-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".example/";
+                browser.Get("/Platform/ApplicationSettings.aspx").Submit("btnSave", "txtAdminWebsiteUrl", url, "maxScore", "120");
+                Assert.True(browser.Has("Application settings saved."), browser.Html);
+
+                browser.Get("/Platform/ApplicationSettings.aspx");
+                Assert.True(browser.Has("value=\"" + url + "\""), browser.Html);
+                Assert.True(browser.Has("value=\"120\""), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void MessageIsAddedChangedAndDeleted()
+        {
+            string text = "Release " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                browser.Get("/DialogHost.aspx?pconid=3").Submit("btnSave", "txtMessage", text, "txtEndDate", "12/31/2030");
+                browser.Get("/Platform/ApplicationMessages.aspx");
+                string messageId = Regex.Match(browser.Html, Regex.Escape(text) + @"(?:(?!</tr>).)*?amid=(\d+)", RegexOptions.Singleline).Groups[1].Value;
+
+                browser.Get("/DialogHost.aspx?pconid=3&amid=" + messageId);
+                Assert.True(browser.Has("value=\"12/31/2030\""), browser.Html);
+                browser.Submit("btnSave", "txtMessage", text + " changed");
+                Assert.True(browser.Get("/Platform/ApplicationMessages.aspx").Has(text + " changed"), browser.Html);
+
+                browser.PostBack("lbtnDelete", text);
+                Assert.True(browser.Has("Message deleted successfully."), browser.Html);
+                Assert.False(browser.Get("/Platform/ApplicationMessages.aspx").Has(text), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void DisabledUserFieldIsEnabledByItsToggle()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                // fctid 12: the registration form's (user) fields; the field comes from data.sql.
+                browser.Get("/Platform/Field.aspx?fctid=12&ctid=14&cid=0&ltid=0");
+                Assert.Equal("Disabled", EnableImage(browser, "Nickname"));
+
+                browser.PostBack("lbtnEnable", "Nickname");
+                Assert.Equal("Enabled", EnableImage(browser, "Nickname"));
+            }
+        }
+
+        /// <summary>The image (Enabled or Disabled) of the enable toggle in the field's row.</summary>
+        private static string EnableImage(Browser browser, string fieldText)
+        {
+            return Regex.Match(browser.Html, Regex.Escape(fieldText) + @".*?/Images/(\w+)\.gif", RegexOptions.Singleline).Groups[1].Value;
+        }
+    }
+}
