@@ -42,6 +42,11 @@ namespace VerticalPlatform.Core.Helpers
             return searchProviderType.ToString();
         }
 
+        public static string GetRegionTypeName(RegionType regionType)
+        {
+            return regionType == RegionType.State ? "State" : "Country";
+        }
+
         /// <summary>
         /// "ProductCompressionGroup" becomes "Product Compression Group".
         /// </summary>

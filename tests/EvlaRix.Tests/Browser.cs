@@ -67,18 +67,19 @@ namespace EvlaRix.Tests
         }
 
         /// <summary>
-        /// Posts back as a LinkButton does (__doPostBack): the link whose name ends with <paramref name="link"/> in the first
-        /// table row that holds <paramref name="rowText"/>.
+        /// Posts back the page's form as a LinkButton or an AutoPostBack list does: __EVENTTARGET is the control whose name is or
+        /// ends with <paramref name="target"/> (the first such on the page), with the fields changed by <paramref name="set"/>.
         /// </summary>
-        public Browser PostBack(string link, string rowText)
+        public Browser PostBack(string target, params string[] set)
         {
-            Match row = Regex.Matches(Html, @"<tr\b.*?</tr>", RegexOptions.IgnoreCase | RegexOptions.Singleline).Cast<Match>()
-                .FirstOrDefault(r => r.Value.IndexOf(rowText, StringComparison.Ordinal) >= 0);
-            Assert(row != null, "no row with " + rowText);
-            Match target = Regex.Match(row.Value, @"__doPostBack\((?:'|&#39;)([^'&]*\$" + Regex.Escape(link) + @")(?:'|&#39;)");
-            Assert(target.Success, "no link " + link + " in the row with " + rowText);
             Dictionary<string, string> fields = Fields();
-            fields["__EVENTTARGET"] = target.Groups[1].Value;
+            for (int i = 0; i + 1 < set.Length; i += 2)
+            {
+                fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+            }
+
+            IEnumerable<string> targets = Regex.Matches(Html, @"__doPostBack\((?:'|&#39;)([^'&]+)").Cast<Match>().Select(m => m.Groups[1].Value);
+            fields["__EVENTTARGET"] = FieldName(targets.Concat(fields.Keys), target);
             fields["__EVENTARGUMENT"] = string.Empty;
             return Post(fields);
         }

@@ -37,7 +37,7 @@ namespace EvlaRix.Tests
                 browser.Submit("btnSave", "txtMessage", text + " changed");
                 Assert.True(browser.Get("/Platform/ApplicationMessages.aspx").Has(text + " changed"), browser.Html);
 
-                browser.PostBack("lbtnDelete", text);
+                browser.PostBack(Regex.Match(browser.Html, Regex.Escape(text) + @"(?:(?!</tr>).)*?__doPostBack\(&#39;([^&]*lbtnDelete)", RegexOptions.Singleline).Groups[1].Value);
                 Assert.True(browser.Has("Message deleted successfully."), browser.Html);
                 Assert.False(browser.Get("/Platform/ApplicationMessages.aspx").Has(text), browser.Html);
             }
@@ -48,11 +48,11 @@ namespace EvlaRix.Tests
         {
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
-                // fctid 12: the registration form's (user) fields; the field comes from data.sql.
+                // fctid 12: the registration form's (user) fields; its one field comes from data.sql.
                 browser.Get("/Platform/Field.aspx?fctid=12&ctid=14&cid=0&ltid=0");
                 Assert.Equal("Disabled", EnableImage(browser, "Nickname"));
 
-                browser.PostBack("lbtnEnable", "Nickname");
+                browser.PostBack("lbtnEnable");
                 Assert.Equal("Enabled", EnableImage(browser, "Nickname"));
             }
         }

@@ -24,6 +24,11 @@ namespace VerticalPlatform.Core.Data.Entities
         Registration = RegistrationPageFields,
         ReviewPageFields = 13,
         ReviewFormField = ReviewPageFields,
-        Article = 16
+        Mailinglist = 14,
+        Article = 16,
+        News = 17,
+        ShortArticle = 18,
+        Blog = 19,
+        Event = 20
     }
 }

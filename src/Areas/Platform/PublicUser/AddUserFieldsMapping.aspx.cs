@@ -14,7 +14,6 @@ using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 
-using EvlaRix.UserAdmin;
 using EvlaRix.Helpers;
 
 
@@ -58,7 +57,7 @@ namespace EvlaRix.Platform.PublicUser
             FieldCollection fields = _fieldService.GetFieldsBySiteAndType(
                 AdminContext.Current.Site.Id, FieldType.User);
 
-            foreach (Field field in fields)
+            foreach (VerticalPlatform.Core.Data.Entities.Field field in fields)
             {
                 ddlSourceFields.Items.Add(new ListItem(field.FieldText,
                   field.Id.ToString(CultureInfo.InvariantCulture)));
@@ -78,7 +77,7 @@ namespace EvlaRix.Platform.PublicUser
             FieldCollection fields = _fieldService.GetFieldsBySiteAndType(
                 AdminContext.Current.Site.Id, FieldType.User);
 
-            foreach (Field field in fields)
+            foreach (VerticalPlatform.Core.Data.Entities.Field field in fields)
             {
                 ddlPrerequisiteFields.Items.Add(new ListItem(field.FieldText,
                   field.Id.ToString(CultureInfo.InvariantCulture)));
