@@ -35,6 +35,10 @@ SELECT u.user_id, m.application_message_id FROM admin_user u, application_messag
 WHERE u.aspnet_user_id = '6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b02' AND m.message_text = 'Maintenance tonight at 22:00.';
 UPDATE membership_user SET last_password_changed_date = (now() AT TIME ZONE 'utc') - interval '85 days' WHERE user_name = 'limited';
 
+-- J06: a disabled user (registration form) field of the seeded site, for the field list's enable toggle.
+INSERT INTO field (site_id, field_name, field_type_id, field_content_type_id, enabled)
+SELECT site_id, 'Nickname', 1, 12, FALSE FROM site WHERE site_name = 'EvlaRix Demo';
+
 -- J03: tasks of types that the add dialog doesn't offer (task_type_id: TaskType), with their last runs, and a daily trigger.
 -- 9001 CreateSiteMapTask (101) of the demo site, last run completed; 9002 ClearLogTask (110) of no site, last run failed;
 -- 9003 RebuildSite (63) of the demo site, never run. Trigger 9001 (Daily, 6) of task 9001.
