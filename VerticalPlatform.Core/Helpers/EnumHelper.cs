@@ -47,6 +47,26 @@ namespace VerticalPlatform.Core.Helpers
             return SplitWords(setting.ToString());
         }
 
+        public static string GetTaskTypeName(TaskType taskType)
+        {
+            return SplitWords(taskType.ToString());
+        }
+
+        public static string GetTaskEmailNotificationSetting(TaskEmailNotificationSetting setting)
+        {
+            return SplitWords(setting.ToString());
+        }
+
+        public static string GetTriggerTypeDisplayName(TriggerType triggerType)
+        {
+            return SplitWords(triggerType.ToString());
+        }
+
+        public static string GetDailyTriggerPerformTaskName(DailyTriggerPerformTask performTask)
+        {
+            return SplitWords(performTask.ToString());
+        }
+
         public static string GetRegionTypeName(RegionType regionType)
         {
             return regionType == RegionType.State ? "State" : "Country";
@@ -58,6 +78,16 @@ namespace VerticalPlatform.Core.Helpers
         private static string SplitWords(string name)
         {
             return Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", " ");
+        }
+
+        public static string GetApplicationTypeName(ApplicationType applicationType)
+        {
+            return SplitWords(applicationType.ToString());
+        }
+
+        public static string GetMessageTypeName(MessageType messageType)
+        {
+            return SplitWords(messageType.ToString());
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -116,6 +118,11 @@ namespace VerticalPlatform.Core.Helpers
         public static string RemoveEndingComma(string text)
         {
             return RemoveEndingCharacter(text, ',');
+        }
+
+        public static string GetCommaSeparatedString<T>(IEnumerable<T> items)
+        {
+            return string.Join(",", items.Select(item => Convert.ToString(item, CultureInfo.InvariantCulture)));
         }
     }
 }

@@ -10,7 +10,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void PageAndItsPageTypeAreListed()
         {
-            using (Browser browser = Users.SignInWithSite())
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string name = "Page " + Guid.NewGuid().ToString("N").Substring(0, 8);
                 string pageId = AddPage(browser, name, string.Empty);
@@ -25,7 +25,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void DeletedPageIsGoneWithItsChildren()
         {
-            using (Browser browser = Users.SignInWithSite())
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string name = "Parent " + Guid.NewGuid().ToString("N").Substring(0, 8);
                 string parentId = AddPage(browser, name, string.Empty);

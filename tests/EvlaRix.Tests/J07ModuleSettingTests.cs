@@ -12,7 +12,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void SettingsSavedFromSiteModulesAreShownAgain()
         {
-            using (Browser browser = Users.SignInWithSite())
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string settingsUrl = AddSiteModule(browser, "ContentSharing");
 
@@ -28,7 +28,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void SavingAgainUpdatesTheSameSettingsAndKeepsFalse()
         {
-            using (Browser browser = Users.SignInWithSite())
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string settingsUrl = AddSiteModule(browser, "ContentSharing");
                 browser.Get(settingsUrl).Submit("btnSave", "contextShareTextValue", "First", "enablePrint", "on");
@@ -46,7 +46,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void InstanceWithoutSettingsOpensWithItsDefaults()
         {
-            using (Browser browser = Users.SignInWithSite())
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 browser.Get(AddSiteModule(browser, "ProductDetailSpecification"));
                 Assert.Equal("Price", Value(browser, "txtPriceLabelText"));

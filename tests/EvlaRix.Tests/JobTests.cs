@@ -28,13 +28,12 @@ namespace EvlaRix.Tests
             return browser;
         }
 
-        /// <summary>Signs in the admin and chooses the seeded site, EvlaRix Demo.</summary>
-        public static Browser SignInWithSite()
+        /// <summary>Signs in and chooses the seeded site, EvlaRix Demo.</summary>
+        public static Browser SignInWithSite(string userName, string password)
         {
-            Browser browser = SignIn(Admin, AdminPassword);
+            Browser browser = SignIn(userName, password);
             browser.Get("/DialogHost.aspx?pconid=181");
-            string siteId = browser.Options("ddlSite").First(o => o.Value == "EvlaRix Demo").Key;
-            browser.Submit("btnOk", "ddlSite", siteId);
+            browser.Submit("btnOk", "ddlSite", browser.Options("ddlSite").First(o => o.Value == "EvlaRix Demo").Key);
             return browser;
         }
 

@@ -57,7 +57,7 @@ namespace EvlaRix.Platform.PublicUser
             FieldCollection fields = _fieldService.GetFieldsBySiteAndType(
                 AdminContext.Current.Site.Id, FieldType.User);
 
-            foreach (Field field in fields)
+            foreach (VerticalPlatform.Core.Data.Entities.Field field in fields)
             {
                 ddlSourceFields.Items.Add(new ListItem(field.FieldText,
                   field.Id.ToString(CultureInfo.InvariantCulture)));
@@ -77,7 +77,7 @@ namespace EvlaRix.Platform.PublicUser
             FieldCollection fields = _fieldService.GetFieldsBySiteAndType(
                 AdminContext.Current.Site.Id, FieldType.User);
 
-            foreach (Field field in fields)
+            foreach (VerticalPlatform.Core.Data.Entities.Field field in fields)
             {
                 ddlPrerequisiteFields.Items.Add(new ListItem(field.FieldText,
                   field.Id.ToString(CultureInfo.InvariantCulture)));
