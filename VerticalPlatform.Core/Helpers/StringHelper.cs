@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -100,6 +102,27 @@ namespace VerticalPlatform.Core.Helpers
             }
 
             return quote == '\0' && brackets.Count == 0;
+        }
+
+        /// <summary>
+        /// The text without the character at its end, if it ends with it.
+        /// </summary>
+        public static string RemoveEndingCharacter(string text, char character)
+        {
+            return !string.IsNullOrEmpty(text) && text[text.Length - 1] == character ? text.Substring(0, text.Length - 1) : text;
+        }
+
+        /// <summary>
+        /// The text without the comma at its end, if it ends with one.
+        /// </summary>
+        public static string RemoveEndingComma(string text)
+        {
+            return RemoveEndingCharacter(text, ',');
+        }
+
+        public static string GetCommaSeparatedString<T>(IEnumerable<T> items)
+        {
+            return string.Join(",", items.Select(item => Convert.ToString(item, CultureInfo.InvariantCulture)));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Text;
 using Xunit;
 
@@ -16,7 +15,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void AdminCreatesAMediaFolderUploadsAFileIntoItAndDeletesTheFolder()
         {
-            using (Browser admin = SignInWithSite())
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 // The media site manager opens on the site's folder (web/Media/demo) and makes folder names lower case.
                 admin.Get("/Platform/Media/MediaSiteManager.aspx").Submit("btnCreateFolder", "txtFolderName", "Folder" + Run);
@@ -39,7 +38,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void AdminAddsAFileAndChangesItsMimeType()
         {
-            using (Browser admin = SignInWithSite())
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 admin.Get("/DialogHost.aspx?pconid=" + AddFilePopup + "&fid=0")
                     .Submit("btnSave", "txtFileName", "Guide " + Run + ".pdf", "txtMimeType", "application/pdf");
@@ -52,14 +51,6 @@ namespace EvlaRix.Tests
                 Assert.True(admin.Has("application/x-pdf"), admin.Html);
                 Assert.Equal("1", Site.Sql("SELECT count(*) FROM file WHERE file_name = 'Guide " + Run + ".pdf'"));
             }
-        }
-
-        private static Browser SignInWithSite()
-        {
-            Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword);
-            browser.Get("/DialogHost.aspx?pconid=181");
-            browser.Submit("btnOk", "ddlSite", browser.Options("ddlSite").First(o => o.Value == "EvlaRix Demo").Key);
-            return browser;
         }
     }
 }

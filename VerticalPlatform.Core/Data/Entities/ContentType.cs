@@ -30,7 +30,16 @@ namespace VerticalPlatform.Core.Data.Entities
         ShortArticle = 18,
         Blog = 19,
         Event = 20,
-        Asset = 21,
-        Media = 22
+        Html = 21,
+        Link = 22,
+        Media = 23,
+        File = 24,
+        Image = 25,
+        VendorListResults = 26,
+        Slide = 27,
+        Post = 28,
+        Review = 29,
+        Editorial = 30,
+        Asset = 31
     }
 }

@@ -1,16 +1,14 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A named setting of a scheduled task (table task_setting).
+    /// A site's kind of bulk e-mail (table bulk_email_type).
     /// </summary>
-    public class TaskSetting
+    public class BulkEmailType
     {
         public int Id { get; set; }
 
-        public int TaskId { get; set; }
+        public int SiteId { get; set; }
 
         public string Name { get; set; }
-
-        public string Value { get; set; }
     }
 }
