@@ -23,6 +23,11 @@ namespace VerticalPlatform.Core
             Write("ERROR", exception.ToString());
         }
 
+        public static void Error(Exception exception, string message)
+        {
+            Write("ERROR", message + Environment.NewLine + exception);
+        }
+
         private static void Write(string level, string message)
         {
             string path = GetFilePath();

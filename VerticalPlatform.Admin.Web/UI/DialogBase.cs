@@ -24,7 +24,7 @@ namespace VerticalPlatform.Admin.Web.UI
         private const string ReferrerKey = "DialogReferrer";
 
         private readonly NotificationPanel _message = new NotificationPanel();
-        private readonly Panel _buttonPanel = new Panel();
+        private readonly Panel _buttonPanel = new ButtonPanel();
         private readonly Button _btnOk = new Button();
         private readonly Button _btnSave = new Button();
         private readonly Button _btnSaveAndContinue = new Button();
@@ -377,5 +377,12 @@ namespace VerticalPlatform.Admin.Web.UI
         }
 
         #endregion
+
+        /// <summary>
+        /// The panel of the dialog's buttons: a naming container, so that a dialog may name its own controls btnSave, btnOk ...
+        /// </summary>
+        private class ButtonPanel : Panel, INamingContainer
+        {
+        }
     }
 }

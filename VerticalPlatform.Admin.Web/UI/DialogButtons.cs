@@ -19,7 +19,7 @@ namespace VerticalPlatform.Admin.Web.UI
         Custom = 32,
         OkCancel = Ok | Cancel,
         SaveCancel = Save | Cancel,
-        Generic = Save | Cancel,
+        Generic = Ok | Cancel,
         WorkFlow = SaveAndContinue | Cancel
     }
 }

@@ -22,9 +22,9 @@ namespace EvlaRix.ModuleAdmin
                 if (control != null)
                 {
                     this.SetModuleInstance(control as EvlaRix.Platform.ModuleInstanceSettings.DialogSettingBase);
-                    if (!(control is EvlaRix.Platform.ModuleInstanceSettings.DialogSettingBase))
+                    if (!(control is EvlaRix.Platform.ModuleInstanceSettings.DialogSettingBase) && !(control is EvlaRix.ModuleAdmin.BulkEmail.AddEmailTemplate))
                     {
-                        // Module settings (StaticHtml, VerticalMatrix) post HTML; every other dialog's post is validated as the form is read.
+                        // Module settings (StaticHtml, VerticalMatrix) and e-mail templates post HTML; every other dialog's post is validated as the form is read.
                         Request.ValidateInput();
                         var validatedForm = Request.Form;
                     }

@@ -5,15 +5,12 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.Admin.RestFul;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.Queries;
 using VerticalPlatform.Core.Services;
 using System.Collections.Specialized;
 using System.Globalization;
 using VerticalPlatform.Core.Data;
-using VerticalPlatform.Admin.Configuration;
 using VerticalPlatform.Admin.Web;
 
 namespace EvlaRix.ModuleAdmin.BulkEmail
@@ -191,7 +188,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             template.Append("<body>\n");
             template.Append("<span style=\"display:none;\">[##PreheaderTextPlaceHolder##]</span>\n");
             EmailTemplatePaneCollection emailTemplatePanes = _bulkEmailService.GetEmailTemplatePanes(_emailTemplateId);
-            foreach (EmailTemplatePane pane in emailTemplatePanes)
+            foreach (VerticalPlatform.Core.Data.Entities.EmailTemplatePane pane in emailTemplatePanes)
             {
                 if (pane.Enabled)
                 {
