@@ -262,6 +262,15 @@ INSERT INTO page_template (page_template_id, template_name, virtual_path) VALUES
     (1, 'One Column', '~/Templates/OneColumn.aspx'),
     (2, 'Two Columns', '~/Templates/TwoColumns.aspx');
 
+-- J06: the settings that Application Settings shows and the bulk e-mail scoring reads by name (scores of a recipient's
+-- e-mail events, bounces and blocks; the daily depreciation and the maximum and opt-out scores).
+INSERT INTO application_setting (setting_name, setting_value) VALUES
+    ('EmailReceived', '1'), ('EmailOpened', '2'), ('LinkClicked', '3'), ('DailyDepreciation', '1'), ('MaxScore', '100'),
+    ('OptOutScore', '0'), ('UnsubscribeRequest', '-10'), ('GeneralBounce', '-5'), ('SoftBounceGeneral', '-2'),
+    ('SoftBounceDNSFailure', '-2'), ('SoftBounceMailboxFull', '-1'), ('SoftBounceMessageSizeTooLarge', '-1'), ('TransientBounce', '-1'),
+    ('BounceButNoEmailAddressReturned', '-1'), ('MailBlockRelayDenied', '-3'), ('MailBlockGeneral', '-3'),
+    ('MailBlockKnownSpammer', '-10'), ('MailBlockSpamDetected', '-5'), ('ChallengeResponse', '0');
+
 -- ---------------------------------------------------------------------------------------------------------------------
 -- Users, public users, regions, advertisements, media and files, reports (jobs J08 to J13): lookups.
 
@@ -324,3 +333,19 @@ INSERT INTO specification_type (site_id, spec_type) SELECT site_id, 'Description
 INSERT INTO page (site_id, page_name)
 SELECT site_id, name FROM site, (VALUES ('ProductDirectoryBranch'), ('VerticalMatrix'), ('VendorMatrix'), ('CategoryMatrix'), ('SearchCategory')) AS p (name)
 WHERE site_name = 'EvlaRix Demo';
+-- J12: the seeded site's media url: the media folder (appSetting VpMediaFolder, web/Media) that the site serves at /Media/.
+UPDATE site SET media_url = '/Media/' WHERE site_code = 'demo';
+
+-- ==== Module instance settings (J07) ====
+
+-- The module whose settings view has no Settings suffix in its class name: ~/Platform/ModuleInstanceSettings/RelatedCategoriesSettings.ascx.
+INSERT INTO module (module_name, control_name, is_container) VALUES ('RelatedCategories', '~/Modules/RelatedCategories.ascx', FALSE);
+
+-- The image sizes (ThumbImagesSize Small 1, Medium 2, Large 3) that the media server makes for the content types whose sizes the
+-- module settings offer: Category 5, Article 16, Image 25, VendorListResults 26, Slide 27.
+INSERT INTO content_type_image_size (content_type_id, image_size_id)
+SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Scheduled tasks (job J03): the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).
+INSERT INTO application_setting (setting_name, setting_value) VALUES ('SchedularServiceSpawnTaskStatus', 'True');

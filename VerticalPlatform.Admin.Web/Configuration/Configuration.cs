@@ -66,7 +66,6 @@ namespace VerticalPlatform.Admin.Web.Configuration
         }
 
         /// <summary>
-        /// Rows of a list page.
         /// Rows on a page of the admin lists.
         /// </summary>
         public static int GetDefaultPageSize()
@@ -93,6 +92,22 @@ namespace VerticalPlatform.Admin.Web.Configuration
         public static int SearchOptionsGenerateLimit
         {
             get { return int.Parse(GetSetting("SearchOptionsGenerateLimit"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
+        /// Rows on a page of the media site manager's files and folders.
+        /// </summary>
+        public static int GetMediaPageSize()
+        {
+            return int.Parse(GetSetting("MediaPageSize"), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The largest request, in kilobytes, that an upload may send (httpRuntime's maxRequestLength).
+        /// </summary>
+        public static int GetHttpRequestLength()
+        {
+            return int.Parse(GetSetting("HttpRequestLength"), CultureInfo.InvariantCulture);
         }
     }
 }

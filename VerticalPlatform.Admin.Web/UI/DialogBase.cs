@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.UI;
@@ -7,6 +8,8 @@ using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web.Extensions;
 using VerticalPlatform.Admin.Web.Helpers;
 using VerticalPlatform.Admin.Web.UI.DataControlTypes;
+using VerticalPlatform.Core.Data.Collections.SettingCollections;
+using VerticalPlatform.Core.Data.Entities.Settings;
 
 namespace VerticalPlatform.Admin.Web.UI
 {
@@ -21,13 +24,14 @@ namespace VerticalPlatform.Admin.Web.UI
         private const string ReferrerKey = "DialogReferrer";
 
         private readonly NotificationPanel _message = new NotificationPanel();
-        private readonly Panel _buttonPanel = new Panel();
+        private readonly Panel _buttonPanel = new ButtonPanel();
         private readonly Button _btnOk = new Button();
         private readonly Button _btnSave = new Button();
         private readonly Button _btnSaveAndContinue = new Button();
         private readonly Button _btnCancel = new Button();
         private readonly StringBuilder _clientCallbacks = new StringBuilder();
         private bool _causedValidation;
+        private bool _closed;
 
         #region Properties
 
@@ -207,6 +211,14 @@ namespace VerticalPlatform.Admin.Web.UI
             _btnSaveAndContinue.Text = this.SaveAndContinueButtonCaption;
             _btnCancel.Text = (buttons & DialogButtons.Cancel) == 0 ? "Close" : "Cancel";
 
+            // A message that the dialog kept with NotifyHelper while it stays open shows in it, not on a later page.
+            if (!_closed && string.IsNullOrEmpty(_message.Message) && SessionMessage.HasMessage)
+            {
+                _message.Message = SessionMessage.Message;
+                _message.MessageType = SessionMessage.MessageType;
+                SessionMessage.Clear();
+            }
+
             if (this.Page.Header != null)
             {
                 this.Page.Title = HttpUtility.HtmlEncode(this.Title);
@@ -247,7 +259,7 @@ namespace VerticalPlatform.Admin.Web.UI
             }
 
             _causedValidation = ((Button)sender).CausesValidation;
-            if (this.Validate() && this.ValidatorsPassed)
+            if (this.ValidatorsPassed && this.Validate())
             {
                 if (sender == _btnOk)
                 {
@@ -271,6 +283,7 @@ namespace VerticalPlatform.Admin.Web.UI
         /// </summary>
         private void Close(string message, string messageType, bool isCancel)
         {
+            _closed = true;
             this.RegisterClientCallbackFunctionOnDialogClose();
 
             string redirectUrl = string.IsNullOrEmpty(this.ParentRedirectUrl) ? null : this.Page.ResolveUrl(this.ParentRedirectUrl);
@@ -348,5 +361,31 @@ namespace VerticalPlatform.Admin.Web.UI
         }
 
         #endregion
+
+        #region Task settings
+
+        /// <summary>
+        /// Sets the value of the task's named setting, adding the setting when the task has none of the name.
+        /// </summary>
+        protected void AddSetting(TaskSettingCollection taskSettings, string settingName, string settingValue, int taskId)
+        {
+            TaskSetting setting = taskSettings.FirstOrDefault(s => s.SettingName == settingName);
+            if (setting == null)
+            {
+                setting = new TaskSetting { SettingName = settingName, TaskId = taskId };
+                taskSettings.Add(setting);
+            }
+
+            setting.SettingValue = settingValue;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The panel of the dialog's buttons: a naming container, so that a dialog may name its own controls btnSave, btnOk ...
+        /// </summary>
+        private class ButtonPanel : Panel, INamingContainer
+        {
+        }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace VerticalPlatform.Core.Helpers
 {
     /// <summary>
@@ -19,6 +21,15 @@ namespace VerticalPlatform.Core.Helpers
                 default:
                     return settingKey;
             }
+        }
+
+        /// <summary>
+        /// The properties of a product display status (ProductDisplayStatus) that the product display status task applies to its
+        /// product when the status starts and ends.
+        /// </summary>
+        public static List<string> GetProductUpdateProperties()
+        {
+            return new List<string> { "NewRank", "SearchRank" };
         }
     }
 }

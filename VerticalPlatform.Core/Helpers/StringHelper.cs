@@ -126,6 +126,22 @@ namespace VerticalPlatform.Core.Helpers
             return html == null ? null : Regex.Replace(html, "<[^>]*>", string.Empty);
         }
 
+        /// <summary>
+        /// The text without the character at its end, if it ends with it.
+        /// </summary>
+        public static string RemoveEndingCharacter(string text, char character)
+        {
+            return !string.IsNullOrEmpty(text) && text[text.Length - 1] == character ? text.Substring(0, text.Length - 1) : text;
+        }
+
+        /// <summary>
+        /// The text without the comma at its end, if it ends with one.
+        /// </summary>
+        public static string RemoveEndingComma(string text)
+        {
+            return RemoveEndingCharacter(text, ',');
+        }
+
         public static string GetCommaSeparatedString<T>(IEnumerable<T> items)
         {
             return GetSeparatedString(items, item => item, ",");
@@ -165,11 +181,6 @@ namespace VerticalPlatform.Core.Helpers
         public static string RemoveEndingPipeline(string text)
         {
             return text == null ? null : text.TrimEnd('|');
-        }
-
-        public static string RemoveEndingComma(string text)
-        {
-            return text == null ? null : text.TrimEnd(',');
         }
     }
 }

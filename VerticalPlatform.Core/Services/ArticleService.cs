@@ -162,23 +162,15 @@ namespace VerticalPlatform.Core.Services
                 ReadArticle);
         }
 
-
         /// <summary>
         /// The article, or null.
         /// </summary>
         public Article GetArticle(int articleId)
         {
             return DataAccess.QuerySingle(
-                "SELECT article_id, site_id, article_title, article_type_id, enabled FROM article WHERE article_id = @articleId",
+                "SELECT article_id, site_id, article_type_id, article_title, is_article_template, enabled FROM article WHERE article_id = @articleId",
                 new { articleId },
-                r => new Article
-                {
-                    Id = r.Get<int>("article_id"),
-                    SiteId = r.Get<int>("site_id"),
-                    Title = r.Get<string>("article_title"),
-                    TypeId = r.Get<int>("article_type_id"),
-                    Enabled = r.Get<bool>("enabled")
-                });
+                ReadArticle);
         }
     }
 }

@@ -51,5 +51,13 @@ namespace VerticalPlatform.Core.Services
         {
             return this.GetContentImage(site, contentType, contentId.ToString(CultureInfo.InvariantCulture) + this.DefaultImageExtension);
         }
+
+        /// <summary>
+        /// The address of the site's folder on its media server: media url / site code /.
+        /// </summary>
+        public string GetSiteMediaPath(Site site)
+        {
+            return (site.MediaUrl ?? string.Empty).TrimEnd('/') + "/" + site.Code + "/";
+        }
     }
 }

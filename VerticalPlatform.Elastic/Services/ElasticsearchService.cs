@@ -288,10 +288,10 @@ namespace VerticalPlatform.Core.Services
                 return "(CASE WHEN p.product_name" + Like + " THEN " + Relevancy("'name'", 3) + " ELSE 0 END + CASE WHEN p.catalog_number" + Like + " THEN " +
                     Relevancy("'catalog'", 2) + " ELSE 0 END + CASE WHEN " + vendorNames + " THEN " + Relevancy("'vendor_name'", 1) + " ELSE 0 END " +
                     "+ coalesce((SELECT max(coalesce(r.relevancy_score, 1)) FROM product_specification ps LEFT JOIN content_relevancy r ON r.site_id = p.site_id " +
-                    "AND r.content_type_id = 8 AND r.content_property_id = ps.specification_type_id AND r.enabled WHERE ps.product_id = p.product_id " +
+                    "AND r.content_type_id = " + (int)ContentType.Specification + " AND r.content_property_id = ps.specification_type_id AND r.enabled WHERE ps.product_id = p.product_id " +
                     "AND ps.specification_value" + Like + "), 0) " +
                     "+ coalesce((SELECT max(coalesce(r.relevancy_score, 1)) FROM product_search_option pso JOIN search_option so ON so.search_option_id = pso.search_option_id " +
-                    "LEFT JOIN content_relevancy r ON r.site_id = p.site_id AND r.content_type_id = 28 AND r.content_property_id = so.search_group_id AND r.enabled " +
+                    "LEFT JOIN content_relevancy r ON r.site_id = p.site_id AND r.content_type_id = " + (int)ContentType.SearchGroup + " AND r.content_property_id = so.search_group_id AND r.enabled " +
                     "WHERE pso.product_id = p.product_id AND so.search_option_name" + Like + "), 0))";
             }
 
@@ -300,7 +300,7 @@ namespace VerticalPlatform.Core.Services
             /// </summary>
             private static string Relevancy(string propertyName, int defaultScore)
             {
-                return "coalesce((SELECT relevancy_score FROM content_relevancy WHERE site_id = p.site_id AND content_type_id = 1 AND content_property_name = " +
+                return "coalesce((SELECT relevancy_score FROM content_relevancy WHERE site_id = p.site_id AND content_type_id = " + (int)ContentType.Product + " AND content_property_name = " +
                     propertyName + " AND enabled), " + defaultScore.ToString(CultureInfo.InvariantCulture) + ")";
             }
 

@@ -7,11 +7,26 @@ using VerticalPlatform.Core.Helpers;
 namespace EvlaRix.Helpers
 {
     /// <summary>
-    /// Uploaded files kept in ~/TemporaryFiles until the item they belong to is saved (e.g. a category's image).
+    /// The folder (~/Temp) that keeps the files uploaded on a form until the form (e.g. a category with its image) is saved.
     /// </summary>
     public static class FileUploadHelper
     {
-        private const string TemporaryFolder = "~/TemporaryFiles";
+        private const string TemporaryFolderVirtualPath = "~/Temp";
+
+        /// <summary>
+        /// Deletes every file of the temporary folder.
+        /// </summary>
+        public static void ClearTemporaryFolder()
+        {
+            DirectoryInfo folder = new DirectoryInfo(HttpContext.Current.Server.MapPath(TemporaryFolderVirtualPath));
+            if (folder.Exists)
+            {
+                foreach (FileInfo file in folder.GetFiles())
+                {
+                    file.Delete();
+                }
+            }
+        }
 
         /// <summary>
         /// A new unique file name with the extension (".jpg").
@@ -43,12 +58,12 @@ namespace EvlaRix.Helpers
         /// </summary>
         public static string GetTemporaryFileVirtualPathCacheBusted(string fileName)
         {
-            return PathHelper.CacheBust(TemporaryFolder + "/" + fileName);
+            return PathHelper.CacheBust(TemporaryFolderVirtualPath + "/" + fileName);
         }
 
         private static string GetPath(string fileName)
         {
-            return Path.Combine(HostingEnvironment.MapPath(TemporaryFolder), Path.GetFileName(fileName));
+            return Path.Combine(HostingEnvironment.MapPath(TemporaryFolderVirtualPath), Path.GetFileName(fileName));
         }
     }
 }

@@ -1,16 +1,14 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A named setting of a scheduled task (table task_setting).
+    /// A site's kind of bulk e-mail campaign (table campaign_type).
     /// </summary>
-    public class TaskSetting
+    public class CampaignType
     {
         public int Id { get; set; }
 
-        public int TaskId { get; set; }
+        public int SiteId { get; set; }
 
         public string Name { get; set; }
-
-        public string Value { get; set; }
     }
 }
