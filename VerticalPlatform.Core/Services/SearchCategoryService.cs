@@ -183,7 +183,7 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// The rows start to end (1-based) of the group's options (searchGroupId 0: of all groups) whose name holds the name and of
+        /// The rows start (1-based; 0 is 1) to end of the group's options (searchGroupId 0: of all groups) whose name holds the name and of
         /// the id when it is above 0; TotalCount is the count of all matches.
         /// </summary>
         public SearchOptionCollection GetSearchOptionsBySearchGroupIdSearchOptionNameOptionIdWithPaging(int searchGroupId, string name, int searchOptionId, int start, int end)
@@ -194,7 +194,7 @@ namespace VerticalPlatform.Core.Services
                 SearchOptionColumns.Replace(" FROM ", ", count(*) OVER () AS total_count FROM ") +
                 " WHERE (@searchGroupId = 0 OR search_group_id = @searchGroupId) AND (@searchOptionId = 0 OR search_option_id = @searchOptionId) " +
                 "AND search_option_name ILIKE '%' || @name || '%' ORDER BY search_group_id, sort_order, search_option_name OFFSET @offset LIMIT @count",
-                new { searchGroupId, searchOptionId, name = name ?? string.Empty, offset = start - 1, count = end - start + 1 },
+                new { searchGroupId, searchOptionId, name = name ?? string.Empty, offset = Math.Max(start - 1, 0), count = end - start + 1 },
                 ReadSearchOption,
                 out total));
             options.TotalCount = total;
