@@ -55,5 +55,10 @@ namespace VerticalPlatform.Core
 
             return path;
         }
+
+        public static void Information(string message)
+        {
+            Write("INFO", message);
+        }
     }
 }

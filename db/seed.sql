@@ -162,3 +162,6 @@ INSERT INTO operation (operation_id, operation_name) VALUES
 
 INSERT INTO subsystem_operation (subsystem_id, operation_id)
 SELECT s.subsystem_id, o.operation_id FROM subsystem s CROSS JOIN operation o ORDER BY s.subsystem_id, o.operation_id;
+
+-- Articles, reviews, forums, tags and content associations (J14 to J18): the seeded site's code, the name of its media folder.
+UPDATE site SET site_code = 'demo' WHERE site_name = 'EvlaRix Demo' AND site_code IS NULL;

@@ -61,5 +61,21 @@ namespace VerticalPlatform.Admin.Web.Configuration
         {
             return ConfigurationManager.AppSettings[key];
         }
+
+        /// <summary>
+        /// Rows a list page shows.
+        /// </summary>
+        public static int GetDefaultPageSize()
+        {
+            return int.Parse(GetSetting("DefaultPageSize"), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The token that the media server's client sends.
+        /// </summary>
+        public static string GetMediaSiteAuthToken()
+        {
+            return GetSetting("MediaSiteAuthToken");
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace VerticalPlatform.Admin.Web.UI
         private const string ReferrerKey = "DialogReferrer";
 
         private readonly NotificationPanel _message = new NotificationPanel();
-        private readonly Panel _buttonPanel = new Panel();
+        private readonly Panel _buttonPanel = new ButtonPanel();
         private readonly Button _btnOk = new Button();
         private readonly Button _btnSave = new Button();
         private readonly Button _btnSaveAndContinue = new Button();
@@ -141,12 +141,12 @@ namespace VerticalPlatform.Admin.Web.UI
         }
 
         /// <summary>
-        /// Shows the message in the dialog, or closes the dialog and shows the message on the parent page.
+        /// Shows the message in the dialog, or closes the dialog (refreshOnSave) and shows the message on the parent page.
         /// </summary>
-        protected void OnDialogEvent(object sender, DialogEventResult result, string message, bool closeDialog)
+        protected void OnDialogEvent(object sender, DialogEventResult result, string message, bool refreshOnSave)
         {
             string messageType = GetMessageType(result);
-            if (closeDialog)
+            if (refreshOnSave)
             {
                 this.Close(message, messageType, false);
             }
@@ -345,5 +345,12 @@ namespace VerticalPlatform.Admin.Web.UI
         }
 
         #endregion
+
+        /// <summary>
+        /// The panel of the dialog's buttons, a naming container of its own: a dialog may name its own controls btnSave or btnOk.
+        /// </summary>
+        private sealed class ButtonPanel : Panel, INamingContainer
+        {
+        }
     }
 }

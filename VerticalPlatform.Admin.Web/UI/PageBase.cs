@@ -44,5 +44,19 @@ namespace VerticalPlatform.Admin.Web.UI
                 }
             }
         }
+
+        /// <summary>
+        /// The chosen site's id.
+        /// </summary>
+        protected int SiteId
+        {
+            get { return AdminContext.Current.Site.Id; }
+        }
+
+        /// <summary>
+        /// Hides Page.ContentType (the response's MIME type, which can only be set) so that the pages' ContentType.X name the content
+        /// types (VerticalPlatform.Core.Data.Entities.ContentType).
+        /// </summary>
+        protected new ContentType ContentType { get; set; }
     }
 }

@@ -21,5 +21,16 @@ namespace VerticalPlatform.Core.Services
                 r => new Category { Id = r.Get<int>("category_id"), Name = r.Get<string>("category_name") }));
             return categories;
         }
+
+        /// <summary>
+        /// The category, or null.
+        /// </summary>
+        public Category GetById(int categoryId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT category_id, site_id, category_name FROM category WHERE category_id = @categoryId",
+                new { categoryId },
+                r => new Category { Id = r.Get<int>("category_id"), SiteId = r.Get<int>("site_id"), Name = r.Get<string>("category_name") });
+        }
     }
 }

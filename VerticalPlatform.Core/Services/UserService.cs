@@ -138,5 +138,32 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Countries and salutations
+
+        /// <summary>
+        /// The enabled countries by name.
+        /// </summary>
+        public CountryCollection GetEnabledCountries()
+        {
+            CountryCollection countries = new CountryCollection();
+            countries.AddRange(DataAccess.Query(
+                "SELECT country_id, country_name, iso_code, enabled FROM country WHERE enabled ORDER BY country_name",
+                null,
+                r => new Country { Id = r.Get<int>("country_id"), Name = r.Get<string>("country_name"), IsoCode = r.Get<string>("iso_code"), Enabled = r.Get<bool>("enabled") }));
+            return countries;
+        }
+
+        public SalutationCollection GetSalutations()
+        {
+            SalutationCollection salutations = new SalutationCollection();
+            salutations.AddRange(DataAccess.Query(
+                "SELECT salutation_id, salutation_text FROM salutation ORDER BY salutation_id",
+                null,
+                r => new Salutation { Id = r.Get<int>("salutation_id"), Text = r.Get<string>("salutation_text") }));
+            return salutations;
+        }
+
+        #endregion
     }
 }

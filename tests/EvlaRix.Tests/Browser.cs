@@ -48,7 +48,7 @@ namespace EvlaRix.Tests
         /// <summary>
         /// Posts back the page's form: its hidden fields, inputs, checked boxes and selected options,
         /// changed by <paramref name="set"/> (a name or the last part of a name after '$'), with the submit
-        /// button whose name or caption is <paramref name="button"/> (null: the first submit button).
+        /// button whose name or caption is <paramref name="button"/> (null: the first submit button), or the image button of that name.
         /// </summary>
         public Browser Submit(string button, params string[] set)
         {
@@ -60,9 +60,50 @@ namespace EvlaRix.Tests
 
             KeyValuePair<string, string> pressed = SubmitButtons()
                 .FirstOrDefault(b => button == null || Matches(b.Key, button) || b.Value == button);
-            Assert(pressed.Key != null, "no submit button " + button);
-            fields[pressed.Key] = pressed.Value;
+            string image = InputTag.Matches(Html).Cast<Match>().Where(m => (Attr(m.Value, "type") ?? string.Empty).ToLowerInvariant() == "image")
+                .Select(m => Attr(m.Value, "name")).FirstOrDefault(n => button != null && Matches(n, button));
+            Assert(pressed.Key != null || image != null, "no submit button " + button);
+            if (pressed.Key == null)
+            {
+                // An image button sends where it was clicked.
+                fields[image + ".x"] = "1";
+                fields[image + ".y"] = "1";
+            }
+            else
+            {
+                fields[pressed.Key] = pressed.Value;
+            }
+
             return Post(fields);
+        }
+
+        /// <summary>
+        /// Posts back the page's form as a link button or an auto-post-back list does: __EVENTTARGET is the first control of the
+        /// page's __doPostBack calls (or of its select and checkbox names) whose name is or ends with <paramref name="control"/>.
+        /// </summary>
+        public Browser PostBack(string control, params string[] set)
+        {
+            Dictionary<string, string> fields = Fields();
+            for (int i = 0; i + 1 < set.Length; i += 2)
+            {
+                fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+            }
+
+            IEnumerable<string> targets = Regex.Matches(Decode(Html), @"__doPostBack\('([^']*)'").Cast<Match>().Select(m => m.Groups[1].Value).Concat(fields.Keys);
+            string target = targets.FirstOrDefault(t => Matches(t, control));
+            Assert(target != null, "no post-back control " + control);
+            fields["__EVENTTARGET"] = target;
+            fields["__EVENTARGUMENT"] = string.Empty;
+            return Post(fields);
+        }
+
+        /// <summary>Posts JSON to a script service method (path relative to the site) and gives the answer's text.</summary>
+        public string PostJson(string path, string json)
+        {
+            using (StringContent content = new StringContent(json, System.Text.Encoding.UTF8, "application/json"))
+            {
+                return Send(HttpMethod.Post, new Uri(Site.Url, path), content).Html;
+            }
         }
 
         /// <summary>The options (value, text) of the select whose name is or ends with <paramref name="name"/>.</summary>
@@ -194,6 +235,8 @@ namespace EvlaRix.Tests
 
         private string FieldName(IEnumerable<string> names, string name)
         {
+            // A field that the form would not send now (an unticked box) may be set too.
+            names = names.Concat(InputTag.Matches(Html).Cast<Match>().Select(m => Attr(m.Value, "name")).Where(n => n != null));
             string found = names.FirstOrDefault(n => Matches(n, name));
             Assert(found != null, "no field " + name + " on " + Url);
             return found;

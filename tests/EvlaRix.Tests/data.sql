@@ -34,3 +34,7 @@ INSERT INTO user_application_message (user_id, application_message_id)
 SELECT u.user_id, m.application_message_id FROM admin_user u, application_message m
 WHERE u.aspnet_user_id = '6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b02' AND m.message_text = 'Maintenance tonight at 22:00.';
 UPDATE membership_user SET last_password_changed_date = (now() AT TIME ZONE 'utc') - interval '85 days' WHERE user_name = 'limited';
+
+-- J14: an article that the archive task moved out (the archived article list).
+INSERT INTO archived_article (article_id, site_id, article_type_id, article_title, author_name, date_published)
+SELECT 900001, site_id, 0, 'Archived test article', 'Archive Author', now() AT TIME ZONE 'utc' FROM site WHERE site_name = 'EvlaRix Demo';

@@ -8,5 +8,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public int Id { get; set; }
 
         public string Name { get; set; }
+
+        public int SiteId { get; set; }
     }
 }

@@ -6,6 +6,18 @@ namespace VerticalPlatform.Core.Data.Entities
     public enum ContentType
     {
         Product = 1,
-        ExpertReviewStandardField = 2
+        ExpertReviewStandardField = 2,
+        Article,
+        Articles,
+        Authors,
+        Category,
+        Collection,
+        Image,
+        Page,
+        Site,
+        Vendor,
+
+        /// <summary>16: the content picker's SQL names article types so in content_to_content.</summary>
+        ArticleType = 16
     }
 }

@@ -12,5 +12,15 @@ namespace VerticalPlatform.Core.Data.Entities
         public int SiteTypeId { get; set; }
 
         public bool IsHttps { get; set; }
+
+        /// <summary>
+        /// The site's code, the name of its media folder.
+        /// </summary>
+        public string Code { get; set; }
+
+        /// <summary>
+        /// The address of the site's media folder.
+        /// </summary>
+        public string MediaUrl { get; set; }
     }
 }

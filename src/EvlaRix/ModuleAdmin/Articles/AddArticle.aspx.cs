@@ -5,7 +5,6 @@ using System.Linq;
 
 using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web;
-using VerticalPlatform.Admin.Web.Portal;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Collections;

@@ -148,7 +148,7 @@ namespace EvlaRix.ModuleAdmin.Articles
                 {
                     CustomPropertyCollection propertyCollection = new CustomPropertyCollection();
                     propertyCollection.AddRange(
-                        customProperties.Where(x => x.PropertyDataType != CustomPropertyDataType.RatingsControl.ToString()));
+                        customProperties.Where(x => x.PropertyDataType != CustomPropertyDataType.Rating.ToString()));
                     customProperties = propertyCollection;
                 }
 
@@ -201,7 +201,7 @@ namespace EvlaRix.ModuleAdmin.Articles
                         propertyValue.Text = propertyValueFromBackend.CustomPropertyValue;
                         lblArticleCustomPropertyId.Text = propertyValueFromBackend.Id.ToString(CultureInfo.InvariantCulture);
 
-                        if (customProperty.PropertyDataType == CustomPropertyDataType.RatingsControl.ToString())
+                        if (customProperty.PropertyDataType == CustomPropertyDataType.Rating.ToString())
                         {
                             propertyValue.Enabled = false;
                         }

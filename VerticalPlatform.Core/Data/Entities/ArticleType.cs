@@ -1,0 +1,21 @@
+using System;
+
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// An article type of a site (table article_type).
+    /// </summary>
+    [Serializable]
+    public class ArticleType
+    {
+        public int Id { get; set; }
+
+        public int SiteId { get; set; }
+
+        public string ArticleTypeName { get; set; }
+
+        public bool ContentBased { get; set; }
+
+        public bool Enabled { get; set; }
+    }
+}

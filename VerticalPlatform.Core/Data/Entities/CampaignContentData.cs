@@ -1,0 +1,19 @@
+using System;
+
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A content item of a bulk e-mail campaign (table campaign_content_data).
+    /// </summary>
+    [Serializable]
+    public class CampaignContentData
+    {
+        public int Id { get; set; }
+
+        public int CampaignId { get; set; }
+
+        public ContentType ContentType { get; set; }
+
+        public int ContentId { get; set; }
+    }
+}

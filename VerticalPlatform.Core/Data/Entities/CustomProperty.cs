@@ -1,0 +1,23 @@
+using System;
+
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A custom property of a site that article types use (table custom_property); PropertyDataType names its data type.
+    /// </summary>
+    [Serializable]
+    public class CustomProperty
+    {
+        public int Id { get; set; }
+
+        public int SiteId { get; set; }
+
+        public string PropertyName { get; set; }
+
+        public string PropertyDataType { get; set; }
+
+        public bool IsNullable { get; set; }
+
+        public bool Enabled { get; set; }
+    }
+}

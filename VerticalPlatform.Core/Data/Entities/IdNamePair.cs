@@ -1,0 +1,15 @@
+using System;
+
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// An id and a name.
+    /// </summary>
+    [Serializable]
+    public class IdNamePair
+    {
+        public int Id { get; set; }
+
+        public string Name { get; set; }
+    }
+}

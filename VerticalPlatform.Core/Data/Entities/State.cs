@@ -1,0 +1,19 @@
+using System;
+
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A state of a country (table state).
+    /// </summary>
+    [Serializable]
+    public class State
+    {
+        public int Id { get; set; }
+
+        public int CountryId { get; set; }
+
+        public string Name { get; set; }
+
+        public bool Enabled { get; set; }
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Helpers
+{
+    /// <summary>
+    /// The names that the admin shows and stores for enum values.
+    /// </summary>
+    public static class EnumHelper
+    {
+        /// <summary>
+        /// The author detail's name as the article type parameters dialog lists it.
+        /// </summary>
+        public static string AuthorDisplaySettings(AuthorDataItem authorDataItem)
+        {
+            return ToWords(authorDataItem);
+        }
+
+        /// <summary>
+        /// The author detail of a name that AuthorDisplaySettings gives (None for another name).
+        /// </summary>
+        public static AuthorDataItem GetAuthorDisplaySetting(string displayName)
+        {
+            return Enum.GetValues(typeof(AuthorDataItem)).Cast<AuthorDataItem>().FirstOrDefault(item => AuthorDisplaySettings(item) == displayName);
+        }
+
+        /// <summary>
+        /// The name that a custom property keeps as its data type: the .NET type whose TryParse checks a value, or Rating.
+        /// </summary>
+        public static string GetCustomPropertyDataType(CustomPropertyDataType dataType)
+        {
+            switch (dataType)
+            {
+                case CustomPropertyDataType.TextType:
+                    return typeof(string).ToString();
+                case CustomPropertyDataType.NumberType:
+                    return typeof(decimal).ToString();
+                case CustomPropertyDataType.DateType:
+                    return typeof(DateTime).ToString();
+                case CustomPropertyDataType.RatingType:
+                case CustomPropertyDataType.Rating:
+                case CustomPropertyDataType.RatingsControl:
+                    return CustomPropertyDataType.Rating.ToString();
+                default:
+                    return dataType.ToString();
+            }
+        }
+
+        public static string GetFriendlyArticleMultimediaGalleryTypeName(ArticleMultimediaGalleryType galleryType)
+        {
+            return galleryType == ArticleMultimediaGalleryType.HTML5 ? "HTML5" : ToWords(galleryType);
+        }
+
+        public static string GetProductDisplaySetting(ProductDisplaySetting displaySetting)
+        {
+            return ToWords(displaySetting);
+        }
+
+        /// <summary>
+        /// The value's name in words: "FreeTextField" is "Free Text Field".
+        /// </summary>
+        public static string ToWords(Enum value)
+        {
+            return Regex.Replace(value.ToString(), "(?<=[a-z0-9])(?=[A-Z])", " ");
+        }
+    }
+}

@@ -1,0 +1,1152 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Transactions;
+using System.Web.Script.Serialization;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.CompositeEntities;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Web.Dto.Articles;
+using Article = VerticalPlatform.Core.Data.Entities.Article;
+using ArticleConfiguration = VerticalPlatform.Core.Web.Dto.Articles.Article;
+
+namespace VerticalPlatform.Core.Services
+{
+    /// <summary>
+    /// Articles and article templates, their types, type parameters and templates, sections, authors, comments and custom properties.
+    /// </summary>
+    public class ArticleService
+    {
+        private const string ArticleColumns =
+            "SELECT a.article_id, a.site_id, a.article_type_id, a.article_title, a.sub_title, a.short_title, a.summary, a.thumbnail_image_code, " +
+            "a.is_external, a.external_url_id, a.open_in_new_window, a.is_article_template, a.article_template_id, a.published, a.enabled, a.deleted, " +
+            "a.date_published, a.start_date, a.end_date, a.featured_identifier, a.exclude_from_search, a.search_content_modified, " +
+            "a.flag1, a.flag2, a.flag3, a.flag4, a.created, a.modified";
+
+        private const string AuthorColumns =
+            "SELECT au.author_id, au.site_id, au.title, au.first_name, au.last_name, au.organization, au.position, au.department, au.profile_html, " +
+            "au.email, au.country_id, au.degree, au.speaker_title, au.author_type_id, au.has_image, au.enabled";
+
+        private const string CommentColumns =
+            "SELECT c.article_comment_id, c.article_id, c.user_id, c.comment, c.email, c.nickname, c.enabled, c.created";
+
+        /// <summary>
+        /// The list's sort names (the grids' SortExpression) and the columns that they sort by.
+        /// </summary>
+        private static readonly Dictionary<string, string> ArticleSortColumns = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "id", "a.article_id" },
+            { "title", "a.article_title" },
+            { "type", "a.article_type_id" },
+            { "created", "a.created" },
+            { "modified", "a.modified" },
+            { "published", "a.published" },
+            { "enabled", "a.enabled" },
+            { "datepublished", "a.date_published" }
+        };
+
+        #region Articles
+
+        /// <summary>
+        /// The article or template, or null.
+        /// </summary>
+        public Article GetArticle(int articleId)
+        {
+            return DataAccess.QuerySingle(ArticleColumns + " FROM article a WHERE a.article_id = @articleId", new { articleId }, ReadArticle);
+        }
+
+        /// <summary>
+        /// The site's articles (or templates) of a type that are not deleted, by title.
+        /// </summary>
+        public ArticleCollection GetArticles(int siteId, int articleTypeId, bool isArticleTemplate)
+        {
+            ArticleCollection articles = new ArticleCollection();
+            articles.AddRange(DataAccess.Query(
+                ArticleColumns + " FROM article a WHERE a.site_id = @siteId AND a.article_type_id = @articleTypeId " +
+                "AND a.is_article_template = @isArticleTemplate AND NOT a.deleted ORDER BY a.article_title",
+                new { siteId, articleTypeId, isArticleTemplate },
+                ReadArticle));
+            articles.TotalCount = articles.Count;
+            return articles;
+        }
+
+        /// <summary>
+        /// A page (pageIndex from 1) of the site's articles or templates that match the filters, sorted by sortColumn (a sort name
+        /// of the lists: Id, Title, Created, modified ...) and sortDirection (asc or desc). A null filter matches all; deleted null
+        /// or false gives the articles that are not deleted; featuredIdentifier matches articles that have one of its levels.
+        /// </summary>
+        public ArticleCollection GetArticles(int siteId, int? articleTypeId, bool isArticleTemplate, string articleTitle, DateTime? startDate, DateTime? endDate,
+            int? featuredIdentifier, int? authorId, int pageIndex, int pageSize, bool? enabled = null, bool? published = null, string sortColumn = null,
+            string sortDirection = null, bool isHistory = false, bool? deleted = null)
+        {
+            return QueryArticles(siteId, articleTypeId, isArticleTemplate, articleTitle, startDate, endDate, featuredIdentifier, authorId, pageIndex, pageSize,
+                enabled, published, deleted ?? false, sortColumn, sortDirection);
+        }
+
+        /// <summary>
+        /// A page (pageIndex from 1) of the site's deleted (byDeleted) or not deleted articles or templates that match the filters.
+        /// </summary>
+        public ArticleCollection GetArticles(int siteId, int? articleTypeId, bool isTemplate, string articleTitle, DateTime? fromDate, DateTime? toDate,
+            int? selectedFeaturedIdentifier, int? author, int pageIndex, int pageSize, string sortColumn, string sortDirection, bool byDeleted)
+        {
+            return QueryArticles(siteId, articleTypeId, isTemplate, articleTitle, fromDate, toDate, selectedFeaturedIdentifier, author, pageIndex, pageSize,
+                null, null, byDeleted, sortColumn, sortDirection);
+        }
+
+        /// <summary>
+        /// The featured identifier of the chosen levels: bit 8 no level, 4 level 1, 2 level 2, 1 level 3.
+        /// </summary>
+        public int GetFeaturedIdentifier(bool noLevels, bool level1, bool level2, bool level3)
+        {
+            return (noLevels ? 8 : 0) | (level1 ? 4 : 0) | (level2 ? 2 : 0) | (level3 ? 1 : 0);
+        }
+
+        /// <summary>
+        /// Whether the article shows now: not deleted, and today within its start and end dates.
+        /// </summary>
+        public bool CheckArticleEnabledStatus(Article article)
+        {
+            DateTime now = DateTime.Now;
+            return !article.Deleted && (!article.StartDate.HasValue || article.StartDate.Value <= now) && (!article.EndDate.HasValue || article.EndDate.Value.Date >= now.Date);
+        }
+
+        /// <summary>
+        /// Sets the article's enabled status from its dates (CheckArticleEnabledStatus), kept in the database when save is set.
+        /// </summary>
+        public bool ApplyArticleDisplayLogic(Article article, bool save)
+        {
+            article.Enabled = CheckArticleEnabledStatus(article);
+            if (save)
+            {
+                DataAccess.Execute("UPDATE article SET enabled = @enabled WHERE article_id = @articleId", new { enabled = article.Enabled, articleId = article.Id });
+            }
+
+            return article.Enabled;
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the article's own columns.
+        /// </summary>
+        public void SaveArticle(Article article)
+        {
+            object args = new
+            {
+                articleId = article.Id,
+                siteId = article.SiteId,
+                typeId = article.TypeId,
+                title = article.Title,
+                subTitle = article.SubTitle,
+                shortTitle = article.ShortTitle,
+                summary = article.Summary,
+                thumbnail = article.ThumbnailImageCode,
+                isExternal = article.IsExternal,
+                externalUrlId = article.ExternalUrlId,
+                newWindow = article.OpenInNewWindow,
+                isTemplate = article.IsArticleTemplate,
+                templateId = article.ArticleTemplateId,
+                published = article.Published,
+                enabled = article.Enabled,
+                deleted = article.Deleted,
+                datePublished = article.DatePublished == default(DateTime) ? DateTime.Now : article.DatePublished,
+                startDate = article.StartDate,
+                endDate = article.EndDate,
+                featured = article.FeaturedIdentifier,
+                excludeFromSearch = article.ExcludeFromSearch,
+                searchModified = article.SearchContentModified,
+                flag1 = article.Flag1,
+                flag2 = article.Flag2,
+                flag3 = article.Flag3,
+                flag4 = article.Flag4
+            };
+
+            if (article.Id == 0)
+            {
+                article.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO article (site_id, article_type_id, article_title, sub_title, short_title, summary, thumbnail_image_code, is_external, " +
+                    "external_url_id, open_in_new_window, is_article_template, article_template_id, published, enabled, deleted, date_published, start_date, " +
+                    "end_date, featured_identifier, exclude_from_search, search_content_modified, flag1, flag2, flag3, flag4) VALUES (@siteId, @typeId, @title, " +
+                    "@subTitle, @shortTitle, @summary, @thumbnail, @isExternal, @externalUrlId, @newWindow, @isTemplate, @templateId, @published, @enabled, " +
+                    "@deleted, @datePublished, @startDate, @endDate, @featured, @excludeFromSearch, @searchModified, @flag1, @flag2, @flag3, @flag4) RETURNING article_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE article SET site_id = @siteId, article_type_id = @typeId, article_title = @title, sub_title = @subTitle, short_title = @shortTitle, " +
+                    "summary = @summary, thumbnail_image_code = @thumbnail, is_external = @isExternal, external_url_id = @externalUrlId, " +
+                    "open_in_new_window = @newWindow, is_article_template = @isTemplate, article_template_id = @templateId, published = @published, " +
+                    "enabled = @enabled, deleted = @deleted, date_published = @datePublished, start_date = @startDate, end_date = @endDate, " +
+                    "featured_identifier = @featured, exclude_from_search = @excludeFromSearch, search_content_modified = @searchModified, flag1 = @flag1, " +
+                    "flag2 = @flag2, flag3 = @flag3, flag4 = @flag4, modified = now() AT TIME ZONE 'utc' WHERE article_id = @articleId",
+                    args);
+            }
+        }
+
+        /// <summary>
+        /// Saves the article as AddArticle edits it, in one transaction: the external URL (url, for an external article), the article with
+        /// its locations' flags, the template's sections for an article made from a template (useTemplate), its authors in order, the
+        /// template's settings, its fixed URL, whether it is its type's default article, its custom property values and its tags.
+        /// </summary>
+        public void SaveArticle(Article article, AuthorCollection authors, Url url, ArticleSettingCollection articleSettings, bool useTemplate, bool isArticleTemplate,
+            int siteId, string fixedUrl, bool isDefaultArticle, ArticleCustomPropertyCollection customProperties, GeoLocation geoLocation, TagInformation tagInformation)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                if (url != null)
+                {
+                    ServiceFactory.CreateService<UrlService>().SaveUrl(url);
+                    article.ExternalUrlId = url.Id;
+                }
+
+                if (geoLocation != null)
+                {
+                    article.Flag1 = geoLocation.CountryFlag1;
+                    article.Flag2 = geoLocation.CountryFlag2;
+                    article.Flag3 = geoLocation.CountryFlag3;
+                    article.Flag4 = geoLocation.CountryFlag4;
+                }
+
+                bool isNew = article.Id == 0;
+                article.SiteId = siteId;
+                article.IsArticleTemplate = isArticleTemplate;
+                SaveArticle(article);
+
+                if (isNew && useTemplate && article.ArticleTemplateId.HasValue)
+                {
+                    DataAccess.Execute(
+                        "INSERT INTO article_section (article_id, section_title, sort_order, resources) " +
+                        "SELECT @articleId, section_title, sort_order, resources FROM article_section WHERE article_id = @templateId",
+                        new { articleId = article.Id, templateId = article.ArticleTemplateId.Value });
+                }
+
+                SaveArticleAuthors(article.Id, authors ?? new AuthorCollection());
+                SaveArticleSettings(article.Id, articleSettings);
+
+                if (!string.IsNullOrEmpty(fixedUrl))
+                {
+                    FixedUrl articleUrl = ServiceFactory.CreateService<SiteService>().GetFixedUrl(ContentType.Article, article.Id)
+                        ?? new FixedUrl { SiteId = siteId, ContentType = ContentType.Article, ContentId = article.Id, Enabled = true };
+                    articleUrl.Url = fixedUrl;
+                    ServiceFactory.CreateService<FixedUrlService>().SaveFixedUrl(articleUrl);
+                }
+
+                if (!isArticleTemplate)
+                {
+                    SaveDefaultArticle(article, isDefaultArticle);
+                }
+
+                foreach (ArticleCustomProperty property in customProperties ?? new ArticleCustomPropertyCollection())
+                {
+                    property.ArticleId = article.Id;
+                    DataAccess.Execute(
+                        "INSERT INTO article_custom_property (article_id, custom_property_id, custom_property_value) VALUES (@articleId, @propertyId, @value) " +
+                        "ON CONFLICT (article_id, custom_property_id) DO UPDATE SET custom_property_value = EXCLUDED.custom_property_value",
+                        new { articleId = article.Id, propertyId = property.CustomPropertyId, value = property.CustomPropertyValue });
+                }
+
+                if (tagInformation != null && tagInformation.Content != null)
+                {
+                    tagInformation.Content.ContentId = article.Id;
+                    SaveTags(tagInformation);
+                }
+
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// Marks the article deleted (the caller sets Deleted, Published and Enabled): it leaves the article lists for the deleted list.
+        /// </summary>
+        public void RemoveArticle(Article article)
+        {
+            DataAccess.Execute(
+                "UPDATE article SET deleted = @deleted, published = @published, enabled = @enabled, modified = now() AT TIME ZONE 'utc' WHERE article_id = @articleId",
+                new { deleted = article.Deleted, published = article.Published, enabled = article.Enabled, articleId = article.Id });
+        }
+
+        /// <summary>
+        /// Brings a deleted article back (the caller clears Deleted); it shows again as its dates allow, unpublished.
+        /// </summary>
+        public void RestoreArticle(Article article)
+        {
+            DataAccess.Execute(
+                "UPDATE article SET deleted = @deleted, enabled = @enabled, modified = now() AT TIME ZONE 'utc' WHERE article_id = @articleId",
+                new { deleted = article.Deleted, enabled = CheckArticleEnabledStatus(article), articleId = article.Id });
+        }
+
+        /// <summary>
+        /// Deletes the site's article for good, with its authors, comments, sections, settings, custom property values, tags, locations,
+        /// parameters, fixed URL and associations. Fails (DataException) while other articles are made from it or a review type uses it.
+        /// </summary>
+        public void DeleteArticle(int articleId, int siteId)
+        {
+            int article = (int)ContentType.Article;
+            using (TransactionScope scope = new TransactionScope())
+            {
+                DataAccess.Execute(
+                    "DELETE FROM article_author WHERE article_id = @articleId; " +
+                    "DELETE FROM article_comment WHERE article_id = @articleId; " +
+                    "DELETE FROM article_section WHERE article_id = @articleId; " +
+                    "DELETE FROM article_setting WHERE template_article_id = @articleId; " +
+                    "DELETE FROM article_custom_property WHERE article_id = @articleId; " +
+                    "DELETE FROM tag WHERE content_tag_id IN (SELECT content_tag_id FROM content_tag WHERE content_type_id = @article AND content_id = @articleId); " +
+                    "DELETE FROM content_tag WHERE content_type_id = @article AND content_id = @articleId; " +
+                    "DELETE FROM content_location WHERE content_type_id = @article AND content_id = @articleId; " +
+                    "DELETE FROM content_parameter WHERE content_type_id = @article AND content_id = @articleId; " +
+                    "DELETE FROM fixed_url WHERE content_type_id = @article AND content_id = @articleId; " +
+                    "DELETE FROM content_to_content WHERE (content_type_id = @article AND content_id = @articleId) " +
+                    "OR (associated_content_type_id = @article AND associated_content_id = @articleId); " +
+                    "DELETE FROM article_type_template WHERE template_id = @articleId; " +
+                    "DELETE FROM article WHERE article_id = @articleId AND site_id = @siteId",
+                    new { articleId, siteId, article });
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// Moves the articles of the old type (and template) to the new type and template.
+        /// </summary>
+        public void ChangeArticleType(int newArticleTypeId, int newArticleTemplateId, int oldArticleTypeId, int oldArticleTemplateId, ArticleCollection articles)
+        {
+            DataAccess.Execute(
+                "UPDATE article SET article_type_id = @newArticleTypeId, article_template_id = @newTemplateId, modified = now() AT TIME ZONE 'utc' " +
+                "WHERE article_id = ANY(@articleIds) AND article_type_id = @oldArticleTypeId AND (@oldTemplateId IS NULL OR article_template_id = @oldTemplateId)",
+                new
+                {
+                    newArticleTypeId,
+                    newTemplateId = newArticleTemplateId > 0 ? (int?)newArticleTemplateId : null,
+                    articleIds = articles.Select(a => a.Id).ToArray(),
+                    oldArticleTypeId,
+                    oldTemplateId = oldArticleTemplateId > 0 ? (int?)oldArticleTemplateId : null
+                });
+        }
+
+        /// <summary>
+        /// The articles (not deleted) made from the template.
+        /// </summary>
+        public ArticleCollection GetArticleTypeByArticleTemplateId(int templateArticleId)
+        {
+            ArticleCollection articles = new ArticleCollection();
+            articles.AddRange(DataAccess.Query(
+                ArticleColumns + " FROM article a WHERE a.article_template_id = @templateArticleId AND NOT a.deleted ORDER BY a.article_id",
+                new { templateArticleId },
+                ReadArticle));
+            return articles;
+        }
+
+        /// <summary>
+        /// Whether the article type has a default article (its ArticleTypeSettingsIsDefaultArticle parameter).
+        /// </summary>
+        public bool IsDefaultArticleAssociatedWithArticleType(int articleTypeId)
+        {
+            ArticleTypeParameter parameter = GetArticleTypeParameter(articleTypeId, ParameterType.ArticleTypeSettingsIsDefaultArticle);
+            return parameter != null && !string.IsNullOrEmpty(parameter.Value);
+        }
+
+        /// <summary>
+        /// The address of the fixed URL on the site's public primary alias.
+        /// </summary>
+        public string GetPublicPreviewUrl(FixedUrl fixedUrl)
+        {
+            SiteService siteService = ServiceFactory.CreateService<SiteService>();
+            HttpAlias alias = siteService.GetPrimaryHttpAlias(fixedUrl.SiteId);
+            Site site = siteService.GetSite(fixedUrl.SiteId);
+            string host = alias == null ? string.Empty : (site != null && site.IsHttps ? "https://" : "http://") + alias.HttpAliasName;
+            return host + "/" + fixedUrl.Url.TrimStart('/');
+        }
+
+        #endregion
+
+        #region Sections (the section editor)
+
+        /// <summary>
+        /// The article's sections as the section editor edits them, or null when there is no such article.
+        /// </summary>
+        public ArticleConfiguration GetArticleConfigurationEntity(int articleId)
+        {
+            Article article = GetArticle(articleId);
+            if (article == null)
+            {
+                return null;
+            }
+
+            JavaScriptSerializer serializer = new JavaScriptSerializer(new SimpleTypeResolver());
+            ArticleConfiguration configuration = new ArticleConfiguration { Id = article.Id, Title = article.Title };
+            configuration.Sections.AddRange(DataAccess.Query(
+                "SELECT article_section_id, section_title, resources FROM article_section WHERE article_id = @articleId ORDER BY sort_order, article_section_id",
+                new { articleId },
+                r => new Section
+                {
+                    Id = r.Get<int>("article_section_id"),
+                    Title = r.Get<string>("section_title"),
+                    Resources = serializer.Deserialize<List<Resource>>(r.Get<string>("resources"))
+                }));
+            return configuration;
+        }
+
+        /// <summary>
+        /// Replaces the article's sections with the editor's, in their order.
+        /// </summary>
+        public void SaveArticleConfigurationEntity(ArticleConfiguration article)
+        {
+            JavaScriptSerializer serializer = new JavaScriptSerializer(new SimpleTypeResolver());
+            using (TransactionScope scope = new TransactionScope())
+            {
+                DataAccess.Execute("DELETE FROM article_section WHERE article_id = @articleId", new { articleId = article.Id });
+                for (int i = 0; i < article.Sections.Count; i++)
+                {
+                    Section section = article.Sections[i];
+                    DataAccess.Execute(
+                        "INSERT INTO article_section (article_id, section_title, sort_order, resources) VALUES (@articleId, @title, @sortOrder, @resources)",
+                        new { articleId = article.Id, title = section.Title, sortOrder = i + 1, resources = serializer.Serialize(section.Resources ?? new List<Resource>()) });
+                }
+
+                DataAccess.Execute("UPDATE article SET modified = now() AT TIME ZONE 'utc', search_content_modified = TRUE WHERE article_id = @articleId", new { articleId = article.Id });
+                scope.Complete();
+            }
+        }
+
+        #endregion
+
+        #region Article settings
+
+        /// <summary>
+        /// The settings of an article template.
+        /// </summary>
+        public ArticleSettingCollection GetArticleSettings(int articleId)
+        {
+            ArticleSettingCollection settings = new ArticleSettingCollection();
+            settings.AddRange(DataAccess.Query(
+                "SELECT article_setting_id, template_article_id, article_setting_name, article_setting_value, enabled FROM article_setting " +
+                "WHERE template_article_id = @articleId ORDER BY article_setting_id",
+                new { articleId },
+                r => new ArticleSetting
+                {
+                    Id = r.Get<int>("article_setting_id"),
+                    TemplateArticleId = r.Get<int>("template_article_id"),
+                    ArticleSettingName = r.Get<string>("article_setting_name"),
+                    ArticleSettingValue = r.Get<string>("article_setting_value"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return settings;
+        }
+
+        #endregion
+
+        #region Article types
+
+        /// <summary>
+        /// The site's article types by name.
+        /// </summary>
+        public ArticleTypeCollection GetArticleTypes(int siteId)
+        {
+            return QueryArticleTypes("WHERE site_id = @siteId", new { siteId });
+        }
+
+        /// <summary>
+        /// The site's enabled article types by name.
+        /// </summary>
+        public ArticleTypeCollection GetSiteArticleTypes(int siteId)
+        {
+            return QueryArticleTypes("WHERE site_id = @siteId AND enabled", new { siteId });
+        }
+
+        /// <summary>
+        /// The article type, or null.
+        /// </summary>
+        public ArticleType GetArticleType(int articleTypeId)
+        {
+            return QueryArticleTypes("WHERE article_type_id = @articleTypeId", new { articleTypeId }).FirstOrDefault();
+        }
+
+        public void SaveArticleType(ArticleType articleType)
+        {
+            object args = new { id = articleType.Id, siteId = articleType.SiteId, name = articleType.ArticleTypeName, contentBased = articleType.ContentBased, enabled = articleType.Enabled };
+            if (articleType.Id == 0)
+            {
+                articleType.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO article_type (site_id, article_type, content_based, enabled) VALUES (@siteId, @name, @contentBased, @enabled) RETURNING article_type_id", args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE article_type SET site_id = @siteId, article_type = @name, content_based = @contentBased, enabled = @enabled WHERE article_type_id = @id", args);
+            }
+        }
+
+        public ArticleTypeParameterCollection GetArticleTypeParameters(int articleTypeId)
+        {
+            ArticleTypeParameterCollection parameters = new ArticleTypeParameterCollection();
+            parameters.AddRange(DataAccess.Query(
+                "SELECT article_type_parameter_id, article_type_id, parameter_type_id, parameter_value, enabled FROM article_type_parameter " +
+                "WHERE article_type_id = @articleTypeId ORDER BY article_type_parameter_id",
+                new { articleTypeId },
+                ReadArticleTypeParameter));
+            return parameters;
+        }
+
+        /// <summary>
+        /// The article type's parameter of that kind, or null.
+        /// </summary>
+        public ArticleTypeParameter GetArticleTypeParameter(int articleTypeId, ParameterType parameterType)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT article_type_parameter_id, article_type_id, parameter_type_id, parameter_value, enabled FROM article_type_parameter " +
+                "WHERE article_type_id = @articleTypeId AND parameter_type_id = @parameterType",
+                new { articleTypeId, parameterType = (int)parameterType },
+                ReadArticleTypeParameter);
+        }
+
+        /// <summary>
+        /// Adds or updates each parameter (one of each kind an article type).
+        /// </summary>
+        public void SaveArticleTypeParameters(ArticleTypeParameterCollection parameters)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                foreach (ArticleTypeParameter parameter in parameters)
+                {
+                    parameter.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO article_type_parameter (article_type_id, parameter_type_id, parameter_value, enabled) VALUES (@typeId, @parameterType, @value, TRUE) " +
+                        "ON CONFLICT (article_type_id, parameter_type_id) DO UPDATE SET parameter_value = EXCLUDED.parameter_value RETURNING article_type_parameter_id",
+                        new { typeId = parameter.ArticleTypeId, parameterType = (int)parameter.ParameterType, value = parameter.Value });
+                }
+
+                scope.Complete();
+            }
+        }
+
+        #endregion
+
+        #region Article type templates
+
+        public ArticleTypeTemplateCollection GetArticleTypeTemplates(int articleTypeId)
+        {
+            return QueryArticleTypeTemplates("WHERE article_type_id = @articleTypeId", new { articleTypeId });
+        }
+
+        public ArticleTypeTemplateCollection GetArticleTypeTemplatesForSite(int siteId)
+        {
+            return QueryArticleTypeTemplates("WHERE site_id = @siteId", new { siteId });
+        }
+
+        /// <summary>
+        /// The article type's template of that template article, or null.
+        /// </summary>
+        public ArticleTypeTemplate GetArticleTypeTemplate(int articleTypeId, int templateId)
+        {
+            return QueryArticleTypeTemplates("WHERE article_type_id = @articleTypeId AND template_id = @templateId", new { articleTypeId, templateId }).FirstOrDefault();
+        }
+
+        public void SaveArticleTypeTemplate(ArticleTypeTemplate articleTypeTemplate)
+        {
+            object args = new
+            {
+                id = articleTypeTemplate.Id,
+                siteId = articleTypeTemplate.SiteId,
+                typeId = articleTypeTemplate.ArticleTypeId,
+                templateId = articleTypeTemplate.TemplateId,
+                pageId = articleTypeTemplate.PageId,
+                enabled = articleTypeTemplate.Enabled
+            };
+            if (articleTypeTemplate.Id == 0)
+            {
+                articleTypeTemplate.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO article_type_template (site_id, article_type_id, template_id, page_id, enabled) VALUES (@siteId, @typeId, @templateId, @pageId, @enabled) " +
+                    "RETURNING article_type_template_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE article_type_template SET page_id = @pageId, enabled = @enabled WHERE article_type_template_id = @id", args);
+            }
+        }
+
+        #endregion
+
+        #region Authors
+
+        /// <summary>
+        /// The site's authors by name.
+        /// </summary>
+        public AuthorCollection GetAuthors(int siteId)
+        {
+            return QueryAuthors("FROM author au WHERE au.site_id = @siteId ORDER BY au.first_name, au.last_name", new { siteId });
+        }
+
+        /// <summary>
+        /// The site's authors by name from row startRow to row endRow (from 1), with the count of all.
+        /// </summary>
+        public AuthorCollection GetAuthors(int siteId, int startRow, int endRow)
+        {
+            return GetAuthorsByAuthorIdOrFirstNameOrLastName(siteId, null, null, null, startRow, endRow);
+        }
+
+        /// <summary>
+        /// The site's authors of that id, or whose first and last names start with the ones given (null matches all), by name,
+        /// from row startRow to row endRow (from 1), with the count of all.
+        /// </summary>
+        public AuthorCollection GetAuthorsByAuthorIdOrFirstNameOrLastName(int siteId, int? authorId, string firstName, string lastName, int startRow, int endRow)
+        {
+            return QueryAuthors(
+                ", COUNT(*) OVER () AS total_count FROM author au WHERE au.site_id = @siteId AND (@authorId::integer IS NULL OR au.author_id = @authorId) " +
+                "AND (@firstName::text IS NULL OR au.first_name ILIKE @firstName || '%') AND (@lastName::text IS NULL OR au.last_name ILIKE @lastName || '%') " +
+                "ORDER BY au.first_name, au.last_name, au.author_id OFFSET @skip LIMIT @take",
+                new { siteId, authorId, firstName, lastName, skip = Math.Max(startRow - 1, 0), take = Math.Max(endRow - startRow + 1, 0) });
+        }
+
+        public AuthorCollection GetEnabledAuthors(int siteId)
+        {
+            return QueryAuthors("FROM author au WHERE au.site_id = @siteId AND au.enabled ORDER BY au.first_name, au.last_name", new { siteId });
+        }
+
+        /// <summary>
+        /// The author, or null.
+        /// </summary>
+        public Author GetAuthor(int authorId)
+        {
+            return QueryAuthors("FROM author au WHERE au.author_id = @authorId", new { authorId }).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The article's authors in their order.
+        /// </summary>
+        public AuthorCollection GetAuthorsByArticle(int articleId)
+        {
+            return QueryAuthors(
+                "FROM author au JOIN article_author aa ON aa.author_id = au.author_id WHERE aa.article_id = @articleId ORDER BY aa.sort_order, aa.article_author_id",
+                new { articleId });
+        }
+
+        /// <summary>
+        /// The link of the author to the article, or null.
+        /// </summary>
+        public ArticleAuthor GetArticleAuthor(int articleId, int authorId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT article_author_id, article_id, author_id, verified FROM article_author WHERE article_id = @articleId AND author_id = @authorId",
+                new { articleId, authorId },
+                r => new ArticleAuthor
+                {
+                    Id = r.Get<int>("article_author_id"),
+                    ArticleId = r.Get<int>("article_id"),
+                    AuthorId = r.Get<int>("author_id"),
+                    Verified = r.Get<bool>("verified")
+                });
+        }
+
+        /// <summary>
+        /// The fixed URL that the author's profile gets: the author's own (its address changed to url), a new one, or null when url is empty.
+        /// </summary>
+        public FixedUrl GetAuthorFixedUrl(int authorId, int siteId, string url)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                return null;
+            }
+
+            FixedUrl fixedUrl = ServiceFactory.CreateService<SiteService>().GetFixedUrl(ContentType.Authors, authorId)
+                ?? new FixedUrl { SiteId = siteId, ContentType = ContentType.Authors, ContentId = authorId, Enabled = true };
+            fixedUrl.Url = url;
+            return fixedUrl;
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the author, and the fixed URL of the author's profile when one is given.
+        /// </summary>
+        public void SaveAuthor(Author author, FixedUrl fixedUrl)
+        {
+            object args = new
+            {
+                id = author.Id,
+                siteId = author.SiteId,
+                title = author.Title,
+                firstName = author.FirstName,
+                lastName = author.LastName,
+                organization = author.Organization,
+                position = author.Position,
+                department = author.Department,
+                profileHtml = author.ProfileHtml,
+                email = author.Email,
+                countryId = author.CountryId,
+                degree = author.Degree,
+                speakerTitle = author.SpeakerTitle,
+                authorType = (int)author.AuthorType,
+                hasImage = author.HasImage,
+                enabled = author.Enabled
+            };
+            using (TransactionScope scope = new TransactionScope())
+            {
+                if (author.Id == 0)
+                {
+                    author.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO author (site_id, title, first_name, last_name, organization, position, department, profile_html, email, country_id, degree, " +
+                        "speaker_title, author_type_id, has_image, enabled) VALUES (@siteId, @title, @firstName, @lastName, @organization, @position, @department, " +
+                        "@profileHtml, @email, @countryId, @degree, @speakerTitle, @authorType, @hasImage, @enabled) RETURNING author_id",
+                        args);
+                }
+                else
+                {
+                    DataAccess.Execute(
+                        "UPDATE author SET title = @title, first_name = @firstName, last_name = @lastName, organization = @organization, position = @position, " +
+                        "department = @department, profile_html = @profileHtml, email = @email, country_id = @countryId, degree = @degree, speaker_title = @speakerTitle, " +
+                        "author_type_id = @authorType, has_image = @hasImage, enabled = @enabled WHERE author_id = @id",
+                        args);
+                }
+
+                if (fixedUrl != null)
+                {
+                    fixedUrl.ContentId = author.Id;
+                    ServiceFactory.CreateService<FixedUrlService>().SaveFixedUrl(fixedUrl);
+                }
+
+                scope.Complete();
+            }
+        }
+
+        #endregion
+
+        #region Comments
+
+        /// <summary>
+        /// The comment with its article; both null when there is no such comment.
+        /// </summary>
+        public ArticleCommentInformation GetArticleComment(int articleCommentId)
+        {
+            ArticleCommentInformation information = new ArticleCommentInformation();
+            information.Comment = DataAccess.QuerySingle(CommentColumns + " FROM article_comment c WHERE c.article_comment_id = @articleCommentId", new { articleCommentId }, ReadComment);
+            if (information.Comment != null)
+            {
+                information.Article = GetArticle(information.Comment.ArticleId);
+            }
+
+            return information;
+        }
+
+        /// <summary>
+        /// The article's comments, newest first, from row startRow to row endRow (from 1), made between the dates when they are given,
+        /// with the count of all.
+        /// </summary>
+        public ArticleCommentInformationCollection GetArticleComments(int articleId, int startRow, int endRow, DateTime? startDate, DateTime? endDate)
+        {
+            return QueryComments(
+                "WHERE c.article_id = @articleId AND (@startDate::timestamp IS NULL OR c.created >= @startDate) AND (@endDate::timestamp IS NULL OR c.created < @endDate + interval '1 day') " +
+                "ORDER BY c.created DESC, c.article_comment_id DESC OFFSET @skip LIMIT @take",
+                new { articleId, startDate, endDate, skip = Math.Max(startRow - 1, 0), take = Math.Max(endRow - startRow + 1, 0) });
+        }
+
+        /// <summary>
+        /// The comments made between the dates (the whole end day), newest first.
+        /// </summary>
+        public ArticleCommentInformationCollection GetArticleCommentByDate(DateTime startDate, DateTime endDate)
+        {
+            return QueryComments(
+                "WHERE c.created >= @startDate AND c.created < @endDate + interval '1 day' ORDER BY c.created DESC, c.article_comment_id DESC",
+                new { startDate, endDate });
+        }
+
+        public void SaveArticleComment(ArticleComment comment)
+        {
+            object args = new { id = comment.Id, articleId = comment.ArticleId, userId = comment.UserId, text = comment.Comment, email = comment.Email, nickname = comment.Nickname, enabled = comment.Enabled };
+            if (comment.Id == 0)
+            {
+                comment.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO article_comment (article_id, user_id, comment, email, nickname, enabled) VALUES (@articleId, @userId, @text, @email, @nickname, @enabled) " +
+                    "RETURNING article_comment_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute("UPDATE article_comment SET comment = @text, enabled = @enabled WHERE article_comment_id = @id", args);
+            }
+        }
+
+        public void DeleteArticleComment(int articleCommentId)
+        {
+            DataAccess.Execute("DELETE FROM article_comment WHERE article_comment_id = @articleCommentId", new { articleCommentId });
+        }
+
+        #endregion
+
+        #region Custom properties
+
+        /// <summary>
+        /// The site's custom properties by name.
+        /// </summary>
+        public CustomPropertyCollection GetCustomProperties(int siteId)
+        {
+            return QueryCustomProperties("WHERE site_id = @siteId ORDER BY property_name", new { siteId });
+        }
+
+        /// <summary>
+        /// The custom properties of the ids, in the ids' order.
+        /// </summary>
+        public CustomPropertyCollection GetCustomProperties(List<int> customPropertyIds)
+        {
+            CustomPropertyCollection found = QueryCustomProperties("WHERE custom_property_id = ANY(@ids)", new { ids = customPropertyIds.ToArray() });
+            CustomPropertyCollection properties = new CustomPropertyCollection();
+            properties.AddRange(customPropertyIds.Select(id => found.FirstOrDefault(p => p.Id == id)).Where(p => p != null));
+            return properties;
+        }
+
+        /// <summary>
+        /// The custom property, or null.
+        /// </summary>
+        public CustomProperty GetCustomProperty(int customPropertyId)
+        {
+            return QueryCustomProperties("WHERE custom_property_id = @customPropertyId", new { customPropertyId }).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The article's custom property values.
+        /// </summary>
+        public ArticleCustomPropertyCollection GetArticleCustomProperties(int articleId)
+        {
+            ArticleCustomPropertyCollection properties = new ArticleCustomPropertyCollection();
+            properties.AddRange(DataAccess.Query(
+                "SELECT article_custom_property_id, article_id, custom_property_id, custom_property_value FROM article_custom_property WHERE article_id = @articleId",
+                new { articleId },
+                r => new ArticleCustomProperty
+                {
+                    Id = r.Get<int>("article_custom_property_id"),
+                    ArticleId = r.Get<int>("article_id"),
+                    CustomPropertyId = r.Get<int>("custom_property_id"),
+                    CustomPropertyValue = r.Get<string>("custom_property_value")
+                }));
+            return properties;
+        }
+
+        #endregion
+
+        #region Review types
+
+        /// <summary>
+        /// The site's review types of the article type.
+        /// </summary>
+        public ReviewTypeCollection GetReviewTypeBySiteIdArticleType(int siteId, ArticleType articleType)
+        {
+            ReviewTypeCollection reviewTypes = new ReviewTypeCollection();
+            reviewTypes.AddRange(DataAccess.Query(
+                "SELECT review_type_id, site_id, article_type_id, article_type_template_id, review_type_name, enabled FROM review_type " +
+                "WHERE site_id = @siteId AND article_type_id = @articleTypeId ORDER BY review_type_name",
+                new { siteId, articleTypeId = articleType == null ? 0 : articleType.Id },
+                ReadReviewType));
+            return reviewTypes;
+        }
+
+        #endregion
+
+        #region Private methods
+
+        private ArticleCollection QueryArticles(int siteId, int? articleTypeId, bool isArticleTemplate, string articleTitle, DateTime? startDate, DateTime? endDate,
+            int? featuredIdentifier, int? authorId, int pageIndex, int pageSize, bool? enabled, bool? published, bool deleted, string sortColumn, string sortDirection)
+        {
+            string orderBy;
+            if (string.IsNullOrEmpty(sortColumn) || !ArticleSortColumns.TryGetValue(sortColumn, out orderBy))
+            {
+                orderBy = "a.modified";
+            }
+
+            string direction = string.Equals(sortDirection, "asc", StringComparison.OrdinalIgnoreCase) ? " ASC" : " DESC";
+            ArticleCollection articles = new ArticleCollection { TotalCount = 0 };
+            articles.AddRange(DataAccess.Query(
+                ArticleColumns + ", COUNT(*) OVER () AS total_count FROM article a WHERE a.site_id = @siteId AND a.is_article_template = @isArticleTemplate " +
+                "AND a.deleted = @deleted AND (@articleTypeId::integer IS NULL OR a.article_type_id = @articleTypeId) " +
+                "AND (@title::text IS NULL OR a.article_title ILIKE '%' || @title || '%') " +
+                "AND (@startDate::timestamp IS NULL OR a.date_published >= @startDate) AND (@endDate::timestamp IS NULL OR a.date_published < @endDate + interval '1 day') " +
+                "AND (@featured::integer IS NULL OR a.featured_identifier & @featured <> 0) " +
+                "AND (@authorId::integer IS NULL OR EXISTS (SELECT 1 FROM article_author aa WHERE aa.article_id = a.article_id AND aa.author_id = @authorId)) " +
+                "AND (@enabled::boolean IS NULL OR a.enabled = @enabled) AND (@published::boolean IS NULL OR a.published = @published) " +
+                "ORDER BY " + orderBy + direction + ", a.article_id" + direction + " OFFSET @skip LIMIT @take",
+                new
+                {
+                    siteId,
+                    isArticleTemplate,
+                    deleted,
+                    articleTypeId,
+                    title = articleTitle,
+                    startDate,
+                    endDate,
+                    featured = featuredIdentifier,
+                    authorId,
+                    enabled,
+                    published,
+                    skip = Math.Max(pageIndex - 1, 0) * pageSize,
+                    take = pageSize
+                },
+                r =>
+                {
+                    articles.TotalCount = (int)r.Get<long>("total_count");
+                    return ReadArticle(r);
+                }));
+            return articles;
+        }
+
+        private void SaveArticleAuthors(int articleId, AuthorCollection authors)
+        {
+            int[] authorIds = authors.Select(a => a.Id).ToArray();
+            DataAccess.Execute("DELETE FROM article_author WHERE article_id = @articleId AND NOT author_id = ANY(@authorIds)", new { articleId, authorIds });
+            for (int i = 0; i < authorIds.Length; i++)
+            {
+                DataAccess.Execute(
+                    "INSERT INTO article_author (article_id, author_id, sort_order) VALUES (@articleId, @authorId, @sortOrder) " +
+                    "ON CONFLICT (article_id, author_id) DO UPDATE SET sort_order = EXCLUDED.sort_order",
+                    new { articleId, authorId = authorIds[i], sortOrder = i + 1 });
+            }
+        }
+
+        private void SaveArticleSettings(int articleId, ArticleSettingCollection articleSettings)
+        {
+            foreach (ArticleSetting setting in articleSettings ?? new ArticleSettingCollection())
+            {
+                object args = new { id = setting.Id, articleId, name = setting.ArticleSettingName, value = setting.ArticleSettingValue, enabled = setting.Enabled };
+                if (setting.Id == 0)
+                {
+                    setting.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO article_setting (template_article_id, article_setting_name, article_setting_value, enabled) VALUES (@articleId, @name, @value, @enabled) " +
+                        "RETURNING article_setting_id",
+                        args);
+                }
+                else
+                {
+                    DataAccess.Execute("UPDATE article_setting SET article_setting_value = @value, enabled = @enabled WHERE article_setting_id = @id", args);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Makes the article its type's default article, or, when it was and is no longer, leaves the type without one.
+        /// </summary>
+        private void SaveDefaultArticle(Article article, bool isDefaultArticle)
+        {
+            ArticleTypeParameter parameter = GetArticleTypeParameter(article.TypeId, ParameterType.ArticleTypeSettingsIsDefaultArticle);
+            string articleId = article.Id.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            if (isDefaultArticle || (parameter != null && parameter.Value == articleId))
+            {
+                ArticleTypeParameterCollection parameters = new ArticleTypeParameterCollection();
+                parameters.Add(new ArticleTypeParameter
+                {
+                    ArticleTypeId = article.TypeId,
+                    ParameterType = ParameterType.ArticleTypeSettingsIsDefaultArticle,
+                    Value = isDefaultArticle ? articleId : string.Empty,
+                    Enabled = true
+                });
+                SaveArticleTypeParameters(parameters);
+            }
+        }
+
+        /// <summary>
+        /// Adds the content item's tag link when it has none, and makes its tags those of the list: the others go, the new ones are added.
+        /// </summary>
+        private static void SaveTags(TagInformation tagInformation)
+        {
+            ContentTag content = tagInformation.Content;
+            content.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO content_tag (site_id, content_type_id, content_id, enabled) VALUES (@siteId, @contentType, @contentId, @enabled) " +
+                "ON CONFLICT (content_type_id, content_id) DO UPDATE SET enabled = EXCLUDED.enabled RETURNING content_tag_id",
+                new { siteId = content.SiteId, contentType = (int)content.ContentType, contentId = content.ContentId, enabled = content.Enabled });
+            DataAccess.Execute(
+                "DELETE FROM tag WHERE content_tag_id = @contentTagId AND NOT tag_id = ANY(@tagIds)",
+                new { contentTagId = content.Id, tagIds = tagInformation.Tags.Where(t => t.Id > 0).Select(t => t.Id).ToArray() });
+            foreach (Tag tag in tagInformation.Tags.Where(t => t.Id == 0))
+            {
+                tag.ContentTagId = content.Id;
+                tag.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO tag (content_tag_id, tag_name, is_public_user, user_id, enabled) VALUES (@contentTagId, @name, @isPublicUser, @userId, @enabled) RETURNING tag_id",
+                    new { contentTagId = content.Id, name = tag.TagName, isPublicUser = tag.IsPublicUser, userId = tag.UserId, enabled = tag.Enabled });
+            }
+        }
+
+        private ArticleTypeCollection QueryArticleTypes(string where, object args)
+        {
+            ArticleTypeCollection types = new ArticleTypeCollection();
+            types.AddRange(DataAccess.Query(
+                "SELECT article_type_id, site_id, article_type, content_based, enabled FROM article_type " + where + " ORDER BY article_type",
+                args,
+                r => new ArticleType
+                {
+                    Id = r.Get<int>("article_type_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    ArticleTypeName = r.Get<string>("article_type"),
+                    ContentBased = r.Get<bool>("content_based"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return types;
+        }
+
+        private ArticleTypeTemplateCollection QueryArticleTypeTemplates(string where, object args)
+        {
+            ArticleTypeTemplateCollection templates = new ArticleTypeTemplateCollection();
+            templates.AddRange(DataAccess.Query(
+                "SELECT article_type_template_id, site_id, article_type_id, template_id, page_id, enabled FROM article_type_template " + where +
+                " ORDER BY article_type_template_id",
+                args,
+                r => new ArticleTypeTemplate
+                {
+                    Id = r.Get<int>("article_type_template_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    ArticleTypeId = r.Get<int>("article_type_id"),
+                    TemplateId = r.Get<int>("template_id"),
+                    PageId = r.Get<int?>("page_id"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return templates;
+        }
+
+        private AuthorCollection QueryAuthors(string fromWhere, object args)
+        {
+            AuthorCollection authors = new AuthorCollection { TotalCount = 0 };
+            bool counted = fromWhere.Contains("total_count");
+            authors.AddRange(DataAccess.Query(AuthorColumns + " " + fromWhere, args, r =>
+            {
+                if (counted)
+                {
+                    authors.TotalCount = (int)r.Get<long>("total_count");
+                }
+
+                return new Author
+                {
+                    Id = r.Get<int>("author_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    Title = r.Get<string>("title"),
+                    FirstName = r.Get<string>("first_name"),
+                    LastName = r.Get<string>("last_name"),
+                    Organization = r.Get<string>("organization"),
+                    Position = r.Get<string>("position"),
+                    Department = r.Get<string>("department"),
+                    ProfileHtml = r.Get<string>("profile_html"),
+                    Email = r.Get<string>("email"),
+                    CountryId = r.Get<int?>("country_id"),
+                    Degree = r.Get<string>("degree"),
+                    SpeakerTitle = r.Get<string>("speaker_title"),
+                    AuthorType = (AuthorType)r.Get<int>("author_type_id"),
+                    HasImage = r.Get<bool>("has_image"),
+                    Enabled = r.Get<bool>("enabled")
+                };
+            }));
+            if (!counted)
+            {
+                authors.TotalCount = authors.Count;
+            }
+
+            return authors;
+        }
+
+        private ArticleCommentInformationCollection QueryComments(string where, object args)
+        {
+            ArticleCommentInformationCollection comments = new ArticleCommentInformationCollection { TotalCount = 0 };
+            comments.AddRange(DataAccess.Query(
+                CommentColumns + ", COUNT(*) OVER () AS total_count FROM article_comment c " + where,
+                args,
+                r =>
+                {
+                    comments.TotalCount = (int)r.Get<long>("total_count");
+                    return new ArticleCommentInformation { Comment = ReadComment(r) };
+                }));
+            foreach (ArticleCommentInformation comment in comments)
+            {
+                comment.Article = GetArticle(comment.Comment.ArticleId);
+            }
+
+            return comments;
+        }
+
+        private CustomPropertyCollection QueryCustomProperties(string where, object args)
+        {
+            CustomPropertyCollection properties = new CustomPropertyCollection();
+            properties.AddRange(DataAccess.Query(
+                "SELECT custom_property_id, site_id, property_name, property_data_type, is_nullable, enabled FROM custom_property " + where,
+                args,
+                r => new CustomProperty
+                {
+                    Id = r.Get<int>("custom_property_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    PropertyName = r.Get<string>("property_name"),
+                    PropertyDataType = r.Get<string>("property_data_type"),
+                    IsNullable = r.Get<bool>("is_nullable"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return properties;
+        }
+
+        private static Article ReadArticle(IDataRecord record)
+        {
+            return new Article
+            {
+                Id = record.Get<int>("article_id"),
+                SiteId = record.Get<int>("site_id"),
+                TypeId = record.Get<int>("article_type_id"),
+                Title = record.Get<string>("article_title"),
+                SubTitle = record.Get<string>("sub_title"),
+                ShortTitle = record.Get<string>("short_title"),
+                Summary = record.Get<string>("summary"),
+                ThumbnailImageCode = record.Get<string>("thumbnail_image_code") ?? string.Empty,
+                IsExternal = record.Get<bool>("is_external"),
+                ExternalUrlId = record.Get<int?>("external_url_id"),
+                OpenInNewWindow = record.Get<bool>("open_in_new_window"),
+                IsArticleTemplate = record.Get<bool>("is_article_template"),
+                ArticleTemplateId = record.Get<int?>("article_template_id"),
+                Published = record.Get<bool>("published"),
+                Enabled = record.Get<bool>("enabled"),
+                Deleted = record.Get<bool>("deleted"),
+                DatePublished = record.Get<DateTime>("date_published"),
+                StartDate = record.Get<DateTime?>("start_date"),
+                EndDate = record.Get<DateTime?>("end_date"),
+                FeaturedIdentifier = record.Get<int>("featured_identifier"),
+                ExcludeFromSearch = record.Get<bool>("exclude_from_search"),
+                SearchContentModified = record.Get<bool>("search_content_modified"),
+                Flag1 = record.Get<long>("flag1"),
+                Flag2 = record.Get<long>("flag2"),
+                Flag3 = record.Get<long>("flag3"),
+                Flag4 = record.Get<long>("flag4"),
+                Created = record.Get<DateTime>("created"),
+                Modified = record.Get<DateTime>("modified")
+            };
+        }
+
+        private static ArticleTypeParameter ReadArticleTypeParameter(IDataRecord record)
+        {
+            return new ArticleTypeParameter
+            {
+                Id = record.Get<int>("article_type_parameter_id"),
+                ArticleTypeId = record.Get<int>("article_type_id"),
+                ParameterType = (ParameterType)record.Get<int>("parameter_type_id"),
+                Value = record.Get<string>("parameter_value"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        private static ArticleComment ReadComment(IDataRecord record)
+        {
+            return new ArticleComment
+            {
+                Id = record.Get<int>("article_comment_id"),
+                ArticleId = record.Get<int>("article_id"),
+                UserId = record.Get<int?>("user_id"),
+                Comment = record.Get<string>("comment"),
+                Email = record.Get<string>("email"),
+                Nickname = record.Get<string>("nickname"),
+                Enabled = record.Get<bool>("enabled"),
+                Created = record.Get<DateTime>("created")
+            };
+        }
+
+        private static ReviewType ReadReviewType(IDataRecord record)
+        {
+            return new ReviewType
+            {
+                Id = record.Get<int>("review_type_id"),
+                SiteId = record.Get<int>("site_id"),
+                ArticleTypeId = record.Get<int>("article_type_id"),
+                ArticleTypeTemplateId = record.Get<int?>("article_type_template_id"),
+                Name = record.Get<string>("review_type_name"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
+    }
+}

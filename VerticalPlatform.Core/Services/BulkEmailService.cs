@@ -1,0 +1,31 @@
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Services
+{
+    /// <summary>
+    /// Bulk e-mail types, campaigns and their contents.
+    /// </summary>
+    public class BulkEmailService
+    {
+        /// <summary>
+        /// The campaign contents that are the content item.
+        /// </summary>
+        public CampaignContentDataCollection GetCampaignContentDataByContentIdContentType(int contentId, ContentType contentType)
+        {
+            CampaignContentDataCollection contents = new CampaignContentDataCollection();
+            contents.AddRange(DataAccess.Query(
+                "SELECT campaign_content_data_id, campaign_id, content_type_id, content_id FROM campaign_content_data WHERE content_id = @contentId AND content_type_id = @contentType",
+                new { contentId, contentType = (int)contentType },
+                r => new CampaignContentData
+                {
+                    Id = r.Get<int>("campaign_content_data_id"),
+                    CampaignId = r.Get<int>("campaign_id"),
+                    ContentType = (ContentType)r.Get<int>("content_type_id"),
+                    ContentId = r.Get<int>("content_id")
+                }));
+            return contents;
+        }
+    }
+}
