@@ -57,17 +57,17 @@ namespace VerticalPlatform.Admin.Web.Configuration
             get { return int.Parse(GetSetting("PasswordExpirationNotificationDuration"), CultureInfo.InvariantCulture); }
         }
 
-        private static string GetSetting(string key)
-        {
-            return ConfigurationManager.AppSettings[key];
-        }
-
         /// <summary>
-        /// Rows a list page shows.
+        /// Rows on a page of the admin lists.
         /// </summary>
         public static int GetDefaultPageSize()
         {
             return int.Parse(GetSetting("DefaultPageSize"), CultureInfo.InvariantCulture);
+        }
+
+        private static string GetSetting(string key)
+        {
+            return ConfigurationManager.AppSettings[key];
         }
 
         /// <summary>

@@ -14,6 +14,14 @@ namespace VerticalPlatform.Admin.Web.UI
 
         protected abstract AdminOperation Operation { get; }
 
+        /// <summary>
+        /// Gets the id of the site chosen in the shell.
+        /// </summary>
+        protected int SiteId
+        {
+            get { return AdminContext.Current.Site.Id; }
+        }
+
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);
@@ -43,14 +51,6 @@ namespace VerticalPlatform.Admin.Web.UI
                     context.Response.End();
                 }
             }
-        }
-
-        /// <summary>
-        /// The chosen site's id.
-        /// </summary>
-        protected int SiteId
-        {
-            get { return AdminContext.Current.Site.Id; }
         }
 
         /// <summary>

@@ -20,9 +20,9 @@ namespace VerticalPlatform.Core.Services
         public Country GetCountry(int countryId)
         {
             return DataAccess.QuerySingle(
-                "SELECT country_id, country_name, iso_code, enabled FROM country WHERE country_id = @countryId",
+                "SELECT country_id, country_name, culture_name FROM country WHERE country_id = @countryId",
                 new { countryId },
-                r => new Country { Id = r.Get<int>("country_id"), Name = r.Get<string>("country_name"), IsoCode = r.Get<string>("iso_code"), Enabled = r.Get<bool>("enabled") });
+                r => new Country { Id = r.Get<int>("country_id"), Name = r.Get<string>("country_name"), CultureName = r.Get<string>("culture_name") });
         }
 
         /// <summary>

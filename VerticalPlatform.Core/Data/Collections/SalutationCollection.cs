@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Generic;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Data.Collections
@@ -6,8 +6,7 @@ namespace VerticalPlatform.Core.Data.Collections
     /// <summary>
     /// A list of Salutation entities.
     /// </summary>
-    [Serializable]
-    public class SalutationCollection : EntityCollection<Salutation>
+    public class SalutationCollection : List<Salutation>
     {
     }
 }

@@ -1,11 +1,8 @@
-using System;
-
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A salutation (Mr, Ms ...) (table salutation).
+    /// A salutation of a user's name (table salutation).
     /// </summary>
-    [Serializable]
     public class Salutation
     {
         public int Id { get; set; }
