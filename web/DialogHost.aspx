@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="EvlaRix.ModuleAdmin.PopupManager" %>
+<%@ Page Language="C#" Inherits="EvlaRix.ModuleAdmin.PopupManager" ValidateRequest="false" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">

@@ -556,5 +556,37 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Public user profiles (forums)
+
+        /// <summary>
+        /// The public user's profile, or null.
+        /// </summary>
+        public PublicUserProfile GetPublicUserProfileByUserId(int publicUserId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT public_user_profile_id, public_user_id, first_name, enabled FROM public_user_profile WHERE public_user_id = @publicUserId",
+                new { publicUserId },
+                r => new PublicUserProfile
+                {
+                    Id = r.Get<int>("public_user_profile_id"),
+                    PublicUserId = r.Get<int>("public_user_id"),
+                    FirstName = r.Get<string>("first_name"),
+                    Enabled = r.Get<bool>("enabled")
+                });
+        }
+
+        /// <summary>
+        /// The public user's nickname, or null.
+        /// </summary>
+        public PublicUserNickname GetPublicUserNicknameByPublicUserId(int publicUserId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT public_user_nickname_id, public_user_id, nickname FROM public_user_nickname WHERE public_user_id = @publicUserId",
+                new { publicUserId },
+                r => new PublicUserNickname { Id = r.Get<int>("public_user_nickname_id"), PublicUserId = r.Get<int>("public_user_id"), Nickname = r.Get<string>("nickname") });
+        }
+
+        #endregion
     }
 }

@@ -12,6 +12,8 @@ namespace VerticalPlatform.Core.Data.Entities
         Authors,
         Category,
         Collection,
+        ForumThread,
+        ForumTopic,
         Image,
         Page,
         Site,

@@ -118,7 +118,7 @@ namespace EvlaRix.ModuleAdmin.Forum
         {
             txtThreadId.Text = Request.QueryString["fthid"];
 
-            ForumThread objThread = _forumService.GetForumThread(int.Parse(Request.QueryString["fthid"], CultureInfo.InvariantCulture));
+            VerticalPlatform.Core.Data.Entities.ForumThread objThread = _forumService.GetForumThread(int.Parse(Request.QueryString["fthid"], CultureInfo.InvariantCulture));
             ddlTopic.SelectedValue = objThread.TopicId.ToString(CultureInfo.InvariantCulture);
 
             if (!string.IsNullOrEmpty(Request.QueryString["detail"]))
@@ -148,7 +148,7 @@ namespace EvlaRix.ModuleAdmin.Forum
             ClearControls();
 
             txtPostId.Text = Request.QueryString["fpid"];
-            ForumThread objThread = _forumService.GetForumThread(int.Parse(Request.QueryString["fthid"], CultureInfo.InvariantCulture));
+            VerticalPlatform.Core.Data.Entities.ForumThread objThread = _forumService.GetForumThread(int.Parse(Request.QueryString["fthid"], CultureInfo.InvariantCulture));
             ddlTopic.SelectedValue = objThread.TopicId.ToString(CultureInfo.InvariantCulture);
             DisplayResults();
         }
@@ -194,7 +194,7 @@ namespace EvlaRix.ModuleAdmin.Forum
                 if (!string.IsNullOrEmpty(txtThreadId.Text))
                 {
                     int? threadId = int.Parse(txtThreadId.Text, CultureInfo.InvariantCulture);
-                    ForumThread objThread = _forumService.GetForumThread(threadId.Value);
+                    VerticalPlatform.Core.Data.Entities.ForumThread objThread = _forumService.GetForumThread(threadId.Value);
                     if (objThread != null)
                     {
                         if (ddlTopic.Items.FindByValue(objThread.TopicId.ToString(CultureInfo.InvariantCulture)) != null)
@@ -379,7 +379,7 @@ namespace EvlaRix.ModuleAdmin.Forum
                 posts = _forumService.GetThreadPosts(3, null, null, postId, null, null, startIndex, endIndex, AdminContext.Current.Site.Id);
                 if ((posts != null) && (posts.Count > 0))
                 {
-                    ForumThread objThread = _forumService.GetForumThread(posts[0].ForumThreadId);
+                    VerticalPlatform.Core.Data.Entities.ForumThread objThread = _forumService.GetForumThread(posts[0].ForumThreadId);
                     if (ddlTopic.Items.FindByValue(objThread.TopicId.ToString(CultureInfo.InvariantCulture)) != null)
                     {
                         if (objThread != null)
@@ -508,7 +508,7 @@ namespace EvlaRix.ModuleAdmin.Forum
 
         protected void gvForumThread_RowDataBound(object sender, GridViewRowEventArgs e)
         {
-            ForumThread objThread = e.Row.DataItem as ForumThread;
+            VerticalPlatform.Core.Data.Entities.ForumThread objThread = e.Row.DataItem as VerticalPlatform.Core.Data.Entities.ForumThread;
             if (objThread != null)
             {
                 HyperLink lnkTitle = e.Row.FindControl("lnkTitle") as HyperLink;

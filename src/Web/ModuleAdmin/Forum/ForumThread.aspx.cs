@@ -11,7 +11,6 @@ using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Collections;
-using EvlaRix.UserControls;
 
 namespace EvlaRix.ModuleAdmin.Forum
 {

@@ -1,5 +1,3 @@
-using EvlaRix.UserControls;
-
 namespace EvlaRix.ModuleAdmin.Forum
 {
     public partial class ForumThread
