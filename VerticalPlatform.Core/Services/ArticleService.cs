@@ -956,7 +956,7 @@ namespace VerticalPlatform.Core.Services
                 tag.ContentTagId = content.Id;
                 tag.Id = (int)DataAccess.ExecuteScalar(
                     "INSERT INTO tag (content_tag_id, tag_name, is_public_user, user_id, enabled) VALUES (@contentTagId, @name, @isPublicUser, @userId, @enabled) RETURNING tag_id",
-                    new { contentTagId = content.Id, name = tag.TagName, isPublicUser = tag.IsPublicUser, userId = tag.UserId, enabled = tag.Enabled });
+                    new { contentTagId = content.Id, name = tag.TagName, isPublicUser = tag.IsPublicUser, userId = tag.UserId > 0 ? (int?)tag.UserId : null, enabled = tag.Enabled });
             }
         }
 

@@ -38,3 +38,8 @@ UPDATE membership_user SET last_password_changed_date = (now() AT TIME ZONE 'utc
 -- J14: an article that the archive task moved out (the archived article list).
 INSERT INTO archived_article (article_id, site_id, article_type_id, article_title, author_name, date_published)
 SELECT 900001, site_id, 0, 'Archived test article', 'Archive Author', now() AT TIME ZONE 'utc' FROM site WHERE site_name = 'EvlaRix Demo';
+
+-- J17: categories for sub-homes (fixed ids that the tests name, above those that the site makes).
+INSERT INTO category (category_id, site_id, category_name)
+SELECT id, site_id, name FROM site, (VALUES (910001, 'Sub-home test category'), (910002, 'Second sub-home test category')) AS c (id, name)
+WHERE site_name = 'EvlaRix Demo';

@@ -20,6 +20,8 @@ namespace VerticalPlatform.Core.Data.Entities
         Vendor,
 
         /// <summary>16: the content picker's SQL names article types so in content_to_content.</summary>
-        ArticleType = 16
+        ArticleType = 16,
+        Content,
+        Tag
     }
 }

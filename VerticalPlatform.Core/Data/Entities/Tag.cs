@@ -16,7 +16,7 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public bool IsPublicUser { get; set; }
 
-        public int? UserId { get; set; }
+        public int UserId { get; set; }
 
         public bool Enabled { get; set; }
     }

@@ -1581,7 +1581,7 @@ namespace EvlaRix.ModuleAdmin.Articles
                     if (!string.IsNullOrEmpty(articleTagName) && articleTags.Tags.FirstOrDefault(t => t.TagName == articleTagName) == null)
                     {
                         var user = _userService.GetUser(AdminContext.Current.LoggedUser.AspnetUserId.Value);
-                        var tag = new Tag();
+                        var tag = new VerticalPlatform.Core.Data.Entities.Tag();
                         tag.IsPublicUser = false;
                         tag.TagName = articleTagName;
                         tag.Enabled = true;
