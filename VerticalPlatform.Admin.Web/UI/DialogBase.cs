@@ -141,12 +141,12 @@ namespace VerticalPlatform.Admin.Web.UI
         }
 
         /// <summary>
-        /// Shows the message in the dialog, or closes the dialog (refreshOnSave) and shows the message on the parent page.
+        /// Shows the message in the dialog, or closes the dialog and shows the message on the parent page.
         /// </summary>
-        protected void OnDialogEvent(object sender, DialogEventResult result, string message, bool refreshOnSave)
+        protected void OnDialogEvent(object sender, DialogEventResult result, string message, bool closeDialog)
         {
             string messageType = GetMessageType(result);
-            if (refreshOnSave)
+            if (closeDialog)
             {
                 this.Close(message, messageType, false);
             }

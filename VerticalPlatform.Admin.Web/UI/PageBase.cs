@@ -22,6 +22,12 @@ namespace VerticalPlatform.Admin.Web.UI
             get { return AdminContext.Current.Site.Id; }
         }
 
+        /// <summary>
+        /// Hides Page.ContentType (the response's MIME type, which no admin page sets), so that ContentType.X in the pages
+        /// names the platform's content types, as the pages use it.
+        /// </summary>
+        protected new ContentType ContentType { get; set; }
+
         protected override void OnPreInit(EventArgs e)
         {
             base.OnPreInit(e);
@@ -52,11 +58,5 @@ namespace VerticalPlatform.Admin.Web.UI
                 }
             }
         }
-
-        /// <summary>
-        /// Hides Page.ContentType (the response's MIME type, which can only be set) so that the pages' ContentType.X name the content
-        /// types (VerticalPlatform.Core.Data.Entities.ContentType).
-        /// </summary>
-        protected new ContentType ContentType { get; set; }
     }
 }

@@ -3,30 +3,17 @@ using System.Web;
 namespace VerticalPlatform.Core.Caching
 {
     /// <summary>
-    /// The cache context of a request: the key (the site's id) under which its cached data is kept.
+    /// The cache region (a site) that the request works in; cached data are kept per region.
     /// </summary>
     public class CacheContext
     {
         private const string ItemKey = "VerticalPlatform.Core.Caching.CacheContext";
 
-        private CacheContext(string key)
-        {
-            Key = key;
-        }
+        public string Region { get; private set; }
 
-        /// <summary>
-        /// The request's cache context, or null before one is created.
-        /// </summary>
-        public static CacheContext Current
+        public static void Create(string region)
         {
-            get { return HttpContext.Current == null ? null : HttpContext.Current.Items[ItemKey] as CacheContext; }
-        }
-
-        public string Key { get; private set; }
-
-        public static void Create(string key)
-        {
-            HttpContext.Current.Items[ItemKey] = new CacheContext(key);
+            HttpContext.Current.Items[ItemKey] = new CacheContext { Region = region };
         }
     }
 }

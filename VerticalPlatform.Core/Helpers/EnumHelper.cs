@@ -1,29 +1,24 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using VerticalPlatform.Core.Common;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Helpers
 {
     /// <summary>
-    /// The names that the admin shows and stores for enum values.
+    /// The names that the admin shows for enum values, and the values that it keeps for some of them.
     /// </summary>
     public static class EnumHelper
     {
-        /// <summary>
-        /// The author detail's name as the article type parameters dialog lists it.
-        /// </summary>
-        public static string AuthorDisplaySettings(AuthorDataItem authorDataItem)
+        public static string GetContentTypeName(ContentType contentType)
         {
-            return ToWords(authorDataItem);
+            return SplitWords(contentType.ToString());
         }
 
-        /// <summary>
-        /// The author detail of a name that AuthorDisplaySettings gives (None for another name).
-        /// </summary>
-        public static AuthorDataItem GetAuthorDisplaySetting(string displayName)
+        public static string GetCompletenessFactorName(CompletenessFactor completenessFactor)
         {
-            return Enum.GetValues(typeof(AuthorDataItem)).Cast<AuthorDataItem>().FirstOrDefault(item => AuthorDisplaySettings(item) == displayName);
+            return SplitWords(completenessFactor.ToString());
         }
 
         /// <summary>
@@ -48,6 +43,50 @@ namespace VerticalPlatform.Core.Helpers
             }
         }
 
+        public static string GetImageSizeExtensionName(ThumbImagesSize size)
+        {
+            return SplitWords(size.ToString());
+        }
+
+        public static string GetPageCategoryName(PageCategory pageCategory)
+        {
+            return SplitWords(pageCategory.ToString());
+        }
+
+        public static string GetUserFriendlyDisplayNameForSearchProviderType(SearchProviderType searchProviderType)
+        {
+            return searchProviderType.ToString();
+        }
+
+        public static string GetRegionTypeName(RegionType regionType)
+        {
+            return regionType == RegionType.State ? "State" : "Country";
+        }
+
+        /// <summary>
+        /// "ProductCompressionGroup" becomes "Product Compression Group".
+        /// </summary>
+        private static string SplitWords(string name)
+        {
+            return Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", " ");
+        }
+
+        /// <summary>
+        /// The author detail's name as the article type parameters dialog lists it.
+        /// </summary>
+        public static string AuthorDisplaySettings(AuthorDataItem authorDataItem)
+        {
+            return ToWords(authorDataItem);
+        }
+
+        /// <summary>
+        /// The author detail of a name that AuthorDisplaySettings gives (None for another name).
+        /// </summary>
+        public static AuthorDataItem GetAuthorDisplaySetting(string displayName)
+        {
+            return Enum.GetValues(typeof(AuthorDataItem)).Cast<AuthorDataItem>().FirstOrDefault(item => AuthorDisplaySettings(item) == displayName);
+        }
+
         public static string GetFriendlyArticleMultimediaGalleryTypeName(ArticleMultimediaGalleryType galleryType)
         {
             return galleryType == ArticleMultimediaGalleryType.HTML5 ? "HTML5" : ToWords(galleryType);
@@ -63,7 +102,7 @@ namespace VerticalPlatform.Core.Helpers
         /// </summary>
         public static string ToWords(Enum value)
         {
-            return Regex.Replace(value.ToString(), "(?<=[a-z0-9])(?=[A-Z])", " ");
+            return SplitWords(value.ToString());
         }
     }
 }

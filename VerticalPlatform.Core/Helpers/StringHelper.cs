@@ -6,19 +6,18 @@ using System.Text.RegularExpressions;
 namespace VerticalPlatform.Core.Helpers
 {
     /// <summary>
-    /// Text helpers.
+    /// Text checks and repairs for the values that the admin saves.
     /// </summary>
     public static class StringHelper
     {
-        private static readonly Regex HtmlTag = new Regex(@"<(/?)([A-Za-z][A-Za-z0-9]*)\b[^>]*?(/?)>", RegexOptions.Compiled);
-
-        private static readonly HashSet<string> VoidElements = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        private static readonly Regex Tag = new Regex(@"<(/?)([a-zA-Z][a-zA-Z0-9]*)[^>]*?(/?)>");
+        private static readonly HashSet<string> VoidTags = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
-            "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "param", "source", "track", "wbr"
+            "br", "hr", "img", "input", "meta", "link", "area", "base", "col", "embed", "param", "source", "track", "wbr"
         };
 
         /// <summary>
-        /// Balances the HTML's tags: a closing tag without its opening tag goes, a tag left open is closed where its parent closes or at the end.
+        /// Closes the tags that the html opens and leaves open, and drops closing tags that close nothing.
         /// </summary>
         public static string FixHtmlTagErrors(string html)
         {
@@ -27,42 +26,80 @@ namespace VerticalPlatform.Core.Helpers
                 return html;
             }
 
-            StringBuilder result = new StringBuilder();
-            List<string> open = new List<string>();
+            Stack<string> open = new Stack<string>();
+            StringBuilder fixedHtml = new StringBuilder();
             int position = 0;
-            foreach (Match tag in HtmlTag.Matches(html))
+            foreach (Match match in Tag.Matches(html))
             {
-                result.Append(html, position, tag.Index - position);
-                position = tag.Index + tag.Length;
-                string name = tag.Groups[2].Value.ToLowerInvariant();
-                if (tag.Groups[1].Value.Length == 0)
+                fixedHtml.Append(html, position, match.Index - position);
+                position = match.Index + match.Length;
+                string name = match.Groups[2].Value.ToLowerInvariant();
+                if (match.Groups[1].Value.Length == 0)
                 {
-                    result.Append(tag.Value);
-                    if (tag.Groups[3].Value.Length == 0 && !VoidElements.Contains(name))
+                    fixedHtml.Append(match.Value);
+                    if (match.Groups[3].Value.Length == 0 && !VoidTags.Contains(name))
                     {
-                        open.Add(name);
+                        open.Push(name);
                     }
                 }
                 else if (open.Contains(name))
                 {
-                    while (open[open.Count - 1] != name)
+                    while (open.Peek() != name)
                     {
-                        result.Append("</").Append(open[open.Count - 1]).Append('>');
-                        open.RemoveAt(open.Count - 1);
+                        fixedHtml.Append("</").Append(open.Pop()).Append('>');
                     }
 
-                    result.Append(tag.Value);
-                    open.RemoveAt(open.Count - 1);
+                    open.Pop();
+                    fixedHtml.Append(match.Value);
                 }
             }
 
-            result.Append(html, position, html.Length - position);
-            for (int i = open.Count - 1; i >= 0; i--)
+            fixedHtml.Append(html, position, html.Length - position);
+            while (open.Count > 0)
             {
-                result.Append("</").Append(open[i]).Append('>');
+                fixedHtml.Append("</").Append(open.Pop()).Append('>');
             }
 
-            return result.ToString();
+            return fixedHtml.ToString();
+        }
+
+        /// <summary>
+        /// Checks a Ruby rule (e.g. the guided browse module title naming rule) as far as can be without a Ruby engine:
+        /// its strings are closed and its brackets pair up. An empty rule is valid.
+        /// </summary>
+        public static bool ValidateRubyScript(string script)
+        {
+            Stack<char> brackets = new Stack<char>();
+            char quote = '\0';
+            for (int i = 0; i < (script ?? string.Empty).Length; i++)
+            {
+                char c = script[i];
+                if (quote != '\0')
+                {
+                    if (c == '\\')
+                    {
+                        i++;
+                    }
+                    else if (c == quote)
+                    {
+                        quote = '\0';
+                    }
+                }
+                else if (c == '"' || c == '\'')
+                {
+                    quote = c;
+                }
+                else if (c == '(' || c == '[' || c == '{')
+                {
+                    brackets.Push(c == '(' ? ')' : c == '[' ? ']' : '}');
+                }
+                else if ((c == ')' || c == ']' || c == '}') && (brackets.Count == 0 || brackets.Pop() != c))
+                {
+                    return false;
+                }
+            }
+
+            return quote == '\0' && brackets.Count == 0;
         }
     }
 }

@@ -32,6 +32,17 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
+        /// The named value about the database (table metadata), or null.
+        /// </summary>
+        public Metadata GetMetadata(string name)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT metadata_name, metadata_value, modified FROM metadata WHERE metadata_name = @name",
+                new { name },
+                r => new Metadata { Name = r.Get<string>("metadata_name"), Value = r.Get<string>("metadata_value"), Modified = r.Get<System.DateTime>("modified") });
+        }
+
+        /// <summary>
         /// Every enabled message, for one site or all sites.
         /// </summary>
         public ApplicationMessageCollection GetAllApplicationMessages()
@@ -62,6 +73,17 @@ namespace VerticalPlatform.Core.Services
                 "INSERT INTO user_application_message (user_id, application_message_id, show, enabled) VALUES (@userId, @messageId, @show, @enabled) " +
                 "ON CONFLICT (user_id, application_message_id) DO UPDATE SET show = EXCLUDED.show, enabled = EXCLUDED.enabled",
                 new { userId = userApplicationMessage.UserId, messageId = userApplicationMessage.MessageId, show = userApplicationMessage.Show, enabled = userApplicationMessage.Enabled });
+        }
+
+        /// <summary>
+        /// The application setting of the name, or null.
+        /// </summary>
+        public ApplicationSetting GetApplicationSetting(string name)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT setting_name, setting_value FROM application_setting WHERE setting_name = @name",
+                new { name },
+                r => new ApplicationSetting { Name = r.Get<string>("setting_name"), Value = r.Get<string>("setting_value") });
         }
     }
 }

@@ -1148,5 +1148,58 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// The article type's parameter of the type (a ParameterType value), or null.
+        /// </summary>
+        public ArticleTypeParameter GetArticleTypeParameter(int articleTypeId, int parameterTypeId)
+        {
+            return GetArticleTypeParameter(articleTypeId, (ParameterType)parameterTypeId);
+        }
+
+        /// <summary>
+        /// Saves the property; false (and nothing saved) when another property of the site has its name.
+        /// </summary>
+        public bool SaveCustomProperty(CustomProperty customProperty)
+        {
+            try
+            {
+                if (customProperty.Id > 0)
+                {
+                    DataAccess.Execute(
+                        "UPDATE custom_property SET property_name = @PropertyName, enabled = @Enabled WHERE custom_property_id = @Id", customProperty);
+                }
+                else
+                {
+                    customProperty.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO custom_property (site_id, property_name, property_data_type, is_nullable, enabled) " +
+                        "VALUES (@SiteId, @PropertyName, @PropertyDataType, @IsNullable, @Enabled) RETURNING custom_property_id",
+                        customProperty);
+                }
+            }
+            catch (Data.ConstraintException)
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        public void DeleteCustomProperty(int customPropertyId)
+        {
+            DataAccess.Execute("DELETE FROM custom_property WHERE custom_property_id = @customPropertyId", new { customPropertyId });
+        }
+
+        /// <summary>
+        /// Copies the article as a template of the article type; returns the copy.
+        /// </summary>
+        public Article CloneArticle(int articleId, int articleTypeId)
+        {
+            int cloneId = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO article (site_id, article_type_id, article_title, is_article_template, enabled, date_published) " +
+                "SELECT site_id, @articleTypeId, article_title, TRUE, enabled, date_published FROM article WHERE article_id = @articleId RETURNING article_id",
+                new { articleId, articleTypeId });
+            return GetArticle(cloneId);
+        }
     }
 }

@@ -1,23 +1,40 @@
-using System.Collections.Generic;
-using System.Configuration;
 using System.Globalization;
-using System.Web;
+using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Services
 {
     /// <summary>
-    /// Where the media server keeps the sites' content images, and the image sizes of the content types.
+    /// Where the media server keeps the contents' images: their file names and addresses, and the sizes it makes of them.
     /// </summary>
     public class MediaService
     {
-        private static readonly Dictionary<ThumbImagesSize, ImageDimensions> Dimensions = new Dictionary<ThumbImagesSize, ImageDimensions>
+        /// <summary>
+        /// The file name under which the media server keeps a content's uploaded image: the content's id and the extension.
+        /// </summary>
+        public string GetContentImageFileName(int contentId, ThumbImagesSize imageSize, string fileExtension)
         {
-            { ThumbImagesSize.Small, new ImageDimensions(100, 100) },
-            { ThumbImagesSize.Template, new ImageDimensions(150, 150) },
-            { ThumbImagesSize.Medium, new ImageDimensions(300, 300) },
-            { ThumbImagesSize.Large, new ImageDimensions(600, 600) }
-        };
+            return contentId.ToString(CultureInfo.InvariantCulture) + fileExtension;
+        }
+
+        /// <summary>
+        /// The address of a content's image on the site's media server: media url / site code / content type id / file name.
+        /// </summary>
+        public string GetContentImage(Site site, ContentType contentType, string fileName)
+        {
+            return (site.MediaUrl ?? string.Empty).TrimEnd('/') + "/" + site.Code + "/" + ((int)contentType).ToString(CultureInfo.InvariantCulture) + "/" + fileName;
+        }
+
+        /// <summary>
+        /// The sizes that the media server makes of the content type's images (table content_type_image_size).
+        /// </summary>
+        public ThumbImagesSize[] GetImageSizesForContentType(ContentType contentType)
+        {
+            return DataAccess.Query(
+                "SELECT image_size_id FROM content_type_image_size WHERE content_type_id = @contentTypeId ORDER BY image_size_id",
+                new { contentTypeId = (int)contentType },
+                r => (ThumbImagesSize)r.Get<int>("image_size_id")).ToArray();
+        }
 
         /// <summary>
         /// The extension of the content images that the media server makes.
@@ -28,34 +45,29 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// The address of the folder of the site's images of the content type: &lt;MediaFolder&gt;/&lt;site code&gt;/&lt;content type id&gt;/.
+        /// The address of the folder of the site's images of the content type (GetContentImage without a file name).
         /// </summary>
         public string GetContentTypeMediaPath(Site site, ContentType contentType)
         {
-            return GetSiteMediaUrl(site.Code) + ((int)contentType).ToString(CultureInfo.InvariantCulture) + "/";
+            return GetContentImage(site, contentType, string.Empty);
         }
 
         /// <summary>
-        /// The sizes that the media server makes of an image of the content type.
+        /// The width and height of the image size, as the media server makes it.
         /// </summary>
-        public ThumbImagesSize[] GetImageSizesForContentType(ContentType contentType)
-        {
-            return new[] { ThumbImagesSize.Small, ThumbImagesSize.Template, ThumbImagesSize.Medium, ThumbImagesSize.Large };
-        }
-
         public ImageDimensions GetImageDimensions(ThumbImagesSize size)
         {
-            return Dimensions[size];
-        }
-
-        /// <summary>
-        /// The address of the site's media folder, &lt;MediaFolder&gt;/&lt;site code&gt;/ (the appSetting MediaFolder, ~/ for the site root).
-        /// </summary>
-        internal static string GetSiteMediaUrl(string siteCode)
-        {
-            string folder = ConfigurationManager.AppSettings["MediaFolder"] ?? "~/Media";
-            folder = folder.StartsWith("~/", System.StringComparison.Ordinal) ? VirtualPathUtility.ToAbsolute(folder) : folder;
-            return folder.TrimEnd('/') + "/" + siteCode + "/";
+            switch (size)
+            {
+                case ThumbImagesSize.Small:
+                    return new ImageDimensions(100, 100);
+                case ThumbImagesSize.Template:
+                    return new ImageDimensions(150, 150);
+                case ThumbImagesSize.Medium:
+                    return new ImageDimensions(300, 300);
+                default:
+                    return new ImageDimensions(600, 600);
+            }
         }
     }
 }

@@ -5,7 +5,7 @@ using VerticalPlatform.Core.Data.Entities;
 namespace VerticalPlatform.Core.Services
 {
     /// <summary>
-    /// URLs (table url): the external URLs of external articles and of article links.
+    /// URLs (table url): the links of advertisement slots and the rest.
     /// </summary>
     public class UrlService
     {
@@ -17,14 +17,6 @@ namespace VerticalPlatform.Core.Services
         public Url GetUrlByUrlId(int urlId)
         {
             return DataAccess.QuerySingle(UrlColumns + " WHERE url_id = @urlId", new { urlId }, ReadUrl);
-        }
-
-        /// <summary>
-        /// The URL whose address is urlName, or null.
-        /// </summary>
-        public Url GetUrlByUrlName(string urlName)
-        {
-            return DataAccess.QuerySingle(UrlColumns + " WHERE url_text = @urlName ORDER BY url_id LIMIT 1", new { urlName = (urlName ?? string.Empty).Trim() }, ReadUrl);
         }
 
         /// <summary>
@@ -43,6 +35,11 @@ namespace VerticalPlatform.Core.Services
             }
         }
 
+        public void DeleteUrl(int urlId)
+        {
+            DataAccess.Execute("DELETE FROM url WHERE url_id = @urlId", new { urlId });
+        }
+
         private static Url ReadUrl(IDataRecord record)
         {
             return new Url
@@ -52,6 +49,14 @@ namespace VerticalPlatform.Core.Services
                 UrlText = record.Get<string>("url_text"),
                 UrlTypeId = (UrlType)record.Get<int>("url_type_id")
             };
+        }
+
+        /// <summary>
+        /// The URL whose address is urlName, or null.
+        /// </summary>
+        public Url GetUrlByUrlName(string urlName)
+        {
+            return DataAccess.QuerySingle(UrlColumns + " WHERE url_text = @urlName ORDER BY url_id LIMIT 1", new { urlName = (urlName ?? string.Empty).Trim() }, ReadUrl);
         }
     }
 }

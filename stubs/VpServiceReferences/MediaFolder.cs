@@ -1,6 +1,5 @@
-// Part of the stand-in for the media and file servers (EvlaRix.VpMediaServiceReference, EvlaRix.VpFileServiceReference):
-// where the servers' files are kept. The appSetting MediaFolder (~/ is the site root) names the folder; a site's files are
-// under <MediaFolder>/<site code>/, a content type's under <MediaFolder>/<site code>/<content type id>/.
+// Stand-in for the platform's media and file servers (not to be had): the folder where the clients of
+// EvlaRix.VpMediaServiceReference and EvlaRix.VpFileServiceReference keep the sites' media, one folder per site code.
 using System.Configuration;
 using System.IO;
 using System.Web.Hosting;
@@ -9,23 +8,18 @@ namespace EvlaRix
 {
     internal static class MediaFolder
     {
-        public static string GetPath(params string[] parts)
+        /// <summary>
+        /// The folder of the appSetting VpMediaFolder (~/ is the site root), or of the site's code under it.
+        /// </summary>
+        public static string GetPath(string siteCode)
         {
-            string root = ConfigurationManager.AppSettings["MediaFolder"] ?? "~/Media";
-            root = root.StartsWith("~/") ? HostingEnvironment.MapPath(root) : root;
-            string path = root;
-            foreach (string part in parts)
+            string path = ConfigurationManager.AppSettings["VpMediaFolder"];
+            if (path.StartsWith("~/", System.StringComparison.Ordinal))
             {
-                path = Path.Combine(path, Path.GetFileName(part));
+                path = Path.Combine(HostingEnvironment.ApplicationPhysicalPath, path.Substring(2));
             }
 
-            return path;
-        }
-
-        public static void Write(string path, byte[] contents)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, contents);
+            return string.IsNullOrEmpty(siteCode) ? path : Path.Combine(path, siteCode);
         }
     }
 }

@@ -79,10 +79,10 @@ namespace EvlaRix.Tests
         }
 
         /// <summary>
-        /// Posts back the page's form as a link button or an auto-post-back list does: __EVENTTARGET is the first control of the
-        /// page's __doPostBack calls (or of its select and checkbox names) whose name is or ends with <paramref name="control"/>.
+        /// Posts back the page's form as a LinkButton or an AutoPostBack list does: __EVENTTARGET is the control whose name is or
+        /// ends with <paramref name="target"/> (the first such on the page), with the fields changed by <paramref name="set"/>.
         /// </summary>
-        public Browser PostBack(string control, params string[] set)
+        public Browser PostBack(string target, params string[] set)
         {
             Dictionary<string, string> fields = Fields();
             for (int i = 0; i + 1 < set.Length; i += 2)
@@ -90,10 +90,8 @@ namespace EvlaRix.Tests
                 fields[FieldName(fields.Keys, set[i])] = set[i + 1];
             }
 
-            IEnumerable<string> targets = Regex.Matches(Decode(Html), @"__doPostBack\('([^']*)'").Cast<Match>().Select(m => m.Groups[1].Value).Concat(fields.Keys);
-            string target = targets.FirstOrDefault(t => Matches(t, control));
-            Assert(target != null, "no post-back control " + control);
-            fields["__EVENTTARGET"] = target;
+            IEnumerable<string> targets = Regex.Matches(Html, @"__doPostBack\((?:'|&#39;)([^'&]+)").Cast<Match>().Select(m => m.Groups[1].Value);
+            fields["__EVENTTARGET"] = FieldName(targets.Concat(fields.Keys), target);
             fields["__EVENTARGUMENT"] = string.Empty;
             return Post(fields);
         }

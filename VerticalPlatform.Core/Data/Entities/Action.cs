@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A lead action of a site (table action); ActionType tells its kind.
+    /// A lead type or clickthrough type of a site (table action).
     /// </summary>
     [Serializable]
     public class Action
@@ -12,11 +12,15 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public int SiteId { get; set; }
 
+        public ActionType ActionType { get; set; }
+
         public string Name { get; set; }
 
         public string Title { get; set; }
 
-        public ActionType ActionType { get; set; }
+        public int? LandingPageId { get; set; }
+
+        public string AlternateLinkText { get; set; }
 
         public bool Enabled { get; set; }
     }

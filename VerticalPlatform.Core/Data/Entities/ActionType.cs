@@ -1,11 +1,14 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Kinds of lead actions (table action).
+    /// Kinds of actions (lead types, clickthrough types); the value is action.action_type_id.
     /// </summary>
     public enum ActionType
     {
-        Clickthrough,
-        CollectCustomerInformation
+        Lead = 1,
+        LeadType = Lead,
+        Clickthrough = 2,
+        DirectClickthrough = 3,
+        CollectCustomerInformation = 4
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// An article or article template of a site (table article).
+    /// An article of a site (table article).
     /// </summary>
     [Serializable]
     public class Article
@@ -12,9 +12,13 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public int SiteId { get; set; }
 
-        public int TypeId { get; set; }
-
         public string Title { get; set; }
+
+        public bool IsArticleTemplate { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public int TypeId { get; set; }
 
         public string SubTitle { get; set; }
 
@@ -30,13 +34,9 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public bool OpenInNewWindow { get; set; }
 
-        public bool IsArticleTemplate { get; set; }
-
         public int? ArticleTemplateId { get; set; }
 
         public bool Published { get; set; }
-
-        public bool Enabled { get; set; }
 
         public bool Deleted { get; set; }
 

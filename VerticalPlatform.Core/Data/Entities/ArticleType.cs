@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// An article type of a site (table article_type).
+    /// A type of article of a site (table article_type).
     /// </summary>
     [Serializable]
     public class ArticleType
@@ -14,8 +14,8 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public string ArticleTypeName { get; set; }
 
-        public bool ContentBased { get; set; }
-
         public bool Enabled { get; set; }
+
+        public bool ContentBased { get; set; }
     }
 }

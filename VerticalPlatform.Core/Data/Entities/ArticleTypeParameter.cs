@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A parameter of an article type (table article_type_parameter); Value is kept as text.
+    /// A parameter of an article type (table article_type_parameter).
     /// </summary>
     [Serializable]
     public class ArticleTypeParameter

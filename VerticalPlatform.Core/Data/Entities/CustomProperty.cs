@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A custom property of a site that article types use (table custom_property); PropertyDataType names its data type.
+    /// A custom property of a site's articles (table custom_property).
     /// </summary>
     [Serializable]
     public class CustomProperty

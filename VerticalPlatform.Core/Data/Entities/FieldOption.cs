@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// An option of a selectable field (table field_option).
+    /// An option of a field (table field_option).
     /// </summary>
     [Serializable]
     public class FieldOption

@@ -1,10 +1,11 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Kinds of fields (table field).
+    /// Kinds of fields; each value is a field_type_id of table field.
     /// </summary>
     public enum FieldType
     {
-        SelectableField
+        User = 1,
+        SelectableField = 2
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// The fixed (friendly) URL of a content item (table fixed_url).
+    /// The fixed url of a content of a site (table fixed_url), e.g. of a page.
     /// </summary>
     [Serializable]
     public class FixedUrl
@@ -18,8 +18,12 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public string Url { get; set; }
 
-        public int? PageId { get; set; }
+        public string QueryString { get; set; }
+
+        public bool IncludeInSitemap { get; set; }
 
         public bool Enabled { get; set; }
+
+        public int? PageId { get; set; }
     }
 }

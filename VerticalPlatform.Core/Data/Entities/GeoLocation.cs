@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Where a content item is shown: bit flags of countries (four 64-bit words) and of states.
+    /// A set of locations as bit flags: each country one bit of four 64-bit words, each state one bit of one word.
     /// </summary>
     [Serializable]
     public class GeoLocation
@@ -30,5 +30,17 @@ namespace VerticalPlatform.Core.Data.Entities
         public long CountryFlag4 { get; set; }
 
         public long StateFlag1 { get; set; }
+
+        /// <summary>
+        /// Adds the other set's locations to this one.
+        /// </summary>
+        public void Or(GeoLocation location)
+        {
+            CountryFlag1 |= location.CountryFlag1;
+            CountryFlag2 |= location.CountryFlag2;
+            CountryFlag3 |= location.CountryFlag3;
+            CountryFlag4 |= location.CountryFlag4;
+            StateFlag1 |= location.StateFlag1;
+        }
     }
 }

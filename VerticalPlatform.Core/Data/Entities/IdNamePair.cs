@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// An id and a name.
+    /// An id and a name, for the pages' scripts.
     /// </summary>
     [Serializable]
     public class IdNamePair

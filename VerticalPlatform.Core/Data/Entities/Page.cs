@@ -1,7 +1,7 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A page of a site (table page); PredefinedPageId is set on a page that a predefined (system) page made.
+    /// A page of a site (table page).
     /// </summary>
     public class Page
     {
@@ -9,10 +9,38 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public int SiteId { get; set; }
 
+        public int? PredefinedPageId { get; set; }
+
+        public int? ParentPageId { get; set; }
+
         public string Name { get; set; }
 
         public string Title { get; set; }
 
-        public int? PredefinedPageId { get; set; }
+        public string TitlePrefix { get; set; }
+
+        public string TitleSuffix { get; set; }
+
+        public string DescriptionPrefix { get; set; }
+
+        public string DescriptionSuffix { get; set; }
+
+        public string Template { get; set; }
+
+        public string Keywords { get; set; }
+
+        public bool Hidden { get; set; }
+
+        public bool Navigable { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public bool LogIntoView { get; set; }
+
+        public string NavigationTitle { get; set; }
+
+        public string DefaultTitlePrefix { get; set; }
+
+        public int SortOrder { get; set; }
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A product (table product).
+    /// A product of a site (table product).
     /// </summary>
     [Serializable]
     public class Product

@@ -9,8 +9,8 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public int PublicUserId { get; set; }
 
-        public string FirstName { get; set; }
-
         public bool Enabled { get; set; }
+
+        public string FirstName { get; set; }
     }
 }

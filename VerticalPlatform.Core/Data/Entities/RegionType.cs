@@ -1,10 +1,12 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Kinds of regions (table region).
+    /// What a region holds; each value is a region_type_id of table region.
     /// </summary>
     public enum RegionType
     {
-        Forum
+        Country = 1,
+        State = 2,
+        Forum = 3
     }
 }

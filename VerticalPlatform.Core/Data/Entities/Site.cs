@@ -13,14 +13,14 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public bool IsHttps { get; set; }
 
-        /// <summary>
-        /// The site's code, the name of its media folder.
-        /// </summary>
         public string Code { get; set; }
 
-        /// <summary>
-        /// The address of the site's media folder.
-        /// </summary>
+        public string Theme { get; set; }
+
         public string MediaUrl { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public string HeaderImage { get; set; }
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A state of a country (table state).
+    /// A state of a country (table state), with its bit among all states' (GeoLocation).
     /// </summary>
     [Serializable]
     public class State
@@ -13,6 +13,8 @@ namespace VerticalPlatform.Core.Data.Entities
         public int CountryId { get; set; }
 
         public string Name { get; set; }
+
+        public long Flag1 { get; set; }
 
         public bool Enabled { get; set; }
     }

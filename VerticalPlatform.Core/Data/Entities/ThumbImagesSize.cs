@@ -1,13 +1,15 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Sizes of a content image; the value is the size that the media server makes.
+    /// Sizes of the images that the media server makes of an uploaded image; the value is image_size_id.
     /// </summary>
     public enum ThumbImagesSize
     {
-        Small,
-        Template,
-        Medium,
-        Large
+        NotSet = 0,
+        Small = 1,
+        Medium = 2,
+        Large = 3,
+        MidiAndFeaturedAndOriginal = 4,
+        Template = 5
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A URL (table url), an external one for an external article.
+    /// A URL (table url); an advertisement slot's link is an external one.
     /// </summary>
     [Serializable]
     public class Url

@@ -6,10 +6,19 @@ using System.Web.UI.WebControls;
 namespace VerticalPlatform.Core.Web.UI.Articles
 {
     /// <summary>
-    /// The custom properties setting of an article type: the custom property ids, comma separated.
+    /// Reads the custom property ids that article type parameters keep as a comma separated list.
     /// </summary>
     public static class CustomPropertySettingsHelper
     {
+        public static List<int> GetCustomPropertyIds(string customPropertyIdList)
+        {
+            int id = 0;
+            return (customPropertyIdList ?? string.Empty).Split(',')
+                .Where(s => int.TryParse(s.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
+                .Select(s => int.Parse(s.Trim(), CultureInfo.InvariantCulture))
+                .ToList();
+        }
+
         public static string[] GetCustomPropertyIdList(string customPropertyIdList)
         {
             return (customPropertyIdList ?? string.Empty).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).Select(id => id.Trim()).ToArray();
@@ -21,21 +30,6 @@ namespace VerticalPlatform.Core.Web.UI.Articles
         public static string GetCustomPropertyIdList(CheckBoxList customProperties)
         {
             return string.Join(",", customProperties.Items.Cast<ListItem>().Where(item => item.Selected).Select(item => item.Value));
-        }
-
-        public static List<int> GetCustomPropertyIds(string customPropertyIdList)
-        {
-            List<int> ids = new List<int>();
-            foreach (string id in GetCustomPropertyIdList(customPropertyIdList))
-            {
-                int value;
-                if (int.TryParse(id, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
-                {
-                    ids.Add(value);
-                }
-            }
-
-            return ids;
         }
     }
 }

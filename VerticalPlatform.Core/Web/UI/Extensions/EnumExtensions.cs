@@ -1,13 +1,26 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Helpers;
 
 namespace VerticalPlatform.Core.Web.UI.Extensions
 {
     /// <summary>
-    /// The names that the admin shows for enum values.
+    /// Display names of enum values for the admin's lists.
     /// </summary>
     public static class EnumExtensions
     {
+        /// <summary>
+        /// The value's Description attribute, else its name.
+        /// </summary>
+        public static string DisplayName(this Enum value)
+        {
+            FieldInfo field = value.GetType().GetField(value.ToString());
+            DescriptionAttribute description = field == null ? null : (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
+            return description == null ? value.ToString() : description.Description;
+        }
+
         public static string DisplayName(this AuthorDataItem authorDataItem)
         {
             return EnumHelper.AuthorDisplaySettings(authorDataItem);

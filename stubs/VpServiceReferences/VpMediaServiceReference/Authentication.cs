@@ -1,4 +1,4 @@
-// Stand-in for EvlaRix.VpMediaServiceReference.Authentication, the media server's authentication header.
+// Stand-in for the media server client's SOAP header (EvlaRix.VpMediaServiceReference): the token the admin site sends.
 namespace EvlaRix.VpMediaServiceReference
 {
     public class Authentication
