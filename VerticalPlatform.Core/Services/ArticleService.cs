@@ -1201,5 +1201,38 @@ namespace VerticalPlatform.Core.Services
                 new { articleId, articleTypeId });
             return GetArticle(cloneId);
         }
+
+        /// <summary>
+        /// At most count of the site's articles (not deleted) whose titles start with the text, by title.
+        /// </summary>
+        public ArticleCollection GetFilteredArticles(int siteId, string text, int count)
+        {
+            ArticleCollection articles = new ArticleCollection();
+            articles.AddRange(DataAccess.Query(
+                ArticleColumns + " FROM article a WHERE a.site_id = @siteId AND NOT a.deleted AND a.article_title ILIKE @text || '%' ORDER BY a.article_title LIMIT @count",
+                new { siteId, text, count },
+                ReadArticle));
+            articles.TotalCount = articles.Count;
+            return articles;
+        }
+
+        /// <summary>
+        /// The article's sections in their order.
+        /// </summary>
+        public ArticleSectionCollection GetArticleSections(int articleId)
+        {
+            ArticleSectionCollection sections = new ArticleSectionCollection();
+            sections.AddRange(DataAccess.Query(
+                "SELECT article_section_id, article_id, section_title, sort_order FROM article_section WHERE article_id = @articleId ORDER BY sort_order, article_section_id",
+                new { articleId },
+                r => new ArticleSection
+                {
+                    Id = r.Get<int>("article_section_id"),
+                    ArticleId = r.Get<int>("article_id"),
+                    SectionTitle = r.Get<string>("section_title"),
+                    SortOrder = r.Get<int>("sort_order")
+                }));
+            return sections;
+        }
     }
 }

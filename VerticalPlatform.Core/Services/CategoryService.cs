@@ -138,5 +138,32 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// The categories of the product (product_to_category), by name.
+        /// </summary>
+        public CategoryCollection GetCategoriesByProductId(int productId)
+        {
+            CategoryCollection categories = new CategoryCollection();
+            categories.AddRange(DataAccess.Query(
+                "SELECT c.category_id, c.site_id, c.category_name FROM category c JOIN product_to_category pc ON pc.category_id = c.category_id " +
+                "WHERE pc.product_id = @productId ORDER BY c.category_name",
+                new { productId },
+                r => new Category { Id = r.Get<int>("category_id"), SiteId = r.Get<int>("site_id"), Name = r.Get<string>("category_name") }));
+            return categories;
+        }
+
+        /// <summary>
+        /// At most count of the site's categories whose names start with the text, by name.
+        /// </summary>
+        public CategoryCollection GetFilteredCategories(int siteId, string text, int count)
+        {
+            CategoryCollection categories = new CategoryCollection();
+            categories.AddRange(DataAccess.Query(
+                "SELECT category_id, site_id, category_name FROM category WHERE site_id = @siteId AND category_name ILIKE @text || '%' ORDER BY category_name LIMIT @count",
+                new { siteId, text, count },
+                r => new Category { Id = r.Get<int>("category_id"), SiteId = r.Get<int>("site_id"), Name = r.Get<string>("category_name") }));
+            return categories;
+        }
     }
 }

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Entities.Reporting;
+using VerticalPlatform.Core.Data.Entities.Settings;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -118,5 +121,316 @@ namespace VerticalPlatform.Core.Services
                 Enabled = record.Get<bool>("enabled")
             };
         }
+
+        #region Content associations (J18)
+
+        /// <summary>
+        /// The association, or null.
+        /// </summary>
+        public ContentToContent GetContentToContent(int contentToContentId)
+        {
+            return DataAccess.QuerySingle(ContentToContentColumns + " WHERE content_to_content_id = @contentToContentId", new { contentToContentId }, ReadContentToContent);
+        }
+
+        /// <summary>
+        /// The site's association of the content item with the associated item, or null.
+        /// </summary>
+        public ContentToContent GetContentToContent(ContentType contentType, int contentId, ContentType associatedContentType, int associatedContentId, int siteId)
+        {
+            return DataAccess.QuerySingle(
+                ContentToContentColumns + " WHERE site_id = @siteId AND content_type_id = @contentType AND content_id = @contentId " +
+                "AND associated_content_type_id = @associatedType AND associated_content_id = @associatedContentId",
+                new { siteId, contentType = (int)contentType, contentId, associatedType = (int)associatedContentType, associatedContentId },
+                ReadContentToContent);
+        }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's associations from items of the content type (of that id when given) to items
+        /// of the associated type (any when null; of that id when given), with the count of all in TotalCount.
+        /// </summary>
+        public ContentToContentCollection GetContentToContentByContentTypes(int siteId, ContentType contentType, ContentType? associatedContentType, int? contentId,
+            int? associatedContentId, int pageIndex, int pageSize)
+        {
+            const string Where =
+                " WHERE site_id = @siteId AND content_type_id = @contentType AND (@associatedType::integer IS NULL OR associated_content_type_id = @associatedType) " +
+                "AND (@contentId::integer IS NULL OR content_id = @contentId) AND (@associatedContentId::integer IS NULL OR associated_content_id = @associatedContentId)";
+            var args = new
+            {
+                siteId,
+                contentType = (int)contentType,
+                associatedType = (int?)associatedContentType,
+                contentId,
+                associatedContentId,
+                skip = (Math.Max(pageIndex, 1) - 1) * pageSize,
+                pageSize
+            };
+            return QueryContentToContentPage(Where, args);
+        }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the associations that the content item takes part in, on either side, with the count of
+        /// all in TotalCount.
+        /// </summary>
+        public ContentToContentCollection GetContentToContentAssociationByContentTypeContentId(ContentType contentType, int contentId, int pageIndex, int pageSize)
+        {
+            const string Where =
+                " WHERE (content_type_id = @contentType AND content_id = @contentId) OR (associated_content_type_id = @contentType AND associated_content_id = @contentId)";
+            return QueryContentToContentPage(Where, new { contentType = (int)contentType, contentId, skip = (Math.Max(pageIndex, 1) - 1) * pageSize, pageSize });
+        }
+
+        /// <summary>
+        /// The associations with the associated item from content of the type (any when null), on the site when given.
+        /// </summary>
+        public ContentToContentCollection GetContentToContentByContentTypesAssociatedContentId(ContentType? contentType, ContentType associatedContentType, int associatedContentId,
+            int? siteId)
+        {
+            return QueryContentToContent(
+                "WHERE associated_content_type_id = @associatedType AND associated_content_id = @associatedContentId " +
+                "AND (@contentType::integer IS NULL OR content_type_id = @contentType) AND (@siteId::integer IS NULL OR site_id = @siteId) ORDER BY sort_order, content_to_content_id",
+                new { associatedType = (int)associatedContentType, associatedContentId, contentType = (int?)contentType, siteId });
+        }
+
+        /// <summary>
+        /// The site's associations from the content items (ids separated by commas) of the type to items of the associated type.
+        /// </summary>
+        public ContentToContentCollection GetContentToContentCollection(ContentType contentType, ContentType associatedContentType, string contentId, int siteId)
+        {
+            return QueryContentToContent(
+                "WHERE site_id = @siteId AND content_type_id = @contentType AND content_id = ANY (@contentIds) AND associated_content_type_id = @associatedType " +
+                "ORDER BY sort_order, content_to_content_id",
+                new { siteId, contentType = (int)contentType, contentIds = ParseIds(contentId), associatedType = (int)associatedContentType });
+        }
+
+        /// <summary>
+        /// The site's associations from the content item to the items (ids separated by commas) of the associated type.
+        /// </summary>
+        public ContentToContentCollection GetContentToContentCollection(ContentType contentType, int contentId, ContentType associatedContentType, string associatedContentId,
+            int siteId)
+        {
+            return QueryContentToContent(
+                "WHERE site_id = @siteId AND content_type_id = @contentType AND content_id = @contentId AND associated_content_type_id = @associatedType " +
+                "AND associated_content_id = ANY (@associatedIds) ORDER BY sort_order, content_to_content_id",
+                new { siteId, contentType = (int)contentType, contentId, associatedType = (int)associatedContentType, associatedIds = ParseIds(associatedContentId) });
+        }
+
+        /// <summary>
+        /// Inserts the association (Id 0; Id is set to the new row's) or updates it; an association that the site already has is
+        /// refused with a ConstraintException.
+        /// </summary>
+        public void SaveContentToContent(ContentToContent contentToContent)
+        {
+            var args = new
+            {
+                id = contentToContent.Id,
+                siteId = contentToContent.SiteId,
+                contentType = (int)contentToContent.ContentType,
+                contentId = contentToContent.ContentId,
+                associatedSiteId = contentToContent.AssociatedSiteId,
+                associatedType = (int)contentToContent.AssociatedContentType,
+                associatedContentId = contentToContent.AssociatedContentId,
+                sortOrder = contentToContent.SortOrder,
+                enabled = contentToContent.Enabled
+            };
+            if (contentToContent.Id > 0)
+            {
+                DataAccess.Execute(
+                    "UPDATE content_to_content SET site_id = @siteId, content_type_id = @contentType, content_id = @contentId, associated_site_id = @associatedSiteId, " +
+                    "associated_content_type_id = @associatedType, associated_content_id = @associatedContentId, sort_order = @sortOrder, enabled = @enabled " +
+                    "WHERE content_to_content_id = @id",
+                    args);
+            }
+            else
+            {
+                contentToContent.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO content_to_content (site_id, content_type_id, content_id, associated_site_id, associated_content_type_id, associated_content_id, sort_order, enabled) " +
+                    "VALUES (@siteId, @contentType, @contentId, @associatedSiteId, @associatedType, @associatedContentId, @sortOrder, @enabled) RETURNING content_to_content_id",
+                    args);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the association with its settings.
+        /// </summary>
+        public void DeleteContentToContentById(int contentToContentId)
+        {
+            DataAccess.Execute(
+                "DELETE FROM content_to_content_setting WHERE content_to_content_id = @contentToContentId; " +
+                "DELETE FROM content_to_content WHERE content_to_content_id = @contentToContentId",
+                new { contentToContentId });
+        }
+
+        /// <summary>
+        /// Marks the associated articles (either side) for the search index to take again.
+        /// </summary>
+        public void UpdateSearchContentModifiedData(int contentToContentId)
+        {
+            DataAccess.Execute(
+                "UPDATE article SET search_content_modified = TRUE WHERE article_id IN (" +
+                "SELECT content_id FROM content_to_content WHERE content_to_content_id = @contentToContentId AND content_type_id = @article UNION " +
+                "SELECT associated_content_id FROM content_to_content WHERE content_to_content_id = @contentToContentId AND associated_content_type_id = @article)",
+                new { contentToContentId, article = (int)ContentType.Article });
+        }
+
+        /// <summary>
+        /// The association's setting of that name, or null.
+        /// </summary>
+        public ContentToContentSetting GetContentToContentSetting(int contentToContentId, string settingName)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT content_to_content_setting_id, content_to_content_id, setting_name, setting_value, enabled FROM content_to_content_setting " +
+                "WHERE content_to_content_id = @contentToContentId AND setting_name = @settingName",
+                new { contentToContentId, settingName },
+                r => new ContentToContentSetting
+                {
+                    Id = r.Get<int>("content_to_content_setting_id"),
+                    ContentToContentId = r.Get<int>("content_to_content_id"),
+                    SettingName = r.Get<string>("setting_name"),
+                    SettingValue = r.Get<string>("setting_value"),
+                    Enabled = r.Get<bool>("enabled")
+                });
+        }
+
+        /// <summary>
+        /// Adds or updates the association's setting (one of a name an association); Id is set to the row's.
+        /// </summary>
+        public void SaveContentToContentSetting(ContentToContentSetting setting)
+        {
+            setting.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO content_to_content_setting (content_to_content_id, setting_name, setting_value, enabled) VALUES (@contentToContentId, @name, @value, @enabled) " +
+                "ON CONFLICT (content_to_content_id, setting_name) DO UPDATE SET setting_value = EXCLUDED.setting_value, enabled = EXCLUDED.enabled " +
+                "RETURNING content_to_content_setting_id",
+                new { contentToContentId = setting.ContentToContentId, name = setting.SettingName, value = setting.SettingValue ?? string.Empty, enabled = setting.Enabled });
+        }
+
+        public void DeleteContentToContentSetting(ContentToContentSetting setting)
+        {
+            DataAccess.Execute("DELETE FROM content_to_content_setting WHERE content_to_content_setting_id = @id", new { id = setting.Id });
+        }
+
+        /// <summary>
+        /// The name of a content item of a type that has a table, or null (no such item, or a type without one).
+        /// </summary>
+        public string GetContentName(ContentType contentType, int contentId)
+        {
+            string[] table = ContentTable(contentType);
+            return table == null ? null : DataAccess.ExecuteScalar("SELECT " + table[2] + " FROM " + table[0] + " WHERE " + table[1] + " = @contentId", new { contentId }) as string;
+        }
+
+        /// <summary>
+        /// The site of a content item of a type that has a table (of a site: the site itself), or 0.
+        /// </summary>
+        public int GetAssociatedContentSiteId(ContentType contentType, int contentId)
+        {
+            string[] table = ContentTable(contentType);
+            object siteId = table == null ? null : DataAccess.ExecuteScalar("SELECT site_id FROM " + table[0] + " WHERE " + table[1] + " = @contentId", new { contentId });
+            return siteId == null || siteId is DBNull ? 0 : Convert.ToInt32(siteId, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The table of the content type's items, its id column and its name column; null for a type without a table.
+        /// </summary>
+        private static string[] ContentTable(ContentType contentType)
+        {
+            switch (contentType)
+            {
+                case ContentType.Article:
+                    return new[] { "article", "article_id", "article_title" };
+                case ContentType.ArticleType:
+                    return new[] { "article_type", "article_type_id", "article_type" };
+                case ContentType.Category:
+                case ContentType.SubCategory:
+                    return new[] { "category", "category_id", "category_name" };
+                case ContentType.Product:
+                    return new[] { "product", "product_id", "product_name" };
+                case ContentType.Vendor:
+                case ContentType.Brand:
+                    return new[] { "vendor", "vendor_id", "vendor_name" };
+                case ContentType.Page:
+                    return new[] { "page", "page_id", "page_name" };
+                case ContentType.File:
+                    return new[] { "file", "file_id", "file_name" };
+                case ContentType.Site:
+                    return new[] { "site", "site_id", "site_name" };
+                default:
+                    return null;
+            }
+        }
+
+        private static int[] ParseIds(string ids)
+        {
+            List<int> values = new List<int>();
+            foreach (string id in (ids ?? string.Empty).Split(','))
+            {
+                int value;
+                if (int.TryParse(id.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
+                {
+                    values.Add(value);
+                }
+            }
+
+            return values.ToArray();
+        }
+
+        private static ContentToContentCollection QueryContentToContentPage(string where, object args)
+        {
+            ContentToContentCollection associations = new ContentToContentCollection();
+            associations.AddRange(DataAccess.Query(ContentToContentColumns + where + " ORDER BY sort_order, content_to_content_id OFFSET @skip LIMIT @pageSize", args, ReadContentToContent));
+            associations.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM content_to_content" + where, args), CultureInfo.InvariantCulture);
+            return associations;
+        }
+
+        #endregion
+
+        #region Content metadata (J18)
+
+        /// <summary>
+        /// The content item's metadata, or null.
+        /// </summary>
+        public ContentMetadata GetContentMetadata(int contentTypeId, int contentId)
+        {
+            return DataAccess.QuerySingle(ContentMetadataColumns + " WHERE content_type_id = @contentTypeId AND content_id = @contentId", new { contentTypeId, contentId }, ReadContentMetadata);
+        }
+
+        /// <summary>
+        /// The metadata, or null.
+        /// </summary>
+        public ContentMetadata GetContentMetadata(int contentMetadataId)
+        {
+            return DataAccess.QuerySingle(ContentMetadataColumns + " WHERE content_metadata_id = @contentMetadataId", new { contentMetadataId }, ReadContentMetadata);
+        }
+
+        /// <summary>
+        /// Saves the metadata (one for a content item); Id is set to the row's.
+        /// </summary>
+        public void SaveContentMetadata(ContentMetadata metadata)
+        {
+            metadata.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO content_metadata (site_id, content_type_id, content_id, title, description, keywords, no_index, enabled) " +
+                "VALUES (@SiteId, @ContentType, @ContentId, @Title, @Description, @Keywords, @NoIndex, @Enabled) ON CONFLICT (content_type_id, content_id) " +
+                "DO UPDATE SET site_id = excluded.site_id, title = excluded.title, description = excluded.description, keywords = excluded.keywords, " +
+                "no_index = excluded.no_index, enabled = excluded.enabled RETURNING content_metadata_id",
+                new { metadata.SiteId, ContentType = (int)metadata.ContentType, metadata.ContentId, metadata.Title, metadata.Description, metadata.Keywords, metadata.NoIndex, metadata.Enabled });
+        }
+
+        private const string ContentMetadataColumns =
+            "SELECT content_metadata_id, site_id, content_type_id, content_id, title, description, keywords, no_index, enabled FROM content_metadata";
+
+        private static ContentMetadata ReadContentMetadata(IDataRecord r)
+        {
+            return new ContentMetadata
+            {
+                Id = r.Get<int>("content_metadata_id"),
+                SiteId = r.Get<int>("site_id"),
+                ContentType = (ContentType)r.Get<int>("content_type_id"),
+                ContentId = r.Get<int>("content_id"),
+                Title = r.Get<string>("title"),
+                Description = r.Get<string>("description"),
+                Keywords = r.Get<string>("keywords"),
+                NoIndex = r.Get<string>("no_index"),
+                Enabled = r.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
     }
 }

@@ -21,5 +21,16 @@ namespace VerticalPlatform.Core.Services
                 r => new File { Id = r.Get<int>("file_id"), SiteId = r.Get<int>("site_id"), FileName = r.Get<string>("file_name"), Enabled = r.Get<bool>("enabled") }));
             return files;
         }
+
+        /// <summary>
+        /// The file, or null.
+        /// </summary>
+        public File GetFile(int fileId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT file_id, site_id, file_name, enabled FROM file WHERE file_id = @fileId",
+                new { fileId },
+                r => new File { Id = r.Get<int>("file_id"), SiteId = r.Get<int>("site_id"), FileName = r.Get<string>("file_name"), Enabled = r.Get<bool>("enabled") });
+        }
     }
 }

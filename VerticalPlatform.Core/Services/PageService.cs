@@ -450,5 +450,41 @@ namespace VerticalPlatform.Core.Services
                 ReadPage));
             return pages;
         }
+
+        /// <summary>
+        /// The site's pages that have a page type of the category (PageCategory).
+        /// </summary>
+        public PageCollection GetPagesBySiteIdPageCategoryId(int siteId, int pageCategoryId)
+        {
+            PageCollection pages = new PageCollection();
+            pages.AddRange(DataAccess.Query(
+                PageColumns + " WHERE site_id = @siteId AND page_id IN (SELECT page_id FROM page_type WHERE page_category_id = @pageCategoryId AND enabled) " +
+                "ORDER BY page_name",
+                new { siteId, pageCategoryId },
+                ReadPage));
+            return pages;
+        }
+
+        /// <summary>
+        /// The pages that a content item's metadata shows on (displayed) or not (page_to_content_metadata).
+        /// </summary>
+        public ContentMetadataPageCollection GetPageContentMetadataList(int contentId, int contentTypeId)
+        {
+            ContentMetadataPageCollection pages = new ContentMetadataPageCollection();
+            pages.AddRange(DataAccess.Query(
+                "SELECT p.page_to_content_metadata_id, p.page_id, p.displayed, m.content_metadata_id FROM page_to_content_metadata p " +
+                "LEFT JOIN content_metadata m ON m.content_type_id = p.content_type_id AND m.content_id = p.content_id " +
+                "WHERE p.content_id = @contentId AND p.content_type_id = @contentTypeId ORDER BY p.page_id",
+                new { contentId, contentTypeId },
+                r => new ContentMetadataPage
+                {
+                    Id = r.Get<int>("page_to_content_metadata_id"),
+                    ContentMetadataId = r.Get<int?>("content_metadata_id") ?? 0,
+                    PageId = r.Get<int>("page_id"),
+                    Displayed = r.Get<bool>("displayed"),
+                    Enabled = true
+                }));
+            return pages;
+        }
     }
 }

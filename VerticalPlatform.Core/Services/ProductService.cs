@@ -466,5 +466,49 @@ namespace VerticalPlatform.Core.Services
                 new { categoryId, productId },
                 ReadProduct);
         }
+
+        /// <summary>
+        /// The vendors of the product (product_vendor), by name.
+        /// </summary>
+        public VendorCollection GetVendorsByProductId(int productId)
+        {
+            return QueryVendors(
+                "SELECT v.vendor_id, v.site_id, v.vendor_name, v.enabled FROM vendor v JOIN product_vendor pv ON pv.vendor_id = v.vendor_id " +
+                "WHERE pv.product_id = @productId ORDER BY v.vendor_name",
+                new { productId });
+        }
+
+        /// <summary>
+        /// At most count of the site's vendors whose names start with the text, by name.
+        /// </summary>
+        public VendorCollection GetFilteredVendors(int siteId, string text, int count)
+        {
+            return QueryVendors(
+                "SELECT vendor_id, site_id, vendor_name, enabled FROM vendor WHERE site_id = @siteId AND vendor_name ILIKE @text || '%' ORDER BY vendor_name LIMIT @count",
+                new { siteId, text, count });
+        }
+
+        /// <summary>
+        /// At most count of the site's products whose names start with the text, by name.
+        /// </summary>
+        public ProductCollection GetFilteredProducts(int siteId, string text, int count)
+        {
+            ProductCollection products = new ProductCollection();
+            products.AddRange(DataAccess.Query(
+                "SELECT product_id, site_id, product_name, enabled FROM product WHERE site_id = @siteId AND product_name ILIKE @text || '%' ORDER BY product_name LIMIT @count",
+                new { siteId, text, count },
+                ReadProduct));
+            return products;
+        }
+
+        private static VendorCollection QueryVendors(string sql, object args)
+        {
+            VendorCollection vendors = new VendorCollection();
+            vendors.AddRange(DataAccess.Query(
+                sql,
+                args,
+                r => new Vendor { Id = r.Get<int>("vendor_id"), SiteId = r.Get<int>("site_id"), Name = r.Get<string>("vendor_name"), Enabled = r.Get<bool>("enabled") }));
+            return vendors;
+        }
     }
 }

@@ -43,3 +43,15 @@ SELECT 900001, site_id, 0, 'Archived test article', 'Archive Author', now() AT T
 INSERT INTO category (category_id, site_id, category_name)
 SELECT id, site_id, name FROM site, (VALUES (910001, 'Sub-home test category'), (910002, 'Second sub-home test category')) AS c (id, name)
 WHERE site_name = 'EvlaRix Demo';
+
+-- J18: a category to associate articles with; an article with two sections (the second without a title) and its association,
+-- as content (content type 47), with a content category (50) of the same id: the association whose settings list the sections.
+INSERT INTO category (category_id, site_id, category_name)
+SELECT 920001, site_id, 'Association test category' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article_type (article_type_id, site_id, article_type)
+SELECT 920001, site_id, 'Association test type' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article (article_id, site_id, article_type_id, article_title)
+SELECT 920001, site_id, 920001, 'Association test article' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article_section (article_id, section_title, sort_order) VALUES (920001, 'Introduction', 1), (920001, NULL, 2);
+INSERT INTO content_to_content (content_to_content_id, site_id, content_type_id, content_id, associated_site_id, associated_content_type_id, associated_content_id)
+SELECT 920001, site_id, 47, 920001, site_id, 50, 920001 FROM site WHERE site_name = 'EvlaRix Demo';

@@ -14,6 +14,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Patient = 5,
         Physician = 6,
         Global = 7,
-        SSO = 8
+        SSO = 8,
+        Site = 9
     }
 }

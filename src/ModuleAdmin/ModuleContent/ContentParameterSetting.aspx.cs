@@ -104,7 +104,7 @@ namespace EvlaRix.ModuleAdmin.Content
                 var lblItemName = row.FindControl("parametertype") as Label;
                 if (lblItemName != null)
                 {
-                    parametertype = EnumHelper.GetContentTypeName(_contentType) + "." + lblItemName.Text;
+                    parametertype = EnumHelper.GetContentTypeName(_contentType).Replace(" ", string.Empty) + "." + lblItemName.Text;
                 }
 
                 string val = string.Empty;
@@ -143,7 +143,7 @@ namespace EvlaRix.ModuleAdmin.Content
                 var lblItemName = row.FindControl("parametertype") as Label;
                 var txtValue = row.FindControl("parameterVal") as TextBox;
 
-                string parametertype = EnumHelper.GetContentTypeName(_contentType) + "." + lblItemName.Text;
+                string parametertype = EnumHelper.GetContentTypeName(_contentType).Replace(" ", string.Empty) + "." + lblItemName.Text;
                 string val = txtValue.Text;
 
                 if (parametertype == "SpecificationType.HelpLink")

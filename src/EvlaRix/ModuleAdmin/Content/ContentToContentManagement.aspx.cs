@@ -252,7 +252,7 @@ namespace EvlaRix.ModuleAdmin.Content
                     featuredLevel = _articleService.GetFeaturedIdentifier(true, false, false, false);
                 }
 
-                var ctcSetting = _contentService.GetContentToContentSetting(contentToContentId, FeaturedLevelSetting) ?? new ContentToContentSetting();
+                var ctcSetting = _contentService.GetContentToContentSetting(contentToContentId, FeaturedLevelSetting) ?? new VerticalPlatform.Core.Data.Entities.Settings.ContentToContentSetting();
 
                 ctcSetting.ContentToContentId = contentToContentId;
                 ctcSetting.SettingName = FeaturedLevelSetting;
@@ -263,7 +263,7 @@ namespace EvlaRix.ModuleAdmin.Content
             }
 			else if (contentType == ContentType.Article && associatedContentType == ContentType.Product)
 			{
-				var ctcSetting = _contentService.GetContentToContentSetting(contentToContentId, AssociateVendorSetting) ?? new ContentToContentSetting();
+				var ctcSetting = _contentService.GetContentToContentSetting(contentToContentId, AssociateVendorSetting) ?? new VerticalPlatform.Core.Data.Entities.Settings.ContentToContentSetting();
 
 				ctcSetting.ContentToContentId = contentToContentId;
 				ctcSetting.SettingName = AssociateVendorSetting;

@@ -11,9 +11,7 @@ using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Entities.Settings;
-using VerticalPlatform.Core.Data.Filters;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Admin.Web.UI.Controls;
 using VerticalPlatform.Web.UI;
 using VerticalPlatform.Core.Helpers;
 
@@ -102,7 +100,7 @@ namespace EvlaRix.ModuleAdmin.Content
                         ddlContentType.SelectedValue = Convert.ToInt32(ctcParameter.ContentType, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                         ddlAssociatedContentType.SelectedValue = Convert.ToInt32(ctcParameter.AssociatedContentType, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
 
-                        if (ddlAssociatedContentType.SelectedValue == "Category")
+                        if (ddlAssociatedContentType.SelectedValue == ((int)ContentType.Category).ToString(CultureInfo.InvariantCulture))
                         {
                             gvContentToContent.Columns[FeaturedLevelColumn].Visible = true;
                         }
@@ -253,7 +251,7 @@ namespace EvlaRix.ModuleAdmin.Content
 
         protected void btnRetrive_Click(object sender, EventArgs e)
         {
-            if (ddlAssociatedContentType.SelectedValue == "1")
+            if (ddlAssociatedContentType.SelectedValue == ((int)ContentType.Category).ToString(CultureInfo.InvariantCulture))
             {
                 gvContentToContent.Columns[FeaturedLevelColumn].Visible = true;
             }

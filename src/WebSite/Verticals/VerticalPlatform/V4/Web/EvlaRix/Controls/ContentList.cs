@@ -183,7 +183,7 @@ namespace EvlaRix.Controls
                     uniqueId + ".categoryProductType = " + this.CategoryProductType.ToString() + ";" +
                     uniqueId + ".Init();});</script>";
 
-            this.Page.ClientScript.RegisterStartupScript(typeof(Page), "SetMatrixClientVariables" + uniqueId, startup);
+            this.Page.ClientScript.RegisterStartupScript(typeof(System.Web.UI.Page), "SetMatrixClientVariables" + uniqueId, startup);
         }
 
         private void RegisterJavaScriptFiles()
