@@ -30,6 +30,8 @@ install_missing() {
     [ -x "$(pg_bin)/initdb" ] && command -v psql >/dev/null || need+=(postgresql)
     command -v npm >/dev/null || need+=(npm)
     command -v curl >/dev/null || need+=(curl)
+    # System.Drawing on Mono (the image manager's resize and crop, the media stand-in's image sizes)
+    ls /usr/lib/libgdiplus.so* /usr/lib/*/libgdiplus.so* >/dev/null 2>&1 || need+=(libgdiplus)
     if [ ${#need[@]} -gt 0 ]; then
         say "installing ${need[*]}"
         # Keep the packages' own services (PostgreSQL's main cluster, nginx on port 80) from starting.
@@ -67,6 +69,8 @@ web_packages() {
 build() {
     say "building src/EvlaRix.csproj into web/bin"
     dotnet build "$ROOT/src/EvlaRix.csproj" -c Release -nologo -v q -clp:ErrorsOnly
+    say "building stubs/SchedulerService"
+    dotnet build "$ROOT/stubs/SchedulerService/SchedulerService.csproj" -c Release -nologo -v q -clp:ErrorsOnly
 }
 
 # --- the connection string, and the folders that web/Web.config names ------------------------------
@@ -81,7 +85,7 @@ web_path() {
 }
 
 site_folders() {
-    local config="$WEB/Web.config" dir log
+    local config="$WEB/Web.config" dir log code
     cat > "$WEB/connectionStrings.config" <<EOF
 <?xml version="1.0" encoding="utf-8"?>
 <!-- Written by evlarix.sh start from settings.env. -->
@@ -90,11 +94,23 @@ site_folders() {
        connectionString="Host=127.0.0.1;Port=$EVLARIX_PG_PORT;Database=$EVLARIX_DB;Username=$EVLARIX_DB_USER;Password=$EVLARIX_DB_PASSWORD;Pooling=true" />
 </connectionStrings>
 EOF
+    cat > "$WEB/appSettings.config" <<EOF
+<?xml version="1.0" encoding="utf-8"?>
+<!-- Written by evlarix.sh start from settings.env: the addresses of the platform's background services' stand-ins. -->
+<appSettings>
+  <add key="VerticalPlatform.SchedulerService.WcfService.BaseUrl" value="http://127.0.0.1:$EVLARIX_SCHEDULER_PORT" />
+</appSettings>
+EOF
     [ -f "$config" ] || return 0
     dir="$(sed -n 's/.*pickupDirectoryLocation="\([^"]*\)".*/\1/p' "$config" | head -n 1)"
     [ -z "$dir" ] || mkdir -p "$(web_path "$dir")"
     log="$(sed -n 's/.*key="LogFilePath"[^>]*value="\([^"]*\)".*/\1/p' "$config" | head -n 1)"
     [ -z "$log" ] || mkdir -p "$(dirname "$(web_path "$log")")"
+    # The media folder (VpMediaFolder), with a folder for each site code that db/seed.sql sets.
+    dir="$(sed -n 's/.*key="VpMediaFolder"[^>]*value="\([^"]*\)".*/\1/p' "$config" | head -n 1)"
+    [ -z "$dir" ] || for code in $(sed -n "s/.*SET site_code = '\([^']*\)'.*/\1/p" "$ROOT/db/seed.sql"); do
+        mkdir -p "$(web_path "$dir")/$code"
+    done
 }
 
 # --- PostgreSQL ----------------------------------------------------------------------------------
@@ -174,6 +190,16 @@ EOF
         [ -f "$ROOT/$f" ] || die "$f is missing"
         psql_as "$EVLARIX_DB_USER" "$EVLARIX_DB" -f "$ROOT/$f" > /dev/null
     done
+}
+
+# --- the scheduler service's stand-in (stubs/SchedulerService) ----------------------------------------
+
+scheduler_start() {
+    say "starting the scheduler service stand-in on 127.0.0.1:$EVLARIX_SCHEDULER_PORT"
+    nohup mono "$ROOT/stubs/SchedulerService/bin/Release/net48/SchedulerService.exe" "$EVLARIX_SCHEDULER_PORT" \
+        "Host=127.0.0.1;Port=$EVLARIX_PG_PORT;Database=$EVLARIX_DB;Username=$EVLARIX_DB_USER;Password=$EVLARIX_DB_PASSWORD" \
+        < /dev/null > "$RUN/scheduler.log" 2>&1 &
+    echo $! > "$RUN/scheduler.pid"
 }
 
 # --- fastcgi-mono-server4 and nginx --------------------------------------------------------------
@@ -276,6 +302,7 @@ wait_for_site() {
 cmd_stop() {
     stop_pid "$RUN/nginx.pid" nginx QUIT
     stop_pid "$RUN/fastcgi.pid" fastcgi-mono-server4 TERM
+    stop_pid "$RUN/scheduler.pid" SchedulerService.exe TERM
     pg_stop
 }
 
@@ -289,6 +316,7 @@ cmd_start() {
     site_folders
     pg_start
     db_load
+    scheduler_start
     fastcgi_start
     nginx_start
     wait_for_site

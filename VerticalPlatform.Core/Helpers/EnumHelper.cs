@@ -58,6 +58,31 @@ namespace VerticalPlatform.Core.Helpers
             return searchProviderType.ToString();
         }
 
+        public static string ReviewListDisplaySettings(ReviewListDisplaySetting setting)
+        {
+            return SplitWords(setting.ToString());
+        }
+
+        public static string GetTaskTypeName(TaskType taskType)
+        {
+            return SplitWords(taskType.ToString());
+        }
+
+        public static string GetTaskEmailNotificationSetting(TaskEmailNotificationSetting setting)
+        {
+            return SplitWords(setting.ToString());
+        }
+
+        public static string GetTriggerTypeDisplayName(TriggerType triggerType)
+        {
+            return SplitWords(triggerType.ToString());
+        }
+
+        public static string GetDailyTriggerPerformTaskName(DailyTriggerPerformTask performTask)
+        {
+            return SplitWords(performTask.ToString());
+        }
+
         public static string GetRegionTypeName(RegionType regionType)
         {
             return regionType == RegionType.State ? "State" : "Country";
@@ -103,6 +128,16 @@ namespace VerticalPlatform.Core.Helpers
         public static string ToWords(Enum value)
         {
             return SplitWords(value.ToString());
+        }
+
+        public static string GetApplicationTypeName(ApplicationType applicationType)
+        {
+            return SplitWords(applicationType.ToString());
+        }
+
+        public static string GetMessageTypeName(MessageType messageType)
+        {
+            return SplitWords(messageType.ToString());
         }
     }
 }

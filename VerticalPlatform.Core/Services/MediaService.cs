@@ -69,5 +69,13 @@ namespace VerticalPlatform.Core.Services
                     return new ImageDimensions(600, 600);
             }
         }
+
+        /// <summary>
+        /// The address of the site's folder on its media server: media url / site code /.
+        /// </summary>
+        public string GetSiteMediaPath(Site site)
+        {
+            return (site.MediaUrl ?? string.Empty).TrimEnd('/') + "/" + site.Code + "/";
+        }
     }
 }

@@ -48,33 +48,41 @@ namespace EvlaRix.Tests
 
         /// <summary>
         /// Posts back the page's form: its hidden fields, inputs, checked boxes and selected options,
-        /// changed by <paramref name="set"/> (a name or the last part of a name after '$', an unchecked box's too), with the submit
+        /// changed by <paramref name="set"/> (a name or the last part of a name after '$', an unchecked box's too; a null value unticks a box), with the submit
         /// button whose name or caption is <paramref name="button"/> (null: the first submit button), or the image button of that name.
         /// </summary>
         public Browser Submit(string button, params string[] set)
         {
+            return Post(SubmitFields(button, set));
+        }
+
+        /// <summary>
+        /// Submits the form as <see cref="Submit"/> does (multipart), with a file of that name and content chosen in the file input
+        /// <paramref name="fileInput"/>.
+        /// </summary>
+        public Browser Upload(string button, string fileInput, string fileName, byte[] content, params string[] set)
+        {
+            MultipartFormDataContent body = new MultipartFormDataContent();
+            foreach (KeyValuePair<string, string> field in SubmitFields(button, set))
+            {
+                body.Add(new StringContent(field.Value), field.Key);
+            }
+
+            body.Add(new ByteArrayContent(content), FieldName(new string[0], fileInput), fileName);
+            return Send(HttpMethod.Post, FormTarget(), body);
+        }
+
+        /// <summary>
+        /// Posts back as a click on the link whose text is <paramref name="text"/> does (a LinkButton, a TreeView node): its
+        /// __doPostBack target and argument.
+        /// </summary>
+        public Browser Click(string text)
+        {
+            Match link = Regex.Match(Html, @"__doPostBack\((?:'|&#39;)([^'&]+)(?:'|&#39;),(?:'|&#39;)([^'&]*)(?:'|&#39;)\)""[^>]*>" + Regex.Escape(text) + "</a>");
+            Assert(link.Success, "no link " + text);
             Dictionary<string, string> fields = Fields();
-            for (int i = 0; i + 1 < set.Length; i += 2)
-            {
-                fields[FieldName(fields.Keys, set[i])] = set[i + 1];
-            }
-
-            KeyValuePair<string, string> pressed = SubmitButtons()
-                .FirstOrDefault(b => button == null || Matches(b.Key, button) || b.Value == button);
-            string image = InputTag.Matches(Html).Cast<Match>().Where(m => (Attr(m.Value, "type") ?? string.Empty).ToLowerInvariant() == "image")
-                .Select(m => Attr(m.Value, "name")).FirstOrDefault(n => button != null && Matches(n, button));
-            Assert(pressed.Key != null || image != null, "no submit button " + button);
-            if (pressed.Key == null)
-            {
-                // An image button sends where it was clicked.
-                fields[image + ".x"] = "1";
-                fields[image + ".y"] = "1";
-            }
-            else
-            {
-                fields[pressed.Key] = pressed.Value;
-            }
-
+            fields["__EVENTTARGET"] = link.Groups[1].Value;
+            fields["__EVENTARGUMENT"] = link.Groups[2].Value;
             return Post(fields);
         }
 
@@ -143,13 +151,52 @@ namespace EvlaRix.Tests
 
         private Browser Post(Dictionary<string, string> fields)
         {
+            // Encoded here: Mono's FormUrlEncodedContent refuses a value as long as a big page's view state.
+            string body = string.Join("&", fields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)));
+            return Send(HttpMethod.Post, FormTarget(), new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded"));
+        }
+
+        private Uri FormTarget()
+        {
             Match form = FormTag.Match(Html);
             Assert(form.Success, "no form on " + Url);
             string action = Attr(form.Groups[1].Value, "action");
-            Uri target = string.IsNullOrEmpty(action) ? Url : new Uri(Url, action);
-            // Encoded here: Mono's FormUrlEncodedContent refuses a value as long as a big page's view state.
-            string body = string.Join("&", fields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)));
-            return Send(HttpMethod.Post, target, new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded"));
+            return string.IsNullOrEmpty(action) ? Url : new Uri(Url, action);
+        }
+
+        /// <summary>The form's fields changed by <paramref name="set"/>, with the submit button pressed.</summary>
+        private Dictionary<string, string> SubmitFields(string button, string[] set)
+        {
+            Dictionary<string, string> fields = Fields();
+            for (int i = 0; i + 1 < set.Length; i += 2)
+            {
+                if (set[i + 1] == null)
+                {
+                    fields.Remove(FieldName(fields.Keys, set[i]));
+                }
+                else
+                {
+                    fields[FieldName(fields.Keys, set[i])] = set[i + 1];
+                }
+            }
+
+            KeyValuePair<string, string> pressed = SubmitButtons()
+                .FirstOrDefault(b => button == null || Matches(b.Key, button) || b.Value == button);
+            string image = InputTag.Matches(Html).Cast<Match>().Where(m => (Attr(m.Value, "type") ?? string.Empty).ToLowerInvariant() == "image")
+                .Select(m => Attr(m.Value, "name")).FirstOrDefault(n => button != null && Matches(n, button));
+            Assert(pressed.Key != null || image != null, "no submit button " + button);
+            if (pressed.Key == null)
+            {
+                // An image button sends where it was clicked.
+                fields[image + ".x"] = "1";
+                fields[image + ".y"] = "1";
+            }
+            else
+            {
+                fields[pressed.Key] = pressed.Value;
+            }
+
+            return fields;
         }
 
         private Browser Send(HttpMethod method, Uri url, HttpContent content)

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -19,7 +18,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void AdminAddsAUserWithARoleWhoThenSignsIn()
         {
-            using (Browser admin = SignInWithSite(Users.Admin, Users.AdminPassword))
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 AddRole(admin, "Authors " + Run);
                 AddUser(admin, "author" + Run, "Authors " + Run);
@@ -37,7 +36,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void RolesPermissionsDecideThePagesItsUserReaches()
         {
-            using (Browser admin = SignInWithSite(Users.Admin, Users.AdminPassword))
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string roleId = AddRole(admin, "Readers " + Run);
                 admin.Get("/Platform/User/UserPermissions.aspx?rlid=" + roleId);
@@ -50,19 +49,11 @@ namespace EvlaRix.Tests
                 AddUser(admin, "reader" + Run, "Readers " + Run);
             }
 
-            using (Browser user = SignInWithSite("reader" + Run, "Author#2026"))
+            using (Browser user = Users.SignInWithSite("reader" + Run, "Author#2026"))
             {
                 Assert.True(user.Get("/Platform/User/UserList.aspx").At("/Platform/User/UserList.aspx"), user.Url.ToString());
                 Assert.True(user.Get("/Platform/User/AddEditUserRoles.aspx").At("/UnauthorizedAccess.aspx"), user.Url.ToString());
             }
-        }
-
-        private static Browser SignInWithSite(string userName, string password)
-        {
-            Browser browser = Users.SignIn(userName, password);
-            browser.Get("/DialogHost.aspx?pconid=181");
-            browser.Submit("btnOk", "ddlSite", browser.Options("ddlSite").First(o => int.TryParse(o.Key, out int id) && id > 0).Key);
-            return browser;
         }
 
         /// <summary>Adds the role through its dialog; its id from the role list.</summary>

@@ -69,7 +69,7 @@ namespace EvlaRix.Tests
         {
             using (Browser browser = Content.Admin())
             {
-                string dialog = "/DialogHost.aspx?pconid=" + ContentMetadataPopup + "&ctid=40&cid=920001"; // ContentType.Article
+                string dialog = "/DialogHost.aspx?pconid=" + ContentMetadataPopup + "&ctid=16&cid=920001"; // ContentType.Article
                 string title = Content.Unique("Meta title");
                 browser.Get(dialog).Submit("btnSave", "txtTitle", title, "txtKeywords", "alpha, beta", "txtDescription", "About the article");
                 browser.Get(dialog);

@@ -55,3 +55,19 @@ SELECT 920001, site_id, 920001, 'Association test article' FROM site WHERE site_
 INSERT INTO article_section (article_id, section_title, sort_order) VALUES (920001, 'Introduction', 1), (920001, NULL, 2);
 INSERT INTO content_to_content (content_to_content_id, site_id, content_type_id, content_id, associated_site_id, associated_content_type_id, associated_content_id)
 SELECT 920001, site_id, 47, 920001, site_id, 50, 920001 FROM site WHERE site_name = 'EvlaRix Demo';
+
+-- J06: a disabled user (registration form) field of the seeded site, for the field list's enable toggle.
+INSERT INTO field (site_id, field_name, field_type_id, field_content_type_id, enabled)
+SELECT site_id, 'Nickname', 1, 12, FALSE FROM site WHERE site_name = 'EvlaRix Demo';
+
+-- J03: tasks of types that the add dialog doesn't offer (task_type_id: TaskType), with their last runs, and a daily trigger.
+-- 9001 CreateSiteMapTask (101) of the demo site, last run completed; 9002 ClearLogTask (110) of no site, last run failed;
+-- 9003 RebuildSite (63) of the demo site, never run. Trigger 9001 (Daily, 6) of task 9001.
+INSERT INTO task (task_id, task_name, task_type_id, site_id, email_notification_setting)
+SELECT id, name, type, CASE WHEN demo THEN (SELECT site_id FROM site WHERE site_name = 'EvlaRix Demo') END, 4
+FROM (VALUES (9001, 'J03 Sitemap', 101, TRUE), (9002, 'J03 Clear log', 110, FALSE), (9003, 'J03 Rebuild', 63, TRUE)) AS t (id, name, type, demo);
+INSERT INTO task_history (task_id, start_time, end_time, status_code) VALUES
+    (9001, now() - interval '2 days', now() - interval '2 days', 3),
+    (9001, now() - interval '1 day', now() - interval '1 day', 2),
+    (9002, now() - interval '1 day', now() - interval '1 day', 3);
+INSERT INTO task_trigger (trigger_id, task_id, trigger_name, trigger_type_id) VALUES (9001, 9001, 'J03 daily', 6);

@@ -1,9 +1,10 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Content types; the value is a content type id. Holds the members that the joined files name; ArticleType is 16 in the
-    /// content picker's SQL (ArticleResultsBuilder joins content_to_content rows of type 16 on article.article_type_id: the
-    /// article types that another site's article types are associated with). The form field designer (Field.aspx) is reached with the names of its callers (LeadField, LeadForm,
+    /// Content types; the value is a content type id. Holds the members that the joined files name; Article is 16 (main's value).
+    /// The content picker's SQL (ArticleResultsBuilder) joins content_to_content rows of type 16 on article.article_type_id for
+    /// cross-posted articles, where associations of article types are kept as ArticleType (40): the content picker (J33) is to
+    /// compare with ArticleType's id. The form field designer (Field.aspx) is reached with the names of its callers (LeadField, LeadForm,
     /// Registration, ReviewFormField) and tells its cases apart by the names of its own switch: each pair is one value.
     /// </summary>
     public enum ContentType
@@ -26,19 +27,29 @@ namespace VerticalPlatform.Core.Data.Entities
         ReviewPageFields = 13,
         ReviewFormField = ReviewPageFields,
         Mailinglist = 14,
-        ArticleType = 16,
+        Article = 16,
         News = 17,
         ShortArticle = 18,
         Blog = 19,
         Event = 20,
+        Html = 21,
+        Link = 22,
+        Media = 23,
+        File = 24,
+        Image = 25,
+        VendorListResults = 26,
+        Slide = 27,
+        Post = 28,
+        Review = 29,
+        Editorial = 30,
+        Asset = 31,
         Unknown = 0,
-        Article = 40,
+        ArticleType = 40,
         Articles = 41,
         Authors = 42,
         Collection = 43,
         ForumThread = 44,
         ForumTopic = 45,
-        Image = 46,
         Content = 47,
         Tag = 48,
         ContentList = 49,
@@ -48,7 +59,6 @@ namespace VerticalPlatform.Core.Data.Entities
         Library = 53,
         Subscription = 54,
         Brand = 55,
-        File = 56,
         Template = 57,
         VerityResult = 58,
         VerityField = 59,

@@ -15,5 +15,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public string FileName { get; set; }
 
         public bool Enabled { get; set; }
+
+        public string MimeType { get; set; }
     }
 }

@@ -10,6 +10,15 @@ namespace VerticalPlatform.Core.Data.Entities
         Medium = 2,
         Large = 3,
         MidiAndFeaturedAndOriginal = 4,
-        Template = 5
+        None = NotSet,
+        Preview = 5,
+        Size30X30 = 6,
+        Size200X200 = 7,
+        Size500X500 = 8,
+        Size960X720 = 9,
+        Size2048X1080 = 10,
+        MediumLowQuality = 11,
+        MediumHighQuality = 12,
+        Template = 13
     }
 }
