@@ -75,7 +75,7 @@ namespace EvlaRix.Tests
                 browser.Get(dialog);
                 Assert.True(browser.Has(title) && browser.Has("alpha, beta") && browser.Has("About the article"), browser.Html);
 
-                browser.Submit("btnSave", "txtKeywords", "<b>alpha</b>");
+                browser.Submit("btnSave", "txtKeywords", "alpha > beta");
                 Assert.True(browser.Has("dialogButtons"), browser.Html);
                 Assert.True(browser.Get(dialog).Has("alpha, beta"), browser.Html);
             }
