@@ -60,5 +60,10 @@ namespace VerticalPlatform.Core
 
             return path;
         }
+
+        public static void Information(string message)
+        {
+            Write("INFO", message);
+        }
     }
 }

@@ -1,12 +1,24 @@
+using System;
+
 namespace VerticalPlatform.Core
 {
     /// <summary>
-    /// The platform's error for a request that it can't carry out.
+    /// VerticalPlatformException
     /// </summary>
-    public class VerticalPlatformException : System.Exception
+    [Serializable]
+    public class VerticalPlatformException : Exception
     {
+        public VerticalPlatformException()
+        {
+        }
+
         public VerticalPlatformException(string message)
             : base(message)
+        {
+        }
+
+        public VerticalPlatformException(string message, Exception innerException)
+            : base(message, innerException)
         {
         }
     }

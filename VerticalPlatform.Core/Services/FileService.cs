@@ -55,5 +55,15 @@ namespace VerticalPlatform.Core.Services
                 Enabled = record.Get<bool>("enabled")
             };
         }
+
+        /// <summary>
+        /// At most count of the site's files whose names start with the text, by name.
+        /// </summary>
+        public FileCollection GetFilteredFiles(int siteId, string text, int count)
+        {
+            FileCollection files = new FileCollection();
+            files.AddRange(DataAccess.Query(FileColumns + " WHERE site_id = @siteId AND file_name ILIKE @text || '%' ORDER BY file_name LIMIT @count", new { siteId, text, count }, ReadFile));
+            return files;
+        }
     }
 }

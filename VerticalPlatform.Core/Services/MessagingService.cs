@@ -1,18 +1,30 @@
-using System;
 using System.Web.Script.Serialization;
-using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.CompositeEntities;
+using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
-using VerticalPlatform.Messaging;
 
 namespace VerticalPlatform.Core.Services
 {
     /// <summary>
-    /// Queues messages for the platform's background programs in the table queued_message: the queue's name and the message
-    /// as JSON. A message that can't be queued is a MessagingException.
+    /// Queues messages to the platform's background programs (table message_queue: the kind of message and its JSON).
     /// </summary>
     public class MessagingService
     {
+        /// <summary>
+        /// Tells the search indexer that a content item changed.
+        /// </summary>
+        public void QueueSearchableDataModifiedContent(ModifiedSearchContentDataInformation modifiedContent)
+        {
+            Queue("SearchableDataModifiedContent", modifiedContent);
+        }
+
+        private static void Queue(string messageType, object message)
+        {
+            DataAccess.Execute(
+                "INSERT INTO message_queue (message_type, body) VALUES (@messageType, @body)",
+                new { messageType, body = new JavaScriptSerializer().Serialize(message) });
+        }
+
         /// <summary>
         /// Asks for an Excel download (a category's product template or report) to be made offline and its path mailed.
         /// </summary>
@@ -35,28 +47,6 @@ namespace VerticalPlatform.Core.Services
         public void QueueSearchOptionsReportDownloadInformation(ExcelDownloadInformation downloadInformation)
         {
             Queue("SearchOptionsReportDownload", downloadInformation);
-        }
-
-        /// <summary>
-        /// Tells the search indexer that searchable content changed.
-        /// </summary>
-        public void QueueSearchableDataModifiedContent(ModifiedSearchContentDataInformation information)
-        {
-            Queue("SearchableDataModifiedContent", information);
-        }
-
-        private static void Queue(string queueName, object message)
-        {
-            try
-            {
-                DataAccess.Execute(
-                    "INSERT INTO queued_message (queue_name, message_body, created) VALUES (@queueName, @body, @created)",
-                    new { queueName, body = new JavaScriptSerializer().Serialize(message), created = DateTime.UtcNow });
-            }
-            catch (DataException ex)
-            {
-                throw new MessagingException("The message could not be queued to " + queueName + ".", ex);
-            }
         }
     }
 }

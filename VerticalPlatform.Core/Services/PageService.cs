@@ -437,6 +437,19 @@ namespace VerticalPlatform.Core.Services
             };
         }
 
+        /// <summary>
+        /// The site's enabled pages that hold an instance of the module (by its name), by title.
+        /// </summary>
+        public PageCollection GetPages(int siteId, string moduleName)
+        {
+            PageCollection pages = new PageCollection();
+            pages.AddRange(DataAccess.Query(
+                PageColumns + " WHERE site_id = @siteId AND enabled AND EXISTS (SELECT 1 FROM module_instance mi JOIN module m ON m.module_id = mi.module_id " +
+                "WHERE mi.page_id = page.page_id AND m.module_name = @moduleName) ORDER BY title, page_id",
+                new { siteId, moduleName },
+                ReadPage));
+            return pages;
+        }
 
         /// <summary>
         /// The site's pages that have a page type of the category (PageCategory).

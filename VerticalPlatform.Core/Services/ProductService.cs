@@ -26,12 +26,7 @@ namespace VerticalPlatform.Core.Services
         private const string CompletenessFactorColumns = "SELECT product_completeness_factor_id, content_type_id, content_id, factor_content_type_id, factor_content_id, " +
             "factor_content_name, completeness_score, incompleteness_score, enabled FROM product_completeness_factor";
 
-        private const string CompletenessColumns = "SELECT product_completeness_id, site_id, content_type_id, content_property_id, content_property_name, " +
-            "completeness_score, incompleteness_score, enabled, count(*) OVER () AS total_count FROM product_completeness";
-
-        private const string SpecificationTypeColumns =
-            "SELECT specification_type_id, site_id, spec_type, validation_expression, enabled, search_enabled, is_visible, is_expanded_view, display_empty, " +
-            "auto_truncate_elastic_search FROM specification_type";
+        private const string SpecificationTypeColumns = "SELECT specification_type_id, site_id, spec_type, enabled FROM specification_type";
 
         #region Products and vendors
 
@@ -224,72 +219,6 @@ namespace VerticalPlatform.Core.Services
             DataAccess.Execute("DELETE FROM product_completeness_factor WHERE product_completeness_factor_id = @productCompletenessFactorId", new { productCompletenessFactorId });
         }
 
-        public ProductCompleteness GetProductCompletenessById(int productCompletenessId)
-        {
-            return DataAccess.QuerySingle(CompletenessColumns + " WHERE product_completeness_id = @productCompletenessId", new { productCompletenessId }, ReadCompleteness);
-        }
-
-        public ProductCompletenessCollection GetProductCompleteness(int siteId, int pageSize, int pageIndex)
-        {
-            return SearchProductCompleteness(siteId, null, null, pageSize, pageIndex);
-        }
-
-        public ProductCompletenessCollection GetProductCompleteness(int siteId, ContentType contentType, int pageSize, int pageIndex)
-        {
-            return SearchProductCompleteness(siteId, contentType, null, pageSize, pageIndex);
-        }
-
-        /// <summary>
-        /// One page (1-based pageIndex) of the site's product completeness properties of the content type (null: all) whose name
-        /// holds searchText (its list sends it in brackets; null: all); TotalCount is the count of all matches.
-        /// </summary>
-        public ProductCompletenessCollection SearchProductCompleteness(int siteId, ContentType? contentType, string searchText, int pageSize, int pageIndex)
-        {
-            ProductCompletenessCollection list = new ProductCompletenessCollection();
-            int total;
-            list.AddRange(DataAccess.QueryPage(CompletenessColumns +
-                " WHERE site_id = @siteId AND (@type::int IS NULL OR content_type_id = @type::int) " +
-                "AND (@searchText::text IS NULL OR content_property_name ILIKE '%' || btrim(@searchText::text, '[]') || '%') " +
-                "ORDER BY content_type_id, content_property_name OFFSET @offset LIMIT @pageSize",
-                new { siteId, type = (int?)contentType, searchText, offset = (pageIndex - 1) * pageSize, pageSize }, ReadCompleteness, out total));
-            list.TotalCount = total;
-            return list;
-        }
-
-        /// <summary>
-        /// Inserts the property (Id 0) or updates it; a property the site has already is a ConstraintException.
-        /// </summary>
-        public void SaveProductCompleteness(ProductCompleteness completeness)
-        {
-            completeness.Id = (int)DataAccess.ExecuteScalar(completeness.Id == 0
-                ? "INSERT INTO product_completeness (site_id, content_type_id, content_property_id, content_property_name, completeness_score, incompleteness_score, enabled) " +
-                  "VALUES (@SiteId, @type, @ContentPropertyId, @ContentPropertyName, @CompletenessScore, @IncompletenessScore, @Enabled) RETURNING product_completeness_id"
-                : "UPDATE product_completeness SET content_type_id = @type, content_property_id = @ContentPropertyId, content_property_name = @ContentPropertyName, " +
-                  "completeness_score = @CompletenessScore, incompleteness_score = @IncompletenessScore, enabled = @Enabled WHERE product_completeness_id = @Id RETURNING product_completeness_id",
-                new { completeness.Id, completeness.SiteId, type = (int)completeness.ContentType, completeness.ContentPropertyId, completeness.ContentPropertyName,
-                    completeness.CompletenessScore, completeness.IncompletenessScore, completeness.Enabled });
-        }
-
-        public void DeleteProductCompletenessById(int productCompletenessId)
-        {
-            DataAccess.Execute("DELETE FROM product_completeness WHERE product_completeness_id = @productCompletenessId", new { productCompletenessId });
-        }
-
-        private static ProductCompleteness ReadCompleteness(IDataRecord r)
-        {
-            return new ProductCompleteness
-            {
-                Id = r.Get<int>("product_completeness_id"),
-                SiteId = r.Get<int>("site_id"),
-                ContentType = (ContentType)r.Get<int>("content_type_id"),
-                ContentPropertyId = r.Get<int>("content_property_id"),
-                ContentPropertyName = r.Get<string>("content_property_name"),
-                CompletenessScore = r.Get<int>("completeness_score"),
-                IncompletenessScore = r.Get<int>("incompleteness_score"),
-                Enabled = r.Get<bool>("enabled")
-            };
-        }
-
         #endregion
 
         private static Product ReadProduct(IDataRecord record)
@@ -329,13 +258,7 @@ namespace VerticalPlatform.Core.Services
                 Id = record.Get<int>("specification_type_id"),
                 SiteId = record.Get<int>("site_id"),
                 SpecType = record.Get<string>("spec_type"),
-                ValidationExpression = record.Get<string>("validation_expression"),
-                Enabled = record.Get<bool>("enabled"),
-                SearchEnabled = record.Get<bool>("search_enabled"),
-                IsVisible = record.Get<bool>("is_visible"),
-                IsExpandedView = record.Get<bool>("is_expanded_view"),
-                DisplayEmpty = record.Get<bool>("display_empty"),
-                AutoTruncateElasticSearch = record.Get<bool>("auto_truncate_elastic_search")
+                Enabled = record.Get<bool>("enabled")
             };
         }
 
@@ -526,6 +449,145 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
+        /// <summary>
+        /// The products of the category, by name.
+        /// </summary>
+        public ProductCollection GetProductsByCategoryId(int categoryId)
+        {
+            ProductCollection products = new ProductCollection();
+            products.AddRange(DataAccess.Query(
+                "SELECT p.product_id, p.site_id, p.product_name, p.enabled FROM product p JOIN product_to_category pc ON pc.product_id = p.product_id " +
+                "WHERE pc.category_id = @categoryId ORDER BY p.product_name",
+                new { categoryId },
+                ReadProduct));
+            return products;
+        }
+
+        /// <summary>
+        /// The product when it is in the category, else null.
+        /// </summary>
+        public Product GetProductByCategoryId(int categoryId, int productId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT p.product_id, p.site_id, p.product_name, p.enabled FROM product p JOIN product_to_category pc ON pc.product_id = p.product_id " +
+                "WHERE pc.category_id = @categoryId AND p.product_id = @productId",
+                new { categoryId, productId },
+                ReadProduct);
+        }
+
+        /// <summary>
+        /// The vendors of the product (product_vendor), by name.
+        /// </summary>
+        public VendorCollection GetVendorsByProductId(int productId)
+        {
+            return QueryVendors(
+                "SELECT v.vendor_id, v.site_id, v.vendor_name, v.enabled FROM vendor v JOIN product_vendor pv ON pv.vendor_id = v.vendor_id " +
+                "WHERE pv.product_id = @productId ORDER BY v.vendor_name",
+                new { productId });
+        }
+
+        /// <summary>
+        /// At most count of the site's vendors whose names start with the text, by name.
+        /// </summary>
+        public VendorCollection GetFilteredVendors(int siteId, string text, int count)
+        {
+            return QueryVendors(
+                "SELECT vendor_id, site_id, vendor_name, enabled FROM vendor WHERE site_id = @siteId AND vendor_name ILIKE @text || '%' ORDER BY vendor_name LIMIT @count",
+                new { siteId, text, count });
+        }
+
+        /// <summary>
+        /// At most count of the site's products whose names start with the text, by name.
+        /// </summary>
+        public ProductCollection GetFilteredProducts(int siteId, string text, int count)
+        {
+            ProductCollection products = new ProductCollection();
+            products.AddRange(DataAccess.Query(
+                "SELECT product_id, site_id, product_name, enabled FROM product WHERE site_id = @siteId AND product_name ILIKE @text || '%' ORDER BY product_name LIMIT @count",
+                new { siteId, text, count },
+                ReadProduct));
+            return products;
+        }
+
+        private static VendorCollection QueryVendors(string sql, object args)
+        {
+            VendorCollection vendors = new VendorCollection();
+            vendors.AddRange(DataAccess.Query(
+                sql,
+                args,
+                r => new Vendor { Id = r.Get<int>("vendor_id"), SiteId = r.Get<int>("site_id"), Name = r.Get<string>("vendor_name"), Enabled = r.Get<bool>("enabled") }));
+            return vendors;
+        }
+
+
+        private const string CompletenessColumns = "SELECT product_completeness_id, site_id, content_type_id, content_property_id, content_property_name, " +
+            "completeness_score, incompleteness_score, enabled, count(*) OVER () AS total_count FROM product_completeness";
+
+        public ProductCompleteness GetProductCompletenessById(int productCompletenessId)
+        {
+            return DataAccess.QuerySingle(CompletenessColumns + " WHERE product_completeness_id = @productCompletenessId", new { productCompletenessId }, ReadCompleteness);
+        }
+
+        public ProductCompletenessCollection GetProductCompleteness(int siteId, int pageSize, int pageIndex)
+        {
+            return SearchProductCompleteness(siteId, null, null, pageSize, pageIndex);
+        }
+
+        public ProductCompletenessCollection GetProductCompleteness(int siteId, ContentType contentType, int pageSize, int pageIndex)
+        {
+            return SearchProductCompleteness(siteId, contentType, null, pageSize, pageIndex);
+        }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's product completeness properties of the content type (null: all) whose name
+        /// holds searchText (its list sends it in brackets; null: all); TotalCount is the count of all matches.
+        /// </summary>
+        public ProductCompletenessCollection SearchProductCompleteness(int siteId, ContentType? contentType, string searchText, int pageSize, int pageIndex)
+        {
+            ProductCompletenessCollection list = new ProductCompletenessCollection();
+            int total;
+            list.AddRange(DataAccess.QueryPage(CompletenessColumns +
+                " WHERE site_id = @siteId AND (@type::int IS NULL OR content_type_id = @type::int) " +
+                "AND (@searchText::text IS NULL OR content_property_name ILIKE '%' || btrim(@searchText::text, '[]') || '%') " +
+                "ORDER BY content_type_id, content_property_name OFFSET @offset LIMIT @pageSize",
+                new { siteId, type = (int?)contentType, searchText, offset = (pageIndex - 1) * pageSize, pageSize }, ReadCompleteness, out total));
+            list.TotalCount = total;
+            return list;
+        }
+
+        /// <summary>
+        /// Inserts the property (Id 0) or updates it; a property the site has already is a ConstraintException.
+        /// </summary>
+        public void SaveProductCompleteness(ProductCompleteness completeness)
+        {
+            completeness.Id = (int)DataAccess.ExecuteScalar(completeness.Id == 0
+                ? "INSERT INTO product_completeness (site_id, content_type_id, content_property_id, content_property_name, completeness_score, incompleteness_score, enabled) " +
+                  "VALUES (@SiteId, @type, @ContentPropertyId, @ContentPropertyName, @CompletenessScore, @IncompletenessScore, @Enabled) RETURNING product_completeness_id"
+                : "UPDATE product_completeness SET content_type_id = @type, content_property_id = @ContentPropertyId, content_property_name = @ContentPropertyName, " +
+                  "completeness_score = @CompletenessScore, incompleteness_score = @IncompletenessScore, enabled = @Enabled WHERE product_completeness_id = @Id RETURNING product_completeness_id",
+                new { completeness.Id, completeness.SiteId, type = (int)completeness.ContentType, completeness.ContentPropertyId, completeness.ContentPropertyName,
+                    completeness.CompletenessScore, completeness.IncompletenessScore, completeness.Enabled });
+        }
+
+        public void DeleteProductCompletenessById(int productCompletenessId)
+        {
+            DataAccess.Execute("DELETE FROM product_completeness WHERE product_completeness_id = @productCompletenessId", new { productCompletenessId });
+        }
+
+        private static ProductCompleteness ReadCompleteness(IDataRecord r)
+        {
+            return new ProductCompleteness
+            {
+                Id = r.Get<int>("product_completeness_id"),
+                SiteId = r.Get<int>("site_id"),
+                ContentType = (ContentType)r.Get<int>("content_type_id"),
+                ContentPropertyId = r.Get<int>("content_property_id"),
+                ContentPropertyName = r.Get<string>("content_property_name"),
+                CompletenessScore = r.Get<int>("completeness_score"),
+                IncompletenessScore = r.Get<int>("incompleteness_score"),
+                Enabled = r.Get<bool>("enabled")
+            };
+        }
 
 
         /// <summary>
@@ -751,7 +813,6 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Private methods
 
         /// <summary>
         /// The category's products of the status: id, name, catalog number, URL name, URL, rank, enabled, then the values of the
@@ -826,7 +887,5 @@ namespace VerticalPlatform.Core.Services
             types.TotalCount = types.Count;
             return types;
         }
-
-        #endregion
     }
 }

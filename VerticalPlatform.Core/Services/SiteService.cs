@@ -434,12 +434,36 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// The id of the site's page of this name, or 0.
+        /// The id of the site's page of that name, or null.
         /// </summary>
-        public int GetPageIdForSiteByName(int siteId, string pageName)
+        public int? GetPageIdForSiteByName(int siteId, string pageName)
         {
-            Page page = this.GetPage(siteId, pageName);
-            return page == null ? 0 : page.Id;
+            return DataAccess.QuerySingle(
+                "SELECT page_id FROM page WHERE site_id = @siteId AND page_name = @pageName ORDER BY page_id LIMIT 1",
+                new { siteId, pageName },
+                r => (int?)r.Get<int>("page_id"));
+        }
+
+        /// <summary>
+        /// Makes the page the one that shows the site's articles made from the template: their fixed URLs point at it.
+        /// </summary>
+        public void ChangeArticleFixedUrlByPageIdSiteId(int pageId, int siteId, int templateId)
+        {
+            DataAccess.Execute(
+                "UPDATE fixed_url SET page_id = @pageId WHERE site_id = @siteId AND content_type_id = @article " +
+                "AND content_id IN (SELECT article_id FROM article WHERE article_template_id = @templateId)",
+                new { pageId, siteId, templateId, article = (int)ContentType.Article });
+        }
+
+        /// <summary>
+        /// The site's fixed URLs that start with the text (at most 10), each as "url [fixed URL id]".
+        /// </summary>
+        public string[] GetFixedUrlIdForInternalUrl(string internalUrl, int siteId)
+        {
+            return DataAccess.Query(
+                "SELECT fixed_url_id, url FROM fixed_url WHERE site_id = @siteId AND enabled AND url ILIKE @internalUrl || '%' ORDER BY url LIMIT 10",
+                new { siteId, internalUrl = (internalUrl ?? string.Empty).Trim() },
+                r => r.Get<string>("url") + " [" + r.Get<int>("fixed_url_id").ToString(System.Globalization.CultureInfo.InvariantCulture) + "]").ToArray();
         }
     }
 }

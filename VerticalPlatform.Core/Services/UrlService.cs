@@ -54,5 +54,13 @@ namespace VerticalPlatform.Core.Services
                 NewWindow = record.Get<bool>("new_window")
             };
         }
+
+        /// <summary>
+        /// The URL whose address is urlName, or null.
+        /// </summary>
+        public Url GetUrlByUrlName(string urlName)
+        {
+            return DataAccess.QuerySingle(UrlColumns + " WHERE url_text = @urlName ORDER BY url_id LIMIT 1", new { urlName = (urlName ?? string.Empty).Trim() }, ReadUrl);
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace VerticalPlatform.Core.Services
 {
     /// <summary>
     /// The category searches of the site's index (named by Site.Code). No Elasticsearch server can be had here: the results
-    /// are computed from the PostgreSQL tables that the index is built from (product, product_category, product_vendor,
+    /// are computed from the PostgreSQL tables that the index is built from (product, product_to_category, product_vendor,
     /// vendor, product_specification, product_search_option, search_option). A product's natural score is the weight of the
     /// search text's words that it matches (each field weighs as the site's search relevance list says, content_relevancy;
     /// else name 3, catalog number 2, a vendor, a specification value or a search option 1;
@@ -214,7 +214,7 @@ namespace VerticalPlatform.Core.Services
                         "natural_score * (1 + rank * " + RankWeightPerRank.ToString(CultureInfo.InvariantCulture) + " + 0.01 * completeness * @completenessMultiplier " +
                         "+ 0.01 * business_value * @businessValueMultiplier) AS score FROM (SELECT p.product_id, p.product_name, p.catalog_number, p.completeness, " +
                         "p.business_value, p.rank, p.search_rank, coalesce(p.manufacturer_id, 0) AS manufacturer_id, " + naturalScore + "::float8 AS natural_score " +
-                        "FROM product p JOIN product_category pc ON pc.product_id = p.product_id AND pc.enabled WHERE pc.category_id = @categoryId AND p.enabled " +
+                        "FROM product p JOIN product_to_category pc ON pc.product_id = p.product_id AND pc.enabled WHERE pc.category_id = @categoryId AND p.enabled " +
                         "AND NOT EXISTS (SELECT 1 FROM unnest(@optionIds) AS o (id) WHERE NOT EXISTS (SELECT 1 FROM product_search_option pso " +
                         "WHERE pso.product_id = p.product_id AND pso.search_option_id = o.id)) " +
                         "AND (cardinality(@vendorFilter) = 0 OR p.manufacturer_id = ANY (@vendorFilter) OR EXISTS (SELECT 1 FROM product_vendor pv " +

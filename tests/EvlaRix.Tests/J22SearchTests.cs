@@ -126,7 +126,7 @@ namespace EvlaRix.Tests
         {
             int product = int.Parse(Site.Sql("INSERT INTO product (site_id, product_name, catalog_number) SELECT site_id, '" + name + "', '" + catalogNumber +
                 "' FROM category WHERE category_id = " + category + " RETURNING product_id"));
-            Site.Sql("INSERT INTO product_category (product_id, category_id) VALUES (" + product + ", " + category + ")");
+            Site.Sql("INSERT INTO product_to_category (product_id, category_id) VALUES (" + product + ", " + category + ")");
             return product;
         }
 

@@ -4,7 +4,7 @@ using VerticalPlatform.Core.Data.Entities;
 namespace VerticalPlatform.Core.Data.CompositeEntities
 {
     /// <summary>
-    /// A fixed URL with its settings.
+    /// A content item's fixed URL with its settings.
     /// </summary>
     public class FixedUrlInformation
     {

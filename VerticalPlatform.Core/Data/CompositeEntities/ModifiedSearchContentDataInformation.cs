@@ -3,7 +3,7 @@ using VerticalPlatform.Core.Data.Entities;
 namespace VerticalPlatform.Core.Data.CompositeEntities
 {
     /// <summary>
-    /// The message that searchable content changed: the content that changed and the type of content whose search data it affects.
+    /// A message to the search indexer: a content item changed, and the content that it affects must be indexed again.
     /// </summary>
     public class ModifiedSearchContentDataInformation
     {

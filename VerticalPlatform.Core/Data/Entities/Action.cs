@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
     /// A lead type or clickthrough type of a site (table action).
     /// </summary>
+    [Serializable]
     public class Action
     {
         public int Id { get; set; }

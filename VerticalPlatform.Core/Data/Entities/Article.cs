@@ -1,25 +1,67 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
     /// An article of a site (table article).
     /// </summary>
-    public class Article : EntityBase
+    [Serializable]
+    public class Article
     {
-        public int ArticleTypeId { get; set; }
+        public int Id { get; set; }
 
-        /// <summary>
-        /// Gets or sets the article type id under the name that the category pages use.
-        /// </summary>
-        public int TypeId
-        {
-            get { return this.ArticleTypeId; }
-            set { this.ArticleTypeId = value; }
-        }
+        public int SiteId { get; set; }
 
         public string Title { get; set; }
 
         public bool IsArticleTemplate { get; set; }
 
         public bool Enabled { get; set; }
+
+        public int TypeId { get; set; }
+
+        public string SubTitle { get; set; }
+
+        public string ShortTitle { get; set; }
+
+        public string Summary { get; set; }
+
+        public string ThumbnailImageCode { get; set; }
+
+        public bool IsExternal { get; set; }
+
+        public int? ExternalUrlId { get; set; }
+
+        public bool OpenInNewWindow { get; set; }
+
+        public int? ArticleTemplateId { get; set; }
+
+        public bool Published { get; set; }
+
+        public bool Deleted { get; set; }
+
+        public DateTime DatePublished { get; set; }
+
+        public DateTime? StartDate { get; set; }
+
+        public DateTime? EndDate { get; set; }
+
+        public int FeaturedIdentifier { get; set; }
+
+        public bool ExcludeFromSearch { get; set; }
+
+        public bool SearchContentModified { get; set; }
+
+        public long Flag1 { get; set; }
+
+        public long Flag2 { get; set; }
+
+        public long Flag3 { get; set; }
+
+        public long Flag4 { get; set; }
+
+        public DateTime Created { get; set; }
+
+        public DateTime Modified { get; set; }
     }
 }

@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
     /// A type of article of a site (table article_type).
     /// </summary>
+    [Serializable]
     public class ArticleType
     {
         public int Id { get; set; }
@@ -12,5 +15,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public string ArticleTypeName { get; set; }
 
         public bool Enabled { get; set; }
+
+        public bool ContentBased { get; set; }
     }
 }

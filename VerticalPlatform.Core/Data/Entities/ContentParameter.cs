@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A named parameter of a content item (table content_parameter), e.g. FixedGuidedBrowse.HasImage of a fixed guided browse.
+    /// A parameter of a content item (table content_parameter).
     /// </summary>
+    [Serializable]
     public class ContentParameter
     {
         public int Id { get; set; }

@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// An association of a content item (ContentType, ContentId) with another (AssociatedContentType, AssociatedContentId), table content_to_content.
+    /// An association of one content item with another (table content_to_content).
     /// </summary>
+    [Serializable]
     public class ContentToContent
     {
         public int Id { get; set; }

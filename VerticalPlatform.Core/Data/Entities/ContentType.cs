@@ -1,10 +1,12 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Content types; the value is a content type id. Holds the members that the joined files name; Article is 16 in
-    /// the content picker's SQL. The form field designer (Field.aspx) is reached with the names of its callers (LeadField, LeadForm,
-    /// Registration, ReviewFormField) and tells its cases apart by the names of its own switch: each pair is one value. The search
-    /// relevance list names Products, ProductTabs and SearchGroups what its dialog names Product, Specification and SearchGroup.
+    /// Content types; the value is a content type id. Holds the members that the joined files name; Article is 16 (main's value).
+    /// The content picker's SQL (ArticleResultsBuilder) joins content_to_content rows of type 16 on article.article_type_id for
+    /// cross-posted articles, where associations of article types are kept as ArticleType (40): the content picker (J33) is to
+    /// compare with ArticleType's id. The form field designer (Field.aspx) is reached with the names of its callers (LeadField, LeadForm,
+    /// Registration, ReviewFormField) and tells its cases apart by the names of its own switch: each pair is one value.
+    /// The search relevance list names Products, ProductTabs and SearchGroups what its dialog names Product, Specification and SearchGroup.
     /// </summary>
     public enum ContentType
     {
@@ -42,21 +44,40 @@ namespace VerticalPlatform.Core.Data.Entities
         Review = 29,
         Editorial = 30,
         Asset = 31,
+        Unknown = 0,
+        ArticleType = 40,
+        Articles = 41,
+        Authors = 42,
+        Collection = 43,
+        ForumThread = 44,
+        ForumTopic = 45,
+        Content = 47,
+        Tag = 48,
+        ContentList = 49,
+        ContentCategory = 50,
+        SubCategory = 51,
+        ProductReview = 52,
+        Library = 53,
+        Subscription = 54,
+        Brand = 55,
+        Template = 57,
+        VerityResult = 58,
+        VerityField = 59,
+        HomePage = 60,
         Catalog = 15,
-        ArticleType = 32,
-        FixedGuidedBrowse = 33,
-        GuidedBrowse = 34,
-        Instruction = 35,
-        Manual = 36,
-        ProductProperty = 37,
-        Resource = 38,
-        SearchGroup = 39,
-        SearchOption = 40,
-        SpecificationType = 41,
-        Text = 42,
-        Product_Specifications = 43,
-        Product_Search_Groups = 44,
-        Product_Properties = 45,
+        FixedGuidedBrowse = 61,
+        GuidedBrowse = 62,
+        Instruction = 63,
+        Manual = 64,
+        ProductProperty = 65,
+        Resource = 66,
+        SearchGroup = 67,
+        SearchOption = 68,
+        SpecificationType = 69,
+        Text = 70,
+        Product_Specifications = 71,
+        Product_Search_Groups = 72,
+        Product_Properties = 73,
         Products = Product,
         ProductTabs = Specification,
         SearchGroups = SearchGroup

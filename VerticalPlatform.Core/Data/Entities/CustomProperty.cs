@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
     /// A custom property of a site's articles (table custom_property).
     /// </summary>
+    [Serializable]
     public class CustomProperty
     {
         public int Id { get; set; }

@@ -8,6 +8,8 @@ namespace VerticalPlatform.Core.Data.Entities
         TextType = 1,
         NumberType = 2,
         DateType = 3,
-        RatingType = 4
+        RatingType = 4,
+        Rating = 5,
+        RatingsControl = 6
     }
 }

@@ -6,6 +6,7 @@ namespace VerticalPlatform.Core.Data.Entities
     public enum FieldType
     {
         All = 0,
-        User = 1
+        User = 1,
+        SelectableField = 2
     }
 }

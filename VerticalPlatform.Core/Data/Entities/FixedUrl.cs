@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
     /// The fixed url of a content of a site (table fixed_url), e.g. of a page.
     /// </summary>
+    [Serializable]
     public class FixedUrl
     {
         public int Id { get; set; }
@@ -21,6 +24,6 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public bool Enabled { get; set; }
 
-        public int PageId { get; set; }
+        public int? PageId { get; set; }
     }
 }

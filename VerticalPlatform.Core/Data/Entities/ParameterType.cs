@@ -190,6 +190,34 @@ namespace VerticalPlatform.Core.Data.Entities
         VendorProfile = 182,
         VerticalMatrixImage = 183,
         FeaturedThreshold = CategoryMappingSearchAspectFilteringPercentage,
-        ProductsPerVendor = VendorsPerPage
+        ProductsPerVendor = VendorsPerPage,
+        ArticleCaptionText = 201,
+        ArticleCommentsAddInline = 202,
+        ArticleCommentsEnabled = 203,
+        ArticleCommentsInline = 204,
+        ArticleDatePublished = 205,
+        ArticleEnableNoFollow = 206,
+        ArticleRatingEnabled = 207,
+        ArticleShortTitleSettings = 208,
+        ArticleToolsSettings = 209,
+        ArticleTypeSettingsIsDefaultArticle = 210,
+        AuthorDisplaySettings = 211,
+        AutoPlayingVideoSetting = 212,
+        ClickThroughType = 213,
+        ClickthroughSetting = 214,
+        CustomPropertiesSetting = 215,
+        EnableNoFollowInTextResources = 216,
+        FixedProductsSetting = 217,
+        RegistrationRequiredToComment = 218,
+        RegistrationRequiredToRate = 219,
+        SynopsisSetting = 220,
+        UrlPrefix = 221,
+
+        // One setting under the names that its readers use: the article type parameters dialog saves the custom properties,
+        // the short title and the synopsis settings that the article editor, the sections page and AddArticle read.
+        CustomPropList = CustomPropertiesSetting,
+        CustomPropertiesEnabled = CustomPropertiesSetting,
+        ArticleTypeSettingsIsShortTitleRequired = ArticleShortTitleSettings,
+        ArticleTypeSettingsIsSypnosisRequired = SynopsisSetting
     }
 }

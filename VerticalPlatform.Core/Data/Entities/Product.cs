@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
     /// A product of a site (table product).
     /// </summary>
+    [Serializable]
     public class Product
     {
         public int Id { get; set; }

@@ -1,7 +1,7 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A product's place in a category (table product_category).
+    /// A product's place in a category (table product_to_category).
     /// </summary>
     public class ProductCategory
     {

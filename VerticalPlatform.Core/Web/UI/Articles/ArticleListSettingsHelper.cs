@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Specialized;
 using VerticalPlatform.Core.Data;
 
 namespace VerticalPlatform.Core.Web.UI.Articles
@@ -18,6 +19,23 @@ namespace VerticalPlatform.Core.Web.UI.Articles
                 "JOIN module m ON m.module_id = i.module_id WHERE i.site_id = @siteId AND m.module_name = 'ArticleList' AND s.setting_name ILIKE '%custom%' " +
                 "AND @id = ANY (regexp_split_to_array(s.setting_value, '[^0-9]+')))",
                 new { siteId, id = customPropertyId.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+        }
+
+        /// <summary>
+        /// The items that an article list can show (key) with their names (value), in the order offered.
+        /// </summary>
+        public static NameValueCollection GetArticleListDisplayItems()
+        {
+            return new NameValueCollection
+            {
+                { "Title", "Title" },
+                { "ShortTitle", "Short Title" },
+                { "Synopsis", "Synopsis" },
+                { "Thumbnail", "Thumbnail Image" },
+                { "DatePublished", "Date Published" },
+                { "Author", "Author" },
+                { "ArticleType", "Article Type" }
+            };
         }
     }
 }

@@ -738,7 +738,7 @@ namespace EvlaRix.ModuleAdmin.Category
             else
             {
                 fixedUrl.Url = txtUrl.Text.Trim();
-                int searchCategoryPageId = _siteService.GetPageIdForSiteByName(AdminContext.Current.Site.Id, "SearchCategory");
+                int searchCategoryPageId = _siteService.GetPageIdForSiteByName(AdminContext.Current.Site.Id, "SearchCategory") ?? 0;
                 if (searchCategoryPageId == fixedUrl.PageId)
                 {
                     searchCategoryPage = true;
