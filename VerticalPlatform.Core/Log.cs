@@ -65,5 +65,13 @@ namespace VerticalPlatform.Core
         {
             Write("INFO", message);
         }
+
+        /// <summary>
+        /// An error with a title that tells where it arose.
+        /// </summary>
+        public static void Error(string message, string title)
+        {
+            Write("ERROR", title + ": " + message);
+        }
     }
 }

@@ -139,5 +139,13 @@ namespace VerticalPlatform.Core.Helpers
         {
             return SplitWords(messageType.ToString());
         }
+
+        /// <summary>
+        /// The status's name in words; the one value of PaymentSent, Finalized and GiftVoucherAssigned is "Payment Sent".
+        /// </summary>
+        public static string GetReviewStatusDisplayText(ReviewStatus reviewStatus)
+        {
+            return reviewStatus == ReviewStatus.PaymentSent ? "Payment Sent" : SplitWords(reviewStatus.ToString());
+        }
     }
 }

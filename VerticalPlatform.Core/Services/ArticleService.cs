@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Transactions;
 using System.Web.Script.Serialization;
@@ -8,6 +9,7 @@ using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Web.Dto.Articles;
 using Article = VerticalPlatform.Core.Data.Entities.Article;
 using ArticleConfiguration = VerticalPlatform.Core.Web.Dto.Articles.Article;
@@ -627,14 +629,15 @@ namespace VerticalPlatform.Core.Services
         public ArticleAuthor GetArticleAuthor(int articleId, int authorId)
         {
             return DataAccess.QuerySingle(
-                "SELECT article_author_id, article_id, author_id, verified FROM article_author WHERE article_id = @articleId AND author_id = @authorId",
+                ArticleAuthorColumns + " WHERE article_id = @articleId AND author_id = @authorId",
                 new { articleId, authorId },
                 r => new ArticleAuthor
                 {
                     Id = r.Get<int>("article_author_id"),
                     ArticleId = r.Get<int>("article_id"),
                     AuthorId = r.Get<int>("author_id"),
-                    Verified = r.Get<bool>("verified")
+                    Verified = r.Get<bool>("verified"),
+                    GiftCardId = r.Get<string>("gift_card_id")
                 });
         }
 
@@ -830,8 +833,7 @@ namespace VerticalPlatform.Core.Services
         {
             ReviewTypeCollection reviewTypes = new ReviewTypeCollection();
             reviewTypes.AddRange(DataAccess.Query(
-                "SELECT review_type_id, site_id, article_type_id, article_type_template_id, review_type_name, enabled FROM review_type " +
-                "WHERE site_id = @siteId AND article_type_id = @articleTypeId ORDER BY review_type_name",
+                ReviewTypeColumns + " WHERE site_id = @siteId AND article_type_id = @articleTypeId ORDER BY review_type_name",
                 new { siteId, articleTypeId = articleType == null ? 0 : articleType.Id },
                 ReadReviewType));
             return reviewTypes;
@@ -1141,9 +1143,16 @@ namespace VerticalPlatform.Core.Services
                 Id = record.Get<int>("review_type_id"),
                 SiteId = record.Get<int>("site_id"),
                 ArticleTypeId = record.Get<int>("article_type_id"),
-                ArticleTypeTemplateId = record.Get<int?>("article_type_template_id"),
+                ArticleTypeTemplateId = record.Get<int?>("article_type_template_id") ?? 0,
                 Name = record.Get<string>("review_type_name"),
-                Enabled = record.Get<bool>("enabled")
+                Enabled = record.Get<bool>("enabled"),
+                Title = record.Get<string>("title"),
+                Description = record.Get<string>("description"),
+                SortOrder = record.Get<int>("sort_order"),
+                HasImage = record.Get<bool>("has_image"),
+                ReviewTrackingEmails = record.Get<string>("review_tracking_emails"),
+                ConfirmationEmailTemplate = record.Get<string>("confirmation_email_template"),
+                PublishedEmailTemplate = record.Get<string>("published_email_template")
             };
         }
 
@@ -1234,5 +1243,316 @@ namespace VerticalPlatform.Core.Services
                 }));
             return sections;
         }
+
+        #region Reviews (J15)
+
+        private const string ReviewTypeColumns =
+            "SELECT review_type_id, site_id, article_type_id, article_type_template_id, review_type_name, title, description, sort_order, has_image, " +
+            "review_tracking_emails, confirmation_email_template, published_email_template, enabled FROM review_type";
+
+        private const string ArticleAuthorColumns = "SELECT article_author_id, article_id, author_id, verified, gift_card_id FROM article_author";
+
+        public ReviewType GetReviewType(int reviewTypeId)
+        {
+            return DataAccess.QuerySingle(ReviewTypeColumns + " WHERE review_type_id = @reviewTypeId", new { reviewTypeId }, ReadReviewType);
+        }
+
+        public ReviewType GetReviewTypeByReviewTypeId(int reviewTypeId)
+        {
+            return GetReviewType(reviewTypeId);
+        }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's review types by sort order and name, with the count of all in TotalCount.
+        /// </summary>
+        public ReviewTypeCollection GetReviewType(int siteId, int pageSize, int pageIndex)
+        {
+            ReviewTypeCollection reviewTypes = new ReviewTypeCollection();
+            reviewTypes.AddRange(DataAccess.Query(
+                ReviewTypeColumns + " WHERE site_id = @siteId ORDER BY sort_order, review_type_name, review_type_id OFFSET @skip LIMIT @pageSize",
+                new { siteId, pageSize, skip = (Math.Max(pageIndex, 1) - 1) * pageSize },
+                ReadReviewType));
+            reviewTypes.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM review_type WHERE site_id = @siteId", new { siteId }), CultureInfo.InvariantCulture);
+            return reviewTypes;
+        }
+
+        /// <summary>
+        /// The site's review types whose reviews are articles of the type.
+        /// </summary>
+        public ReviewTypeCollection GetReviewTypeBySiteIdArticleTypeId(int siteId, int articleTypeId)
+        {
+            ReviewTypeCollection reviewTypes = new ReviewTypeCollection();
+            reviewTypes.AddRange(DataAccess.Query(
+                ReviewTypeColumns + " WHERE site_id = @siteId AND article_type_id = @articleTypeId ORDER BY sort_order, review_type_name",
+                new { siteId, articleTypeId },
+                ReadReviewType));
+            return reviewTypes;
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the review type; its article type is that of its article type template.
+        /// </summary>
+        public void SaveReviewType(ReviewType reviewType)
+        {
+            ArticleTypeTemplate template = GetArticleTypeTemplate(reviewType.ArticleTypeTemplateId);
+            if (template != null)
+            {
+                reviewType.ArticleTypeId = template.ArticleTypeId;
+            }
+
+            object args = new
+            {
+                id = reviewType.Id,
+                siteId = reviewType.SiteId,
+                articleTypeId = reviewType.ArticleTypeId,
+                templateId = template == null ? (int?)null : template.Id,
+                name = reviewType.Name,
+                title = reviewType.Title ?? string.Empty,
+                description = reviewType.Description,
+                sortOrder = reviewType.SortOrder,
+                hasImage = reviewType.HasImage,
+                trackingEmails = reviewType.ReviewTrackingEmails,
+                confirmation = reviewType.ConfirmationEmailTemplate,
+                published = reviewType.PublishedEmailTemplate,
+                enabled = reviewType.Enabled
+            };
+            if (reviewType.Id == 0)
+            {
+                reviewType.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO review_type (site_id, article_type_id, article_type_template_id, review_type_name, title, description, sort_order, has_image, " +
+                    "review_tracking_emails, confirmation_email_template, published_email_template, enabled) VALUES (@siteId, @articleTypeId, @templateId, @name, " +
+                    "@title, @description, @sortOrder, @hasImage, @trackingEmails, @confirmation, @published, @enabled) RETURNING review_type_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE review_type SET article_type_id = @articleTypeId, article_type_template_id = @templateId, review_type_name = @name, title = @title, " +
+                    "description = @description, sort_order = @sortOrder, has_image = @hasImage, review_tracking_emails = @trackingEmails, " +
+                    "confirmation_email_template = @confirmation, published_email_template = @published, enabled = @enabled WHERE review_type_id = @id",
+                    args);
+            }
+        }
+
+        /// <summary>
+        /// The article type template, or null.
+        /// </summary>
+        public ArticleTypeTemplate GetArticleTypeTemplate(int articleTypeTemplateId)
+        {
+            return QueryArticleTypeTemplates("WHERE article_type_template_id = @articleTypeTemplateId", new { articleTypeTemplateId }).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The article's links with its authors, in their order.
+        /// </summary>
+        public ArticleAuthorCollection GetArticleAuthors(int articleId)
+        {
+            return QueryArticleAuthors(" WHERE article_id = @articleId ORDER BY sort_order, article_author_id", new { articleId });
+        }
+
+        /// <summary>
+        /// The author's links with articles.
+        /// </summary>
+        public ArticleAuthorCollection GetArticleAuthorsByAuthorId(int authorId)
+        {
+            return QueryArticleAuthors(" WHERE author_id = @authorId ORDER BY article_author_id", new { authorId });
+        }
+
+        /// <summary>
+        /// Saves the link's verification and gift card.
+        /// </summary>
+        public void SaveArticleAuthor(ArticleAuthor articleAuthor)
+        {
+            DataAccess.Execute(
+                "UPDATE article_author SET verified = @verified, gift_card_id = @giftCardId WHERE article_author_id = @id",
+                new { id = articleAuthor.Id, verified = articleAuthor.Verified, giftCardId = articleAuthor.GiftCardId });
+        }
+
+        /// <summary>
+        /// The author of an article's link with it, or null.
+        /// </summary>
+        public Author GetAuthorByArticleAuthorId(int articleAuthorId)
+        {
+            return QueryAuthors(
+                "FROM author au JOIN article_author aa ON aa.author_id = au.author_id WHERE aa.article_author_id = @articleAuthorId",
+                new { articleAuthorId }).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Deletes the article (it goes to the deleted articles, unpublished and disabled).
+        /// </summary>
+        public void RemoveArticle(int articleId)
+        {
+            RemoveArticle(new Article { Id = articleId, Deleted = true, Published = false, Enabled = false });
+        }
+
+        public void UpdateArticleTitle(Article article)
+        {
+            DataAccess.Execute(
+                "UPDATE article SET article_title = @title, modified = now() AT TIME ZONE 'utc', search_content_modified = TRUE WHERE article_id = @articleId",
+                new { title = article.Title, articleId = article.Id });
+        }
+
+        /// <summary>
+        /// A review as its editor edits it: the article, its rating custom properties (those of the Rating data type) and its
+        /// other ones, its sections (title, text) and its associations; null when there is no such article.
+        /// </summary>
+        public ArticleInformation GetArticleInformation(int articleId)
+        {
+            Article article = GetArticle(articleId);
+            if (article == null)
+            {
+                return null;
+            }
+
+            ArticleInformation information = new ArticleInformation { Article = article };
+            HashSet<int> ratings = new HashSet<int>(DataAccess.Query(
+                "SELECT custom_property_id FROM custom_property WHERE property_data_type = @rating",
+                new { rating = EnumHelper.GetCustomPropertyDataType(CustomPropertyDataType.Rating) },
+                r => r.Get<int>("custom_property_id")));
+            foreach (ArticleCustomProperty property in GetArticleCustomProperties(articleId))
+            {
+                (ratings.Contains(property.CustomPropertyId) ? information.ArticleRatingReviewRatings : information.ArticleCustomProperties).Add(property);
+            }
+
+            ArticleConfiguration configuration = GetArticleConfigurationEntity(articleId);
+            foreach (Section section in configuration.Sections)
+            {
+                information.ArticleMappingSectionResources.Add(
+                    new Tuple<string, string>(section.Title, string.Concat((section.Resources ?? new List<Resource>()).Select(resource => resource.Text))));
+            }
+
+            ContentService contentService = new ContentService();
+            information.AssociatedContents.AddRange(contentService.GetContentToContentByContentTypes(article.SiteId, ContentType.Article, null, articleId));
+            return information;
+        }
+
+        /// <summary>
+        /// Saves a review as its editor changed it: the article, its custom properties (ratings and others), the text of each
+        /// section whose text changed (by title), its associations and its authors' names and e-mail addresses.
+        /// </summary>
+        public void SaveArticleInformation(ArticleInformation articleInformation, AuthorCollection authors)
+        {
+            Article article = articleInformation.Article;
+            using (TransactionScope scope = new TransactionScope())
+            {
+                SaveArticle(article);
+                foreach (ArticleCustomProperty property in articleInformation.ArticleCustomProperties.Concat(articleInformation.ArticleRatingReviewRatings))
+                {
+                    DataAccess.Execute(
+                        "INSERT INTO article_custom_property (article_id, custom_property_id, custom_property_value) VALUES (@articleId, @customPropertyId, @value) " +
+                        "ON CONFLICT (article_id, custom_property_id) DO UPDATE SET custom_property_value = EXCLUDED.custom_property_value",
+                        new { articleId = article.Id, customPropertyId = property.CustomPropertyId, value = property.CustomPropertyValue });
+                }
+
+                ArticleConfiguration configuration = GetArticleConfigurationEntity(article.Id);
+                bool sectionsChanged = false;
+                foreach (Tuple<string, string> mapping in articleInformation.ArticleMappingSectionResources)
+                {
+                    Section section = configuration.Sections.FirstOrDefault(s => s.Title == mapping.Item1);
+                    if (section != null && string.Concat(section.Resources.Select(resource => resource.Text)) != mapping.Item2)
+                    {
+                        section.Resources = new List<Resource> { new Resource { Text = mapping.Item2 } };
+                        sectionsChanged = true;
+                    }
+                }
+
+                if (sectionsChanged)
+                {
+                    SaveArticleConfigurationEntity(configuration);
+                }
+
+                ContentService contentService = new ContentService();
+                foreach (ContentToContent association in articleInformation.AssociatedContents)
+                {
+                    contentService.SaveContentToContent(association);
+                }
+
+                foreach (Author author in authors)
+                {
+                    DataAccess.Execute(
+                        "UPDATE author SET first_name = @firstName, last_name = @lastName, email = @email WHERE author_id = @id",
+                        new { id = author.Id, firstName = author.FirstName, lastName = author.LastName, email = author.Email });
+                }
+
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// Sends the review's author the confirmation e-mail of the review's type, which asks the author to verify the review.
+        /// </summary>
+        public void SendVerificationEmailToArticleAuthor(int articleId)
+        {
+            new EmailService().SendEmailToReviewAuthor(articleId, ReviewEmailType.Confirmation);
+        }
+
+        /// <summary>
+        /// The site's reviews (articles of the review types' article types, not deleted) that match the filters (null: any), rows
+        /// startIndex (from 0) to endIndex (not included) sorted by the column (Created, Title, Id, Modified), with the count of
+        /// all in TotalCount.
+        /// </summary>
+        public ReviewInformationCollection GetReviewInformation(int siteId, string sortColumn, int startIndex, int endIndex, DateTime? startDate, DateTime? endDate,
+            string title, int? authorId, int? articleId)
+        {
+            string order;
+            switch (sortColumn)
+            {
+                case "Title":
+                    order = "a.article_title, a.article_id";
+                    break;
+                case "Id":
+                    order = "a.article_id DESC";
+                    break;
+                case "Modified":
+                    order = "a.modified DESC, a.article_id DESC";
+                    break;
+                default:
+                    order = "a.created DESC, a.article_id DESC";
+                    break;
+            }
+
+            const string Where =
+                " FROM article a WHERE a.site_id = @siteId AND NOT a.deleted AND NOT a.is_article_template " +
+                "AND a.article_type_id IN (SELECT article_type_id FROM review_type WHERE site_id = @siteId) " +
+                "AND (@startDate::timestamp IS NULL OR a.created >= @startDate::timestamp) AND (@endDate::timestamp IS NULL OR a.created < @endDate::timestamp + interval '1 day') " +
+                "AND (@title::text IS NULL OR a.article_title ILIKE '%' || @title::text || '%') AND (@articleId::integer IS NULL OR a.article_id = @articleId::integer) " +
+                "AND (@authorId::integer IS NULL OR EXISTS (SELECT 1 FROM article_author x WHERE x.article_id = a.article_id AND x.author_id = @authorId::integer))";
+            var args = new { siteId, startDate, endDate, title, authorId, articleId, skip = Math.Max(startIndex, 0), count = Math.Max(endIndex - startIndex, 0) };
+
+            ReviewInformationCollection reviews = new ReviewInformationCollection();
+            ContentService contentService = new ContentService();
+            foreach (Article article in DataAccess.Query(ArticleColumns + Where + " ORDER BY " + order + " OFFSET @skip LIMIT @count", args, ReadArticle).ToList())
+            {
+                reviews.Add(new ReviewInformation
+                {
+                    ReviewArticle = article,
+                    ReviewAuthor = GetArticleAuthors(article.Id).FirstOrDefault(),
+                    ReviewParameters = contentService.GetContentParameters(ContentType.Article, article.Id)
+                });
+            }
+
+            reviews.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*)" + Where, args), CultureInfo.InvariantCulture);
+            return reviews;
+        }
+
+        private static ArticleAuthorCollection QueryArticleAuthors(string where, object args)
+        {
+            ArticleAuthorCollection articleAuthors = new ArticleAuthorCollection();
+            articleAuthors.AddRange(DataAccess.Query(
+                ArticleAuthorColumns + where,
+                args,
+                r => new ArticleAuthor
+                {
+                    Id = r.Get<int>("article_author_id"),
+                    ArticleId = r.Get<int>("article_id"),
+                    AuthorId = r.Get<int>("author_id"),
+                    Verified = r.Get<bool>("verified"),
+                    GiftCardId = r.Get<string>("gift_card_id")
+                }));
+            return articleAuthors;
+        }
+
+        #endregion
     }
 }

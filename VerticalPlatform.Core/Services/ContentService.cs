@@ -57,15 +57,7 @@ namespace VerticalPlatform.Core.Services
                 "SELECT content_parameter_id, content_type_id, content_id, parameter_type, parameter_value, enabled FROM content_parameter " +
                 "WHERE content_type_id = @contentType AND content_id = @contentId AND parameter_type = @parameterType",
                 new { contentType = (int)contentType, contentId, parameterType },
-                r => new ContentParameter
-                {
-                    Id = r.Get<int>("content_parameter_id"),
-                    ContentTypeId = (ContentType)r.Get<int>("content_type_id"),
-                    ContentId = r.Get<int>("content_id"),
-                    ContentParameterType = r.Get<string>("parameter_type"),
-                    ContentParameterValue = r.Get<string>("parameter_value"),
-                    Enabled = r.Get<bool>("enabled")
-                });
+                ReadContentParameter);
         }
 
         /// <summary>
@@ -432,5 +424,32 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// The content item's parameters.
+        /// </summary>
+        public ContentParameterCollection GetContentParameters(ContentType contentType, int contentId)
+        {
+            ContentParameterCollection parameters = new ContentParameterCollection();
+            parameters.AddRange(DataAccess.Query(
+                "SELECT content_parameter_id, content_type_id, content_id, parameter_type, parameter_value, enabled FROM content_parameter " +
+                "WHERE content_type_id = @contentType AND content_id = @contentId ORDER BY content_parameter_id",
+                new { contentType = (int)contentType, contentId },
+                ReadContentParameter));
+            return parameters;
+        }
+
+        private static ContentParameter ReadContentParameter(IDataRecord record)
+        {
+            return new ContentParameter
+            {
+                Id = record.Get<int>("content_parameter_id"),
+                ContentTypeId = (ContentType)record.Get<int>("content_type_id"),
+                ContentId = record.Get<int>("content_id"),
+                ContentParameterType = record.Get<string>("parameter_type"),
+                ContentParameterValue = record.Get<string>("parameter_value"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
     }
 }

@@ -77,5 +77,13 @@ namespace VerticalPlatform.Core.Services
         {
             return (site.MediaUrl ?? string.Empty).TrimEnd('/') + "/" + site.Code + "/";
         }
+
+        /// <summary>
+        /// The address of a content's own image (the file named by its id, GetContentImageFileName) on the site's media server.
+        /// </summary>
+        public string GetContentImage(Site site, ContentType contentType, int contentId)
+        {
+            return GetContentImage(site, contentType, GetContentImageFileName(contentId, ThumbImagesSize.NotSet, DefaultImageExtension));
+        }
     }
 }

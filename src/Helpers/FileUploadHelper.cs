@@ -24,5 +24,16 @@ namespace EvlaRix.Helpers
                 }
             }
         }
+
+        /// <summary>
+        /// The address of a file of the temporary folder, with a query string that changes with the file so that a browser
+        /// doesn't show an older copy.
+        /// </summary>
+        public static string GetTemporaryFileVirtualPathCacheBusted(string fileName)
+        {
+            string path = TemporaryFolderVirtualPath + "/" + Path.GetFileName(fileName);
+            FileInfo file = new FileInfo(HttpContext.Current.Server.MapPath(path));
+            return VirtualPathUtility.ToAbsolute(path) + "?v=" + (file.Exists ? file.LastWriteTimeUtc.Ticks : 0).ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }

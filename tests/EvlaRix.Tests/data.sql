@@ -71,3 +71,22 @@ INSERT INTO task_history (task_id, start_time, end_time, status_code) VALUES
     (9001, now() - interval '1 day', now() - interval '1 day', 2),
     (9002, now() - interval '1 day', now() - interval '1 day', 3);
 INSERT INTO task_trigger (trigger_id, task_id, trigger_name, trigger_type_id) VALUES (9001, 9001, 'J03 daily', 6);
+
+-- J15: a review article type with its template article (article type template 930001) and a review type of it; two authors
+-- with e-mail addresses and a review of each: 930002 by Rita, who has not verified it, 930003 by Victor, who has.
+INSERT INTO article_type (article_type_id, site_id, article_type)
+SELECT 930001, site_id, 'Review test type' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article (article_id, site_id, article_type_id, article_title, is_article_template)
+SELECT 930001, site_id, 930001, 'Review test template', TRUE FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article_type_template (article_type_template_id, site_id, article_type_id, template_id)
+SELECT 930001, site_id, 930001, 930001 FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO review_type (review_type_id, site_id, article_type_id, article_type_template_id, review_type_name, title)
+SELECT 930001, site_id, 930001, 930001, 'Test product reviews', 'Product reviews' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO author (author_id, site_id, first_name, last_name, email)
+SELECT id, site_id, first, last, email FROM site,
+    (VALUES (930001, 'Rita', 'Reviewer', 'rita.reviewer@example.com'), (930002, 'Victor', 'Verified', 'victor.verified@example.com')) AS a (id, first, last, email)
+WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article (article_id, site_id, article_type_id, article_title)
+SELECT id, site_id, 930001, title FROM site, (VALUES (930002, 'Unverified test review'), (930003, 'Verified test review')) AS r (id, title)
+WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article_author (article_id, author_id, verified) VALUES (930002, 930001, FALSE), (930003, 930002, TRUE);

@@ -3,7 +3,8 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// An author of an article (table article_author); Verified is set when the author confirmed it.
+    /// An author of an article (table article_author); Verified is set when the author confirmed it; GiftCardId is the
+    /// voucher that paid the author of a review.
     /// </summary>
     [Serializable]
     public class ArticleAuthor
@@ -15,5 +16,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public int AuthorId { get; set; }
 
         public bool Verified { get; set; }
+
+        public string GiftCardId { get; set; }
     }
 }

@@ -62,6 +62,8 @@ namespace VerticalPlatform.Core.Data.Entities
         Template = 57,
         VerityResult = 58,
         VerityField = 59,
-        HomePage = 60
+        HomePage = 60,
+        ReviewType = 61,
+        ArticleAuthor = 62
     }
 }

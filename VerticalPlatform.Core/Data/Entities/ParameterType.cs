@@ -133,6 +133,7 @@ namespace VerticalPlatform.Core.Data.Entities
         RegistrationRequiredToRate = 219,
         SynopsisSetting = 220,
         UrlPrefix = 221,
+        RateReviewRatingCustomProperty = 222,
 
         // One setting under the names that its readers use: the article type parameters dialog saves the custom properties,
         // the short title and the synopsis settings that the article editor, the sections page and AddArticle read.

@@ -249,5 +249,36 @@ namespace EvlaRix.VpMediaServiceReference
         {
             return Path.Combine(MediaFolder.GetPath(siteCode), contentType.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
+
+        /// <summary>
+        /// Keeps a content's image as &lt;content id&gt;.jpg in the folder of the site and content type, with the content type's
+        /// image sizes when createSizes is set.
+        /// </summary>
+        public void UploadContentImage(string siteCode, int contentType, int contentId, byte[] bytes, bool createSizes)
+        {
+            this.Write(siteCode, contentType, ContentImageName(contentId), bytes);
+            if (createSizes)
+            {
+                MakeImageSizes(Path.Combine(siteCode, contentType.ToString(CultureInfo.InvariantCulture), ContentImageName(contentId)), contentType);
+            }
+        }
+
+        /// <summary>
+        /// Makes the content type's image sizes of a content's image, when it has one.
+        /// </summary>
+        public void CreateStandardContentImageSizes(string siteCode, int contentType, int contentId)
+        {
+            this.Authenticate();
+            string path = Path.Combine(siteCode, contentType.ToString(CultureInfo.InvariantCulture), ContentImageName(contentId));
+            if (File.Exists(MediaFolder.GetPath(path)))
+            {
+                MakeImageSizes(path, contentType);
+            }
+        }
+
+        private static string ContentImageName(int contentId)
+        {
+            return contentId.ToString(CultureInfo.InvariantCulture) + ".jpg";
+        }
     }
 }

@@ -13,16 +13,12 @@ using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.Entities.Messaging;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Web.UI.Search.Results;
 using VerticalPlatform.Core.Helpers;
-using VerticalPlatform.Core.Helpers.Auditing;
 
 namespace EvlaRix.ModuleAdmin.Reviews
 {
     using VerticalPlatform.Core.Data.Collections;
-    using VerticalPlatform.Core.Data.Entities.Messaging.Base;
     using VerticalPlatform.Core.Web.UI;
     using VerticalPlatform.Core.Web.UI.Articles;
 

@@ -16,6 +16,8 @@ using EvlaRix.VpMediaServiceReference;
 
 namespace EvlaRix.ModuleAdmin.Reviews
 {
+    using ReviewType = VerticalPlatform.Core.Data.Entities.ReviewType;
+
     public class AddEditReviewType : DialogBase
     {
         private ArticleService _articleService = ServiceFactory.CreateService<ArticleService>();

@@ -10,6 +10,8 @@ using EvlaRix.Helpers;
 
 namespace EvlaRix.ModuleAdmin.Reviews
 {
+    using ReviewType = VerticalPlatform.Core.Data.Entities.ReviewType;
+
     public class ReviewEmailDesigner : PageBase
     {
         protected Label headerLabel;

@@ -8,6 +8,8 @@ using VerticalPlatform.Core.Templating;
 
 namespace EvlaRix.ModuleAdmin.Reviews
 {
+    using ReviewType = VerticalPlatform.Core.Data.Entities.ReviewType;
+
     public class ReviewEmailTemplateView : PageBase
     {
         protected PlaceHolder phView;
