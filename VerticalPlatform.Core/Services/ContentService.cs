@@ -58,15 +58,7 @@ namespace VerticalPlatform.Core.Services
                 "SELECT content_parameter_id, content_type_id, content_id, parameter_type, parameter_value, enabled FROM content_parameter " +
                 "WHERE content_type_id = @contentType AND content_id = @contentId AND parameter_type = @parameterType",
                 new { contentType = (int)contentType, contentId, parameterType },
-                r => new ContentParameter
-                {
-                    Id = r.Get<int>("content_parameter_id"),
-                    ContentTypeId = (ContentType)r.Get<int>("content_type_id"),
-                    ContentId = r.Get<int>("content_id"),
-                    ContentParameterType = r.Get<string>("parameter_type"),
-                    ContentParameterValue = r.Get<string>("parameter_value"),
-                    Enabled = r.Get<bool>("enabled")
-                });
+                ReadContentParameter);
         }
 
         /// <summary>
@@ -460,7 +452,8 @@ namespace VerticalPlatform.Core.Services
         {
             ContentParameterCollection parameters = new ContentParameterCollection();
             parameters.AddRange(DataAccess.Query(
-                ContentParameterColumns + " WHERE content_type_id = @contentType AND content_id = @contentId ORDER BY content_parameter_id",
+                "SELECT content_parameter_id, content_type_id, content_id, parameter_type, parameter_value, enabled FROM content_parameter " +
+                "WHERE content_type_id = @contentType AND content_id = @contentId ORDER BY content_parameter_id",
                 new { contentType = (int)contentType, contentId },
                 ReadContentParameter));
             return parameters;
@@ -481,9 +474,6 @@ namespace VerticalPlatform.Core.Services
                 this.SaveContentParameter(parameter);
             }
         }
-
-        private const string ContentParameterColumns =
-            "SELECT content_parameter_id, content_type_id, content_id, parameter_type, parameter_value, enabled FROM content_parameter";
 
         private static ContentParameter ReadContentParameter(IDataRecord record)
         {

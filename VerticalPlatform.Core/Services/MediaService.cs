@@ -45,14 +45,6 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// The address of the image that a content (named by its id) has on the site's media server.
-        /// </summary>
-        public string GetContentImage(Site site, ContentType contentType, int contentId)
-        {
-            return this.GetContentImage(site, contentType, contentId.ToString(CultureInfo.InvariantCulture) + this.DefaultImageExtension);
-        }
-
-        /// <summary>
         /// The address of the folder of the site's images of the content type (GetContentImage without a file name).
         /// </summary>
         public string GetContentTypeMediaPath(Site site, ContentType contentType)
@@ -84,6 +76,14 @@ namespace VerticalPlatform.Core.Services
         public string GetSiteMediaPath(Site site)
         {
             return (site.MediaUrl ?? string.Empty).TrimEnd('/') + "/" + site.Code + "/";
+        }
+
+        /// <summary>
+        /// The address of a content's own image (the file named by its id, GetContentImageFileName) on the site's media server.
+        /// </summary>
+        public string GetContentImage(Site site, ContentType contentType, int contentId)
+        {
+            return GetContentImage(site, contentType, GetContentImageFileName(contentId, ThumbImagesSize.NotSet, DefaultImageExtension));
         }
     }
 }

@@ -54,11 +54,14 @@ namespace EvlaRix.Helpers
         }
 
         /// <summary>
-        /// The file's ~/ path, with a query that makes a browser load it again.
+        /// The address of a file of the temporary folder, with a query string that changes with the file so that a browser
+        /// doesn't show an older copy.
         /// </summary>
         public static string GetTemporaryFileVirtualPathCacheBusted(string fileName)
         {
-            return PathHelper.CacheBust(TemporaryFolderVirtualPath + "/" + fileName);
+            string path = TemporaryFolderVirtualPath + "/" + Path.GetFileName(fileName);
+            FileInfo file = new FileInfo(HttpContext.Current.Server.MapPath(path));
+            return VirtualPathUtility.ToAbsolute(path) + "?v=" + (file.Exists ? file.LastWriteTimeUtc.Ticks : 0).ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         private static string GetPath(string fileName)

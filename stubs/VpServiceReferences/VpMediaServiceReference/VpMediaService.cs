@@ -75,15 +75,6 @@ namespace EvlaRix.VpMediaServiceReference
         }
 
         /// <summary>
-        /// Keeps a content's image under its content id with the site's default extension (.jpg); the media server would also
-        /// resize it.
-        /// </summary>
-        public void UploadContentImage(string siteCode, int contentType, int contentId, byte[] bytes, bool resize)
-        {
-            this.Write(siteCode, contentType, contentId.ToString(System.Globalization.CultureInfo.InvariantCulture) + ".jpg", bytes);
-        }
-
-        /// <summary>
         /// Keeps a content's image as &lt;fileName&gt;&lt;extension&gt;, and for each size as &lt;fileName&gt;_&lt;size&gt;&lt;extension&gt;.
         /// </summary>
         public void UploadContentImageWithFileNameExtensionAndSizes(string siteCode, int contentType, byte[] bytes, string fileName, string extension, int[] imageSizes)
@@ -257,6 +248,37 @@ namespace EvlaRix.VpMediaServiceReference
         private string GetFolder(string siteCode, int contentType)
         {
             return Path.Combine(MediaFolder.GetPath(siteCode), contentType.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// Keeps a content's image as &lt;content id&gt;.jpg in the folder of the site and content type, with the content type's
+        /// image sizes when createSizes is set.
+        /// </summary>
+        public void UploadContentImage(string siteCode, int contentType, int contentId, byte[] bytes, bool createSizes)
+        {
+            this.Write(siteCode, contentType, ContentImageName(contentId), bytes);
+            if (createSizes)
+            {
+                MakeImageSizes(Path.Combine(siteCode, contentType.ToString(CultureInfo.InvariantCulture), ContentImageName(contentId)), contentType);
+            }
+        }
+
+        /// <summary>
+        /// Makes the content type's image sizes of a content's image, when it has one.
+        /// </summary>
+        public void CreateStandardContentImageSizes(string siteCode, int contentType, int contentId)
+        {
+            this.Authenticate();
+            string path = Path.Combine(siteCode, contentType.ToString(CultureInfo.InvariantCulture), ContentImageName(contentId));
+            if (File.Exists(MediaFolder.GetPath(path)))
+            {
+                MakeImageSizes(path, contentType);
+            }
+        }
+
+        private static string ContentImageName(int contentId)
+        {
+            return contentId.ToString(CultureInfo.InvariantCulture) + ".jpg";
         }
     }
 }
