@@ -147,7 +147,7 @@ namespace VerticalPlatform.Core.Helpers
             return GetSeparatedString(items, item => item, ",");
         }
 
-        public static string GetCommaSeparatedString<T>(IEnumerable<T> items, Func<T, object> valueSelector)
+        public static string GetCommaSeparatedString<T>(this IEnumerable<T> items, Func<T, object> valueSelector)
         {
             return GetSeparatedString(items, valueSelector, ",");
         }

@@ -9,6 +9,7 @@ using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data.Entities.Settings;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Web.Dto.Articles;
 using Article = VerticalPlatform.Core.Data.Entities.Article;
@@ -1554,5 +1555,35 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// Makes the product's article of a content based article type (Products, J19): a new enabled, published article of the type,
+        /// titled with the product's name, associated with the product as its content based article (setting ContentBasedArticle True).
+        /// </summary>
+        public Article SaveProductBaseArticle(int siteId, int articleTypeId, int productId)
+        {
+            Product product = new ProductService().GetProduct(productId);
+            Article article = new Article { SiteId = siteId, TypeId = articleTypeId, Title = product.Name, Enabled = true, Published = true, DatePublished = DateTime.Now };
+            using (TransactionScope scope = new TransactionScope())
+            {
+                this.SaveArticle(article);
+                ContentService contentService = new ContentService();
+                ContentToContent association = new ContentToContent
+                {
+                    SiteId = siteId,
+                    ContentType = ContentType.Article,
+                    ContentId = article.Id,
+                    AssociatedSiteId = product.SiteId,
+                    AssociatedContentType = ContentType.Product,
+                    AssociatedContentId = productId,
+                    Enabled = true
+                };
+                contentService.SaveContentToContent(association);
+                contentService.SaveContentToContentSetting(new ContentToContentSetting { ContentToContentId = association.Id, SettingName = "ContentBasedArticle", SettingValue = "True", Enabled = true });
+                scope.Complete();
+            }
+
+            return article;
+        }
     }
 }

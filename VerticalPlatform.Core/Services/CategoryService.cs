@@ -988,5 +988,43 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Products (J19)
+
+        /// <summary>
+        /// The product's categories, each with the product's link to it, by name.
+        /// </summary>
+        public ProductCategoryInformationCollection GetProductCategoryInformationByProductId(int productId)
+        {
+            ProductCategoryInformationCollection categories = new ProductCategoryInformationCollection();
+            categories.AddRange(DataAccess.Query(
+                CategoryColumns.Replace(" FROM category c", ", pc.product_to_category_id, pc.product_id, pc.enabled AS link_enabled FROM category c") +
+                " JOIN product_to_category pc ON pc.category_id = c.category_id WHERE pc.product_id = @productId ORDER BY c.category_name",
+                new { productId },
+                r => new ProductCategoryInformation
+                {
+                    Category = ReadCategory(r),
+                    ProductCategory = new ProductCategory
+                    {
+                        Id = r.Get<int>("product_to_category_id"),
+                        ProductId = r.Get<int>("product_id"),
+                        CategoryId = r.Get<int>("category_id"),
+                        Enabled = r.Get<bool>("link_enabled")
+                    }
+                }));
+            return categories;
+        }
+
+        /// <summary>
+        /// The categories of any of the products (ids separated by commas), each once, by name.
+        /// </summary>
+        public CategoryCollection GetCategoriesByProductId(string productIds)
+        {
+            return Categories(
+                CategoryColumns + " WHERE c.category_id IN (SELECT category_id FROM product_to_category WHERE product_id = ANY (@productIds)) ORDER BY c.category_name",
+                new { productIds = StringHelper.GetIntegerListFromCommaSeparatedList(productIds).ToArray() });
+        }
+
+        #endregion
     }
 }

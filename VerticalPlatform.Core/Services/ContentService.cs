@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System;
 using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.Collections.SettingCollections;
 using VerticalPlatform.Core.Data.Entities.Reporting;
 using VerticalPlatform.Core.Data.Entities.Settings;
 using VerticalPlatform.Core.Data.Entities;
@@ -279,17 +280,9 @@ namespace VerticalPlatform.Core.Services
         public ContentToContentSetting GetContentToContentSetting(int contentToContentId, string settingName)
         {
             return DataAccess.QuerySingle(
-                "SELECT content_to_content_setting_id, content_to_content_id, setting_name, setting_value, enabled FROM content_to_content_setting " +
-                "WHERE content_to_content_id = @contentToContentId AND setting_name = @settingName",
+                ContentToContentSettingColumns + " WHERE content_to_content_id = @contentToContentId AND setting_name = @settingName",
                 new { contentToContentId, settingName },
-                r => new ContentToContentSetting
-                {
-                    Id = r.Get<int>("content_to_content_setting_id"),
-                    ContentToContentId = r.Get<int>("content_to_content_id"),
-                    SettingName = r.Get<string>("setting_name"),
-                    SettingValue = r.Get<string>("setting_value"),
-                    Enabled = r.Get<bool>("enabled")
-                });
+                ReadContentToContentSetting);
         }
 
         /// <summary>
@@ -484,6 +477,34 @@ namespace VerticalPlatform.Core.Services
                 ContentId = record.Get<int>("content_id"),
                 ContentParameterType = record.Get<string>("parameter_type"),
                 ContentParameterValue = record.Get<string>("parameter_value"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        /// <summary>
+        /// The association's settings (Products, J19).
+        /// </summary>
+        public ContentToContentSettingCollection GetContentToContentSettings(int contentToContentId)
+        {
+            ContentToContentSettingCollection settings = new ContentToContentSettingCollection();
+            settings.AddRange(DataAccess.Query(
+                ContentToContentSettingColumns + " WHERE content_to_content_id = @contentToContentId ORDER BY content_to_content_setting_id",
+                new { contentToContentId },
+                ReadContentToContentSetting));
+            return settings;
+        }
+
+        private const string ContentToContentSettingColumns =
+            "SELECT content_to_content_setting_id, content_to_content_id, setting_name, setting_value, enabled FROM content_to_content_setting";
+
+        private static ContentToContentSetting ReadContentToContentSetting(IDataRecord record)
+        {
+            return new ContentToContentSetting
+            {
+                Id = record.Get<int>("content_to_content_setting_id"),
+                ContentToContentId = record.Get<int>("content_to_content_id"),
+                SettingName = record.Get<string>("setting_name"),
+                SettingValue = record.Get<string>("setting_value"),
                 Enabled = record.Get<bool>("enabled")
             };
         }

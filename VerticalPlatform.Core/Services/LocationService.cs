@@ -326,5 +326,22 @@ namespace VerticalPlatform.Core.Services
             regions.AddRange(DataAccess.Query(RegionColumns + " WHERE (site_id = @siteId OR site_id IS NULL) ORDER BY region_name, region_id", new { siteId }, ReadRegion));
             return regions;
         }
+
+        #region Products (J19)
+
+        public Region GetRegion(int regionId)
+        {
+            return this.GetRegionById(regionId);
+        }
+
+        /// <summary>
+        /// The default region of a new product's locations: the first region of all sites, or null when there is none.
+        /// </summary>
+        public Region GetDefaultRegion()
+        {
+            return DataAccess.QuerySingle(RegionColumns + " WHERE site_id IS NULL ORDER BY region_id LIMIT 1", null, ReadRegion);
+        }
+
+        #endregion
     }
 }

@@ -138,7 +138,7 @@ namespace VerticalPlatform.Core.Services
                         BusinessValue = (int)row[4],
                         Rank = (int)row[5],
                         RankWeight = (int)row[5] * RankWeightPerRank,
-                        SearchRank = (int)row[6],
+                        SearchRank = Convert.ToInt32(row[6], CultureInfo.InvariantCulture),
                         ManufacturerId = (int)row[7]
                     }
                 };

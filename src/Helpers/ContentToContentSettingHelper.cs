@@ -1,5 +1,7 @@
 using System.Web.Hosting;
 using System.Xml;
+using VerticalPlatform.Core.Data.Collections.SettingCollections;
+using VerticalPlatform.Core.Services;
 
 namespace EvlaRix.Helpers
 {
@@ -22,6 +24,14 @@ namespace EvlaRix.Helpers
             document.Load(HostingEnvironment.MapPath(SettingsFile));
             return document.SelectNodes(
                 "/ContentToContentSettings/Association[ContentType='" + contentType + "' and AssociatedContentType='" + associatedContentType + "']/Setting");
+        }
+
+        /// <summary>
+        /// The settings that the association has in the database.
+        /// </summary>
+        public static ContentToContentSettingCollection GetContentToContentSettings(int contentToContentId)
+        {
+            return ServiceFactory.CreateService<ContentService>().GetContentToContentSettings(contentToContentId);
         }
     }
 }

@@ -90,3 +90,14 @@ INSERT INTO article (article_id, site_id, article_type_id, article_title)
 SELECT id, site_id, 930001, title FROM site, (VALUES (930002, 'Unverified test review'), (930003, 'Verified test review')) AS r (id, title)
 WHERE site_name = 'EvlaRix Demo';
 INSERT INTO article_author (article_id, author_id, verified) VALUES (930002, 930001, FALSE), (930003, 930002, TRUE);
+
+-- J19, J20 products: two vendors, a category and a specification type to give products, and a product that the archive task
+-- moved out (the archived tab), of the first vendor and the category.
+INSERT INTO vendor (vendor_id, site_id, vendor_name)
+SELECT id, site_id, name FROM site, (VALUES (940001, 'Test Optics Maker'), (940002, 'Test Lens Seller')) AS v (id, name) WHERE site_name = 'EvlaRix Demo';
+INSERT INTO category (category_id, site_id, category_name, category_type_id)
+SELECT 940001, site_id, 'Product test lenses', 3 FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO specification_type (specification_type_id, site_id, spec_type)
+SELECT 940001, site_id, 'Test Focal Length' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO archived_product (product_id, site_id, product_name, catalog_number, vendor_id, vendor_name, category_ids, quantity)
+SELECT 940001, site_id, 'Archived test lens', 'ATL-1', 940001, 'Test Optics Maker', '{940001}', '3' FROM site WHERE site_name = 'EvlaRix Demo';

@@ -82,6 +82,23 @@ namespace VerticalPlatform.Core.Data.Entities
         Product_Properties = 75,
         Products = Product,
         ProductTabs = Specification,
-        SearchGroups = SearchGroup
+        SearchGroups = SearchGroup,
+        // Products (J19): the contents that a product's tabs keep beside it. A vendor settings template is one content under the
+        // names of its readers (VendorSettings, VendorSettingsTemplate).
+        Model = 300,
+        ProductVendorPrice = 301,
+        ProductUrl = 302,
+        ActionUrl = 303,
+        ClickthroughUrl = 304,
+        ContentLeadActionLocation = 305,
+        ContentProductDetails = 306,
+        FeaturedProduct = 307,
+        PageToContent = 308,
+        Coupon = 309,
+        ProductLabel = 310,
+        Attribute = 311,
+        VendorSettingsTemplate = 312,
+        VendorSettings = VendorSettingsTemplate,
+        VendorSettingsTemplateCurrency = 313
     }
 }

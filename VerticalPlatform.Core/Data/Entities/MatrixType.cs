@@ -20,6 +20,8 @@ namespace VerticalPlatform.Core.Data.Entities
         CrosstabsGrid = 13,
         Classic = 14,
         Category = 15,
-        Vendor = 16
+        Vendor = 16,
+        Service = 17,
+        ProductMultiple = 18
     }
 }

@@ -219,6 +219,24 @@ namespace VerticalPlatform.Core.Data.Entities
         CustomPropList = CustomPropertiesSetting,
         CustomPropertiesEnabled = CustomPropertiesSetting,
         ArticleTypeSettingsIsShortTitleRequired = ArticleShortTitleSettings,
-        ArticleTypeSettingsIsSypnosisRequired = SynopsisSetting
+        ArticleTypeSettingsIsSypnosisRequired = SynopsisSetting,
+        // Products (J19): a product's parameters (ProductParameterDetail keeps the dates under StartDate, EndDate and DisabledDate,
+        // which the product's save reads as ProductStartDate and ProductEndDate), the names of the ranks of a site, and the site's
+        // default clickthrough action (read as DefaultClickthrough and DefaultClickthroughActionId).
+        ImageTag = 300,
+        Price = 301,
+        ProductActionDisabled = 302,
+        RequestInformationNotAvailable = 303,
+        PermanantlyDisabled = 304,
+        StartDate = 305,
+        EndDate = 306,
+        DisabledDate = 307,
+        ProductOutOfStock = 308,
+        RankFirstParty = 309,
+        RankSecondParty = 310,
+        DefaultClickthrough = 311,
+        ProductStartDate = StartDate,
+        ProductEndDate = EndDate,
+        DefaultClickthroughActionId = DefaultClickthrough
     }
 }

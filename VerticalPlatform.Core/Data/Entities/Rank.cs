@@ -7,6 +7,9 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         Standard = 0,
         Featured = 1,
-        Premier = 2
+        Premier = 2,
+        High = 3,
+        FirstParty = 4,
+        SecondParty = 5
     }
 }

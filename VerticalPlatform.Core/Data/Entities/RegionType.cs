@@ -7,6 +7,8 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         Country = 1,
         State = 2,
-        Forum = 3
+        Forum = 3,
+        Shipping = 4,
+        Web = 5
     }
 }

@@ -75,6 +75,14 @@ namespace EvlaRix.VpMediaServiceReference
         }
 
         /// <summary>
+        /// Copies the images of one content to another content, the content types given by their values.
+        /// </summary>
+        public void CopyContentImages(string siteCode, int fromContentType, int fromContentId, int toContentType, int toContentId)
+        {
+            this.CopyContentImages(siteCode, (ContentTypes)fromContentType, fromContentId, (ContentTypes)toContentType, toContentId);
+        }
+
+        /// <summary>
         /// Keeps a content's image as &lt;fileName&gt;&lt;extension&gt;, and for each size as &lt;fileName&gt;_&lt;size&gt;&lt;extension&gt;.
         /// </summary>
         public void UploadContentImageWithFileNameExtensionAndSizes(string siteCode, int contentType, byte[] bytes, string fileName, string extension, int[] imageSizes)

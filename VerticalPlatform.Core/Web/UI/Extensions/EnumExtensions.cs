@@ -35,5 +35,14 @@ namespace VerticalPlatform.Core.Web.UI.Extensions
         {
             return resourceType == ResourceType.HTMLWidget ? "HTML Widget" : EnumHelper.ToWords(resourceType);
         }
+
+        /// <summary>
+        /// The rank's name on the site: the value of the site's parameter of the type when the site has one, else the rank's display name.
+        /// </summary>
+        public static string DisplayName(this Rank rank, ParameterType parameterType, int siteId)
+        {
+            VerticalPlatform.Core.Data.Entities.Parameters.SiteParameter parameter = new VerticalPlatform.Core.Services.SiteService().GetSiteParameter(siteId, parameterType);
+            return parameter == null || string.IsNullOrEmpty(parameter.ParameterValue) ? ((Enum)rank).DisplayName() : parameter.ParameterValue;
+        }
     }
 }

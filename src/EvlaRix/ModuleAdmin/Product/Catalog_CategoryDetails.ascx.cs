@@ -8,11 +8,13 @@ using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.CompositeEntities;
-using VerticalPlatform.Core.Lib;
+using VerticalPlatform.Core.Data.Collections;
 using EvlaRix.Helpers;
 
 namespace EvlaRix.ModuleAdmin.Product
 {
+    using Category = VerticalPlatform.Core.Data.Entities.Category;
+
     public partial class CategoryDetail : ControlBase
     {
         // Constants

@@ -11,7 +11,6 @@ using System.Globalization;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Data.Engines;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Admin.Web;

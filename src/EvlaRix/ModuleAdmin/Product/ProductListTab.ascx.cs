@@ -17,6 +17,7 @@ using VerticalPlatform.Core.Services;
 namespace EvlaRix.ModuleAdmin.Product
 {
     using Product = VerticalPlatform.Core.Data.Entities.Product;
+    using Category = VerticalPlatform.Core.Data.Entities.Category;
 
     /// <summary>
     ///     ProductListTab class.

@@ -21,6 +21,8 @@ using VerticalPlatform.Admin.Web;
 
 namespace EvlaRix.ModuleAdmin.Product
 {
+    using Category = VerticalPlatform.Core.Data.Entities.Category;
+
     public static class ProductTabInformationModel
     {
         #region Constants

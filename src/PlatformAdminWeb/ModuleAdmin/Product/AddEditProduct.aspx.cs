@@ -333,7 +333,7 @@ namespace EvlaRix.ModuleAdmin.Product
                 if (ProductTabInformationModel.ProductTabInformation.SaveErrorMessage.Contains("Only service categories are allowed to associate with a service.") && ProductId>0)
                 {
 
-                    String cstext1 = "<script language=javascript type=text/javascript> if (confirm('Some of the category matrix types and product type are mismatching.Mismatched relationships will be disabled. Do you like to proceed?')) {document.getElementById('" + hdnDisableInvalidCategory.ClientID + "').value = 1;__doPostBack('" + btnSaveProduct.UniqueID + "', ''); } else {document.getElementById('" + hdnDisableInvalidCategory.ClientID + "').value = ''} </script>";
+                    String cstext1 = "<script language=javascript type=text/javascript> if (confirm('Some of the category matrix types and product type are mismatching.Mismatched relationships will be disabled. Do you like to proceed?')) {document.getElementById('" + hdnDisableInvalidCategory.ClientID + "').value = 'true';__doPostBack('" + btnSaveProduct.UniqueID + "', ''); } else {document.getElementById('" + hdnDisableInvalidCategory.ClientID + "').value = ''} </script>";
                     ClientScript.RegisterStartupScript(GetType(), "ConfirmUploadScript", cstext1);
                 }
             }

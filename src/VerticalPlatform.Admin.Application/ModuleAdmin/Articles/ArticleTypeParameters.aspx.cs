@@ -20,6 +20,8 @@ using Action = VerticalPlatform.Core.Data.Entities.Action;
 
 namespace EvlaRix.ModuleAdmin.Articles
 {
+    using Product = VerticalPlatform.Core.Data.Entities.Product;
+
 	public partial class ArticleTypeParameters : DialogBase
 	{
 		int _articleTypeId;

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.ContentDisplay.Infrastructure.Extensions;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Helpers;

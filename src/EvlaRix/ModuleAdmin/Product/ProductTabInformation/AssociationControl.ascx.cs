@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
-using VerticalPlatform.Admin.Shared;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Collections;

@@ -5,14 +5,12 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using VerticalPlatform.Admin.Core;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Collections;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using EvlaRix.ModuleAdmin.Order;
 
 namespace EvlaRix.ModuleAdmin.Product
 {

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using VerticalPlatform.Admin.Core;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Collections;

@@ -5,9 +5,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using VerticalPlatform;
-using VerticalPlatform.Admin.Web.UI.WebControls;
 using VerticalPlatform.Core;
-using VerticalPlatform.Core.Util;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Collections;

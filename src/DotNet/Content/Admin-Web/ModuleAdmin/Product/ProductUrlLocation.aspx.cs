@@ -9,8 +9,6 @@ using VerticalPlatform;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core;
-using VerticalPlatform.Core.Util;
-using VerticalPlatform.Core.Search;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.CompositeEntities;

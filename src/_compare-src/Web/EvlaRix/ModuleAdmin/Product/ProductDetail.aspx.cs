@@ -7,13 +7,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Web.Configuration;
-using VerticalPlatform.Core.Web.Configuration.Tasks;
 using VerticalPlatform.Core.Web.UI.Extensions;
-using VerticalPlatform.Core.Exceptions;
 using EvlaRix.Helpers;
 using EvlaRix.ModuleAdmin.Product;
-using VerticalStandardMVC.ModuleAdmin.Product.ProductDetail;
 using VerticalPlatform.Admin.Web;
 using EvlaRix.VpMediaServiceReference;
 using VerticalPlatform.Core.Data.Collections;
@@ -332,7 +328,7 @@ namespace EvlaRix.ModuleAdmin.Product
                 var contentBasedArticleTypes = from articleType in allProductArticleTypes where articleType.ContentBased select articleType;
 
                 ContentService contentService = ServiceFactory.CreateService<ContentService>();
-                var productAssociations = contentService.GetContentAssociations(ContentType.Article, ContentType.Product, _productId, AdminContext.Current.Site.Id);
+                var productAssociations = contentService.GetContentToContentByContentTypesAssociatedContentId(ContentType.Article, ContentType.Product, _productId, AdminContext.Current.Site.Id);
 
                 var associatedArticles = new ArticleCollection();
 
@@ -397,7 +393,7 @@ namespace EvlaRix.ModuleAdmin.Product
                         button.Click += this.EnableProductArticle;
                         pnlProductArticles.Controls.Add(button);
                     }
-                    pnlProductArticles.Controls.Add(new LiteralControl(string.Format(CultureInfo.InvariantCulture, "<a href=\"{0}\" class=\"productArticleEdit\">{1}</a><div class=\"clear\"></div>", this.ResolveUrl(VerticalStandardMVC.ModuleAdmin.Article.Navigation.GetArticlePageUrl(associatedArticle.Id)), associatedArticle.Title)));
+                    pnlProductArticles.Controls.Add(new LiteralControl(string.Format(CultureInfo.InvariantCulture, "<a href=\"{0}\" class=\"productArticleEdit\">{1}</a><div class=\"clear\"></div>", this.ResolveUrl(Navigation.GetArticlePageUrl(associatedArticle.Id)), associatedArticle.Title)));
                 }
                 pnlProductArticles.Controls.Add(new LiteralControl("</div>"));
             }
