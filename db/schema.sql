@@ -1306,3 +1306,7 @@ CREATE TABLE IF NOT EXISTS product_vendor (
     enabled boolean NOT NULL DEFAULT TRUE,
     UNIQUE (product_id, vendor_id)
 );
+
+-- ===== Module instance settings (J07): what the settings dialogs of the articles, reviews and forums keep beside their settings =====
+-- The password reset page's referrer policy (PasswordResetSettings, MetaReferrerPolicyType) with its metadata.
+ALTER TABLE content_metadata ADD COLUMN IF NOT EXISTS referrer_type integer NOT NULL DEFAULT 0;

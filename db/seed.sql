@@ -335,9 +335,9 @@ UPDATE site SET media_url = '/Media/' WHERE site_code = 'demo';
 INSERT INTO module (module_name, control_name, is_container) VALUES ('RelatedCategories', '~/Modules/RelatedCategories.ascx', FALSE);
 
 -- The image sizes (ThumbImagesSize Small 1, Medium 2, Large 3) that the media server makes for the content types whose sizes the
--- module settings offer: Category 5, Article 16, Image 25, VendorListResults 26, Slide 27.
+-- module settings offer: Category 5, Article 16, Image 25, VendorListResults 26, Slide 27, Authors 42.
 INSERT INTO content_type_image_size (content_type_id, image_size_id)
-SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;
+SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27, 42]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;
 
 -- ---------------------------------------------------------------------------------------------------------------------
 -- Scheduled tasks (job J03): the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).

@@ -147,5 +147,28 @@ namespace VerticalPlatform.Core.Helpers
         {
             return reviewStatus == ReviewStatus.PaymentSent ? "Payment Sent" : SplitWords(reviewStatus.ToString());
         }
+
+        public static string GetForumThreadDisplaySettingText(this ForumThreadDisplaySetting displaySetting)
+        {
+            return ToWords(displaySetting);
+        }
+
+        public static string GetForumThreadSortingPropertyText(this ForumThreadSortingProperty sortingProperty)
+        {
+            return ToWords(sortingProperty);
+        }
+
+        public static string ArticleListDisplaySettings(this ArticleListDisplaySetting displaySetting)
+        {
+            return ToWords(displaySetting);
+        }
+
+        /// <summary>
+        /// The article list item of a name that ArticleListDisplaySettings gives (None for another name).
+        /// </summary>
+        public static ArticleListDisplaySetting GetArticleListDisplaySettings(string displayName)
+        {
+            return Enum.GetValues(typeof(ArticleListDisplaySetting)).Cast<ArticleListDisplaySetting>().FirstOrDefault(item => ArticleListDisplaySettings(item) == displayName);
+        }
     }
 }

@@ -120,7 +120,7 @@ namespace VerticalPlatform.Core.Helpers
             return RemoveEndingCharacter(text, ',');
         }
 
-        public static string GetCommaSeparatedString<T>(IEnumerable<T> items)
+        public static string GetCommaSeparatedString<T>(this IEnumerable<T> items)
         {
             return string.Join(",", items.Select(item => Convert.ToString(item, CultureInfo.InvariantCulture)));
         }

@@ -1234,13 +1234,7 @@ namespace VerticalPlatform.Core.Services
             sections.AddRange(DataAccess.Query(
                 "SELECT article_section_id, article_id, section_title, sort_order FROM article_section WHERE article_id = @articleId ORDER BY sort_order, article_section_id",
                 new { articleId },
-                r => new ArticleSection
-                {
-                    Id = r.Get<int>("article_section_id"),
-                    ArticleId = r.Get<int>("article_id"),
-                    SectionTitle = r.Get<string>("section_title"),
-                    SortOrder = r.Get<int>("sort_order")
-                }));
+                ReadArticleSection));
             return sections;
         }
 
@@ -1551,6 +1545,46 @@ namespace VerticalPlatform.Core.Services
                     GiftCardId = r.Get<string>("gift_card_id")
                 }));
             return articleAuthors;
+        }
+
+        #endregion
+
+        #region Module instance settings (J07)
+
+        /// <summary>
+        /// The site's review types in their order.
+        /// </summary>
+        public ReviewTypeCollection GetReviewTypeBySiteId(int siteId)
+        {
+            ReviewTypeCollection reviewTypes = new ReviewTypeCollection();
+            reviewTypes.AddRange(DataAccess.Query(ReviewTypeColumns + " WHERE site_id = @siteId ORDER BY sort_order, review_type_name, review_type_id", new { siteId }, ReadReviewType));
+            return reviewTypes;
+        }
+
+        /// <summary>
+        /// The sections of the template articles whose articles the page shows (their article type templates' page), in their order.
+        /// </summary>
+        public ArticleSectionCollection GetArticleTemplateSections(int pageId)
+        {
+            ArticleSectionCollection sections = new ArticleSectionCollection();
+            sections.AddRange(DataAccess.Query(
+                "SELECT s.article_section_id, s.article_id, s.section_title, s.sort_order FROM article_section s " +
+                "JOIN article_type_template t ON t.template_id = s.article_id WHERE t.page_id = @pageId AND t.enabled " +
+                "ORDER BY t.article_type_template_id, s.sort_order, s.article_section_id",
+                new { pageId },
+                ReadArticleSection));
+            return sections;
+        }
+
+        private static ArticleSection ReadArticleSection(IDataRecord r)
+        {
+            return new ArticleSection
+            {
+                Id = r.Get<int>("article_section_id"),
+                ArticleId = r.Get<int>("article_id"),
+                SectionTitle = r.Get<string>("section_title"),
+                SortOrder = r.Get<int>("sort_order")
+            };
         }
 
         #endregion

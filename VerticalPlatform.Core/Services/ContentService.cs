@@ -397,15 +397,19 @@ namespace VerticalPlatform.Core.Services
         public void SaveContentMetadata(ContentMetadata metadata)
         {
             metadata.Id = (int)DataAccess.ExecuteScalar(
-                "INSERT INTO content_metadata (site_id, content_type_id, content_id, title, description, keywords, no_index, enabled) " +
-                "VALUES (@SiteId, @ContentType, @ContentId, @Title, @Description, @Keywords, @NoIndex, @Enabled) ON CONFLICT (content_type_id, content_id) " +
+                "INSERT INTO content_metadata (site_id, content_type_id, content_id, title, description, keywords, no_index, enabled, referrer_type) " +
+                "VALUES (@SiteId, @ContentType, @ContentId, @Title, @Description, @Keywords, @NoIndex, @Enabled, @ReferrerType) ON CONFLICT (content_type_id, content_id) " +
                 "DO UPDATE SET site_id = excluded.site_id, title = excluded.title, description = excluded.description, keywords = excluded.keywords, " +
-                "no_index = excluded.no_index, enabled = excluded.enabled RETURNING content_metadata_id",
-                new { metadata.SiteId, ContentType = (int)metadata.ContentType, metadata.ContentId, metadata.Title, metadata.Description, metadata.Keywords, metadata.NoIndex, metadata.Enabled });
+                "no_index = excluded.no_index, enabled = excluded.enabled, referrer_type = excluded.referrer_type RETURNING content_metadata_id",
+                new
+                {
+                    metadata.SiteId, ContentType = (int)metadata.ContentType, metadata.ContentId, metadata.Title, metadata.Description, metadata.Keywords, metadata.NoIndex,
+                    metadata.Enabled, ReferrerType = (int)metadata.ReferrerType
+                });
         }
 
         private const string ContentMetadataColumns =
-            "SELECT content_metadata_id, site_id, content_type_id, content_id, title, description, keywords, no_index, enabled FROM content_metadata";
+            "SELECT content_metadata_id, site_id, content_type_id, content_id, title, description, keywords, no_index, enabled, referrer_type FROM content_metadata";
 
         private static ContentMetadata ReadContentMetadata(IDataRecord r)
         {
@@ -419,7 +423,8 @@ namespace VerticalPlatform.Core.Services
                 Description = r.Get<string>("description"),
                 Keywords = r.Get<string>("keywords"),
                 NoIndex = r.Get<string>("no_index"),
-                Enabled = r.Get<bool>("enabled")
+                Enabled = r.Get<bool>("enabled"),
+                ReferrerType = (MetaReferrerPolicyType)r.Get<int>("referrer_type")
             };
         }
 

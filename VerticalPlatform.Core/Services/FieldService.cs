@@ -350,5 +350,13 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// The site's user fields (those of its registration form).
+        /// </summary>
+        public FieldCollection GetCustomUserFields(int siteId)
+        {
+            return this.GetUserFields(siteId, FieldType.All);
+        }
     }
 }

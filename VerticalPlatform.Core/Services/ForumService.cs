@@ -382,5 +382,37 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Lists of ids
+
+        /// <summary>
+        /// The topics of the comma-separated ids, in the order of the ids.
+        /// </summary>
+        public ForumTopicCollection GetForumTopics(string forumTopicIds)
+        {
+            ForumTopicCollection topics = new ForumTopicCollection();
+            topics.AddRange(DataAccess.Query(
+                TopicColumns + " FROM forum_topic t WHERE t.forum_topic_id = ANY (string_to_array(@ids, ',')::integer[]) " +
+                "ORDER BY array_position(string_to_array(@ids, ',')::integer[], t.forum_topic_id)",
+                new { ids = forumTopicIds },
+                ReadTopic));
+            return topics;
+        }
+
+        /// <summary>
+        /// The threads of the comma-separated ids, in the order of the ids.
+        /// </summary>
+        public ForumThreadCollection GetForumThreads(string forumThreadIds)
+        {
+            ForumThreadCollection threads = new ForumThreadCollection();
+            threads.AddRange(DataAccess.Query(
+                ThreadColumns + " FROM forum_thread th WHERE th.forum_thread_id = ANY (string_to_array(@ids, ',')::integer[]) " +
+                "ORDER BY array_position(string_to_array(@ids, ',')::integer[], th.forum_thread_id)",
+                new { ids = forumThreadIds },
+                ReadThread));
+            return threads;
+        }
+
+        #endregion
     }
 }

@@ -55,6 +55,82 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void DeleteSubscriptionOffersTheCheckBoxUserFieldsOnly()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string settingsUrl = AddSiteModule(browser, "DeleteSubscription");
+                browser.Get(settingsUrl);
+                Assert.Contains(browser.Options("ddlNewsletterField"), o => o.Value == "J07 newsletter");
+                Assert.DoesNotContain(browser.Options("ddlNewsletterField"), o => o.Value == "J07 company");
+
+                // A prerequisite field without its display ticked is refused.
+                browser.Submit("btnSave", "ddlNewsletterField", "970001");
+                Assert.True(browser.Has("Please check Display Newsletter."), browser.Html);
+
+                browser.Submit("btnSave", "chkDisplayNewsletter", "on", "ddlNewsletterField", "970001");
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+                Assert.Equal("970001", Selected(browser.Get(settingsUrl), "ddlNewsletterField"));
+            }
+        }
+
+        [Fact]
+        public void ForumThreadListKeepsItsListsAndAsksForTopicsOrThreads()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string settingsUrl = AddSiteModule(browser, "ForumThreadList");
+                browser.Get(settingsUrl).Submit("addDisplaySettings", "forumThreadDisplaySettingDropDown", "3");
+                browser.Submit("btnSave");
+                Assert.True(browser.Has("Please Provide Values for Either"), browser.Html);
+
+                browser.Submit("addForumTopic", "forumTopicFilter", "970001");
+                browser.Submit("btnSave", "numberOfThreadsPerPage", "7");
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+
+                browser.Get(settingsUrl);
+                Assert.Equal("J07 topic", browser.Options("forumTopicList").Single().Value);
+                Assert.Equal("Created Date", browser.Options("forumThreadDisplaySettingList").Single().Value);
+                Assert.Equal("7", Value(browser, "numberOfThreadsPerPage"));
+            }
+        }
+
+        [Fact]
+        public void ArticleListDisplaySettingsAreShownAgainByName()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string settingsUrl = AddSiteModule(browser, "RandomizedArticleList");
+                browser.Get(settingsUrl).Submit("btnAddDisplaySettings", "ddlArticleListDisplaySetting", "6");
+                browser.Submit("btnAddDisplaySettings", "ddlArticleListDisplaySetting", "1");
+                browser.Submit("btnSave", "txtNumberOfArticles", "3", "txtMaxRandomNumber", "2", "txtMinRandomNumber", "5");
+                Assert.True(browser.Has("The maximum number should be greater than the minimum number"), browser.Html);
+
+                browser.Submit("btnSave", "txtNumberOfArticles", "3", "txtMaxRandomNumber", "9", "txtMinRandomNumber", "5");
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+
+                browser.Get(settingsUrl);
+                Assert.Equal(new[] { "6:Author Name", "1:Title" }, browser.Options("lstArticleListDisplaySetting").Select(o => o.Key + ":" + o.Value));
+            }
+        }
+
+        [Fact]
+        public void PasswordResetKeepsThePageMetadataWithItsReferrerPolicy()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string settingsUrl = AddSiteModule(browser, "PasswordReset");
+                browser.Get(settingsUrl).Submit("btnSave", "txtNoOfDates", "4", "txtKeywords", "reset", "ddlReferrelPolicy", "5");
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+
+                browser.Get(settingsUrl);
+                Assert.Equal("4", Value(browser, "txtNoOfDates"));
+                Assert.Equal("reset", Value(browser, "txtKeywords"));
+                Assert.Equal("5", Selected(browser, "ddlReferrelPolicy"));
+            }
+        }
+
         /// <summary>Adds an instance of the module to the site and returns the address of its Settings link on Site Modules.</summary>
         private static string AddSiteModule(Browser browser, string moduleName)
         {
@@ -83,6 +159,14 @@ namespace EvlaRix.Tests
             Match input = Regex.Match(browser.Html, @"<input\b[^>]*id=""[^""]*_" + id + @"""[^>]*>");
             Assert.True(input.Success, browser.Html);
             return input.Value.Contains("checked");
+        }
+
+        private static string Selected(Browser browser, string id)
+        {
+            Match select = Regex.Match(browser.Html, @"<select\b[^>]*id=""[^""]*_" + id + @"""[^>]*>(.*?)</select>", RegexOptions.Singleline);
+            Match option = Regex.Match(select.Groups[1].Value, @"<option\b[^>]*selected[^>]*value=""([^""]*)""");
+            Assert.True(option.Success, browser.Html);
+            return option.Groups[1].Value;
         }
     }
 }

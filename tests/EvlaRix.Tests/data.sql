@@ -90,3 +90,10 @@ INSERT INTO article (article_id, site_id, article_type_id, article_title)
 SELECT id, site_id, 930001, title FROM site, (VALUES (930002, 'Unverified test review'), (930003, 'Verified test review')) AS r (id, title)
 WHERE site_name = 'EvlaRix Demo';
 INSERT INTO article_author (article_id, author_id, verified) VALUES (930002, 930001, FALSE), (930003, 930002, TRUE);
+
+-- J07: user (registration form, field content type 12) fields of the seeded site, one a check box (field_type_id 3: FieldType.CheckBox)
+-- that the delete subscription settings offer, one of another control (4) that they don't; a forum topic for the forum thread list.
+INSERT INTO field (field_id, site_id, field_name, field_type_id, field_content_type_id)
+SELECT id, site_id, name, type, 12 FROM site, (VALUES (970001, 'J07 newsletter', 3), (970002, 'J07 company', 4)) AS f (id, name, type)
+WHERE site_name = 'EvlaRix Demo';
+INSERT INTO forum_topic (forum_topic_id, site_id, title) SELECT 970001, site_id, 'J07 topic' FROM site WHERE site_name = 'EvlaRix Demo';

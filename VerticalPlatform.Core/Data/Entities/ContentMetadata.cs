@@ -1,7 +1,7 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// The metadata (title, description, keywords, robots) of a content item (table content_metadata).
+    /// The metadata (title, description, keywords, robots, referrer policy) of a content item (table content_metadata).
     /// </summary>
     public class ContentMetadata
     {
@@ -22,5 +22,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public string NoIndex { get; set; }
 
         public bool Enabled { get; set; }
+
+        public MetaReferrerPolicyType ReferrerType { get; set; }
     }
 }

@@ -64,6 +64,8 @@ namespace VerticalPlatform.Core.Data.Entities
         VerityField = 59,
         HomePage = 60,
         ReviewType = 61,
-        ArticleAuthor = 62
+        ArticleAuthor = 62,
+        Author = Authors,
+        Password = 90
     }
 }

@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Specialized;
+using System.Globalization;
+using System.Linq;
+using System.Web.UI.WebControls;
 using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Helpers;
 
 namespace VerticalPlatform.Core.Web.UI.Articles
 {
@@ -22,20 +27,59 @@ namespace VerticalPlatform.Core.Web.UI.Articles
         }
 
         /// <summary>
-        /// The items that an article list can show (key) with their names (value), in the order offered.
+        /// The items that an article list can show (key: the ArticleListDisplaySetting value) with their names (value), in the order offered.
         /// </summary>
         public static NameValueCollection GetArticleListDisplayItems()
         {
-            return new NameValueCollection
+            NameValueCollection items = new NameValueCollection();
+            foreach (ArticleListDisplaySetting item in new[]
             {
-                { "Title", "Title" },
-                { "ShortTitle", "Short Title" },
-                { "Synopsis", "Synopsis" },
-                { "Thumbnail", "Thumbnail Image" },
-                { "DatePublished", "Date Published" },
-                { "Author", "Author" },
-                { "ArticleType", "Article Type" }
-            };
+                ArticleListDisplaySetting.Title, ArticleListDisplaySetting.ShortTitle, ArticleListDisplaySetting.Synopsis, ArticleListDisplaySetting.Thumbnail,
+                ArticleListDisplaySetting.DatePublished, ArticleListDisplaySetting.AuthorName, ArticleListDisplaySetting.ArticleType
+            })
+            {
+                items.Add(((int)item).ToString(CultureInfo.InvariantCulture), item.ArticleListDisplaySettings());
+            }
+
+            return items;
+        }
+
+        /// <summary>
+        /// The items that a randomized article list can show, as GetArticleListDisplayItems.
+        /// </summary>
+        public static NameValueCollection GetArticleListDisplayItemsForRandomizedArticles()
+        {
+            return GetArticleListDisplayItems();
+        }
+
+        /// <summary>
+        /// The name of a kept display item: that of its ArticleListDisplaySetting value, else the value itself.
+        /// </summary>
+        public static string GetArticleListDisplaySettingName(string value)
+        {
+            int item;
+            return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out item) && Enum.IsDefined(typeof(ArticleListDisplaySetting), item)
+                ? ((ArticleListDisplaySetting)item).ArticleListDisplaySettings()
+                : value;
+        }
+
+        /// <summary>
+        /// The setting value of a list: its items' values, comma separated, in order.
+        /// </summary>
+        public static string GetSettingValue(ListBox list)
+        {
+            return list.Items.Cast<ListItem>().Select(item => item.Value).GetCommaSeparatedString();
+        }
+
+        /// <summary>
+        /// Fills the list with the items of a setting value that GetSettingValue gave, each named by settingName (by its value when null).
+        /// </summary>
+        public static void SetSettingValue(string settingValue, ListBox list, ArticleListSettingName settingName)
+        {
+            foreach (string value in (settingValue ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                list.Items.Add(new ListItem(settingName == null ? value : settingName(value), value));
+            }
         }
     }
 }

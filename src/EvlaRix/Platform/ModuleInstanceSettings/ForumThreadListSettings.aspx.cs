@@ -19,6 +19,7 @@ namespace EvlaRix.Platform.ModuleInstanceSettings
 
         protected override void OnInit(EventArgs e)
         {
+            base.OnInit(e);
             LoadDisplaySettings();
             LoadSortingProperties();
 

@@ -16,6 +16,8 @@ using VerticalPlatform.Web;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings
 {
+    using Field = VerticalPlatform.Core.Data.Entities.Field;
+
     public partial class UserProfileSettings : DialogSettingBase
     {
         FieldService _fieldService = ServiceFactory.CreateService<FieldService>();

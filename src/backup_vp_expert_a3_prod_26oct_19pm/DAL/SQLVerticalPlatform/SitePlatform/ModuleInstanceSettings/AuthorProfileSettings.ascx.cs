@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Web.UI.WebControls;
+using VerticalPlatform.Core.Collections;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
