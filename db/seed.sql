@@ -326,6 +326,13 @@ SELECT setval(pg_get_serial_sequence('currency', 'currency_id'), (SELECT max(cur
 INSERT INTO country_to_currency (country_id, currency_id, is_primary) VALUES
     (1, 1, TRUE), (2, 4, TRUE), (3, 3, TRUE), (4, 2, TRUE), (5, 2, TRUE), (6, 2, TRUE), (7, 2, TRUE), (8, 2, TRUE), (11, 5, TRUE);
 
+-- Categories and search (J21, J22; issue 8): the specification type that a new facet (leaf) category gets by default.
+INSERT INTO specification_type (site_id, spec_type) SELECT site_id, 'Description' FROM site WHERE site_name = 'EvlaRix Demo';
+-- The demo site's pages that categories show on, which the category pages look up by name (a new site gets them from its
+-- predefined pages).
+INSERT INTO page (site_id, page_name)
+SELECT site_id, name FROM site, (VALUES ('ProductDirectoryBranch'), ('VerticalMatrix'), ('VendorMatrix'), ('CategoryMatrix'), ('SearchCategory')) AS p (name)
+WHERE site_name = 'EvlaRix Demo';
 -- J12: the seeded site's media url: the media folder (appSetting VpMediaFolder, web/Media) that the site serves at /Media/.
 UPDATE site SET media_url = '/Media/' WHERE site_code = 'demo';
 

@@ -79,6 +79,22 @@ namespace VerticalPlatform.Admin.Web.Configuration
         }
 
         /// <summary>
+        /// Gets the count of products above which a category's Excel file is made offline and mailed.
+        /// </summary>
+        public static int GetExcelReportGenarateProductLimit
+        {
+            get { return int.Parse(GetSetting("ExcelReportGenarateProductLimit"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
+        /// Gets the count of search options above which a search group's options report is made offline and mailed.
+        /// </summary>
+        public static int SearchOptionsGenerateLimit
+        {
+            get { return int.Parse(GetSetting("SearchOptionsGenerateLimit"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
         /// Rows on a page of the media site manager's files and folders.
         /// </summary>
         public static int GetMediaPageSize()

@@ -42,6 +42,22 @@ namespace VerticalPlatform.Core.Data
             return items.Count > 0 ? items[0] : default(T);
         }
 
+        /// <summary>
+        /// Runs a query of one page of a list, which selects count(*) OVER () AS total_count beside its columns: the rows read,
+        /// and in totalCount the count of all the rows that the query matches (0 when the page is empty).
+        /// </summary>
+        public static List<T> QueryPage<T>(string sql, object args, Func<IDataRecord, T> read, out int totalCount)
+        {
+            int total = 0;
+            List<T> items = Query(sql, args, r =>
+            {
+                total = (int)r.Get<long>("total_count");
+                return read(r);
+            });
+            totalCount = total;
+            return items;
+        }
+
         public static int Execute(string sql, object args)
         {
             return Run(sql, args, command => command.ExecuteNonQuery());

@@ -43,6 +43,16 @@ namespace VerticalPlatform.Core.Helpers
             }
         }
 
+        public static string GetGuidedBrowseStartingMethodName(GuidedBrowseStartingMethod method)
+        {
+            return SplitWords(method.ToString());
+        }
+
+        public static string GetRank(Rank rank)
+        {
+            return rank.ToString();
+        }
+
         public static string GetImageSizeExtensionName(ThumbImagesSize size)
         {
             return SplitWords(size.ToString());

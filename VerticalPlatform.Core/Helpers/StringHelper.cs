@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Web;
 
 namespace VerticalPlatform.Core.Helpers
 {
@@ -105,6 +106,27 @@ namespace VerticalPlatform.Core.Helpers
         }
 
         /// <summary>
+        /// The text as a segment of a URL: lower case letters and digits, other runs of characters as one hyphen.
+        /// </summary>
+        public static string FormatUrl(string text)
+        {
+            return Regex.Replace(HttpUtility.HtmlDecode(text ?? string.Empty).ToLowerInvariant(), "[^a-z0-9]+", "-").Trim('-');
+        }
+
+        public static string HtmlEncode(string text)
+        {
+            return HttpUtility.HtmlEncode(text);
+        }
+
+        /// <summary>
+        /// The text without its HTML tags.
+        /// </summary>
+        public static string RemoveHtmlTags(string html)
+        {
+            return html == null ? null : Regex.Replace(html, "<[^>]*>", string.Empty);
+        }
+
+        /// <summary>
         /// The text without the character at its end, if it ends with it.
         /// </summary>
         public static string RemoveEndingCharacter(string text, char character)
@@ -122,7 +144,43 @@ namespace VerticalPlatform.Core.Helpers
 
         public static string GetCommaSeparatedString<T>(this IEnumerable<T> items)
         {
-            return string.Join(",", items.Select(item => Convert.ToString(item, CultureInfo.InvariantCulture)));
+            return GetSeparatedString(items, item => item, ",");
+        }
+
+        public static string GetCommaSeparatedString<T>(IEnumerable<T> items, Func<T, object> valueSelector)
+        {
+            return GetSeparatedString(items, valueSelector, ",");
+        }
+
+        /// <summary>
+        /// The selected values of the items, invariant culture text joined by the separator.
+        /// </summary>
+        public static string GetSeparatedString<T>(IEnumerable<T> items, Func<T, object> valueSelector, string separator)
+        {
+            return string.Join(separator, items.Select(item => Convert.ToString(valueSelector(item), CultureInfo.InvariantCulture)));
+        }
+
+        /// <summary>
+        /// The integers of a comma separated list; empty and non-numeric entries are skipped.
+        /// </summary>
+        public static List<int> GetIntegerListFromCommaSeparatedList(string list)
+        {
+            List<int> values = new List<int>();
+            foreach (string item in (list ?? string.Empty).Split(','))
+            {
+                int value;
+                if (int.TryParse(item.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
+                {
+                    values.Add(value);
+                }
+            }
+
+            return values;
+        }
+
+        public static string RemoveEndingPipeline(string text)
+        {
+            return text == null ? null : text.TrimEnd('|');
         }
     }
 }

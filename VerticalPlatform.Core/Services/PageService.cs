@@ -17,7 +17,7 @@ namespace VerticalPlatform.Core.Services
     /// </summary>
     public class PageService
     {
-        private const string PageColumns = "SELECT page_id, site_id, predefined_page_id, parent_page_id, page_name, title, title_prefix, title_suffix, " +
+        internal const string PageColumns = "SELECT page_id, site_id, predefined_page_id, parent_page_id, page_name, title, title_prefix, title_suffix, " +
             "description_prefix, description_suffix, template, keywords, hidden, navigable, enabled, log_in_to_view, navigation_title, default_title_prefix, sort_order FROM page";
 
         /// <summary>
@@ -411,7 +411,7 @@ namespace VerticalPlatform.Core.Services
             return pages;
         }
 
-        private static Page ReadPage(IDataRecord record)
+        internal static Page ReadPage(IDataRecord record)
         {
             return new Page
             {

@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A URL (table url); an advertisement slot's link is an external one.
+    /// A URL (table url); an advertisement slot's link is an external one, a category's external URL is one of the category.
     /// </summary>
     [Serializable]
     public class Url
@@ -15,5 +15,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public string UrlText { get; set; }
 
         public UrlType UrlTypeId { get; set; }
+
+        public bool NewWindow { get; set; }
     }
 }

@@ -5,6 +5,7 @@ namespace VerticalPlatform.Core.Data.Entities
     /// </summary>
     public enum UrlType
     {
-        External = 1
+        External = 1,
+        Category = 2
     }
 }

@@ -98,7 +98,7 @@ namespace EvlaRix.ModuleAdmin.SubHome
 
             if (_subHome != null)
             {
-                Category category = _categoryService.GetById(_subHome.CategoryId);
+                VerticalPlatform.Core.Data.Entities.Category category = _categoryService.GetById(_subHome.CategoryId);
 
                 if (category != null)
                     txtCategoryName.Text = category.Name;
