@@ -131,6 +131,50 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void ArticleListOffersTheCustomPropertiesOfItsTypesAndKeepsVideoLengthToVideoLists()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string settingsUrl = AddSiteModule(browser, "ArticleList");
+                browser.Get(settingsUrl);
+                Assert.DoesNotContain(browser.Options("ddlArticleListDisplaySetting"), o => o.Value == "J07 speaker");
+                browser.Submit("btnAddArticleType", "txtArticleTypeFilter", "J07 type");
+                Assert.Contains(browser.Options("ddlArticleListDisplaySetting"), o => o.Key == "CustomProperty970001" && o.Value == "J07 speaker");
+
+                browser.Submit("btnAddDisplaySettings", "ddlArticleListDisplaySetting", "11");
+                browser.Submit("btnAddDisplaySettings", "ddlArticleListDisplaySetting", "CustomProperty970001");
+                browser.Submit("btnSave", "txtNumberOfArticlesPerPage", "10", "chkFeaturedLevelAll", "on", "ddlDefaultSort", "CustomProperty970001");
+                Assert.True(browser.Has("Only video lists are allowed video length"), browser.Html);
+
+                browser.Submit("btnSave", "txtNumberOfArticlesPerPage", "10", "chkFeaturedLevelAll", "on", "ddlDefaultSort", "CustomProperty970001", "chkVideoList", "on");
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+
+                browser.Get(settingsUrl);
+                Assert.Equal(new[] { "Video Length", "J07 speaker" }, browser.Options("lstArticleListDisplaySetting").Select(o => o.Value));
+                Assert.Equal("CustomProperty970001", Selected(browser, "ddlDefaultSort"));
+                Assert.Equal("J07 type", browser.Options("lstArticleType").Single().Value);
+            }
+        }
+
+        [Fact]
+        public void CategoryBrowserKeepsItsCategoriesInOrderWithTheirNames()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string settingsUrl = AddSiteModule(browser, "CategoryBrowser");
+                browser.Get(settingsUrl).Submit("addCategory", "categoryIdTextbox", "910001");
+                browser.Submit("addCategory", "categoryIdTextbox", "910002");
+                browser.Submit("update", "categoryList", "910002", "displayName", "Shown second first");
+                browser.Submit("up", "categoryList", "910002");
+                browser.Submit("btnSave");
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+
+                browser.Get(settingsUrl);
+                Assert.Equal(new[] { "910002:Shown second first", "910001:Sub-home test category" }, browser.Options("categoryList").Select(o => o.Key + ":" + o.Value));
+            }
+        }
+
         /// <summary>Adds an instance of the module to the site and returns the address of its Settings link on Site Modules.</summary>
         private static string AddSiteModule(Browser browser, string moduleName)
         {

@@ -97,3 +97,8 @@ INSERT INTO field (field_id, site_id, field_name, field_type_id, field_content_t
 SELECT id, site_id, name, type, 12 FROM site, (VALUES (970001, 'J07 newsletter', 3), (970002, 'J07 company', 4)) AS f (id, name, type)
 WHERE site_name = 'EvlaRix Demo';
 INSERT INTO forum_topic (forum_topic_id, site_id, title) SELECT 970001, site_id, 'J07 topic' FROM site WHERE site_name = 'EvlaRix Demo';
+-- J07: an article type whose parameters name a custom property (CustomPropertiesSetting 215), for the article list settings.
+INSERT INTO article_type (article_type_id, site_id, article_type) SELECT 970001, site_id, 'J07 type' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO custom_property (custom_property_id, site_id, property_name, property_data_type)
+SELECT 970001, site_id, 'J07 speaker', 'System.String' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article_type_parameter (article_type_id, parameter_type_id, parameter_value) VALUES (970001, 215, '970001');

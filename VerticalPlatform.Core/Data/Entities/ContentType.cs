@@ -84,6 +84,7 @@ namespace VerticalPlatform.Core.Data.Entities
         ProductTabs = Specification,
         SearchGroups = SearchGroup,
         Author = Authors,
-        Password = 90
+        Password = 90,
+        GalleryPhoto = 91
     }
 }

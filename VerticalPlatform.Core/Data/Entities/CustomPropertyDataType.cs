@@ -10,6 +10,7 @@ namespace VerticalPlatform.Core.Data.Entities
         DateType = 3,
         RatingType = 4,
         Rating = 5,
-        RatingsControl = 6
+        RatingsControl = 6,
+        Dropdown = 7
     }
 }
