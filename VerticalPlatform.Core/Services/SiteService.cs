@@ -374,21 +374,7 @@ namespace VerticalPlatform.Core.Services
         /// </summary>
         public FixedUrl GetFixedUrl(ContentType contentType, int contentId)
         {
-            return DataAccess.QuerySingle(
-                "SELECT fixed_url_id, site_id, content_type_id, content_id, url, query_string, include_in_sitemap, enabled FROM fixed_url " +
-                "WHERE content_type_id = @contentTypeId AND content_id = @contentId",
-                new { contentTypeId = (int)contentType, contentId },
-                r => new FixedUrl
-                {
-                    Id = r.Get<int>("fixed_url_id"),
-                    SiteId = r.Get<int>("site_id"),
-                    ContentType = (ContentType)r.Get<int>("content_type_id"),
-                    ContentId = r.Get<int>("content_id"),
-                    Url = r.Get<string>("url"),
-                    QueryString = r.Get<string>("query_string"),
-                    IncludeInSitemap = r.Get<bool>("include_in_sitemap"),
-                    Enabled = r.Get<bool>("enabled")
-                });
+            return ServiceFactory.CreateService<FixedUrlService>().GetFixedUrl(contentType, contentId);
         }
 
         /// <summary>

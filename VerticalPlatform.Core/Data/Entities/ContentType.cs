@@ -39,6 +39,8 @@ namespace VerticalPlatform.Core.Data.Entities
         Slide = 27,
         Post = 28,
         Review = 29,
-        Editorial = 30
+        Editorial = 30,
+        Web = 80,
+        Campaign = 81
     }
 }

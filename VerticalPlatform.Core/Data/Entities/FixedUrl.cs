@@ -20,5 +20,10 @@ namespace VerticalPlatform.Core.Data.Entities
         public bool IncludeInSitemap { get; set; }
 
         public bool Enabled { get; set; }
+
+        /// <summary>
+        /// The page that shows the content at this URL.
+        /// </summary>
+        public int PageId { get; set; }
     }
 }

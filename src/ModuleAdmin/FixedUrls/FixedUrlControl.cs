@@ -89,8 +89,8 @@ namespace EvlaRix.ModuleAdmin.FixedUrls
                     FixedUrl fixedUrl = _fixedUrlService.GetFixedUrl(_fixedUrlId);
                     if (fixedUrl != null)
                     {
-                        txtUrl.Text = fixedUrl.Url;
-                        txtQueryString.Text = fixedUrl.QueryString;
+                        fixedUrl.Url = txtUrl.Text;
+                        fixedUrl.QueryString = txtQueryString.Text;
                         try
                         {
                             _fixedUrlService.SaveFixedUrl(fixedUrl);
