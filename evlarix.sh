@@ -69,6 +69,8 @@ build() {
     dotnet build "$ROOT/src/EvlaRix.csproj" -c Release -nologo -v q -clp:ErrorsOnly
     say "building stubs/SchedulerService"
     dotnet build "$ROOT/stubs/SchedulerService/SchedulerService.csproj" -c Release -nologo -v q -clp:ErrorsOnly
+    say "building stubs/DbIpService"
+    dotnet build "$ROOT/stubs/DbIpService/DbIpService.csproj" -c Release -nologo -v q -clp:ErrorsOnly
 }
 
 # --- the connection string, and the folders that web/Web.config names ------------------------------
@@ -97,6 +99,7 @@ EOF
 <!-- Written by evlarix.sh start from settings.env: the addresses of the platform's background services' stand-ins. -->
 <appSettings>
   <add key="VerticalPlatform.SchedulerService.WcfService.BaseUrl" value="http://127.0.0.1:$EVLARIX_SCHEDULER_PORT" />
+  <add key="VerticalPlatform.SpiderService.DBIP.BaseUrl" value="http://127.0.0.1:$EVLARIX_DBIP_PORT/" />
 </appSettings>
 EOF
     [ -f "$config" ] || return 0
@@ -193,6 +196,15 @@ scheduler_start() {
         "Host=127.0.0.1;Port=$EVLARIX_PG_PORT;Database=$EVLARIX_DB;Username=$EVLARIX_DB_USER;Password=$EVLARIX_DB_PASSWORD" \
         < /dev/null > "$RUN/scheduler.log" 2>&1 &
     echo $! > "$RUN/scheduler.pid"
+}
+
+# --- the DB-IP look-up service's stand-in (stubs/DbIpService) ---------------------------------------------
+
+dbip_start() {
+    say "starting the DB-IP service stand-in on 127.0.0.1:$EVLARIX_DBIP_PORT"
+    nohup mono "$ROOT/stubs/DbIpService/bin/Release/net48/DbIpService.exe" "$EVLARIX_DBIP_PORT" "$ROOT/stubs/DbIpService/ranges.csv" \
+        < /dev/null > "$RUN/dbip.log" 2>&1 &
+    echo $! > "$RUN/dbip.pid"
 }
 
 # --- fastcgi-mono-server4 and nginx --------------------------------------------------------------
@@ -296,6 +308,7 @@ cmd_stop() {
     stop_pid "$RUN/nginx.pid" nginx QUIT
     stop_pid "$RUN/fastcgi.pid" fastcgi-mono-server4 TERM
     stop_pid "$RUN/scheduler.pid" SchedulerService.exe TERM
+    stop_pid "$RUN/dbip.pid" DbIpService.exe TERM
     pg_stop
 }
 
@@ -310,6 +323,7 @@ cmd_start() {
     pg_start
     db_load
     scheduler_start
+    dbip_start
     fastcgi_start
     nginx_start
     wait_for_site

@@ -89,5 +89,13 @@ namespace VerticalPlatform.Core.Helpers
         {
             return SplitWords(messageType.ToString());
         }
+
+        /// <summary>
+        /// "Last12Hours" becomes "Last 12 Hours".
+        /// </summary>
+        public static string GetTimePeriod(TimePeriod timePeriod)
+        {
+            return Regex.Replace(timePeriod.ToString(), "(?<=[a-z])(?=[A-Z0-9])|(?<=[0-9])(?=[A-Z])", " ");
+        }
     }
 }

@@ -5,23 +5,7 @@
 VP.TaskList = (function () {
     var root = VP.ApplicationRoot || '/', noDialog = /[?&]pconid=151(&|$)/, historyPageSize = 10;
 
-    function call(method, data, success) {
-        if (!VP.AjaxWebServiceUrl) {
-            return;
-        }
-        $.ajax({
-            type: 'POST',
-            url: VP.AjaxWebServiceUrl + '/' + method,
-            contentType: 'application/json; charset=utf-8',
-            dataType: 'json',
-            data: JSON.stringify(data),
-            success: function (result) {
-                if (success) {
-                    success(result && result.hasOwnProperty('d') ? result.d : result);
-                }
-            }
-        });
-    }
+    var call = VP.CallAjaxService;
 
     function openDialog(url) {
         if (url && !noDialog.test(url)) {

@@ -18,3 +18,22 @@ VP.AddQueryParameter = function (url, name, value) {
     }
     return url + (url.indexOf('?') >= 0 ? '&' : '?') + encodeURIComponent(name) + '=' + encodeURIComponent(value) + hash;
 };
+
+// Calls the method of AjaxService (VP.AjaxWebServiceUrl) with the data as JSON, and hands success the method's result.
+VP.CallAjaxService = function (method, data, success) {
+    if (!VP.AjaxWebServiceUrl) {
+        return;
+    }
+    $.ajax({
+        type: 'POST',
+        url: VP.AjaxWebServiceUrl + '/' + method,
+        contentType: 'application/json; charset=utf-8',
+        dataType: 'json',
+        data: JSON.stringify(data),
+        success: function (result) {
+            if (success) {
+                success(result && result.hasOwnProperty('d') ? result.d : result);
+            }
+        }
+    });
+};

@@ -12,5 +12,18 @@ namespace VerticalPlatform.Core.Data.Entities
         public int? RequestIPGroupId { get; set; }
 
         public string Description { get; set; }
+
+        public BlockedStatus BlockedStatus { get; set; }
+
+        public string Owner { get; set; }
+
+        public string Country { get; set; }
+
+        /// <summary>
+        /// The access code that the public site showed when it denied the address.
+        /// </summary>
+        public string AccessCode { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

@@ -8,5 +8,9 @@ namespace VerticalPlatform.Core.Data.Entities
         public int Id { get; set; }
 
         public string Name { get; set; }
+
+        public string Description { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

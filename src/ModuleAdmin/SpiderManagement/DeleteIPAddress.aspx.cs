@@ -91,7 +91,7 @@ namespace EvlaRix.ModuleAdmin.SpiderManagement
         {
             get
             {
-                return DialogButtons.Custom;
+                return DialogButtons.OkCancel;
             }
         }
     }

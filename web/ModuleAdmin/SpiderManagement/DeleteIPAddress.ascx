@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.SpiderManagement.DeleteIPAddress" %>
+<p>Delete this IP address?</p>
