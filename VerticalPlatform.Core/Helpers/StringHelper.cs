@@ -124,5 +124,13 @@ namespace VerticalPlatform.Core.Helpers
         {
             return string.Join(",", items.Select(item => Convert.ToString(item, CultureInfo.InvariantCulture)));
         }
+
+        /// <summary>
+        /// "IMPORT feed" becomes "Import Feed".
+        /// </summary>
+        public static string GetTitleCaseText(string text)
+        {
+            return CultureInfo.InvariantCulture.TextInfo.ToTitleCase((text ?? string.Empty).ToLowerInvariant());
+        }
     }
 }

@@ -714,5 +714,19 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// The subsystems' operations that the role is allowed.
+        /// </summary>
+        public SubsystemOperationCollection GetSubsystemOperations(int roleId)
+        {
+            SubsystemOperationCollection operations = new SubsystemOperationCollection();
+            operations.AddRange(DataAccess.Query(
+                "SELECT so.subsystem_operation_id, so.subsystem_id, so.operation_id FROM role_to_subsystem_operation rso " +
+                "JOIN subsystem_operation so ON so.subsystem_operation_id = rso.subsystem_operation_id WHERE rso.role_id = @roleId AND rso.enabled",
+                new { roleId },
+                r => new SubsystemOperation { Id = r.Get<int>("subsystem_operation_id"), SubsystemId = r.Get<int>("subsystem_id"), OperationId = r.Get<int>("operation_id") }));
+            return operations;
+        }
     }
 }

@@ -10,5 +10,15 @@ namespace VerticalPlatform.Core.Data.Entities
         public int SubsystemId { get; set; }
 
         public int OperationId { get; set; }
+
+        public AdminSubsystem Subsystem
+        {
+            get { return (AdminSubsystem)this.SubsystemId; }
+        }
+
+        public AdminOperation Operation
+        {
+            get { return (AdminOperation)this.OperationId; }
+        }
     }
 }
