@@ -40,6 +40,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Post = 28,
         Review = 29,
         Editorial = 30,
+        Asset = 31,
         Web = 80,
         Campaign = 81
     }

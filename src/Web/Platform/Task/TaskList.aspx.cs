@@ -227,7 +227,7 @@ namespace EvlaRix.Platform.Task
         {
             bool isSettingsAvailable = false;
             string path = PopupControlPath.GetControlPath(PopupControlPath.GetTaskSettingsDialogPopupControl(task.Type));
-            if (!string.IsNullOrEmpty(path) && File.Exists(Server.MapPath(path)))
+            if (!string.IsNullOrEmpty(path) && System.IO.File.Exists(Server.MapPath(path)))
             {
                 isSettingsAvailable = true;
             }
