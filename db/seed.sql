@@ -342,3 +342,9 @@ SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27]) AS c CROSS JOIN unnest(ARRAY[1
 -- ---------------------------------------------------------------------------------------------------------------------
 -- Scheduled tasks (job J03): the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).
 INSERT INTO application_setting (setting_name, setting_value) VALUES ('SchedularServiceSpawnTaskStatus', 'True');
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Exhibitions (job J25): the pages of the seeded site that show an exhibition, its categories and its vendors, which the
+-- exhibitions' fixed URLs name (PageService.GetPageIdForSiteByName).
+INSERT INTO page (site_id, page_name, title)
+SELECT site_id, p, p FROM site, unnest(ARRAY['Exhibition', 'ExhibitionCategory', 'ExhibitionVendor']) AS p WHERE site_name = 'EvlaRix Demo';

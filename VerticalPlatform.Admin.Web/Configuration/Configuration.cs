@@ -93,5 +93,14 @@ namespace VerticalPlatform.Admin.Web.Configuration
         {
             return int.Parse(GetSetting("HttpRequestLength"), CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// Rows on a page of the lists that page by the query string (the exhibitions' pager), and the page links that
+        /// ModuleAdmin/Pager.ascx shows.
+        /// </summary>
+        public static int GetPagerSize()
+        {
+            return int.Parse(GetSetting("PagerSize"), CultureInfo.InvariantCulture);
+        }
     }
 }

@@ -19,5 +19,13 @@ namespace VerticalPlatform.Core.Helpers
             string extension = Path.GetExtension(fileName ?? string.Empty);
             return ImageExtensions.Any(e => string.Equals(e, extension, StringComparison.OrdinalIgnoreCase));
         }
+
+        /// <summary>
+        /// The url with a query value of now, so that a browser loads a file that was replaced under its name again.
+        /// </summary>
+        public static string CacheBust(string url)
+        {
+            return url + (url.Contains("?") ? "&" : "?") + "v=" + DateTime.UtcNow.Ticks.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System.Globalization;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Helpers;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -42,6 +43,14 @@ namespace VerticalPlatform.Core.Services
         public string GetSiteMediaPath(Site site)
         {
             return (site.MediaUrl ?? string.Empty).TrimEnd('/') + "/" + site.Code + "/";
+        }
+
+        /// <summary>
+        /// True for the extension (".jpg") of an image type that the media server takes.
+        /// </summary>
+        public bool CheckForValidImageExtension(string fileExtension)
+        {
+            return PathHelper.IsAllowedImageType(fileExtension);
         }
     }
 }

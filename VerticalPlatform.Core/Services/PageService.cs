@@ -436,5 +436,20 @@ namespace VerticalPlatform.Core.Services
                 SortOrder = record.Get<int>("sort_order")
             };
         }
+
+        /// <summary>
+        /// The id of the site's page of the name; a site without one fails (DataException).
+        /// </summary>
+        public int GetPageIdForSiteByName(int siteId, string pageName)
+        {
+            object pageId = DataAccess.ExecuteScalar(
+                "SELECT page_id FROM page WHERE site_id = @siteId AND page_name = @pageName ORDER BY page_id LIMIT 1", new { siteId, pageName });
+            if (pageId == null)
+            {
+                throw new VerticalPlatform.Core.Data.DataException("The site has no page named " + pageName + ".", null);
+            }
+
+            return (int)pageId;
+        }
     }
 }

@@ -40,9 +40,16 @@ namespace VerticalPlatform.Core.Services
         public Vendor GetVendor(int vendorId)
         {
             return DataAccess.QuerySingle(
-                "SELECT vendor_id, site_id, vendor_name, enabled FROM vendor WHERE vendor_id = @vendorId",
+                "SELECT vendor_id, site_id, vendor_name, internal_name, enabled FROM vendor WHERE vendor_id = @vendorId",
                 new { vendorId },
-                r => new Vendor { Id = r.Get<int>("vendor_id"), SiteId = r.Get<int>("site_id"), Name = r.Get<string>("vendor_name"), Enabled = r.Get<bool>("enabled") });
+                r => new Vendor
+                {
+                    Id = r.Get<int>("vendor_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    Name = r.Get<string>("vendor_name"),
+                    InternalName = r.Get<string>("internal_name"),
+                    Enabled = r.Get<bool>("enabled")
+                });
         }
 
         #endregion

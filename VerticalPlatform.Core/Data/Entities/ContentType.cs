@@ -42,6 +42,9 @@ namespace VerticalPlatform.Core.Data.Entities
         Editorial = 30,
         Asset = 31,
         Web = 80,
-        Campaign = 81
+        Campaign = 81,
+        Exhibition = 82,
+        ExhibitionCategory = 83,
+        ExhibitionVendorSpecial = 84
     }
 }

@@ -12,5 +12,10 @@ namespace VerticalPlatform.Core.Data.Entities
         public string Name { get; set; }
 
         public bool Enabled { get; set; }
+
+        /// <summary>
+        /// The name that the admins know the vendor by, beside its public name; may be empty.
+        /// </summary>
+        public string InternalName { get; set; }
     }
 }

@@ -73,7 +73,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
 
         protected void gvExhibitionCategory_RowDataBound(object sender, GridViewRowEventArgs e)
         {
-            ExhibitionCategory category = e.Row.DataItem as ExhibitionCategory;
+            VerticalPlatform.Core.Data.Entities.ExhibitionCategory category = e.Row.DataItem as VerticalPlatform.Core.Data.Entities.ExhibitionCategory;
             if (category != null)
             {
                 HyperLink lnkEdit = e.Row.FindControl("lnkEdit") as HyperLink;

@@ -155,7 +155,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
             }
             if (exhibitionUrl == null)
             {
-                exhibitionUrl = new FixedUrl();
+                exhibitionUrl = new FixedUrl { Url = txtFixedUrl.Text };
             }
             else
             {

@@ -166,7 +166,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
                 }
                 else
                 {
-                    if (_mediaService.CheckForValidImageExtension(Path.GetExtension(fileName)))
+                    if (!_mediaService.CheckForValidImageExtension(Path.GetExtension(fileName)))
                     {
                         errorMessage.Append("Uploaded file is not a valid image format.");
                         isValid = false;
@@ -257,7 +257,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
             }
             if (fixedUrl == null)
             {
-                fixedUrl = new FixedUrl();
+                fixedUrl = new FixedUrl { Url = txtFixedUrl.Text };
             }
             else
             {
