@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -21,11 +22,11 @@ namespace VerticalPlatform.Core.Helpers
         }
 
         /// <summary>
-        /// The url with a query value of now, so that a browser loads a file that was replaced under its name again.
+        /// The URL with a query value that changes each time, so that a browser loads the (re-uploaded) file again.
         /// </summary>
         public static string CacheBust(string url)
         {
-            return url + (url.Contains("?") ? "&" : "?") + "v=" + DateTime.UtcNow.Ticks.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            return url + (url.Contains("?") ? "&" : "?") + "v=" + DateTime.UtcNow.Ticks.ToString(CultureInfo.InvariantCulture);
         }
     }
 }

@@ -38,7 +38,18 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// Adds (Id 0) or updates the fixed URL.
+        /// The content item's fixed URL (null when it has none) with its settings.
+        /// </summary>
+        public FixedUrlInformation GetFixedUrlInformation(ContentType contentType, int contentId)
+        {
+            FixedUrlInformation information = new FixedUrlInformation();
+            information.FixedUrl = this.GetFixedUrl(contentType, contentId);
+            information.FixedUrlSettingCollection = information.FixedUrl == null ? new FixedUrlSettingCollection() : this.GetFixedUrlSettings(information.FixedUrl.Id);
+            return information;
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the fixed URL (no page: PageId 0); a URL that another item of the site has fails (ConstraintException).
         /// </summary>
         public void SaveFixedUrl(FixedUrl fixedUrl)
         {
@@ -93,7 +104,7 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// Adds or updates each setting (one of a key for a fixed URL and site), setting its Id.
+        /// Adds or updates each setting (one of each key a fixed URL), setting its Id.
         /// </summary>
         public void SaveFixedUrlSettings(FixedUrlSettingCollection fixedUrlSettings)
         {
@@ -101,7 +112,7 @@ namespace VerticalPlatform.Core.Services
             {
                 setting.Id = (int)DataAccess.ExecuteScalar(
                     "INSERT INTO fixed_url_setting (fixed_url_id, site_id, setting_key, setting_value, enabled) VALUES (@FixedUrlId, @SiteId, @FixedUrlSettingKey, @FixedUrlSettingValue, @Enabled) " +
-                    "ON CONFLICT (fixed_url_id, site_id, setting_key) DO UPDATE SET setting_value = EXCLUDED.setting_value, enabled = EXCLUDED.enabled RETURNING fixed_url_setting_id",
+                    "ON CONFLICT (fixed_url_id, setting_key) DO UPDATE SET setting_value = EXCLUDED.setting_value, enabled = EXCLUDED.enabled RETURNING fixed_url_setting_id",
                     new { setting.FixedUrlId, setting.SiteId, setting.FixedUrlSettingKey, setting.FixedUrlSettingValue, setting.Enabled });
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Transactions;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
@@ -11,6 +12,9 @@ namespace VerticalPlatform.Core.Services
     /// </summary>
     public class LocationService
     {
+        private const string ContentLocationColumns =
+            "SELECT content_location_id, site_id, content_type_id, content_id, location_type_id, location_id, exclude, enabled FROM content_location";
+
         private const string CountryColumns = "SELECT country_id, country_name, culture_name, flag1, flag2, flag3, flag4 FROM country";
 
         private const string RegionColumns =
@@ -216,5 +220,103 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// The content item's locations.
+        /// </summary>
+        public ContentLocationCollection GetContentLocations(ContentType contentType, int contentId)
+        {
+            ContentLocationCollection locations = new ContentLocationCollection();
+            locations.AddRange(DataAccess.Query(
+                ContentLocationColumns + " WHERE content_type_id = @contentType AND content_id = @contentId ORDER BY content_location_id",
+                new { contentType = (int)contentType, contentId },
+                ReadContentLocation));
+            return locations;
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the content location.
+        /// </summary>
+        public void SaveContentLocation(ContentLocation contentLocation)
+        {
+            object args = new
+            {
+                id = contentLocation.Id,
+                siteId = contentLocation.SiteId,
+                contentType = (int)contentLocation.ContentType,
+                contentId = contentLocation.ContentId,
+                locationType = (int)contentLocation.LocationType,
+                locationId = contentLocation.LocationId,
+                exclude = contentLocation.Exclude,
+                enabled = contentLocation.Enabled
+            };
+            if (contentLocation.Id <= 0)
+            {
+                contentLocation.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO content_location (site_id, content_type_id, content_id, location_type_id, location_id, exclude, enabled) " +
+                    "VALUES (@siteId, @contentType, @contentId, @locationType, @locationId, @exclude, @enabled) RETURNING content_location_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE content_location SET location_type_id = @locationType, location_id = @locationId, exclude = @exclude, enabled = @enabled " +
+                    "WHERE content_location_id = @id",
+                    args);
+            }
+        }
+
+        /// <summary>
+        /// Saves the content item's changed locations (given to it) and deletes the deleted ones, in one transaction; either list may be null.
+        /// </summary>
+        public void SaveContentLocations(ContentType contentType, int contentId, ContentLocationCollection updatedLocations, ContentLocationCollection deletedLocations)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                foreach (ContentLocation location in deletedLocations ?? new ContentLocationCollection())
+                {
+                    DeleteContentLocation(location.Id);
+                }
+
+                foreach (ContentLocation location in updatedLocations ?? new ContentLocationCollection())
+                {
+                    location.ContentType = contentType;
+                    location.ContentId = contentId;
+                    SaveContentLocation(location);
+                }
+
+                scope.Complete();
+            }
+        }
+
+        public void DeleteContentLocation(int contentLocationId)
+        {
+            DataAccess.Execute("DELETE FROM content_location WHERE content_location_id = @contentLocationId", new { contentLocationId });
+        }
+
+        private static ContentLocation ReadContentLocation(IDataRecord record)
+        {
+            return new ContentLocation
+            {
+                Id = record.Get<int>("content_location_id"),
+                SiteId = record.Get<int>("site_id"),
+                ContentType = (ContentType)record.Get<int>("content_type_id"),
+                ContentId = record.Get<int>("content_id"),
+                LocationType = (LocationType)record.Get<int>("location_type_id"),
+                LocationId = record.Get<int>("location_id"),
+                Exclude = record.Get<bool>("exclude"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        /// <summary>
+        /// The site's regions and the regions of all sites, by name.
+        /// </summary>
+        public RegionCollection GetAllRegionsForSite(int siteId)
+        {
+            RegionCollection regions = new RegionCollection();
+            regions.AddRange(DataAccess.Query(RegionColumns + " WHERE (site_id = @siteId OR site_id IS NULL) ORDER BY region_name, region_id", new { siteId }, ReadRegion));
+            return regions;
+        }
     }
 }

@@ -49,7 +49,7 @@ namespace EvlaRix.Tests
         /// <summary>
         /// Posts back the page's form: its hidden fields, inputs, checked boxes and selected options,
         /// changed by <paramref name="set"/> (a name or the last part of a name after '$', an unchecked box's too; a null value unticks a box), with the submit
-        /// button whose name or caption is <paramref name="button"/> (null: the first submit button).
+        /// button whose name or caption is <paramref name="button"/> (null: the first submit button), or the image button of that name.
         /// </summary>
         public Browser Submit(string button, params string[] set)
         {
@@ -102,6 +102,15 @@ namespace EvlaRix.Tests
             fields["__EVENTTARGET"] = FieldName(targets.Concat(fields.Keys), target);
             fields["__EVENTARGUMENT"] = string.Empty;
             return Post(fields);
+        }
+
+        /// <summary>Posts JSON to a script service method (path relative to the site) and gives the answer's text.</summary>
+        public string PostJson(string path, string json)
+        {
+            using (StringContent content = new StringContent(json, System.Text.Encoding.UTF8, "application/json"))
+            {
+                return Send(HttpMethod.Post, new Uri(Site.Url, path), content).Html;
+            }
         }
 
         /// <summary>The options (value, text) of the select whose name is or ends with <paramref name="name"/>.</summary>
@@ -173,8 +182,20 @@ namespace EvlaRix.Tests
 
             KeyValuePair<string, string> pressed = SubmitButtons()
                 .FirstOrDefault(b => button == null || Matches(b.Key, button) || b.Value == button);
-            Assert(pressed.Key != null, "no submit button " + button);
-            fields[pressed.Key] = pressed.Value;
+            string image = InputTag.Matches(Html).Cast<Match>().Where(m => (Attr(m.Value, "type") ?? string.Empty).ToLowerInvariant() == "image")
+                .Select(m => Attr(m.Value, "name")).FirstOrDefault(n => button != null && Matches(n, button));
+            Assert(pressed.Key != null || image != null, "no submit button " + button);
+            if (pressed.Key == null)
+            {
+                // An image button sends where it was clicked.
+                fields[image + ".x"] = "1";
+                fields[image + ".y"] = "1";
+            }
+            else
+            {
+                fields[pressed.Key] = pressed.Value;
+            }
+
             return fields;
         }
 

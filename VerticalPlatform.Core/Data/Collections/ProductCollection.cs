@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Data.Collections
@@ -6,7 +6,8 @@ namespace VerticalPlatform.Core.Data.Collections
     /// <summary>
     /// A list of Product entities.
     /// </summary>
-    public class ProductCollection : List<Product>
+    [Serializable]
+    public class ProductCollection : EntityCollection<Product>
     {
     }
 }

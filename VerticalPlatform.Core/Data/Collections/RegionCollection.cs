@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Data.Collections
@@ -6,11 +6,8 @@ namespace VerticalPlatform.Core.Data.Collections
     /// <summary>
     /// A list of Region entities.
     /// </summary>
-    public class RegionCollection : List<Region>
+    [Serializable]
+    public class RegionCollection : EntityCollection<Region>
     {
-        /// <summary>
-        /// The count of all the regions that the query found, of every page.
-        /// </summary>
-        public int? TotalCount { get; set; }
     }
 }

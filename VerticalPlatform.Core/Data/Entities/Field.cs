@@ -1,9 +1,12 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
     /// A field of a form (table field): a user (registration) field or review form field of a site, or a lead form field of
     /// a lead type (ActionId), for the site or for one content (ContentType, ContentId).
     /// </summary>
+    [Serializable]
     public class Field
     {
         public int Id { get; set; }

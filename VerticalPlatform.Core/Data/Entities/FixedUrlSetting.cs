@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A setting of a fixed URL for a site (table fixed_url_setting), e.g. BehindLogin, Password, RedirectEnabled, RedirectUrl.
+    /// A setting (Password, RedirectEnabled, RedirectUrl) of a fixed URL (table fixed_url_setting).
     /// </summary>
+    [Serializable]
     public class FixedUrlSetting
     {
         public int Id { get; set; }

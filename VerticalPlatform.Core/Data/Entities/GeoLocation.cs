@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
     /// A set of locations as bit flags: each country one bit of four 64-bit words, each state one bit of one word.
     /// </summary>
+    [Serializable]
     public class GeoLocation
     {
         public GeoLocation()

@@ -5,6 +5,8 @@ namespace VerticalPlatform.Core.Data.Entities
     /// </summary>
     public enum LocationType
     {
-        Region = 1
+        Region = 1,
+        Country = 2,
+        State = 3
     }
 }

@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
     /// A URL (table url); an advertisement slot's link is an external one.
     /// </summary>
+    [Serializable]
     public class Url
     {
         public int Id { get; set; }

@@ -22,6 +22,20 @@ namespace EvlaRix.VpFileServiceReference
             Directory.CreateDirectory(MediaFolder.GetPath(siteCode));
         }
 
+        /// <summary>
+        /// The class names (".name" selectors) of the site's article style sheet, &lt;site folder&gt;/Styles/Article.css.
+        /// </summary>
+        public string[] GetArticleCssClasses(string siteCode)
+        {
+            string path = Path.Combine(MediaFolder.GetPath(siteCode), "Styles", "Article.css");
+            if (!File.Exists(path))
+            {
+                return new string[0];
+            }
+
+            return Regex.Matches(File.ReadAllText(path), @"\.([A-Za-z_][\w-]*)").Cast<Match>().Select(m => m.Groups[1].Value).Distinct().ToArray();
+        }
+
         public ConfigInformation GetConfigurations()
         {
             SmtpSection smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");

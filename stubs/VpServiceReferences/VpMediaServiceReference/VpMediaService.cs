@@ -74,6 +74,18 @@ namespace EvlaRix.VpMediaServiceReference
             }
         }
 
+        /// <summary>
+        /// Keeps a content's image as &lt;fileName&gt;&lt;extension&gt;, and for each size as &lt;fileName&gt;_&lt;size&gt;&lt;extension&gt;.
+        /// </summary>
+        public void UploadContentImageWithFileNameExtensionAndSizes(string siteCode, int contentType, byte[] bytes, string fileName, string extension, int[] imageSizes)
+        {
+            this.Write(siteCode, contentType, fileName + extension, bytes);
+            foreach (int size in imageSizes)
+            {
+                this.Write(siteCode, contentType, fileName + "_" + size.ToString(System.Globalization.CultureInfo.InvariantCulture) + extension, bytes);
+            }
+        }
+
         public void Dispose()
         {
         }

@@ -554,7 +554,7 @@ namespace EvlaRix.ModuleAdmin.Articles
                 DisplayArticleTypeParameters();
 
 				const string saveMessage = "Article type parameters saved successfully.";
-				OnDialogEvent(this, DialogEventResult.OK, saveMessage, refreshOnSave: true);
+				OnDialogEvent(this, DialogEventResult.OK, saveMessage, closeDialog: true);
 			}
 			catch (DataException dex)
 			{
