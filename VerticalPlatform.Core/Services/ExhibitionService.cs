@@ -1,8 +1,10 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Transactions;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Services
@@ -118,6 +120,14 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
+        /// The exhibition's categories in sort order.
+        /// </summary>
+        public ExhibitionCategoryCollection GetExhibitionCategoriesByExhibitionId(int exhibitionId)
+        {
+            return this.GetExhibitionCategoriesByExhibitionIdPageList(exhibitionId, 1, int.MaxValue);
+        }
+
+        /// <summary>
         /// Adds (Id 0) or updates the category, and its fixed URL when that has a URL.
         /// </summary>
         public void SaveExhibitionCategoryInformation(ExhibitionCategory exhibitionCategory, FixedUrl fixedUrl)
@@ -225,6 +235,51 @@ namespace VerticalPlatform.Core.Services
                 new { exhibitionId, offset = Offset(startIndex), count = Count(startIndex, endIndex) },
                 ReadVendor));
             return vendors;
+        }
+
+        /// <summary>
+        /// The categories that the exhibition vendor is in.
+        /// </summary>
+        public ExhibitionCategoryToExhibitionVendorCollection GetExhibitionCategoryToExhibitionVendorCollectionByVendorIdList(int exhibitionVendorId)
+        {
+            ExhibitionCategoryToExhibitionVendorCollection categoryVendors = new ExhibitionCategoryToExhibitionVendorCollection();
+            categoryVendors.AddRange(DataAccess.Query(
+                CategoryVendorColumns + " WHERE exhibition_vendor_id = @exhibitionVendorId ORDER BY exhibition_category_id", new { exhibitionVendorId }, ReadCategoryVendor));
+            return categoryVendors;
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the exhibition vendor, puts it in the categories given (a new category at its end, the others
+        /// keep their order) and out of the others, and saves its fixed URL when that has a URL.
+        /// </summary>
+        public void SaveExhibitionVendorInformation(ExhibitionVendorInformation information, FixedUrl fixedUrl)
+        {
+            ExhibitionVendor vendor = information.ExhibitionVendor;
+            using (TransactionScope scope = new TransactionScope())
+            {
+                const string Values = "@ExhibitionId, @VendorId, @ArticleId, @Booth, @Description, @LogoName, @Enabled";
+                const string Columns = "exhibition_id, vendor_id, article_id, booth, description, logo_name, enabled";
+                if (vendor.Id > 0)
+                {
+                    DataAccess.Execute("UPDATE exhibition_vendor SET (" + Columns + ") = (" + Values + ") WHERE exhibition_vendor_id = @Id", vendor);
+                }
+                else
+                {
+                    vendor.Id = (int)DataAccess.ExecuteScalar("INSERT INTO exhibition_vendor (" + Columns + ") VALUES (" + Values + ") RETURNING exhibition_vendor_id", vendor);
+                }
+
+                int[] categoryIds = information.ExhibitionCategoryToExhibitionVendors.Select(c => c.ExhibitionCategoryId).ToArray();
+                DataAccess.Execute(
+                    "DELETE FROM exhibition_category_to_exhibition_vendor WHERE exhibition_vendor_id = @Id AND NOT exhibition_category_id = ANY (@categoryIds)",
+                    new { vendor.Id, categoryIds });
+                DataAccess.Execute(
+                    "INSERT INTO exhibition_category_to_exhibition_vendor (exhibition_category_id, exhibition_vendor_id, sort_order) " +
+                    "SELECT c, @Id, (SELECT coalesce(max(sort_order), 0) + 1 FROM exhibition_category_to_exhibition_vendor WHERE exhibition_category_id = c) " +
+                    "FROM unnest(@categoryIds) AS c ON CONFLICT (exhibition_category_id, exhibition_vendor_id) DO NOTHING",
+                    new { vendor.Id, categoryIds });
+                SaveContentFixedUrl(fixedUrl, vendor.Id);
+                scope.Complete();
+            }
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ namespace EvlaRix.Tests
     {
         private const int ExhibitionCategory = 128;      // (int)EvlaRix.PopupControl.ExhibitionCategory
         private const int ExhibitionManagement = 129;    // (int)EvlaRix.PopupControl.ExhibitionManagement
+        private const int ExhibitionVendor = 130;        // (int)EvlaRix.PopupControl.ExhibitionVendor
         private const int ExhibitionVendorSort = 131;    // (int)EvlaRix.PopupControl.ExhibitionVendorSort
         private const int ExhibitionVendorSpecial = 132; // (int)EvlaRix.PopupControl.ExhibitionVendorSpecial
 
@@ -37,11 +38,15 @@ namespace EvlaRix.Tests
                 Assert.True(admin.Has("Categories - Expo " + Run) && admin.Has("Robots " + Run), admin.Html);
                 string categoryId = Site.Sql("SELECT exhibition_category_id FROM exhibition_category WHERE category_name = 'Robots " + Run + "' AND image_name = 'robots.gif'");
 
-                // Exhibition vendors are made by the exhibition vendor dialog, which waits on the content list control (J18): two in the category.
+                // Two vendors of the site (made on the vendors' pages) at the exhibition, in the category.
                 Site.Sql("INSERT INTO vendor (site_id, vendor_name, internal_name) SELECT site_id, 'Acme ' || n || ' " + Run + "', 'acme' || n FROM site, generate_series(1, 2) n WHERE site_name = 'EvlaRix Demo'");
-                Site.Sql("WITH v AS (INSERT INTO exhibition_vendor (exhibition_id, vendor_id, article_id, booth) SELECT " + exhibitionId + ", vendor_id, " + articleId + ", 'B' || vendor_id " +
-                    "FROM vendor WHERE vendor_name LIKE 'Acme % " + Run + "' RETURNING exhibition_vendor_id) " +
-                    "INSERT INTO exhibition_category_to_exhibition_vendor (exhibition_category_id, exhibition_vendor_id, sort_order) SELECT " + categoryId + ", exhibition_vendor_id, exhibition_vendor_id FROM v");
+                foreach (string n in new[] { "1", "2" })
+                {
+                    string vendorId = Site.Sql("SELECT vendor_id FROM vendor WHERE vendor_name = 'Acme " + n + " " + Run + "'");
+                    admin.Get("/DialogHost.aspx?pconid=" + ExhibitionVendor + "&exid=" + exhibitionId).Upload("btnSave", "fuLogo", "acme.gif", Logo,
+                        "clVendors$txtContentId", vendorId, "clArticle$txtContentId", articleId, "txtBoothNumber", "B" + n, "txtDescription", "Robots", "chklCategories$0", categoryId);
+                }
+
                 admin.Get("/ModuleAdmin/Exhibition/ExhibitionVendorList.aspx?exid=" + exhibitionId);
                 Assert.True(admin.Has("Acme 1 " + Run + " (acme1)") && admin.Has("Acme 2 " + Run), admin.Html);
 

@@ -257,7 +257,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
 
             if (fixedUrl == null)
             {
-                fixedUrl = new FixedUrl();
+                fixedUrl = new FixedUrl { Url = txtFixedUrl.Text };
             }
             else
             {

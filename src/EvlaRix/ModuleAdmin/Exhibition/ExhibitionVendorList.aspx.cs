@@ -77,7 +77,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
         {
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                ExhibitionVendor vendor = e.Row.DataItem as ExhibitionVendor;
+                VerticalPlatform.Core.Data.Entities.ExhibitionVendor vendor = e.Row.DataItem as VerticalPlatform.Core.Data.Entities.ExhibitionVendor;
                 HyperLink lnkEdit = (HyperLink)e.Row.FindControl("lnkEdit");
                 if (lnkEdit != null)
                 {

@@ -55,7 +55,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
             {
                 string title = "Specials";
 
-                ExhibitionVendor exhibitionVendor = _exhibitionService.GetExhibitionVendorById(ExhibitionVendorId);
+                VerticalPlatform.Core.Data.Entities.ExhibitionVendor exhibitionVendor = _exhibitionService.GetExhibitionVendorById(ExhibitionVendorId);
 
                 Vendor vendor = _productService.GetVendor(exhibitionVendor.VendorId);
                 if (vendor != null)
@@ -155,7 +155,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
 
         protected void btnBack_Click(object sender, EventArgs e)
         {
-            ExhibitionVendor exhibitionVendor = _exhibitionService.GetExhibitionVendorById(ExhibitionVendorId);
+            VerticalPlatform.Core.Data.Entities.ExhibitionVendor exhibitionVendor = _exhibitionService.GetExhibitionVendorById(ExhibitionVendorId);
             Response.Redirect(Navigation.GetExhibitionVendorListPageUrl(exhibitionVendor.ExhibitionId));
         }
     }
