@@ -43,6 +43,16 @@ namespace VerticalPlatform.Core.Helpers
             }
         }
 
+        public static string GetGuidedBrowseStartingMethodName(GuidedBrowseStartingMethod method)
+        {
+            return SplitWords(method.ToString());
+        }
+
+        public static string GetRank(Rank rank)
+        {
+            return rank.ToString();
+        }
+
         public static string GetImageSizeExtensionName(ThumbImagesSize size)
         {
             return SplitWords(size.ToString());
@@ -138,6 +148,14 @@ namespace VerticalPlatform.Core.Helpers
         public static string GetMessageTypeName(MessageType messageType)
         {
             return SplitWords(messageType.ToString());
+        }
+
+        /// <summary>
+        /// The status's name in words; the one value of PaymentSent, Finalized and GiftVoucherAssigned is "Payment Sent".
+        /// </summary>
+        public static string GetReviewStatusDisplayText(ReviewStatus reviewStatus)
+        {
+            return reviewStatus == ReviewStatus.PaymentSent ? "Payment Sent" : SplitWords(reviewStatus.ToString());
         }
 
         /// <summary>

@@ -1,12 +1,13 @@
-using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-using VerticalPlatform.Core.Data;
+using System.Linq;
+using System;
 using VerticalPlatform.Core.Data.Collections;
-using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Entities.Reporting;
 using VerticalPlatform.Core.Data.Entities.Settings;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -57,15 +58,7 @@ namespace VerticalPlatform.Core.Services
                 "SELECT content_parameter_id, content_type_id, content_id, parameter_type, parameter_value, enabled FROM content_parameter " +
                 "WHERE content_type_id = @contentType AND content_id = @contentId AND parameter_type = @parameterType",
                 new { contentType = (int)contentType, contentId, parameterType },
-                r => new ContentParameter
-                {
-                    Id = r.Get<int>("content_parameter_id"),
-                    ContentTypeId = (ContentType)r.Get<int>("content_type_id"),
-                    ContentId = r.Get<int>("content_id"),
-                    ContentParameterType = r.Get<string>("parameter_type"),
-                    ContentParameterValue = r.Get<string>("parameter_value"),
-                    Enabled = r.Get<bool>("enabled")
-                });
+                ReadContentParameter);
         }
 
         /// <summary>
@@ -188,6 +181,15 @@ namespace VerticalPlatform.Core.Services
                 "WHERE associated_content_type_id = @associatedType AND associated_content_id = @associatedContentId " +
                 "AND (@contentType::integer IS NULL OR content_type_id = @contentType) AND (@siteId::integer IS NULL OR site_id = @siteId) ORDER BY sort_order, content_to_content_id",
                 new { associatedType = (int)associatedContentType, associatedContentId, contentType = (int?)contentType, siteId });
+        }
+
+        /// <summary>
+        /// The associations with the associated item from content of the type (ContentType.Manual: of any type), on any site.
+        /// </summary>
+        public ContentToContentCollection GetContentToContentByContentTypesAssociatedContentId(ContentType contentType, ContentType associatedContentType, int associatedContentId)
+        {
+            return this.GetContentToContentByContentTypesAssociatedContentId(contentType == ContentType.Manual ? (ContentType?)null : contentType, associatedContentType,
+                associatedContentId, null);
         }
 
         /// <summary>
@@ -432,5 +434,58 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+
+        /// <summary>
+        /// The content item of an entity type (an article), or null.
+        /// </summary>
+        public EntityBase GetEntity(ContentType contentType, int contentId)
+        {
+            Article article = contentType == ContentType.Article ? new ArticleService().GetArticle(contentId) : null;
+            return article == null ? null : new EntityBase { Id = article.Id, SiteId = article.SiteId };
+        }
+
+        /// <summary>
+        /// The parameters of a content item.
+        /// </summary>
+        public ContentParameterCollection GetContentParameters(ContentType contentType, int contentId)
+        {
+            ContentParameterCollection parameters = new ContentParameterCollection();
+            parameters.AddRange(DataAccess.Query(
+                "SELECT content_parameter_id, content_type_id, content_id, parameter_type, parameter_value, enabled FROM content_parameter " +
+                "WHERE content_type_id = @contentType AND content_id = @contentId ORDER BY content_parameter_id",
+                new { contentType = (int)contentType, contentId },
+                ReadContentParameter));
+            return parameters;
+        }
+
+        /// <summary>
+        /// Makes the content item's parameters those of the list.
+        /// </summary>
+        public void SaveContentParameters(ContentType contentType, int contentId, ContentParameterCollection parameters)
+        {
+            DataAccess.Execute(
+                "DELETE FROM content_parameter WHERE content_type_id = @contentType AND content_id = @contentId AND NOT (parameter_type = ANY (@keep))",
+                new { contentType = (int)contentType, contentId, keep = parameters.Select(p => p.ContentParameterType).ToArray() });
+            foreach (ContentParameter parameter in parameters)
+            {
+                parameter.ContentTypeId = contentType;
+                parameter.ContentId = contentId;
+                this.SaveContentParameter(parameter);
+            }
+        }
+
+        private static ContentParameter ReadContentParameter(IDataRecord record)
+        {
+            return new ContentParameter
+            {
+                Id = record.Get<int>("content_parameter_id"),
+                ContentTypeId = (ContentType)record.Get<int>("content_type_id"),
+                ContentId = record.Get<int>("content_id"),
+                ContentParameterType = record.Get<string>("parameter_type"),
+                ContentParameterValue = record.Get<string>("parameter_value"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
     }
 }

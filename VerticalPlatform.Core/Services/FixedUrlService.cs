@@ -82,6 +82,37 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
+        /// The fixed URL with this URL, of any content and site, or null.
+        /// </summary>
+        public FixedUrl GetFixedUrl(string url)
+        {
+            return DataAccess.QuerySingle(FixedUrlColumns + " WHERE url = @url ORDER BY fixed_url_id", new { url }, ReadFixedUrl);
+        }
+
+        /// <summary>
+        /// Saves the fixed URL (one a content item) and makes its settings those of the information.
+        /// </summary>
+        public void SaveFixedUrl(FixedUrlInformation information)
+        {
+            FixedUrl fixedUrl = information.FixedUrl;
+            fixedUrl.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO fixed_url (site_id, content_type_id, content_id, url, page_id, query_string, include_in_sitemap, enabled) " +
+                "VALUES (@SiteId, @ContentType, @ContentId, @Url, nullif(@PageId::integer, 0), @QueryString, @IncludeInSitemap, @Enabled) " +
+                "ON CONFLICT (content_type_id, content_id) DO UPDATE SET site_id = excluded.site_id, url = excluded.url, page_id = excluded.page_id, " +
+                "query_string = excluded.query_string, include_in_sitemap = excluded.include_in_sitemap, enabled = excluded.enabled RETURNING fixed_url_id",
+                new { fixedUrl.SiteId, ContentType = (int)fixedUrl.ContentType, fixedUrl.ContentId, fixedUrl.Url, fixedUrl.PageId, fixedUrl.QueryString, fixedUrl.IncludeInSitemap, fixedUrl.Enabled });
+            DataAccess.Execute("DELETE FROM fixed_url_setting WHERE fixed_url_id = @Id", new { fixedUrl.Id });
+            foreach (FixedUrlSetting setting in information.FixedUrlSettingCollection)
+            {
+                setting.FixedUrlId = fixedUrl.Id;
+                setting.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO fixed_url_setting (fixed_url_id, site_id, setting_key, setting_value, enabled) " +
+                    "VALUES (@FixedUrlId, @SiteId, @FixedUrlSettingKey, @FixedUrlSettingValue, @Enabled) RETURNING fixed_url_setting_id",
+                    new { setting.FixedUrlId, setting.SiteId, setting.FixedUrlSettingKey, setting.FixedUrlSettingValue, setting.Enabled });
+            }
+        }
+
+        /// <summary>
         /// The settings of the fixed URL, of every site.
         /// </summary>
         public FixedUrlSettingCollection GetFixedUrlSettings(int fixedUrlId)

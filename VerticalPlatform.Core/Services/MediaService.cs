@@ -80,6 +80,14 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
+        /// The address of a content's own image (the file named by its id, GetContentImageFileName) on the site's media server.
+        /// </summary>
+        public string GetContentImage(Site site, ContentType contentType, int contentId)
+        {
+            return GetContentImage(site, contentType, GetContentImageFileName(contentId, ThumbImagesSize.NotSet, DefaultImageExtension));
+        }
+
+        /// <summary>
         /// True for the extension (".jpg") of an image type that the media server takes.
         /// </summary>
         public bool CheckForValidImageExtension(string fileExtension)

@@ -1,6 +1,7 @@
 using System.Web.Script.Serialization;
-using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.CompositeEntities;
+using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -22,6 +23,30 @@ namespace VerticalPlatform.Core.Services
             DataAccess.Execute(
                 "INSERT INTO message_queue (message_type, body) VALUES (@messageType, @body)",
                 new { messageType, body = new JavaScriptSerializer().Serialize(message) });
+        }
+
+        /// <summary>
+        /// Asks for an Excel download (a category's product template or report) to be made offline and its path mailed.
+        /// </summary>
+        public void QueueExcelDownloadInformation(ExcelDownloadInformation downloadInformation)
+        {
+            Queue("ExcelDownload", downloadInformation);
+        }
+
+        /// <summary>
+        /// Asks for the upload of a Rapid task's file (a product template) to the staging products.
+        /// </summary>
+        public void QueueProductStagingUpload(int taskId)
+        {
+            Queue("ProductStagingUpload", new { TaskId = taskId });
+        }
+
+        /// <summary>
+        /// Asks for a search group's options report to be made offline and mailed.
+        /// </summary>
+        public void QueueSearchOptionsReportDownloadInformation(ExcelDownloadInformation downloadInformation)
+        {
+            Queue("SearchOptionsReportDownload", downloadInformation);
         }
     }
 }

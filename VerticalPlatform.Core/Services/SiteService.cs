@@ -1,14 +1,14 @@
-using System;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Transactions;
 using System.Xml.Linq;
-using VerticalPlatform.Core.Data;
-using VerticalPlatform.Core.Data.Collections;
+using System;
 using VerticalPlatform.Core.Data.Collections.ParameterCollections;
-using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities.Parameters;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -404,6 +404,19 @@ namespace VerticalPlatform.Core.Services
                 "INSERT INTO site_parameter (site_id, parameter_type_id, parameter_value) VALUES (@siteId, @parameterType, @value) " +
                 "ON CONFLICT (site_id, parameter_type_id) DO UPDATE SET parameter_value = EXCLUDED.parameter_value RETURNING site_parameter_id",
                 new { siteId = parameter.SiteId, parameterType = (int)parameter.ParameterType, value = parameter.ParameterValue });
+        }
+
+
+
+        /// <summary>
+        /// The site's page of this name, or null.
+        /// </summary>
+        public Page GetPage(int siteId, string pageName)
+        {
+            return DataAccess.QuerySingle(
+                PageService.PageColumns + " WHERE site_id = @siteId AND page_name = @pageName ORDER BY page_id",
+                new { siteId, pageName },
+                PageService.ReadPage);
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ namespace VerticalPlatform.Core.Data.Entities
     /// cross-posted articles, where associations of article types are kept as ArticleType (40): the content picker (J33) is to
     /// compare with ArticleType's id. The form field designer (Field.aspx) is reached with the names of its callers (LeadField, LeadForm,
     /// Registration, ReviewFormField) and tells its cases apart by the names of its own switch: each pair is one value.
+    /// The search relevance list names Products, ProductTabs and SearchGroups what its dialog names Product, Specification and SearchGroup.
     /// </summary>
     public enum ContentType
     {
@@ -63,6 +64,25 @@ namespace VerticalPlatform.Core.Data.Entities
         VerityResult = 58,
         VerityField = 59,
         HomePage = 60,
+        ReviewType = 61,
+        ArticleAuthor = 62,
+        Catalog = 15,
+        FixedGuidedBrowse = 63,
+        GuidedBrowse = 64,
+        Instruction = 65,
+        Manual = 66,
+        ProductProperty = 67,
+        Resource = 68,
+        SearchGroup = 69,
+        SearchOption = 70,
+        SpecificationType = 71,
+        Text = 72,
+        Product_Specifications = 73,
+        Product_Search_Groups = 74,
+        Product_Properties = 75,
+        Products = Product,
+        ProductTabs = Specification,
+        SearchGroups = SearchGroup,
         Web = 80,
         Campaign = 81,
         Exhibition = 82,

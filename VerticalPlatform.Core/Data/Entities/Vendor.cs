@@ -13,9 +13,6 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public bool Enabled { get; set; }
 
-        /// <summary>
-        /// The name that the admins know the vendor by, beside its public name; may be empty.
-        /// </summary>
         public string InternalName { get; set; }
     }
 }
