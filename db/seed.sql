@@ -355,3 +355,11 @@ INSERT INTO application_setting (setting_name, setting_value) VALUES ('Schedular
 -- exhibitions' fixed URLs name (PageService.GetPageIdForSiteByName).
 INSERT INTO page (site_id, page_name, title)
 SELECT site_id, p, p FROM site, unnest(ARRAY['Exhibition', 'ExhibitionCategory', 'ExhibitionVendor']) AS p WHERE site_name = 'EvlaRix Demo';
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Leads (job J24): the fields that the application defines for every form, by the ids of PredefinedFields (the country and
+-- salutation lists, the form's buttons).
+INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM VALUE VALUES
+    (1, 'Country'), (2, 'Salutation'), (3, 'Submit'), (4, 'Submit page'), (5, 'Submit (first page)'), (6, 'Continue'),
+    (7, 'Continue (first page)'), (8, 'Back');
+SELECT setval(pg_get_serial_sequence('predefined_field', 'predefined_field_id'), 8);

@@ -193,5 +193,14 @@ namespace VerticalPlatform.Core.Services
                 Enabled = record.Get<bool>("enabled")
             };
         }
+
+        /// <summary>
+        /// Makes the content's lead form of the lead type (for logged-in users or not) a copy of the application's lead form.
+        /// </summary>
+        public void ImportLeadFormFromApplicationLevel(int leadTypeId, ContentType contentType, int contentId, int siteId, bool isForLoggedInUser)
+        {
+            LeadService leadService = ServiceFactory.CreateService<LeadService>();
+            leadService.CopyLeadForm(leadService.GetApplicationLeadForm(isForLoggedInUser), siteId, leadTypeId, contentType, contentId, isForLoggedInUser);
+        }
     }
 }

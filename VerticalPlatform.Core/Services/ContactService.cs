@@ -1,4 +1,6 @@
+using System.Data;
 using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
 
@@ -174,6 +176,84 @@ namespace VerticalPlatform.Core.Services
                 : (int)DataAccess.ExecuteScalar(
                     "INSERT INTO " + table + " (contact_id, " + itemColumn + ", is_primary, enabled) VALUES (@contactId, @itemId, @isPrimary, @enabled) " +
                     "RETURNING " + table + "_id", args);
+        }
+
+        /// <summary>
+        /// The e-mails of the entity's contact.
+        /// </summary>
+        public EmailCollection GetEmailCollection(ContactEntityType contactEntityType, int contactEntityId)
+        {
+            EmailCollection emails = new EmailCollection();
+            emails.AddRange(DataAccess.Query(
+                EmailColumns + " JOIN contact_email ce ON ce.email_id = e.email_id JOIN contact c ON c.contact_id = ce.contact_id " +
+                "WHERE c.contact_entity_type_id = @type AND c.contact_entity_id = @id ORDER BY ce.is_primary DESC, e.email_id",
+                new { type = (int)contactEntityType, id = contactEntityId },
+                ReadEmail));
+            return emails;
+        }
+
+        /// <summary>
+        /// The e-mail, or null.
+        /// </summary>
+        public Email GetEmail(int emailId)
+        {
+            return DataAccess.QuerySingle(EmailColumns + " WHERE e.email_id = @emailId", new { emailId }, ReadEmail);
+        }
+
+        /// <summary>
+        /// Updates the e-mail.
+        /// </summary>
+        public void SaveEmail(Email email)
+        {
+            DataAccess.Execute(
+                "UPDATE email SET contact_type_id = @type, email_address = @EmailAddress, enabled = @Enabled WHERE email_id = @Id",
+                new { email.Id, type = (int)email.ContactType, email.EmailAddress, email.Enabled });
+        }
+
+        /// <summary>
+        /// Deletes the e-mail with its links to contacts.
+        /// </summary>
+        public void DeleteEmailInformation(int emailId)
+        {
+            DataAccess.Execute("DELETE FROM contact_email WHERE email_id = @emailId; DELETE FROM email WHERE email_id = @emailId", new { emailId });
+        }
+
+        /// <summary>
+        /// The id of the entity's contact, which is added when the entity has none.
+        /// </summary>
+        public int GetContactId(ContactEntityType contactEntityType, int contactEntityId)
+        {
+            return (int)DataAccess.ExecuteScalar(
+                "INSERT INTO contact (contact_entity_type_id, contact_entity_id) VALUES (@type, @id) " +
+                "ON CONFLICT (contact_entity_type_id, contact_entity_id) DO UPDATE SET enabled = contact.enabled RETURNING contact_id",
+                new { type = (int)contactEntityType, id = contactEntityId });
+        }
+
+        /// <summary>
+        /// Adds the e-mail and links it to the contact of ContactEmail.ContactId.
+        /// </summary>
+        public void SaveContactEmail(EmailInformation emailInformation)
+        {
+            Email email = emailInformation.Email;
+            email.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO email (contact_type_id, email_address, enabled) VALUES (@type, @EmailAddress, @Enabled) RETURNING email_id",
+                new { type = (int)email.ContactType, email.EmailAddress, email.Enabled });
+            ContactEmail contactEmail = emailInformation.ContactEmail;
+            contactEmail.EmailId = email.Id;
+            contactEmail.Id = SaveLink("contact_email", "email_id", contactEmail.Id, contactEmail.ContactId, email.Id, contactEmail.IsPrimary, contactEmail.Enabled);
+        }
+
+        private const string EmailColumns = "SELECT e.email_id, e.contact_type_id, e.email_address, e.enabled FROM email e";
+
+        private static Email ReadEmail(IDataRecord r)
+        {
+            return new Email
+            {
+                Id = r.Get<int>("email_id"),
+                ContactType = (ContactType)r.Get<int>("contact_type_id"),
+                EmailAddress = r.Get<string>("email_address"),
+                Enabled = r.Get<bool>("enabled")
+            };
         }
     }
 }

@@ -118,7 +118,7 @@ namespace VerticalPlatform.Core.Services
         /// Sends the message as Web.config's mailSettings say, from their address; a pickup folder under the site (~/...) is
         /// made when missing.
         /// </summary>
-        private static void Send(MailMessage message)
+        public static void Send(MailMessage message)
         {
             SmtpSection settings = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
             using (SmtpClient client = new SmtpClient())

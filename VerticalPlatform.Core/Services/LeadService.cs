@@ -1,7 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Transactions;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
+using Action = VerticalPlatform.Core.Data.Entities.Action;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -82,22 +89,313 @@ namespace VerticalPlatform.Core.Services
         public LeadForm GetLeadForm(int leadTypeId, ContentType contentType, int contentId, bool forLoggedInUser)
         {
             return DataAccess.QuerySingle(
-                "SELECT lead_form_id, action_id, content_type_id, content_id, for_logged_in_user, title, thank_msg, email_subject, email_body, enabled FROM lead_form " +
-                "WHERE action_id = @leadTypeId AND content_type_id = @contentTypeId AND content_id = @contentId AND for_logged_in_user = @forLoggedInUser",
+                LeadFormColumns + " WHERE action_id = @leadTypeId AND content_type_id = @contentTypeId AND content_id = @contentId AND for_logged_in_user = @forLoggedInUser",
                 new { leadTypeId, contentTypeId = (int)contentType, contentId, forLoggedInUser },
-                r => new LeadForm
+                ReadLeadForm);
+        }
+
+        #region Lead forms
+
+        private const string LeadFormColumns = "SELECT lead_form_id, site_id, action_id, content_type_id, content_id, for_logged_in_user, title, definition, thank_msg, " +
+            "email_subject, email_body, confirmation_email_template, enabled FROM lead_form";
+
+        /// <summary>
+        /// The lead form, or null.
+        /// </summary>
+        public LeadForm GetLeadForm(int leadFormId)
+        {
+            return DataAccess.QuerySingle(LeadFormColumns + " WHERE lead_form_id = @leadFormId", new { leadFormId }, ReadLeadForm);
+        }
+
+        /// <summary>
+        /// The application's lead form (of no site, lead type or content) for logged-in users or not, or null.
+        /// </summary>
+        public LeadForm GetApplicationLeadForm(bool isForLoggedInUser)
+        {
+            return DataAccess.QuerySingle(
+                LeadFormColumns + " WHERE site_id IS NULL AND action_id IS NULL AND for_logged_in_user = @isForLoggedInUser ORDER BY lead_form_id LIMIT 1",
+                new { isForLoggedInUser },
+                ReadLeadForm);
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the lead form.
+        /// </summary>
+        public void SaveLeadForm(LeadForm leadForm)
+        {
+            const string Columns = "site_id, action_id, content_type_id, content_id, for_logged_in_user, title, definition, thank_msg, email_subject, email_body, " +
+                "confirmation_email_template, enabled";
+            const string Values = "@SiteId, @ActionId, @ContentTypeId, @ContentId, @IsForLoggedInUser, @Title, @Definition, @ThankMsg, @EmailSubject, @EmailBody, " +
+                "@ConfirmationEmailTemplate, @Enabled";
+            if (leadForm.Id > 0)
+            {
+                DataAccess.Execute("UPDATE lead_form SET (" + Columns + ") = (" + Values + ") WHERE lead_form_id = @Id", leadForm);
+            }
+            else
+            {
+                leadForm.Id = (int)DataAccess.ExecuteScalar("INSERT INTO lead_form (" + Columns + ") VALUES (" + Values + ") RETURNING lead_form_id", leadForm);
+            }
+        }
+
+        /// <summary>
+        /// Makes the content's lead form of the lead type (for logged-in users or not) a copy of the site's own (SubSite) form.
+        /// </summary>
+        public void ImportLeadFormFromSite(int siteId, int leadTypeId, ContentType contentType, int contentId, bool isForLoggedInUser)
+        {
+            this.CopyLeadForm(this.GetLeadForm(leadTypeId, ContentType.SubSite, siteId, isForLoggedInUser), siteId, leadTypeId, contentType, contentId, isForLoggedInUser);
+        }
+
+        /// <summary>
+        /// Makes the content's lead form of the lead type (for logged-in users or not) a copy of the form given (nothing when null).
+        /// </summary>
+        internal void CopyLeadForm(LeadForm source, int siteId, int leadTypeId, ContentType contentType, int contentId, bool isForLoggedInUser)
+        {
+            if (source == null)
+            {
+                return;
+            }
+
+            LeadForm leadForm = this.GetLeadForm(leadTypeId, contentType, contentId, isForLoggedInUser) ?? new LeadForm();
+            leadForm.SiteId = siteId;
+            leadForm.ActionId = leadTypeId;
+            leadForm.ContentTypeId = (int)contentType;
+            leadForm.ContentId = contentId;
+            leadForm.IsForLoggedInUser = isForLoggedInUser;
+            leadForm.Title = source.Title;
+            leadForm.Definition = source.Definition;
+            leadForm.ThankMsg = source.ThankMsg;
+            leadForm.EmailSubject = source.EmailSubject;
+            leadForm.EmailBody = source.EmailBody;
+            leadForm.ConfirmationEmailTemplate = source.ConfirmationEmailTemplate;
+            leadForm.Enabled = source.Enabled;
+            this.SaveLeadForm(leadForm);
+        }
+
+        private static LeadForm ReadLeadForm(IDataRecord r)
+        {
+            return new LeadForm
+            {
+                Id = r.Get<int>("lead_form_id"),
+                SiteId = r.Get<int?>("site_id"),
+                ActionId = r.Get<int?>("action_id"),
+                ContentTypeId = r.Get<int?>("content_type_id"),
+                ContentId = r.Get<int?>("content_id"),
+                IsForLoggedInUser = r.Get<bool>("for_logged_in_user"),
+                Title = r.Get<string>("title"),
+                Definition = r.Get<string>("definition"),
+                ThankMsg = r.Get<string>("thank_msg"),
+                EmailSubject = r.Get<string>("email_subject"),
+                EmailBody = r.Get<string>("email_body"),
+                ConfirmationEmailTemplate = r.Get<string>("confirmation_email_template"),
+                Enabled = r.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
+
+        #region Leads
+
+        private const string LeadSelect =
+            "SELECT l.lead_id, l.site_id, l.action_id, l.vendor_id, l.product_id, l.public_user_id, l.lead_status_id, l.created, p.product_name, " +
+            "pp.public_user_profile_id, pp.first_name, pp.last_name, pp.address, pp.city, pp.phone_number, " +
+            "(SELECT pl.email FROM public_user_login pl WHERE pl.public_user_id = l.public_user_id ORDER BY pl.public_user_login_id LIMIT 1) AS email " +
+            "FROM lead l LEFT JOIN product p ON p.product_id = l.product_id LEFT JOIN public_user_profile pp ON pp.public_user_id = l.public_user_id";
+
+        /// <summary>
+        /// The lead, or null.
+        /// </summary>
+        public Lead GetLead(int leadId)
+        {
+            LeadDeployInformation lead = DataAccess.QuerySingle(LeadSelect + " WHERE l.lead_id = @leadId", new { leadId }, ReadLeadDeployInformation);
+            return lead == null ? null : lead.Lead;
+        }
+
+        /// <summary>
+        /// Saves the lead's status (the public sites make the leads).
+        /// </summary>
+        public void SaveLead(Lead lead)
+        {
+            DataAccess.Execute("UPDATE lead SET lead_status_id = @status WHERE lead_id = @Id", new { lead.Id, status = (int)lead.LeadStatus });
+        }
+
+        /// <summary>
+        /// Gives the leads of the comma separated ids the status.
+        /// </summary>
+        public void UpdateLeadList(string leadIds, LeadStatus leadStatus)
+        {
+            int[] ids = leadIds.Split(',').Select(id => int.Parse(id.Trim(), CultureInfo.InvariantCulture)).ToArray();
+            DataAccess.Execute("UPDATE lead SET lead_status_id = @status WHERE lead_id = ANY (@ids)", new { ids, status = (int)leadStatus });
+        }
+
+        /// <summary>
+        /// The count of the vendor's leads of the status.
+        /// </summary>
+        public int GetLeadCount(int vendorId, LeadStatus leadStatus)
+        {
+            return Convert.ToInt32(DataAccess.ExecuteScalar(
+                "SELECT count(*) FROM lead WHERE vendor_id = @vendorId AND lead_status_id = @status", new { vendorId, status = (int)leadStatus }));
+        }
+
+        /// <summary>
+        /// The leads (newest first) from startIndex to endIndex (1-based) of the lead id, vendor (-1: any), lead type, product, days
+        /// (created from startDate, before the day after endDate) and statuses given (null: any), with the count of all in TotalCount.
+        /// contentTypeId tells that productId is given; the products' leads are found by productId.
+        /// </summary>
+        public LeadDeployInformationCollection GetFilteredLeadsWithPageList(int? leadId, int vendorId, int? actionId, int? contentTypeId, int? productId,
+            DateTime? startDate, DateTime? endDate, LeadStatus[] leadStatuses, int startIndex, int endIndex)
+        {
+            var args = new
+            {
+                leadId,
+                vendorId,
+                actionId,
+                productId,
+                startDate,
+                endDate = endDate.HasValue ? (DateTime?)endDate.Value.Date.AddDays(1) : null,
+                statuses = leadStatuses == null ? null : leadStatuses.Select(status => (int)status).ToArray(),
+                offset = Math.Max(startIndex - 1, 0),
+                count = Math.Max(endIndex - startIndex + 1, 0)
+            };
+            const string Where = " WHERE (@leadId::integer IS NULL OR l.lead_id = @leadId::integer) AND (@vendorId = -1 OR l.vendor_id = @vendorId) " +
+                "AND (@actionId::integer IS NULL OR l.action_id = @actionId::integer) AND (@productId::integer IS NULL OR l.product_id = @productId::integer) " +
+                "AND (@startDate::timestamp IS NULL OR l.created >= @startDate::timestamp) AND (@endDate::timestamp IS NULL OR l.created < @endDate::timestamp) " +
+                "AND (@statuses::integer[] IS NULL OR l.lead_status_id = ANY (@statuses::integer[]))";
+
+            LeadDeployInformationCollection leads = new LeadDeployInformationCollection();
+            leads.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM lead l" + Where, args));
+            leads.AddRange(DataAccess.Query(LeadSelect + Where + " ORDER BY l.created DESC, l.lead_id DESC OFFSET @offset LIMIT @count", args, ReadLeadDeployInformation));
+            return leads;
+        }
+
+        /// <summary>
+        /// The leads of the ids, by vendor.
+        /// </summary>
+        public LeadDeployInformationCollection GetLeadDeployInformation(IEnumerable<int> leadIds)
+        {
+            LeadDeployInformationCollection leads = new LeadDeployInformationCollection();
+            leads.AddRange(DataAccess.Query(LeadSelect + " WHERE l.lead_id = ANY (@ids) ORDER BY l.vendor_id, l.lead_id", new { ids = leadIds.ToArray() }, ReadLeadDeployInformation));
+            return leads;
+        }
+
+        private static LeadDeployInformation ReadLeadDeployInformation(IDataRecord r)
+        {
+            LeadDeployInformation information = new LeadDeployInformation
+            {
+                Lead = new Lead
                 {
-                    Id = r.Get<int>("lead_form_id"),
+                    Id = r.Get<int>("lead_id"),
+                    SiteId = r.Get<int>("site_id"),
                     ActionId = r.Get<int>("action_id"),
-                    ContentType = (ContentType)r.Get<int>("content_type_id"),
-                    ContentId = r.Get<int>("content_id"),
-                    ForLoggedInUser = r.Get<bool>("for_logged_in_user"),
-                    Title = r.Get<string>("title"),
-                    ThankMsg = r.Get<string>("thank_msg"),
-                    EmailSubject = r.Get<string>("email_subject"),
-                    EmailBody = r.Get<string>("email_body"),
+                    VendorId = r.Get<int>("vendor_id"),
+                    ProductId = r.Get<int?>("product_id"),
+                    PublicUserId = r.Get<int?>("public_user_id"),
+                    LeadStatus = (LeadStatus)r.Get<int>("lead_status_id"),
+                    Created = r.Get<DateTime>("created")
+                }
+            };
+            if (information.Lead.ProductId.HasValue)
+            {
+                information.Product = new Product { Id = information.Lead.ProductId.Value, SiteId = information.Lead.SiteId, Name = r.Get<string>("product_name") };
+            }
+
+            if (r.Get<int?>("public_user_profile_id").HasValue)
+            {
+                information.Profile = new PublicUserProfile
+                {
+                    Id = r.Get<int>("public_user_profile_id"),
+                    PublicUserId = information.Lead.PublicUserId.Value,
+                    FirstName = r.Get<string>("first_name"),
+                    LastName = r.Get<string>("last_name"),
+                    Address = r.Get<string>("address"),
+                    City = r.Get<string>("city"),
+                    PhoneNumber = r.Get<string>("phone_number"),
+                    Enabled = true
+                };
+            }
+
+            if (r.Get<string>("email") != null)
+            {
+                information.User = new PublicUserLogin { PublicUserId = information.Lead.PublicUserId.Value, SiteId = information.Lead.SiteId, Email = r.Get<string>("email") };
+            }
+
+            return information;
+        }
+
+        #endregion
+
+        #region Lead deployment
+
+        /// <summary>
+        /// The site's deployment times, by weekday and time.
+        /// </summary>
+        public LeadDeployScheduleCollection GetLeadDeploySchedules(int siteId)
+        {
+            LeadDeployScheduleCollection schedules = new LeadDeployScheduleCollection();
+            schedules.AddRange(DataAccess.Query(
+                "SELECT lead_deploy_schedule_id, site_id, weekday, deploy_time, enabled FROM lead_deploy_schedule WHERE site_id = @siteId ORDER BY weekday, deploy_time",
+                new { siteId },
+                r => new LeadDeploySchedule
+                {
+                    Id = r.Get<int>("lead_deploy_schedule_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    Weekday = (DayOfWeek)r.Get<int>("weekday"),
+                    Time = r.Get<string>("deploy_time"),
                     Enabled = r.Get<bool>("enabled")
+                }));
+            return schedules;
+        }
+
+        /// <summary>
+        /// Makes the site's deployment times those given.
+        /// </summary>
+        public void SaveLeadSchedules(LeadDeployScheduleCollection schedules, int siteId)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                DataAccess.Execute("DELETE FROM lead_deploy_schedule WHERE site_id = @siteId", new { siteId });
+                foreach (LeadDeploySchedule schedule in schedules)
+                {
+                    schedule.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO lead_deploy_schedule (site_id, weekday, deploy_time, enabled) VALUES (@siteId, @weekday, @Time, @Enabled) RETURNING lead_deploy_schedule_id",
+                        new { siteId, weekday = (int)schedule.Weekday, schedule.Time, schedule.Enabled });
+                }
+
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// The site's deployment e-mail, or null.
+        /// </summary>
+        public LeadDeployData GetLeadDeployData(int siteId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT lead_deploy_data_id, site_id, from_name, from_email, subject, body, smtp_server FROM lead_deploy_data WHERE site_id = @siteId",
+                new { siteId },
+                r => new LeadDeployData
+                {
+                    Id = r.Get<int>("lead_deploy_data_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    FromName = r.Get<string>("from_name"),
+                    FromEmail = r.Get<string>("from_email"),
+                    Subject = r.Get<string>("subject"),
+                    Body = r.Get<string>("body"),
+                    SmtpServer = r.Get<string>("smtp_server")
                 });
         }
+
+        /// <summary>
+        /// Adds or updates the site's deployment e-mail (one a site).
+        /// </summary>
+        public void SaveLeadDeployData(LeadDeployData leadDeployData)
+        {
+            leadDeployData.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO lead_deploy_data (site_id, from_name, from_email, subject, body, smtp_server) VALUES (@SiteId, @FromName, @FromEmail, @Subject, @Body, @SmtpServer) " +
+                "ON CONFLICT (site_id) DO UPDATE SET from_name = EXCLUDED.from_name, from_email = EXCLUDED.from_email, subject = EXCLUDED.subject, body = EXCLUDED.body, " +
+                "smtp_server = EXCLUDED.smtp_server RETURNING lead_deploy_data_id",
+                leadDeployData);
+        }
+
+        #endregion
     }
 }

@@ -894,5 +894,31 @@ namespace VerticalPlatform.Core.Services
             types.TotalCount = types.Count;
             return types;
         }
+
+        /// <summary>
+        /// The site's vendors whose names hold the search text, from startIndex to endIndex (1-based), sorted by the column given
+        /// (vendor_name, vendor_id; none: by name) and order (asc, desc), with the count of all in TotalCount.
+        /// </summary>
+        public VendorCollection GetVendors(int siteId, string sortExpression, string sortOrder, int startIndex, int endIndex, string searchText)
+        {
+            var args = new { siteId, search = "%" + (searchText ?? string.Empty) + "%", offset = Math.Max(startIndex - 1, 0), count = Math.Max(endIndex - startIndex + 1, 0) };
+            const string Where = " WHERE site_id = @siteId AND vendor_name ILIKE @search";
+            string orderBy = (sortExpression == "vendor_id" ? "vendor_id" : "vendor_name") + (sortOrder == "desc" ? " DESC" : " ASC");
+
+            VendorCollection vendors = new VendorCollection();
+            vendors.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM vendor" + Where, args));
+            vendors.AddRange(DataAccess.Query(
+                "SELECT vendor_id, site_id, vendor_name, internal_name, enabled FROM vendor" + Where + " ORDER BY " + orderBy + ", vendor_id OFFSET @offset LIMIT @count",
+                args,
+                r => new Vendor
+                {
+                    Id = r.Get<int>("vendor_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    Name = r.Get<string>("vendor_name"),
+                    InternalName = r.Get<string>("internal_name"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return vendors;
+        }
     }
 }

@@ -8,6 +8,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Lead = 1,
         LeadType = Lead,
         Clickthrough = 2,
+        ClickThrough = Clickthrough,
         DirectClickthrough = 3,
         LeadResponse = 4,
         CollectCustomerInformation = 5

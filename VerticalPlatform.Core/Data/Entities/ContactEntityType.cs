@@ -6,6 +6,7 @@ namespace VerticalPlatform.Core.Data.Entities
     public enum ContactEntityType
     {
         User = 1,
-        UserProfile = User
+        UserProfile = User,
+        Vendor = 2
     }
 }

@@ -8,6 +8,7 @@ namespace VerticalPlatform.Core.Data.Entities
         CompanyAddress = 1,
         HomePhone = 2,
         MainEmail = 3,
-        Work = 4
+        Work = 4,
+        CompanyDepartmentEmail = 5
     }
 }

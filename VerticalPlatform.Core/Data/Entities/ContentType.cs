@@ -87,6 +87,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Campaign = 81,
         Exhibition = 82,
         ExhibitionCategory = 83,
-        ExhibitionVendorSpecial = 84
+        ExhibitionVendorSpecial = 84,
+        SubSite = 85
     }
 }

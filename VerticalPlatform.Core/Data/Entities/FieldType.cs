@@ -1,12 +1,24 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Kinds of fields; each value is a field_type_id of table field. All asks for fields of every kind.
+    /// Kinds of fields; each value is a field_type_id of table field. All asks for fields of every kind. A form definition's field (VerticalPlatform.UI.Forms.Core.Field)
+    /// shows as its kind says (Label to DatePicker).
     /// </summary>
     public enum FieldType
     {
         All = 0,
         User = 1,
-        SelectableField = 2
+        SelectableField = 2,
+        Label = 20,
+        Text = 21,
+        Select = 22,
+        Description = 23,
+        TextArea = 24,
+        CheckList = 25,
+        RadioList = 26,
+        HtmlElement = 27,
+        Button = 28,
+        BreakLine = 29,
+        DatePicker = 30
     }
 }

@@ -40,6 +40,7 @@ namespace VerticalPlatform.Core.Data.Entities
         HideTitle = 32,
         ImageGalleryImageSize = 33,
         IsCausePersistentLogin = 34,
+        LeadDeployment = 35,
         LeadDeploymentEnabled = 35,
         LeadVendorsInHeader = 36,
         LeadsEmailRecipients = 37,

@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
@@ -12,5 +14,26 @@ namespace VerticalPlatform.Core.Data.Entities
         public bool Enabled { get; set; }
 
         public string FirstName { get; set; }
+
+        public string LastName { get; set; }
+
+        public string Address { get; set; }
+
+        public string City { get; set; }
+
+        public string PhoneNumber { get; set; }
+
+        public string GetName()
+        {
+            return ((this.FirstName ?? string.Empty) + " " + (this.LastName ?? string.Empty)).Trim();
+        }
+
+        /// <summary>
+        /// The address and city, separated by a comma.
+        /// </summary>
+        public string GetAddress()
+        {
+            return string.Join(", ", new[] { this.Address, this.City }.Where(s => !string.IsNullOrEmpty(s)));
+        }
     }
 }

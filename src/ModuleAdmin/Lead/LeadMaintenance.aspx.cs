@@ -115,6 +115,26 @@ namespace EvlaRix.ModuleAdmin.Lead
             
         }
 
+        /// <summary>
+        /// The leads of the site (of the vendor vid, when given) to verify, send or delete: those of the filters, from startIndex to endIndex.
+        /// </summary>
+        private LeadDeployInformationCollection GetLeadCollection(int startIndex, int endIndex)
+        {
+            int leadId, productId, vendorId;
+            DateTime startDate, endDate;
+            return _leadService.GetFilteredLeadsWithPageList(
+                int.TryParse(txtLeadId.Text, out leadId) ? (int?)leadId : null,
+                int.TryParse(Request.QueryString["vid"], out vendorId) ? vendorId : -1,
+                null,
+                null,
+                int.TryParse(txtleadProductId.Text, out productId) ? (int?)productId : null,
+                DateTime.TryParse(txtStartDate.Text, CultureInfo.CurrentCulture, DateTimeStyles.None, out startDate) ? (DateTime?)startDate : null,
+                DateTime.TryParse(txtEndDate.Text, CultureInfo.CurrentCulture, DateTimeStyles.None, out endDate) ? (DateTime?)endDate : null,
+                new[] { LeadStatus.Active, LeadStatus.Verified, LeadStatus.Conflict },
+                startIndex,
+                endIndex);
+        }
+
         protected void gvLeads_DataBound(object sender, EventArgs e)
         {
             LeadDeployInformationCollection leads = gvLeads.DataSource as LeadDeployInformationCollection;

@@ -80,7 +80,7 @@ namespace EvlaRix.ModuleAdmin.Lead
 
                     ContactEmail contactEmail = new VerticalPlatform.Core.Data.Entities.ContactEmail();
                     //ContactId - Company ID
-                    int contactId = _contactService.GetContactId(ContactEntityType.Company, _vendorId);
+                    int contactId = _contactService.GetContactId(ContactEntityType.Vendor, _vendorId);
                     contactEmail.ContactId = contactId;
                     contactEmail.Enabled = true;
                     

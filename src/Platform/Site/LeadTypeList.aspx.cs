@@ -5,21 +5,14 @@ using System.Globalization;
 using System.Text;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Rapid.Application;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.Admin.Web.Controls.Widgets.CategoryChoice;
 using System.Drawing.Imaging;
 using VerticalPlatform.Core.Data.Collections;
-using VerticalPlatform.Import;
 using System.Transactions;
 using System.Web.UI.WebControls;
-using VerticalPlatform.Core.Emails;
-using VerticalPlatform.Core.Helper;
-using VerticalPlatform.Payment;
 using VerticalPlatform.Core;
 using VerticalPlatform.Core.Data;
-using VerticalPlatform.Security;
 using EvlaRix.Helpers;
 
 using LinkButton = System.Web.UI.WebControls.LinkButton;
@@ -223,7 +216,7 @@ namespace EvlaRix.Platform.Site
                         InitializeViewLink(action, lnkView);
                     }
                     HyperLink lnkViewForLoggedUsers = e.Row.FindControl("lnkViewForLoggedUsers") as HyperLink;
-                    if (lnkView != null)
+                    if (lnkViewForLoggedUsers != null)
                     {
                         InitializeViewForLoggedUsersLink(action, lnkViewForLoggedUsers);
                     }

@@ -9,7 +9,7 @@ using VerticalPlatform.Core.Services;
 using VerticalPlatform.UI.Forms.Core;
 using Field = VerticalPlatform.UI.Forms.Core.Field;
 
-namespace EvlaRix.Platform
+namespace EvlaRix.Rapid
 {
 	public partial class PublicLeadForm : PageBase
 	{
@@ -49,7 +49,7 @@ namespace EvlaRix.Platform
 
 				if (leadForm != null)
 				{
-					Form form = Form.Deserialize(leadForm.Definition);
+					Form form = VerticalPlatform.UI.Forms.Core.Form.Deserialize(leadForm.Definition);
 
 					string divClass = "formHolder module";
 					if (!string.IsNullOrEmpty(form.CssClass))
@@ -75,7 +75,7 @@ namespace EvlaRix.Platform
 			{
 				if (!Page.ClientScript.IsStartupScriptRegistered("ClientEvents"))
 				{
-					Page.ClientScript.RegisterStartupScript(typeof(Page), "ClientEvents", _startupScript.ToString(), true);
+					Page.ClientScript.RegisterStartupScript(typeof(System.Web.UI.Page), "ClientEvents", _startupScript.ToString(), true);
 				}
 			}
 		}

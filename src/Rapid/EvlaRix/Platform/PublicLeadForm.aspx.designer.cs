@@ -1,4 +1,4 @@
-namespace EvlaRix.Platform
+namespace EvlaRix.Rapid
 {
 	public partial class PublicLeadForm
 	{
