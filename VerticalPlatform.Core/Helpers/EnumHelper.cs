@@ -180,5 +180,13 @@ namespace VerticalPlatform.Core.Helpers
         {
             return Enum.GetValues(typeof(ArticleListDisplaySetting)).Cast<ArticleListDisplaySetting>().FirstOrDefault(item => ArticleListDisplaySettings(item) == displayName);
         }
+
+        /// <summary>
+        /// "Last12Hours" becomes "Last 12 Hours".
+        /// </summary>
+        public static string GetTimePeriod(TimePeriod timePeriod)
+        {
+            return Regex.Replace(timePeriod.ToString(), "(?<=[a-z])(?=[A-Z0-9])|(?<=[0-9])(?=[A-Z])", " ");
+        }
     }
 }

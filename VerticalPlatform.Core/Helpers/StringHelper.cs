@@ -182,5 +182,13 @@ namespace VerticalPlatform.Core.Helpers
         {
             return text == null ? null : text.TrimEnd('|');
         }
+
+        /// <summary>
+        /// "IMPORT feed" becomes "Import Feed".
+        /// </summary>
+        public static string GetTitleCaseText(string text)
+        {
+            return CultureInfo.InvariantCulture.TextInfo.ToTitleCase((text ?? string.Empty).ToLowerInvariant());
+        }
     }
 }

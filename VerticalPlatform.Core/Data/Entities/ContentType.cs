@@ -83,6 +83,12 @@ namespace VerticalPlatform.Core.Data.Entities
         Products = Product,
         ProductTabs = Specification,
         SearchGroups = SearchGroup,
+        Web = 80,
+        Campaign = 81,
+        Exhibition = 82,
+        ExhibitionCategory = 83,
+        ExhibitionVendorSpecial = 84,
+        SubSite = 85,
         Author = Authors,
         Password = 90,
         GalleryPhoto = 91
