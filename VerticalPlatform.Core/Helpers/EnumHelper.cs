@@ -133,6 +133,14 @@ namespace VerticalPlatform.Core.Helpers
         }
 
         /// <summary>
+        /// The product list item of a name that GetProductDisplaySetting gives (0 for another name).
+        /// </summary>
+        public static ProductDisplaySetting GetProductDisplaySetting(string displayName)
+        {
+            return Enum.GetValues(typeof(ProductDisplaySetting)).Cast<ProductDisplaySetting>().FirstOrDefault(item => GetProductDisplaySetting(item) == displayName);
+        }
+
+        /// <summary>
         /// The value's name in words: "FreeTextField" is "Free Text Field".
         /// </summary>
         public static string ToWords(Enum value)

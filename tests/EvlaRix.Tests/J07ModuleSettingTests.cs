@@ -175,6 +175,26 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void LeadFormOffersTheOptionsOfTheChosenOptInFieldAndKeepsTheOne()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string settingsUrl = AddSiteModule(browser, "LeadForm");
+                browser.Get(settingsUrl);
+                Assert.DoesNotContain(browser.Options("ddlNewslettersField"), o => o.Value == "J07 newsletter");
+                browser.PostBack("ddlNewslettersField", "ddlNewslettersField", "970003");
+                Assert.Equal(new[] { "Select", "Yes", "No" }, browser.Options("ddlNewslettersOption").Select(o => o.Value));
+
+                browser.Submit("btnSave", "ddlNewslettersOption", "970002");
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+
+                browser.Get(settingsUrl);
+                Assert.Equal("970003", Selected(browser, "ddlNewslettersField"));
+                Assert.Equal("970002", Selected(browser, "ddlNewslettersOption"));
+            }
+        }
+
         /// <summary>Adds an instance of the module to the site and returns the address of its Settings link on Site Modules.</summary>
         private static string AddSiteModule(Browser browser, string moduleName)
         {

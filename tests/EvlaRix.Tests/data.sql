@@ -92,10 +92,12 @@ WHERE site_name = 'EvlaRix Demo';
 INSERT INTO article_author (article_id, author_id, verified) VALUES (930002, 930001, FALSE), (930003, 930002, TRUE);
 
 -- J07: user (registration form, field content type 12) fields of the seeded site, one a check box (field_type_id 31: FieldType.CheckBox)
--- that the delete subscription settings offer, one a text box (21: Text) that they don't; a forum topic for the forum thread list.
+-- that the delete subscription settings offer, one a text box (21: Text) that they don't, one an opt-in (32: Optin) with its options
+-- that the lead form settings offer; a forum topic for the forum thread list.
 INSERT INTO field (field_id, site_id, field_name, field_type_id, field_content_type_id)
-SELECT id, site_id, name, type, 12 FROM site, (VALUES (970001, 'J07 newsletter', 31), (970002, 'J07 company', 21)) AS f (id, name, type)
+SELECT id, site_id, name, type, 12 FROM site, (VALUES (970001, 'J07 newsletter', 31), (970002, 'J07 company', 21), (970003, 'J07 opt-in', 32)) AS f (id, name, type)
 WHERE site_name = 'EvlaRix Demo';
+INSERT INTO field_option (field_option_id, field_id, field_option_value) VALUES (970001, 970003, 'Yes'), (970002, 970003, 'No');
 INSERT INTO forum_topic (forum_topic_id, site_id, title) SELECT 970001, site_id, 'J07 topic' FROM site WHERE site_name = 'EvlaRix Demo';
 -- J07: an article type whose parameters name a custom property (CustomPropertiesSetting 215), for the article list settings.
 INSERT INTO article_type (article_type_id, site_id, article_type) SELECT 970001, site_id, 'J07 type' FROM site WHERE site_name = 'EvlaRix Demo';

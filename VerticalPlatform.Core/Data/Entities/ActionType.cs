@@ -7,6 +7,7 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         Lead = 1,
         LeadType = Lead,
+        Leads = Lead,
         Clickthrough = 2,
         ClickThrough = Clickthrough,
         DirectClickthrough = 3,

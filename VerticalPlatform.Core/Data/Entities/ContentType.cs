@@ -91,6 +91,9 @@ namespace VerticalPlatform.Core.Data.Entities
         SubSite = 85,
         Author = Authors,
         Password = 90,
-        GalleryPhoto = 91
+        GalleryPhoto = 91,
+        ContentSelectionsAllContentTypes = 92,
+        SelectedItem = 93,
+        Catalogues = Catalog
     }
 }

@@ -21,6 +21,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Button = 28,
         BreakLine = 29,
         DatePicker = 30,
-        CheckBox = 31
+        CheckBox = 31,
+        Optin = 32
     }
 }

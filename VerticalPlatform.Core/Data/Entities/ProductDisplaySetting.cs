@@ -1,7 +1,8 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Items that an article's product list shows.
+    /// Items that a product list shows: an article's product list (FreeTextField to ProductRevision), the product list, article related
+    /// products and lead form modules (kept by ProductSettingsHelper).
     /// </summary>
     public enum ProductDisplaySetting
     {
@@ -10,6 +11,14 @@ namespace VerticalPlatform.Core.Data.Entities
         PartDescription = 3,
         PartImage = 4,
         UserDefinedProperty = 5,
-        ProductRevision = 6
+        ProductRevision = 6,
+        ImageSetting = 7,
+        EventReservation = 8,
+        EventWaitingListing = 9,
+        CompareButton = 10,
+        ProductSummary = 11,
+        ProductDetails = 12,
+        ProductTitle = 13,
+        ProductDescription = 14
     }
 }

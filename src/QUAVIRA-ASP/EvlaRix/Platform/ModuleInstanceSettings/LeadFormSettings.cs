@@ -10,6 +10,8 @@ using VerticalPlatform.Core.Web.UI;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings
 {
+    using Field = VerticalPlatform.Core.Data.Entities.Field;
+
     public partial class LeadFormSettings : DialogSettingBase
     {
         /// <summary>
