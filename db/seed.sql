@@ -342,10 +342,24 @@ UPDATE site SET media_url = '/Media/' WHERE site_code = 'demo';
 INSERT INTO module (module_name, control_name, is_container) VALUES ('RelatedCategories', '~/Modules/RelatedCategories.ascx', FALSE);
 
 -- The image sizes (ThumbImagesSize Small 1, Medium 2, Large 3) that the media server makes for the content types whose sizes the
--- module settings offer: Category 5, Article 16, Image 25, VendorListResults 26, Slide 27.
+-- module settings offer: Category 5, Article 16, Image 25, VendorListResults 26, Slide 27, Authors 42.
 INSERT INTO content_type_image_size (content_type_id, image_size_id)
-SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;
+SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27, 42]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;
 
 -- ---------------------------------------------------------------------------------------------------------------------
 -- Scheduled tasks (job J03): the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).
 INSERT INTO application_setting (setting_name, setting_value) VALUES ('SchedularServiceSpawnTaskStatus', 'True');
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Exhibitions (job J25): the pages of the seeded site that show an exhibition, its categories and its vendors, which the
+-- exhibitions' fixed URLs name (PageService.GetPageIdForSiteByName).
+INSERT INTO page (site_id, page_name, title)
+SELECT site_id, p, p FROM site, unnest(ARRAY['Exhibition', 'ExhibitionCategory', 'ExhibitionVendor']) AS p WHERE site_name = 'EvlaRix Demo';
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Leads (job J24): the fields that the application defines for every form, by the ids of PredefinedFields (the country and
+-- salutation lists, the form's buttons).
+INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM VALUE VALUES
+    (1, 'Country'), (2, 'Salutation'), (3, 'Submit'), (4, 'Submit page'), (5, 'Submit (first page)'), (6, 'Continue'),
+    (7, 'Continue (first page)'), (8, 'Back');
+SELECT setval(pg_get_serial_sequence('predefined_field', 'predefined_field_id'), 8);

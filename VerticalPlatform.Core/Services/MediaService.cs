@@ -1,6 +1,7 @@
 using System.Globalization;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Helpers;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -84,6 +85,14 @@ namespace VerticalPlatform.Core.Services
         public string GetContentImage(Site site, ContentType contentType, int contentId)
         {
             return GetContentImage(site, contentType, GetContentImageFileName(contentId, ThumbImagesSize.NotSet, DefaultImageExtension));
+        }
+
+        /// <summary>
+        /// True for the extension (".jpg") of an image type that the media server takes.
+        /// </summary>
+        public bool CheckForValidImageExtension(string fileExtension)
+        {
+            return PathHelper.IsAllowedImageType(fileExtension);
         }
     }
 }

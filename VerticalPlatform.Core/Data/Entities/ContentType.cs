@@ -83,6 +83,18 @@ namespace VerticalPlatform.Core.Data.Entities
         Products = Product,
         ProductTabs = Specification,
         SearchGroups = SearchGroup,
+        Web = 80,
+        Campaign = 81,
+        Exhibition = 82,
+        ExhibitionCategory = 83,
+        ExhibitionVendorSpecial = 84,
+        SubSite = 85,
+        Author = Authors,
+        Password = 90,
+        GalleryPhoto = 91,
+        ContentSelectionsAllContentTypes = 92,
+        SelectedItem = 93,
+        Catalogues = Catalog,
         // Products (J19): the contents that a product's tabs keep beside it. A vendor settings template is one content under the
         // names of its readers (VendorSettings, VendorSettingsTemplate).
         Model = 300,

@@ -190,7 +190,7 @@ namespace EvlaRix.ModuleAdmin.Category
             // Use default page in dropdown, when no page is selected.
             if (selectedPage == null && _fixedUrlInformation.FixedUrl.PageId != 0)
             {
-                selectedPage = _pageService.GetPage(_fixedUrlInformation.FixedUrl.PageId ?? 0);
+                selectedPage = _pageService.GetPage(_fixedUrlInformation.FixedUrl.PageId);
             }
             else if (selectedPage == null)
             {
