@@ -363,3 +363,9 @@ INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM
     (1, 'Country'), (2, 'Salutation'), (3, 'Submit'), (4, 'Submit page'), (5, 'Submit (first page)'), (6, 'Continue'),
     (7, 'Continue (first page)'), (8, 'Back');
 SELECT setval(pg_get_serial_sequence('predefined_field', 'predefined_field_id'), 8);
+
+-- Products (J19): the default region of a new product's locations (LocationService.GetDefaultRegion: the first region of all
+-- sites), a region of all the countries.
+INSERT INTO region (site_id, region_name, description, region_type_id, flag1, flag2, flag3, flag4)
+SELECT NULL, 'All Countries', 'The default region of new products', 1, bit_or(flag1), bit_or(flag2), bit_or(flag3), bit_or(flag4) FROM country;
+INSERT INTO region_location (region_id, location_id) SELECT r.region_id, c.country_id FROM region r, country c WHERE r.region_name = 'All Countries';

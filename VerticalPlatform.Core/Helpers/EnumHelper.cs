@@ -196,5 +196,35 @@ namespace VerticalPlatform.Core.Helpers
         {
             return Regex.Replace(timePeriod.ToString(), "(?<=[a-z])(?=[A-Z0-9])|(?<=[0-9])(?=[A-Z])", " ");
         }
+
+        #region Products (J19)
+
+        public static string GetMultimediaTypeName(MultimediaType multimediaType)
+        {
+            return SplitWords(multimediaType.ToString());
+        }
+
+        /// <summary>
+        /// The link type's name with its words apart (Same_Window: Same Window).
+        /// </summary>
+        public static string GetLinkTypeName(LinkType linkType)
+        {
+            return linkType.ToString().Replace('_', ' ');
+        }
+
+        /// <summary>
+        /// The rank's name on the site (the site parameter of a first or second party rank names it), as the product details show it.
+        /// </summary>
+        public static string GetRankDisplayName(Rank rank, int siteId)
+        {
+            if (rank == Rank.FirstParty || rank == Rank.SecondParty)
+            {
+                return VerticalPlatform.Core.Web.UI.Extensions.EnumExtensions.DisplayName(rank, rank == Rank.FirstParty ? ParameterType.RankFirstParty : ParameterType.RankSecondParty, siteId);
+            }
+
+            return rank.ToString();
+        }
+
+        #endregion
     }
 }

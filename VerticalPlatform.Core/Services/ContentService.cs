@@ -344,6 +344,8 @@ namespace VerticalPlatform.Core.Services
                     return new[] { "page", "page_id", "page_name" };
                 case ContentType.File:
                     return new[] { "file", "file_id", "file_name" };
+                case ContentType.ProductCompressionGroup:
+                    return new[] { "product_compression_group", "product_compression_group_id", "group_title" };
                 case ContentType.Site:
                     return new[] { "site", "site_id", "site_name" };
                 default:
@@ -439,6 +441,15 @@ namespace VerticalPlatform.Core.Services
         /// </summary>
         public EntityBase GetEntity(ContentType contentType, int contentId)
         {
+            if (contentType == ContentType.File || contentType == ContentType.ProductCompressionGroup)
+            {
+                string[] table = ContentTable(contentType);
+                return DataAccess.QuerySingle(
+                    "SELECT " + table[1] + " AS id, site_id FROM " + table[0] + " WHERE " + table[1] + " = @contentId",
+                    new { contentId },
+                    r => new EntityBase { Id = r.Get<int>("id"), SiteId = r.Get<int>("site_id") });
+            }
+
             Article article = contentType == ContentType.Article ? new ArticleService().GetArticle(contentId) : null;
             return article == null ? null : new EntityBase { Id = article.Id, SiteId = article.SiteId };
         }

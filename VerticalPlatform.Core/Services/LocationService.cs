@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Transactions;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
@@ -340,6 +341,69 @@ namespace VerticalPlatform.Core.Services
         public Region GetDefaultRegion()
         {
             return DataAccess.QuerySingle(RegionColumns + " WHERE site_id IS NULL ORDER BY region_id LIMIT 1", null, ReadRegion);
+        }
+
+        /// <summary>
+        /// The names of the locations (regions, countries, states), separated by commas.
+        /// </summary>
+        public string GetLocationsString(ContentLocationCollection contentLocations)
+        {
+            return string.Join(", ", contentLocations.Select(l => DataAccess.ExecuteScalar(
+                l.LocationType == LocationType.Country ? "SELECT country_name FROM country WHERE country_id = @id"
+                : l.LocationType == LocationType.State ? "SELECT state_name FROM state WHERE state_id = @id" : "SELECT region_name FROM region WHERE region_id = @id",
+                new { id = l.LocationId }) as string).Where(n => n != null));
+        }
+
+        /// <summary>
+        /// The country flags of the locations: those of the countries and regions that they include, less those that they exclude.
+        /// </summary>
+        public GeoLocation GetGeoLocation(ContentLocationCollection contentLocations)
+        {
+            GeoLocation included = new GeoLocation();
+            GeoLocation excluded = new GeoLocation();
+            foreach (ContentLocation location in contentLocations.Where(l => l.LocationType != LocationType.State))
+            {
+                GeoLocation flags = DataAccess.QuerySingle(
+                    location.LocationType == LocationType.Country ? "SELECT flag1, flag2, flag3, flag4 FROM country WHERE country_id = @id"
+                        : "SELECT flag1, flag2, flag3, flag4 FROM region WHERE region_id = @id",
+                    new { id = location.LocationId },
+                    r => new GeoLocation(r.Get<long>("flag1"), r.Get<long>("flag2"), r.Get<long>("flag3"), r.Get<long>("flag4"), 0));
+                if (flags != null)
+                {
+                    (location.Exclude ? excluded : included).Or(flags);
+                }
+            }
+
+            return new GeoLocation(included.CountryFlag1 & ~excluded.CountryFlag1, included.CountryFlag2 & ~excluded.CountryFlag2, included.CountryFlag3 & ~excluded.CountryFlag3,
+                included.CountryFlag4 & ~excluded.CountryFlag4, 0);
+        }
+
+        /// <summary>
+        /// The id for a location added to the list: below those of the list and 0.
+        /// </summary>
+        public int GetContentLocationMinId(ContentLocationCollection contentLocations)
+        {
+            return Math.Min(0, contentLocations.Select(l => l.Id).DefaultIfEmpty(0).Min()) - 1;
+        }
+
+        /// <summary>
+        /// Copies of the locations as new locations (ids -1, -2, ...).
+        /// </summary>
+        public ContentLocationCollection CloneContentLocations(ContentLocationCollection contentLocations)
+        {
+            ContentLocationCollection copies = new ContentLocationCollection();
+            copies.AddRange(contentLocations.Select((l, i) => new ContentLocation
+            {
+                Id = -(i + 1),
+                ContentId = l.ContentId,
+                ContentType = l.ContentType,
+                LocationType = l.LocationType,
+                LocationId = l.LocationId,
+                SiteId = l.SiteId,
+                Exclude = l.Exclude,
+                Enabled = l.Enabled
+            }));
+            return copies;
         }
 
         #endregion

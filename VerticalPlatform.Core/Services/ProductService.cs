@@ -46,7 +46,8 @@ namespace VerticalPlatform.Core.Services
         {
             ProductCollection products = new ProductCollection();
             products.AddRange(DataAccess.Query(
-                "SELECT product_id, site_id, product_name, enabled FROM product WHERE product_compression_group_id = @productCompressionGroupId ORDER BY product_name",
+                "SELECT p.product_id, p.site_id, p.product_name, p.enabled FROM product p JOIN product_compression_group_to_product gp ON gp.product_id = p.product_id " +
+                "WHERE gp.product_compression_group_id = @productCompressionGroupId ORDER BY p.product_name",
                 new { productCompressionGroupId },
                 ReadProduct));
             return products;
@@ -1921,5 +1922,414 @@ namespace VerticalPlatform.Core.Services
                 }));
             return vendors;
         }
+
+        #region Product tabs and compression (J19)
+
+        private const string CompressionGroupToProductColumns = "SELECT product_compression_group_to_product_id, product_compression_group_id, product_id, enabled " +
+            "FROM product_compression_group_to_product";
+
+        /// <summary>
+        /// The vendor's enabled settings template (the first in its order) that is set for any of the categories (ids separated by
+        /// commas), or null.
+        /// </summary>
+        public VendorSettingsTemplate GetVendorSettingsTemplate(string categoryIds, int vendorId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT t.vendor_settings_template_id, t.vendor_id, t.site_id, t.template_name, t.sort_order, t.enabled FROM vendor_settings_template t " +
+                "WHERE t.vendor_id = @vendorId AND t.enabled AND EXISTS (SELECT 1 FROM vendor_settings_template_category c " +
+                "WHERE c.vendor_settings_template_id = t.vendor_settings_template_id AND c.category_id = ANY (@categoryIds)) ORDER BY t.sort_order, t.vendor_settings_template_id LIMIT 1",
+                new { vendorId, categoryIds = Ids(categoryIds) },
+                r => new VendorSettingsTemplate
+                {
+                    Id = r.Get<int>("vendor_settings_template_id"),
+                    VendorId = r.Get<int>("vendor_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    Name = r.Get<string>("template_name"),
+                    SortOrder = r.Get<int>("sort_order"),
+                    Enabled = r.Get<bool>("enabled")
+                });
+        }
+
+        /// <summary>
+        /// The price groups of the vendor's settings template for the categories (ids separated by commas); none without a template.
+        /// </summary>
+        public VendorSettingsTemplateCurrencyCollection GetVendorSettingsTemplateCurrency(string categoryIds, int vendorId)
+        {
+            VendorSettingsTemplate template = this.GetVendorSettingsTemplate(categoryIds, vendorId);
+            VendorSettingsTemplateCurrencyCollection currencies = new VendorSettingsTemplateCurrencyCollection();
+            if (template != null)
+            {
+                currencies.AddRange(DataAccess.Query(
+                    "SELECT vendor_settings_template_currency_id, vendor_settings_template_id, currency_id, currency_location_name FROM vendor_settings_template_currency " +
+                    "WHERE vendor_settings_template_id = @id ORDER BY currency_location_name",
+                    new { id = template.Id },
+                    r => new VendorSettingsTemplateCurrency
+                    {
+                        Id = r.Get<int>("vendor_settings_template_currency_id"),
+                        VendorSettingsTemplateId = r.Get<int>("vendor_settings_template_id"),
+                        CurrencyId = r.Get<int>("currency_id"),
+                        Name = r.Get<string>("currency_location_name")
+                    }));
+            }
+
+            return currencies;
+        }
+
+        /// <summary>
+        /// The lead action locations of the vendor settings template, each with its content locations.
+        /// </summary>
+        public ContentLeadActionLocationInformationCollection GetVendorSettingTemplateActionLocationInformationCollection(int vendorSettingsTemplateId)
+        {
+            ContentLeadActionLocationInformationCollection locations = new ContentLeadActionLocationInformationCollection();
+            LocationService locationService = new LocationService();
+            foreach (ContentLeadActionLocation location in this.GetLeadActionLocationCollectionByContentTypeContentId(ContentType.VendorSettingsTemplate, vendorSettingsTemplateId))
+            {
+                ContentLeadActionLocationInformation information = new ContentLeadActionLocationInformation { ContentLeadActionLocation = location };
+                information.ContentLocations.AddRange(locationService.GetContentLocations(ContentType.ContentLeadActionLocation, location.Id));
+                foreach (ContentLocation contentLocation in information.ContentLocations)
+                {
+                    contentLocation.Id = 0;
+                }
+
+                locations.Add(information);
+            }
+
+            return locations;
+        }
+
+        /// <summary>
+        /// Whether the product's actions are all disabled: its ProductActionDisabled parameter is set to hide them.
+        /// </summary>
+        public bool IsAllActionsDisableProduct(int productId)
+        {
+            return (bool)DataAccess.ExecuteScalar(
+                "SELECT EXISTS (SELECT 1 FROM product_parameter WHERE product_id = @productId AND parameter_type_id = @type AND parameter_value = @hide)",
+                new { productId, type = (int)ParameterType.ProductActionDisabled, hide = ((int)DisplayStatus.Hide).ToString(CultureInfo.InvariantCulture) });
+        }
+
+        /// <summary>
+        /// Marks the products (ids separated by commas) as changed (or not) for the search index and the public sites.
+        /// </summary>
+        public void UpdateProductContentModifiedStatus(string productIds, bool contentModified)
+        {
+            DataAccess.Execute("UPDATE product SET content_modified = @contentModified WHERE product_id = ANY (@productIds)", new { productIds = Ids(productIds), contentModified });
+        }
+
+        /// <summary>
+        /// A new action URL of the clickthrough action for the product's tabs, with an id below those of the action's URLs there.
+        /// </summary>
+        public ActionUrl GetActionUrlForTabInfoModel(ContentActionUrlInformation contentActionUrlInformation, ContentType contentType)
+        {
+            int id = Math.Min(0, contentActionUrlInformation.ActionUrlInformationList.Select(a => a.ActionUrl.Id).DefaultIfEmpty(0).Min()) - 1;
+            return new ActionUrl { Id = id, ActionId = contentActionUrlInformation.Action.Id, ContentTypeId = (int)contentType, Enabled = true };
+        }
+
+        /// <summary>
+        /// A new URL for the product's URLs tab, with an id below those of the tab's URLs.
+        /// </summary>
+        public Url GetProductUrlForProductInfoModel(ProductUrlInformationCollection productUrlInformationList)
+        {
+            int id = Math.Min(0, productUrlInformationList.Where(u => u.Url != null).Select(u => u.Url.Id).DefaultIfEmpty(0).Min()) - 1;
+            return new Url { Id = id };
+        }
+
+        /// <summary>
+        /// The specification values that all the products (ids separated by commas; count of them) share, each once with its type, as
+        /// new specifications (ids below 0).
+        /// </summary>
+        public SpecificationInformationCollection GetCommonSpecificationInformation(string productIds, int productCount)
+        {
+            SpecificationInformationCollection specifications = new SpecificationInformationCollection();
+            specifications.AddRange(DataAccess.Query(
+                "SELECT -row_number() OVER (ORDER BY st.spec_type, s.specification_value)::integer AS specification_id, 0 AS content_id, s.specification_value, " +
+                "max(s.content_type_id) AS content_type_id, TRUE AS specification_enabled, 7 AS display_options, 0 AS sort_order, st.specification_type_id, st.site_id, " +
+                "st.spec_type, st.validation_expression, st.enabled, st.search_enabled, st.is_visible, st.is_expanded_view, st.display_empty, " +
+                "st.auto_truncate_elastic_search FROM product_specification s JOIN specification_type st ON st.specification_type_id = s.specification_type_id " +
+                "WHERE s.product_id = ANY (@productIds) GROUP BY st.specification_type_id, s.specification_value HAVING count(DISTINCT s.product_id) = @productCount",
+                new { productIds = Ids(productIds), productCount },
+                ReadSpecificationInformation));
+            return specifications;
+        }
+
+        /// <summary>
+        /// The specification types that the products (ids separated by commas) have values of, but those of the ids given, by name.
+        /// </summary>
+        public SpecificationTypeCollection GetSpecificationTypes(string productIds, string excludedSpecificationTypeIds)
+        {
+            return SpecificationTypes(
+                SpecificationTypeColumns + " WHERE specification_type_id IN (SELECT specification_type_id FROM product_specification WHERE product_id = ANY (@productIds)) " +
+                "AND NOT (specification_type_id = ANY (@excluded)) ORDER BY spec_type",
+                new { productIds = Ids(productIds), excluded = Ids(excludedSpecificationTypeIds) });
+        }
+
+        /// <summary>
+        /// The values that the products (ids separated by commas) have of the specification type, each once.
+        /// </summary>
+        public SpecificationCollection GetSpecifications(string productIds, int specificationTypeId)
+        {
+            SpecificationCollection specifications = new SpecificationCollection();
+            specifications.AddRange(DataAccess.Query(
+                "SELECT min(product_specification_id) AS id, specification_value FROM product_specification WHERE product_id = ANY (@productIds) " +
+                "AND specification_type_id = @specificationTypeId GROUP BY specification_value ORDER BY specification_value",
+                new { productIds = Ids(productIds), specificationTypeId },
+                r => new Specification
+                {
+                    Id = r.Get<int>("id"),
+                    SpecificationTypeId = specificationTypeId,
+                    ContentType = ContentType.Product,
+                    SpecificationValue = r.Get<string>("specification_value"),
+                    Enabled = true
+                }));
+            return specifications;
+        }
+
+        /// <summary>
+        /// Rows startIndex to endIndex (from 1) of the site's products that are in no category, of the id (0: any) and with names that
+        /// hold the text (null: any), by id, with the count of all.
+        /// </summary>
+        public ProductCollection GetOrphanedProductsBySiteId(int siteId, int startIndex, int endIndex, int productId, string productName)
+        {
+            ProductCollection products = new ProductCollection { TotalCount = 0 };
+            int totalCount;
+            products.AddRange(DataAccess.QueryPage(
+                ProductColumns.Replace(" FROM product p", ", count(*) OVER () AS total_count FROM product p") + " WHERE p.site_id = @siteId " +
+                "AND NOT EXISTS (SELECT 1 FROM product_to_category pc WHERE pc.product_id = p.product_id) AND (@productId = 0 OR p.product_id = @productId) " +
+                "AND (@productName::text IS NULL OR p.product_name ILIKE '%' || @productName || '%') ORDER BY p.product_id OFFSET @skip LIMIT @take",
+                new { siteId, productId, productName, skip = Math.Max(startIndex - 1, 0), take = Math.Max(endIndex - startIndex + 1, 0) },
+                ReadFullProduct,
+                out totalCount));
+            products.TotalCount = totalCount;
+            return products;
+        }
+
+        public ProductCompressionGroupCollection GetProductCompressionGroupsBySiteId(int siteId)
+        {
+            ProductCompressionGroupCollection groups = new ProductCompressionGroupCollection();
+            groups.AddRange(DataAccess.Query(CompressionGroupColumns + " WHERE site_id = @siteId ORDER BY sort_order, group_name", new { siteId }, ReadCompressionGroup));
+            return groups;
+        }
+
+        /// <summary>
+        /// The compression groups that the product is in.
+        /// </summary>
+        public ProductCompressionGroupCollection GetProductCompressionGroups(int productId)
+        {
+            ProductCompressionGroupCollection groups = new ProductCompressionGroupCollection();
+            groups.AddRange(DataAccess.Query(
+                CompressionGroupColumns + " WHERE product_compression_group_id IN (SELECT product_compression_group_id FROM product_compression_group_to_product " +
+                "WHERE product_id = @productId) ORDER BY sort_order, group_name",
+                new { productId },
+                ReadCompressionGroup));
+            return groups;
+        }
+
+        /// <summary>
+        /// Whether the product is in a compression group.
+        /// </summary>
+        public bool IsAssociateToProductCompression(int productId)
+        {
+            return (bool)DataAccess.ExecuteScalar("SELECT EXISTS (SELECT 1 FROM product_compression_group_to_product WHERE product_id = @productId)", new { productId });
+        }
+
+        /// <summary>
+        /// Puts the product into its site's default compression group (when the site has one).
+        /// </summary>
+        public void AddDefaultCompressionGroupToProduct(int productId)
+        {
+            DataAccess.Execute(
+                "INSERT INTO product_compression_group_to_product (product_compression_group_id, product_id) SELECT g.product_compression_group_id, p.product_id " +
+                "FROM product p JOIN product_compression_group g ON g.site_id = p.site_id AND g.is_default WHERE p.product_id = @productId ON CONFLICT DO NOTHING",
+                new { productId });
+        }
+
+        /// <summary>
+        /// Adds (Id 0; Id is set to the new row's) or updates the product's place in a compression group; a product that the group
+        /// has already fails with a ConstraintException.
+        /// </summary>
+        public void SaveProductCompressionGroupToProduct(ProductCompressionGroupToProduct groupToProduct)
+        {
+            var args = new { groupToProduct.Id, groupToProduct.ProductCompressionGroupId, groupToProduct.ProductId, groupToProduct.Enabled };
+            if (groupToProduct.Id > 0)
+            {
+                DataAccess.Execute(
+                    "UPDATE product_compression_group_to_product SET product_compression_group_id = @ProductCompressionGroupId, product_id = @ProductId, " +
+                    "enabled = @Enabled WHERE product_compression_group_to_product_id = @Id",
+                    args);
+            }
+            else
+            {
+                groupToProduct.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO product_compression_group_to_product (product_compression_group_id, product_id, enabled) VALUES (@ProductCompressionGroupId, " +
+                    "@ProductId, @Enabled) RETURNING product_compression_group_to_product_id",
+                    args);
+            }
+        }
+
+        public ProductCompressionGroupToProduct GetProductCompressionGroupToProductById(int productCompressionGroupToProductId)
+        {
+            return DataAccess.QuerySingle(
+                CompressionGroupToProductColumns + " WHERE product_compression_group_to_product_id = @productCompressionGroupToProductId",
+                new { productCompressionGroupToProductId },
+                ReadCompressionGroupToProduct);
+        }
+
+        public void DeleteCompressionGroupToProduct(int productCompressionGroupToProductId)
+        {
+            DataAccess.Execute(
+                "DELETE FROM product_compression_group_to_product WHERE product_compression_group_to_product_id = @productCompressionGroupToProductId",
+                new { productCompressionGroupToProductId });
+        }
+
+        /// <summary>
+        /// One page (pageIndex from 1) of the products in the site's compression groups, of the group and of the product when given,
+        /// by group and product, with the count of all.
+        /// </summary>
+        public ProductCompressionGroupToProductCollection GetGroupedProductsByProductCompressionGroupIdProductId(int? productCompressionGroupId, int? productId,
+            int pageIndex, int pageSize, int siteId)
+        {
+            ProductCompressionGroupToProductCollection products = new ProductCompressionGroupToProductCollection { TotalCount = 0 };
+            int totalCount;
+            products.AddRange(DataAccess.QueryPage(
+                "SELECT gp.product_compression_group_to_product_id, gp.product_compression_group_id, gp.product_id, gp.enabled, count(*) OVER () AS total_count " +
+                "FROM product_compression_group_to_product gp JOIN product_compression_group g ON g.product_compression_group_id = gp.product_compression_group_id " +
+                "WHERE g.site_id = @siteId AND (@groupId::integer IS NULL OR gp.product_compression_group_id = @groupId) " +
+                "AND (@productId::integer IS NULL OR gp.product_id = @productId) ORDER BY g.sort_order, g.group_name, gp.product_id OFFSET @skip LIMIT @pageSize",
+                new { siteId, groupId = productCompressionGroupId, productId, pageSize, skip = (Math.Max(pageIndex, 1) - 1) * pageSize },
+                ReadCompressionGroupToProduct,
+                out totalCount));
+            products.TotalCount = totalCount;
+            return products;
+        }
+
+        /// <summary>
+        /// Relates the products to the parent product, in their order.
+        /// </summary>
+        public void SaveProductToProductList(int parentProductId, ProductCollection products)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                int sortOrder = 1;
+                foreach (Product product in products)
+                {
+                    DataAccess.Execute(
+                        "INSERT INTO product_to_product (parent_product_id, product_id, sort_order) VALUES (@parentProductId, @productId, @sortOrder) " +
+                        "ON CONFLICT (parent_product_id, product_id) DO UPDATE SET sort_order = EXCLUDED.sort_order, enabled = TRUE",
+                        new { parentProductId, productId = product.Id, sortOrder = sortOrder++ });
+                }
+
+                scope.Complete();
+            }
+        }
+
+        public ProductMultimediaItemCollection GetMultimediaItems(int productId)
+        {
+            ProductMultimediaItemCollection items = new ProductMultimediaItemCollection();
+            items.AddRange(DataAccess.Query(
+                "SELECT product_multimedia_item_id, product_id, sort_order FROM product_multimedia_item WHERE product_id = @productId ORDER BY sort_order, product_multimedia_item_id",
+                new { productId },
+                ReadMultimediaItem));
+            return items;
+        }
+
+        public ProductMultimediaItem GetProductMultimediaItem(int productMultimediaItemId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT product_multimedia_item_id, product_id, sort_order FROM product_multimedia_item WHERE product_multimedia_item_id = @productMultimediaItemId",
+                new { productMultimediaItemId },
+                ReadMultimediaItem);
+        }
+
+        public ProductMultimediaItemSettingCollection GetProductMultimediaItemSettings(int productMultimediaItemId)
+        {
+            ProductMultimediaItemSettingCollection settings = new ProductMultimediaItemSettingCollection();
+            settings.AddRange(DataAccess.Query(
+                "SELECT product_multimedia_item_setting_id, product_multimedia_item_id, setting_name, setting_value FROM product_multimedia_item_setting " +
+                "WHERE product_multimedia_item_id = @productMultimediaItemId ORDER BY product_multimedia_item_setting_id",
+                new { productMultimediaItemId },
+                r => new ProductMultimediaItemSetting
+                {
+                    Id = r.Get<int>("product_multimedia_item_setting_id"),
+                    ProductMultimediaItemId = r.Get<int>("product_multimedia_item_id"),
+                    SettingName = r.Get<string>("setting_name"),
+                    SettingValue = r.Get<string>("setting_value")
+                }));
+            return settings;
+        }
+
+        /// <summary>
+        /// The items, each with its settings, in their order.
+        /// </summary>
+        public MultimediaEntryCollection GetMultimediaEntries(ProductMultimediaItemCollection items)
+        {
+            MultimediaEntryCollection entries = new MultimediaEntryCollection();
+            entries.AddRange(items.OrderBy(i => i.SortOrder).Select(i => new MultimediaEntry(i, this.GetProductMultimediaItemSettings(i.Id))));
+            return entries;
+        }
+
+        /// <summary>
+        /// Saves each entry's item (a new one gets its id) and settings.
+        /// </summary>
+        public void SaveMultimediaEntries(VerticalPlatform.Core.Collections.Collection<MultimediaEntry> entries)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                foreach (MultimediaEntry entry in entries)
+                {
+                    ProductMultimediaItem item = entry.MultimediaItem;
+                    if (item.Id > 0)
+                    {
+                        DataAccess.Execute("UPDATE product_multimedia_item SET sort_order = @SortOrder WHERE product_multimedia_item_id = @Id", new { item.SortOrder, item.Id });
+                    }
+                    else
+                    {
+                        item.Id = (int)DataAccess.ExecuteScalar(
+                            "INSERT INTO product_multimedia_item (product_id, sort_order) VALUES (@ProductId, @SortOrder) RETURNING product_multimedia_item_id",
+                            new { item.ProductId, item.SortOrder });
+                    }
+
+                    foreach (ProductMultimediaItemSetting setting in entry.Settings)
+                    {
+                        setting.ProductMultimediaItemId = item.Id;
+                        setting.Id = (int)DataAccess.ExecuteScalar(
+                            "INSERT INTO product_multimedia_item_setting (product_multimedia_item_id, setting_name, setting_value) VALUES (@itemId, @name, @value) " +
+                            "ON CONFLICT (product_multimedia_item_id, setting_name) DO UPDATE SET setting_value = EXCLUDED.setting_value RETURNING product_multimedia_item_setting_id",
+                            new { itemId = item.Id, name = setting.SettingName, value = setting.SettingValue });
+                    }
+                }
+
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// Deletes the multimedia item with its settings.
+        /// </summary>
+        public void DeleteProductMultimediaItemData(int productMultimediaItemId)
+        {
+            DataAccess.Execute("DELETE FROM product_multimedia_item WHERE product_multimedia_item_id = @productMultimediaItemId", new { productMultimediaItemId });
+        }
+
+        private static ProductMultimediaItem ReadMultimediaItem(IDataRecord record)
+        {
+            return new ProductMultimediaItem
+            {
+                Id = record.Get<int>("product_multimedia_item_id"),
+                ProductId = record.Get<int>("product_id"),
+                SortOrder = record.Get<int>("sort_order")
+            };
+        }
+
+        private static ProductCompressionGroupToProduct ReadCompressionGroupToProduct(IDataRecord record)
+        {
+            return new ProductCompressionGroupToProduct
+            {
+                Id = record.Get<int>("product_compression_group_to_product_id"),
+                ProductCompressionGroupId = record.Get<int>("product_compression_group_id"),
+                ProductId = record.Get<int>("product_id"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
     }
 }

@@ -12,6 +12,7 @@ namespace VerticalPlatform.Core.Data.Entities
         ClickThrough = Clickthrough,
         DirectClickthrough = 3,
         LeadResponse = 4,
-        CollectCustomerInformation = 5
+        CollectCustomerInformation = 5,
+        LeadGeneration = Lead
     }
 }

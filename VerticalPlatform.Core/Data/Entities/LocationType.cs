@@ -7,6 +7,7 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         Region = 1,
         Country = 2,
-        State = 3
+        State = 3,
+        SimpleRegion = Region
     }
 }

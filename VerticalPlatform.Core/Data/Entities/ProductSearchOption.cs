@@ -15,5 +15,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public int SearchOptionId { get; set; }
 
         public bool Locked { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

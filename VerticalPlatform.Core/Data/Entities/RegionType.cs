@@ -8,7 +8,10 @@ namespace VerticalPlatform.Core.Data.Entities
         Country = 1,
         State = 2,
         Forum = 3,
-        Shipping = 4,
-        Web = 5
+        // The product pages' names of a region of countries (the region editor makes regions of countries or of states).
+        Shipping = Country,
+        Web = Country,
+        SimpleRegion = Country,
+        Region = Country
     }
 }

@@ -11,6 +11,7 @@ using VerticalPlatform.Core.Services;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data;
 using System.Globalization;
 using VerticalPlatform.Core.Helpers;

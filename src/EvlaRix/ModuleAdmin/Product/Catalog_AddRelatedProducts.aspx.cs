@@ -220,7 +220,7 @@ namespace EvlaRix.ModuleAdmin.Product
         {
             Product product = new Product();
             product = _productService.GetProduct(productId);
-            Guid siteId = AdminContext.Current.Site.Id;
+            int siteId = AdminContext.Current.Site.Id;
             if (product != null && siteId == product.SiteId)
             {
                 return true;

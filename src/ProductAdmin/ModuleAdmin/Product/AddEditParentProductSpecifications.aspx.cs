@@ -21,12 +21,12 @@ namespace EvlaRix.ModuleAdmin.Product
 
         private SpecificationInformationCollection CurrentSpecificationInformation
         {
-            get { return this.ProductTabInformationModel.CurrentSpecificationInformation; }
+            get { return ProductTabInformationModel.CurrentSpecificationInformation; }
         }
 
         private ProductToProductInformationCollection CurrentSKUInformation
         {
-            get { return this.ProductTabInformationModel.ProductToProductList; }
+            get { return ProductTabInformationModel.ProductToProductList; }
         }
 
         private void PopulateSpecificationTypes()

@@ -28,7 +28,7 @@ namespace EvlaRix.ModuleAdmin.Product
 
         private ProductDisplayStatusCollection ProductDisplayStatusList
         {
-            get { return this.ProductTabInformationModel.ProductDisplayStatusList; }
+            get { return ProductTabInformationModel.ProductDisplayStatusList; }
         }
 
         public override string Title
@@ -195,7 +195,7 @@ namespace EvlaRix.ModuleAdmin.Product
                     displayStatus.SearchRank = 0;
                 }
 
-                displayStatus.ProductId = this.ProductTabInformationModel.Product.Id;
+                displayStatus.ProductId = ProductTabInformationModel.Product.Id;
                 displayStatus.Enabled = true;
 
                 if (isNew)

@@ -29,7 +29,7 @@ namespace EvlaRix.ModuleAdmin.Product
         {
             get 
             {
-                return this.ProductTabInformationModel.ModelInformationList;
+                return ProductTabInformationModel.ModelInformationList;
             }
         }
 
@@ -59,9 +59,9 @@ namespace EvlaRix.ModuleAdmin.Product
             {
                 this._productId = Convert.ToInt32(Request.QueryString["prid"], CultureInfo.InvariantCulture);
 
-                if (this._productId == 0 && this.ProductTabInformationModel.Product != null)
+                if (this._productId == 0 && ProductTabInformationModel.Product != null)
                 {
-                    this._productId = this.ProductTabInformationModel.Product.Id;
+                    this._productId = ProductTabInformationModel.Product.Id;
                 }
             }
 

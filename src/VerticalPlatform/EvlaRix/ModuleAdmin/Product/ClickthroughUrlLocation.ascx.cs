@@ -195,7 +195,7 @@ namespace EvlaRix.ModuleAdmin.Product
                     productUrlInformation.Url = _productService.GetProductUrlForProductInfoModel(ProductUrlInfoCollection);
                     productUrlInformation.Url.UrlTypeId = UrlType.Clickthrough;
 
-                    productUrlInformation.ProductUrl = new ProductUrl();
+                    productUrlInformation.ProductUrl = new VerticalPlatform.Core.Data.Entities.ProductUrl();
                     productUrlInformation.ProductUrl.Enabled = true;
 
                     productUrlInformation.ModifiedLocations.Clear();

@@ -133,7 +133,7 @@ namespace EvlaRix.ModuleAdmin.Product
             if (!string.IsNullOrEmpty(Request.QueryString["prid"]))
             {
                 // Get the product category ids from session if the product id is not null i.e. Edit mode (add mode handled in ProductEdit.aspx)
-                var productCategoryInformation = (ProductCategoryInformationCollection)Session["AddEditProduct.ProductCategoryInformationList"];
+                var productCategoryInformation = ProductTabInformationModel.ProductCategoryInformationList;
                 if (productCategoryInformation != null)
                 {
                     foreach (var productCategoryInfo in productCategoryInformation)

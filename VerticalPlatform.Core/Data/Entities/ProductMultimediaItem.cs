@@ -1,0 +1,17 @@
+using System;
+
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A multimedia item of a product (table product_multimedia_item); what it shows are its settings (ProductMultimediaItemSetting).
+    /// </summary>
+    [Serializable]
+    public class ProductMultimediaItem
+    {
+        public int Id { get; set; }
+
+        public int ProductId { get; set; }
+
+        public int SortOrder { get; set; }
+    }
+}

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Product.MatrixElementDisplaySelector" %>
+<asp:DropDownList ID="ddlStatus" runat="server" />

@@ -1,0 +1,29 @@
+<%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Product.ProductLocationDetail" %>
+<table class="form">
+    <tr>
+        <td><asp:RadioButton ID="rdbRegion" runat="server" GroupName="locationType" Text="Region:" Checked="true" /></td>
+        <td><asp:DropDownList ID="ddlRegion" runat="server" /> <asp:CheckBox ID="chkExcludeRegion" runat="server" Text="Exclude" /></td>
+    </tr>
+    <tr>
+        <td><asp:RadioButton ID="rdbCountry" runat="server" GroupName="locationType" Text="Country:" /></td>
+        <td><asp:DropDownList ID="ddlCountry" runat="server" /> <asp:CheckBox ID="chkExcludeCountry" runat="server" Text="Exclude" /></td>
+    </tr>
+    <tr>
+        <td><asp:RadioButton ID="rdbState" runat="server" GroupName="locationType" Text="State of:" /></td>
+        <td><asp:DropDownList ID="ddlStateCountry" runat="server" /> <asp:CheckBox ID="chkExcludeState" runat="server" Text="Exclude" /></td>
+    </tr>
+</table>
+<asp:Button ID="btnAddLocation" runat="server" Text="Add Location" OnClick="btnAddLocation_Click" CausesValidation="false" />
+<asp:HiddenField ID="hdnAddLocation" runat="server" />
+<asp:GridView ID="gvLocation" runat="server" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No locations."
+    OnRowCommand="gvLocation_RowCommand" OnRowDataBound="gvLocation_RowDataBound">
+    <Columns>
+        <asp:BoundField DataField="LocationType" HeaderText="Type" />
+        <asp:TemplateField HeaderText="Location"><ItemTemplate><asp:Label ID="lblLocationName" runat="server" /></ItemTemplate></asp:TemplateField>
+        <asp:CheckBoxField DataField="Exclude" HeaderText="Excluded" />
+        <asp:TemplateField HeaderText="Enabled"><ItemTemplate><%# (bool)Eval("Enabled") ? "Yes" : "No" %></ItemTemplate></asp:TemplateField>
+        <asp:TemplateField>
+            <ItemTemplate><asp:LinkButton ID="lbtnDelete" runat="server" Text="Delete" CommandName="DeleteLocation" CausesValidation="false" /></ItemTemplate>
+        </asp:TemplateField>
+    </Columns>
+</asp:GridView>
