@@ -7,6 +7,8 @@ namespace VerticalPlatform.Core
     {
         Excel2003 = 1,
         Excel2007 = 2,
-        Xlsx = Excel2007
+        Xlsx = Excel2007,
+        XlsFormat = Excel2003,
+        XlsxFormat = Excel2007
     }
 }

@@ -349,3 +349,21 @@ SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27]) AS c CROSS JOIN unnest(ARRAY[1
 -- ---------------------------------------------------------------------------------------------------------------------
 -- Scheduled tasks (job J03): the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).
 INSERT INTO application_setting (setting_name, setting_value) VALUES ('SchedularServiceSpawnTaskStatus', 'True');
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Vendors (J23): the kinds of contacts and of their addresses, e-mails, phones and websites (ContactType); the region that
+-- a new vendor is located in (all the countries) and the currency of its prices in the US; the roles of the admin users that
+-- are assigned to vendors; the demo site's page that shows a vendor, which a vendor's fixed URL points at.
+INSERT INTO contact_type (contact_type_id, contact_type_name) VALUES
+    (1, 'Company Address'), (2, 'Home Phone'), (3, 'Main Email'), (4, 'Work'), (5, 'Default'), (6, 'Phones'), (7, 'Support Phone'),
+    (8, 'General'), (9, 'Website'), (10, 'Sales Website'), (11, 'Manufacturer Website'), (12, 'Twitter Website'),
+    (13, 'Facebook Website'), (14, 'General Vendor Contact'), (15, 'Sales Vendor Contact'), (16, 'Blog Website');
+
+INSERT INTO region (region_name, description, region_type_id, flag1, is_default)
+SELECT 'All Countries', 'Every country', 1, bit_or(flag1), TRUE FROM country;
+INSERT INTO region_location (region_id, location_id) SELECT r.region_id, c.country_id FROM region r, country c WHERE r.is_default;
+
+UPDATE currency SET is_default = TRUE WHERE international_symbol = 'USD';
+
+INSERT INTO role (role_name) VALUES ('Media Coordinator'), ('Sales Person');
+INSERT INTO page (site_id, page_name) SELECT site_id, 'VendorDetail' FROM site WHERE site_name = 'EvlaRix Demo';

@@ -6,8 +6,6 @@ using EvlaRix.Helpers;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Admin.Web.UI;
 using System.Web.UI.WebControls;
-using VerticalPlatform.Core.Data.Filters;
-using EvlaRix.WebUI.SupplierDetail;
 using VerticalPlatform.Core.Services;
 using System.Globalization;
 using VerticalPlatform.Core.Data.CompositeEntities;

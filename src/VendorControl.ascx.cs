@@ -5,7 +5,6 @@ using System.Text;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Data.Entities;
-using EvlaRix.WebUI.SupplierDetail;
 using VerticalPlatform.Admin.Web.UI;
 using EvlaRix.Helpers;
 using VerticalPlatform.Core.Helpers;

@@ -109,5 +109,21 @@ namespace VerticalPlatform.Admin.Web.Configuration
         {
             return int.Parse(GetSetting("HttpRequestLength"), CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// Rows on a page of the vendor list.
+        /// </summary>
+        public static int GetVendorListingPageSize()
+        {
+            return int.Parse(GetSetting("VendorListingPageSize"), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Gets the count of a vendor's products above which enabling or disabling them with the vendor is left to the background program.
+        /// </summary>
+        public static int ToggleVendorAssociatedProductMaxCount
+        {
+            get { return int.Parse(GetSetting("ToggleVendorAssociatedProductMaxCount"), CultureInfo.InvariantCulture); }
+        }
     }
 }

@@ -3,6 +3,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using VerticalPlatform.Core.Common;
 using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data.Entities.Parameters;
+using VerticalPlatform.Core.Services;
 
 namespace VerticalPlatform.Core.Helpers
 {
@@ -156,6 +158,22 @@ namespace VerticalPlatform.Core.Helpers
         public static string GetReviewStatusDisplayText(ReviewStatus reviewStatus)
         {
             return reviewStatus == ReviewStatus.PaymentSent ? "Payment Sent" : SplitWords(reviewStatus.ToString());
+        }
+
+        /// <summary>
+        /// The rank's name on the site: a featured or premier (featured plus) rank shows as the site's FeaturedDisplayText or
+        /// FeaturedPlusDisplayText parameter when it has one.
+        /// </summary>
+        public static string GetRankDisplayName(Rank rank, int siteId)
+        {
+            ParameterType? parameterType = rank == Rank.Featured ? ParameterType.FeaturedDisplayText : rank == Rank.Premier ? ParameterType.FeaturedPlusDisplayText : (ParameterType?)null;
+            SiteParameter parameter = parameterType.HasValue ? new SiteService().GetSiteParameter(siteId, parameterType.Value) : null;
+            return parameter != null && !string.IsNullOrEmpty(parameter.ParameterValue) ? parameter.ParameterValue : SplitWords(rank.ToString());
+        }
+
+        public static string GetVendorProfileDisplaySettingText(VendorProfileDisplaySettings setting)
+        {
+            return SplitWords(setting.ToString());
         }
     }
 }

@@ -29,7 +29,7 @@ namespace VerticalPlatform.Core.Helpers
         /// <summary>
         /// The URL with a query that changes with each call, so that a browser loads it again; an empty URL stays empty.
         /// </summary>
-        public static string CacheBust(string url)
+        public static string CacheBust(this string url)
         {
             if (string.IsNullOrEmpty(url))
             {

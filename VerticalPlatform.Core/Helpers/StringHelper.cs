@@ -178,7 +178,7 @@ namespace VerticalPlatform.Core.Helpers
             return values;
         }
 
-        public static string RemoveEndingPipeline(string text)
+        public static string RemoveEndingPipeline(this string text)
         {
             return text == null ? null : text.TrimEnd('|');
         }

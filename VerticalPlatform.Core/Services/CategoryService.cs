@@ -988,5 +988,40 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// The vendor's category associations.
+        /// </summary>
+        public CategoryVendorCollection GetCategoryVendors(int vendorId)
+        {
+            CategoryVendorCollection categoryVendors = new CategoryVendorCollection();
+            categoryVendors.AddRange(DataAccess.Query(
+                "SELECT category_vendor_id, category_id, vendor_id, enabled FROM category_vendor WHERE vendor_id = @vendorId ORDER BY category_vendor_id",
+                new { vendorId },
+                ReadCategoryVendor));
+            return categoryVendors;
+        }
+
+        /// <summary>
+        /// The association of the vendor with the category, or null.
+        /// </summary>
+        public CategoryVendor GetCategoryVendor(int categoryId, int vendorId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT category_vendor_id, category_id, vendor_id, enabled FROM category_vendor WHERE category_id = @categoryId AND vendor_id = @vendorId",
+                new { categoryId, vendorId },
+                ReadCategoryVendor);
+        }
+
+        private static CategoryVendor ReadCategoryVendor(IDataRecord record)
+        {
+            return new CategoryVendor
+            {
+                Id = record.Get<int>("category_vendor_id"),
+                CategoryId = record.Get<int>("category_id"),
+                VendorId = record.Get<int>("vendor_id"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
     }
 }

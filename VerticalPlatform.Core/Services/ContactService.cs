@@ -1,4 +1,5 @@
 using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
 
@@ -18,7 +19,7 @@ namespace VerticalPlatform.Core.Services
             ContactInformation information = new ContactInformation();
             information.Contact = DataAccess.QuerySingle(
                 "SELECT contact_id, contact_entity_type_id, contact_entity_id, enabled FROM contact " +
-                "WHERE contact_entity_type_id = @type AND contact_entity_id = @id",
+                "WHERE contact_entity_type_id = @type AND contact_entity_id = @id AND contact_type_id IS NULL",
                 new { type = (int)contactEntityType, id = contactEntityId },
                 r => new Contact
                 {
@@ -27,11 +28,14 @@ namespace VerticalPlatform.Core.Services
                     ContactEntityId = r.Get<int>("contact_entity_id"),
                     Enabled = r.Get<bool>("enabled")
                 });
-            if (information.Contact == null)
-            {
-                return information;
-            }
+            return information.Contact == null ? information : this.FillContactInformation(information);
+        }
 
+        /// <summary>
+        /// Reads the e-mails, addresses, phones and websites of the information's contact into it.
+        /// </summary>
+        private ContactInformation FillContactInformation(ContactInformation information)
+        {
             var args = new { contactId = information.Contact.Id };
             information.Emails.AddRange(DataAccess.Query(
                 "SELECT ce.contact_email_id, ce.contact_id, ce.is_primary, ce.enabled, e.email_id, e.contact_type_id, e.email_address " +
@@ -99,6 +103,7 @@ namespace VerticalPlatform.Core.Services
                         Enabled = r.Get<bool>("enabled")
                     }
                 }));
+            information.Websites.AddRange(this.GetWebsites(information.Contact.Id));
             return information;
         }
 
@@ -108,10 +113,13 @@ namespace VerticalPlatform.Core.Services
         public void SaveContactInformation(ContactInformation contactInformation)
         {
             Contact contact = contactInformation.Contact;
-            contact.Id = (int)DataAccess.ExecuteScalar(
-                "INSERT INTO contact (contact_entity_type_id, contact_entity_id, enabled) VALUES (@type, @entityId, @enabled) " +
-                "ON CONFLICT (contact_entity_type_id, contact_entity_id) DO UPDATE SET enabled = EXCLUDED.enabled RETURNING contact_id",
-                new { type = (int)contact.ContactEntityTypeId, entityId = contact.ContactEntityId, enabled = contact.Enabled });
+            var contactArgs = new { id = contact.Id, type = (int)contact.ContactEntityTypeId, entityId = contact.ContactEntityId, contactType = contact.ContactTypeId > 0 ? (int?)contact.ContactTypeId : null, enabled = contact.Enabled };
+            contact.Id = contact.Id > 0
+                ? Update("UPDATE contact SET contact_type_id = @contactType, enabled = @enabled WHERE contact_id = @id", contactArgs, contact.Id)
+                : (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO contact (contact_entity_type_id, contact_entity_id, contact_type_id, enabled) VALUES (@type, @entityId, @contactType, @enabled) " +
+                    "ON CONFLICT (contact_entity_type_id, contact_entity_id) WHERE contact_type_id IS NULL DO UPDATE SET enabled = EXCLUDED.enabled RETURNING contact_id",
+                    contactArgs);
 
             foreach (EmailInformation email in contactInformation.Emails)
             {
@@ -155,6 +163,21 @@ namespace VerticalPlatform.Core.Services
                     : (int)DataAccess.ExecuteScalar("INSERT INTO phone (contact_type_id, number, country_id) VALUES (@type, @number, @countryId) RETURNING phone_id", args);
                 phone.ContactPhone.Id = SaveLink("contact_phone", "phone_id", phone.ContactPhone.Id, contact.Id, phone.Phone.Id, phone.ContactPhone.IsPrimary, phone.ContactPhone.Enabled);
             }
+
+            foreach (WebsiteInformation website in contactInformation.Websites)
+            {
+                if (website.Url != null)
+                {
+                    new UrlService().SaveUrl(website.Url);
+                    website.Website.UrlId = website.Url.Id;
+                }
+
+                var args = new { id = website.Website.Id, type = (int)website.Website.ContactType, urlId = website.Website.UrlId };
+                website.Website.Id = website.Website.Id > 0
+                    ? Update("UPDATE website SET contact_type_id = @type, url_id = @urlId WHERE website_id = @id", args, website.Website.Id)
+                    : (int)DataAccess.ExecuteScalar("INSERT INTO website (contact_type_id, url_id) VALUES (@type, @urlId) RETURNING website_id", args);
+                website.ContactWebsite.Id = SaveLink("contact_website", "website_id", website.ContactWebsite.Id, contact.Id, website.Website.Id, website.ContactWebsite.IsPrimary, website.ContactWebsite.Enabled);
+            }
         }
 
         private static int Update(string sql, object args, int id)
@@ -174,6 +197,74 @@ namespace VerticalPlatform.Core.Services
                 : (int)DataAccess.ExecuteScalar(
                     "INSERT INTO " + table + " (contact_id, " + itemColumn + ", is_primary, enabled) VALUES (@contactId, @itemId, @isPrimary, @enabled) " +
                     "RETURNING " + table + "_id", args);
+        }
+
+        /// <summary>
+        /// Removes the phone from the contact.
+        /// </summary>
+        public void DeleteContactPhone(int contactId, int phoneId)
+        {
+            DataAccess.Execute("DELETE FROM contact_phone WHERE contact_id = @contactId AND phone_id = @phoneId", new { contactId, phoneId });
+        }
+
+        /// <summary>
+        /// The contact's websites with their URLs, primary first.
+        /// </summary>
+        public WebsiteInformationCollection GetWebsites(int contactId)
+        {
+            WebsiteInformationCollection websites = new WebsiteInformationCollection();
+            websites.AddRange(DataAccess.Query(
+                "SELECT cw.contact_website_id, cw.contact_id, cw.is_primary, cw.enabled, w.website_id, w.contact_type_id, w.url_id " +
+                "FROM contact_website cw JOIN website w ON w.website_id = cw.website_id WHERE cw.contact_id = @contactId ORDER BY cw.is_primary DESC, cw.contact_website_id",
+                new { contactId },
+                r => new WebsiteInformation
+                {
+                    Website = new Website { Id = r.Get<int>("website_id"), ContactType = (ContactType)r.Get<int>("contact_type_id"), UrlId = r.Get<int?>("url_id"), Enabled = true },
+                    ContactWebsite = new ContactWebsite
+                    {
+                        Id = r.Get<int>("contact_website_id"),
+                        ContactId = r.Get<int>("contact_id"),
+                        WebsiteId = r.Get<int>("website_id"),
+                        IsPrimary = r.Get<bool>("is_primary"),
+                        Enabled = r.Get<bool>("enabled")
+                    }
+                }));
+            UrlService urlService = new UrlService();
+            foreach (WebsiteInformation website in websites)
+            {
+                website.Url = website.Website.UrlId.HasValue ? urlService.GetUrlByUrlId(website.Website.UrlId.Value) : null;
+            }
+
+            return websites;
+        }
+
+        /// <summary>
+        /// The entity's contacts that have a kind (a vendor's general and sales contacts), each with its e-mails, addresses, phones,
+        /// websites and locations (content type Contact).
+        /// </summary>
+        public ContactInformationCollection GetContactInformationList(ContactEntityType contactEntityType, int contactEntityId)
+        {
+            ContactInformationCollection contacts = new ContactInformationCollection();
+            LocationService locationService = new LocationService();
+            foreach (Contact contact in DataAccess.Query(
+                "SELECT contact_id, contact_entity_type_id, contact_entity_id, contact_type_id, enabled FROM contact " +
+                "WHERE contact_entity_type_id = @type AND contact_entity_id = @id AND contact_type_id IS NOT NULL ORDER BY contact_id",
+                new { type = (int)contactEntityType, id = contactEntityId },
+                r => new Contact
+                {
+                    Id = r.Get<int>("contact_id"),
+                    ContactEntityTypeId = (ContactEntityType)r.Get<int>("contact_entity_type_id"),
+                    ContactEntityId = r.Get<int>("contact_entity_id"),
+                    ContactTypeId = r.Get<int>("contact_type_id"),
+                    Enabled = r.Get<bool>("enabled")
+                }))
+            {
+                ContactInformation information = this.FillContactInformation(new ContactInformation { Contact = contact });
+                information.ModifiedLocations.AddRange(locationService.GetContentLocations(ContentType.Contact, contact.Id));
+                contacts.Add(information);
+            }
+
+            return contacts;
         }
     }
 }

@@ -1,6 +1,8 @@
 using System.Data;
+using System.Linq;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Services
@@ -98,6 +100,80 @@ namespace VerticalPlatform.Core.Services
                     EmailBody = r.Get<string>("email_body"),
                     Enabled = r.Get<bool>("enabled")
                 });
+        }
+
+        /// <summary>
+        /// The site's lead types, each with its settings on the content (ActionContent null where it has none).
+        /// </summary>
+        public ActionContentInformationCollection GetActionContentInformation(int siteId, ContentType contentType, int contentId)
+        {
+            ActionContentInformationCollection information = new ActionContentInformationCollection();
+            information.AddRange(DataAccess.Query(
+                "SELECT a.action_id, a.site_id, a.action_type_id, a.action_name, a.title, a.landing_page_id, a.alternate_link_text, a.enabled, " +
+                "ac.action_content_id, ac.content_type_id, ac.content_id, ac.default_action, ac.sort_order, ac.enabled AS content_enabled FROM action a " +
+                "LEFT JOIN action_content ac ON ac.action_id = a.action_id AND ac.content_type_id = @contentType AND ac.content_id = @contentId " +
+                "WHERE a.site_id = @siteId AND a.action_type_id = @lead ORDER BY coalesce(ac.sort_order, 0), a.title",
+                new { siteId, contentType = (int)contentType, contentId, lead = (int)ActionType.Lead },
+                r => new ActionContentInformation
+                {
+                    Action = ReadAction(r),
+                    ActionContent = r.Get<int?>("action_content_id").HasValue ? ReadActionContent(r) : null
+                }));
+            return information;
+        }
+
+        /// <summary>
+        /// Makes the content's lead type settings those of the list (a setting whose ActionContent is null is removed).
+        /// </summary>
+        public void SaveActionContents(ContentType contentType, int contentId, ActionContentInformationCollection information)
+        {
+            DataAccess.Execute("DELETE FROM action_content WHERE content_type_id = @contentType AND content_id = @contentId", new { contentType = (int)contentType, contentId });
+            foreach (ActionContent actionContent in information.Where(i => i.ActionContent != null).Select(i => i.ActionContent))
+            {
+                actionContent.ContentType = contentType;
+                actionContent.ContentId = contentId;
+                actionContent.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO action_content (action_id, content_type_id, content_id, default_action, sort_order, enabled) " +
+                    "VALUES (@ActionId, @contentType, @contentId, @DefaultAction, @SortOrder, @Enabled) RETURNING action_content_id",
+                    new { actionContent.ActionId, contentType = (int)contentType, contentId, actionContent.DefaultAction, actionContent.SortOrder, actionContent.Enabled });
+            }
+        }
+
+        private static ActionContent ReadActionContent(IDataRecord record)
+        {
+            return new ActionContent
+            {
+                Id = record.Get<int>("action_content_id"),
+                ActionId = record.Get<int>("action_id"),
+                ContentType = (ContentType)record.Get<int>("content_type_id"),
+                ContentId = record.Get<int>("content_id"),
+                DefaultAction = record.Get<bool>("default_action"),
+                SortOrder = record.Get<int>("sort_order"),
+                Enabled = record.Get<bool>("content_enabled")
+            };
+        }
+
+        /// <summary>
+        /// The vendor's leads recorded between the two days (both included).
+        /// </summary>
+        public LeadCollection GetLeadListByVendorAndDateRange(int vendorId, System.DateTime fromDate, System.DateTime toDate)
+        {
+            LeadCollection leads = new LeadCollection();
+            leads.AddRange(DataAccess.Query(
+                "SELECT lead_id, site_id, action_id, content_type_id, content_id, vendor_id, created FROM lead WHERE vendor_id = @vendorId " +
+                "AND created >= @fromDate AND created < @toDate ORDER BY created",
+                new { vendorId, fromDate = fromDate.Date, toDate = toDate.Date.AddDays(1) },
+                r => new Lead
+                {
+                    Id = r.Get<int>("lead_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    ActionId = r.Get<int>("action_id"),
+                    ContentType = (ContentType)r.Get<int>("content_type_id"),
+                    ContentId = r.Get<int>("content_id"),
+                    VendorId = r.Get<int?>("vendor_id"),
+                    Created = r.Get<System.DateTime>("created")
+                }));
+            return leads;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Transactions;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
@@ -325,6 +326,61 @@ namespace VerticalPlatform.Core.Services
             RegionCollection regions = new RegionCollection();
             regions.AddRange(DataAccess.Query(RegionColumns + " WHERE (site_id = @siteId OR site_id IS NULL) ORDER BY region_name, region_id", new { siteId }, ReadRegion));
             return regions;
+        }
+
+        /// <summary>
+        /// The region, or null (GetRegionById under the name that the vendor pages call).
+        /// </summary>
+        public Region GetRegion(int regionId)
+        {
+            return this.GetRegionById(regionId);
+        }
+
+        /// <summary>
+        /// The region that a new vendor is located in until it is given its own locations (region.is_default), or null.
+        /// </summary>
+        public Region GetDefaultRegion()
+        {
+            return DataAccess.QuerySingle(RegionColumns + " WHERE is_default ORDER BY region_id LIMIT 1", null, ReadRegion);
+        }
+
+        /// <summary>
+        /// The names of the locations' countries, regions and states, comma separated.
+        /// </summary>
+        public string GetLocationsString(ContentLocationCollection contentLocations)
+        {
+            return string.Join(", ", contentLocations.Select(l => l.LocationType == LocationType.Country
+                ? this.GetCountry(l.LocationId)?.Name
+                : l.LocationType == LocationType.Region ? this.GetRegion(l.LocationId)?.Name : this.GetState(l.LocationId)?.Name).Where(n => n != null));
+        }
+
+        /// <summary>
+        /// The country flags of the locations: those of their countries and regions (a state's country), less the excluded ones.
+        /// </summary>
+        public GeoLocation GetGeoLocation(ContentLocationCollection contentLocations)
+        {
+            GeoLocation included = new GeoLocation();
+            GeoLocation excluded = new GeoLocation();
+            foreach (ContentLocation location in contentLocations)
+            {
+                GeoLocation flags = (GeoLocation)DataAccess.QuerySingle(
+                    "SELECT flag1, flag2, flag3, flag4 FROM country WHERE @type = 2 AND country_id = @id " +
+                    "UNION ALL SELECT flag1, flag2, flag3, flag4 FROM region WHERE @type = 1 AND region_id = @id " +
+                    "UNION ALL SELECT c.flag1, c.flag2, c.flag3, c.flag4 FROM state s JOIN country c ON c.country_id = s.country_id WHERE @type = 3 AND s.state_id = @id",
+                    new { type = (int)location.LocationType, id = location.LocationId },
+                    r => new GeoLocation(r.Get<long>("flag1"), r.Get<long>("flag2"), r.Get<long>("flag3"), r.Get<long>("flag4"), 0));
+                if (flags != null)
+                {
+                    (location.Exclude ? excluded : included).Or(flags);
+                }
+            }
+
+            return new GeoLocation(
+                included.CountryFlag1 & ~excluded.CountryFlag1,
+                included.CountryFlag2 & ~excluded.CountryFlag2,
+                included.CountryFlag3 & ~excluded.CountryFlag3,
+                included.CountryFlag4 & ~excluded.CountryFlag4,
+                0);
         }
     }
 }

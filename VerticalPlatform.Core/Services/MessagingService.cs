@@ -2,6 +2,8 @@ using System.Web.Script.Serialization;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Web.Dto.Vendor;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -47,6 +49,30 @@ namespace VerticalPlatform.Core.Services
         public void QueueSearchOptionsReportDownloadInformation(ExcelDownloadInformation downloadInformation)
         {
             Queue("SearchOptionsReportDownload", downloadInformation);
+        }
+
+        /// <summary>
+        /// Asks for a vendor's products to be enabled or disabled with the vendor (a vendor with many products).
+        /// </summary>
+        public void QueueToggleVendorAssociatedProductEnabledStatusMessage(ToggleVendorEnabledStatusInformation toggleVendorEnabledStatusInformation)
+        {
+            Queue("ToggleVendorAssociatedProductEnabledStatus", toggleVendorEnabledStatusInformation);
+        }
+
+        /// <summary>
+        /// Asks for all the products of the association's vendor to be associated with its article.
+        /// </summary>
+        public void QueueAssociateVendorAllProductsToArticle(ContentToContent contentToContent)
+        {
+            Queue("AssociateVendorAllProductsToArticle", contentToContent);
+        }
+
+        /// <summary>
+        /// Asks for a vendor's products to take the settings of one of its settings templates.
+        /// </summary>
+        public void QueueUpdateAllProductsWithVendorSettingsTemplateInformation(UpdateAllProductsWithVendorSettingsTemplateInformation information)
+        {
+            Queue("UpdateAllProductsWithVendorSettingsTemplate", information);
         }
     }
 }

@@ -11,6 +11,11 @@ using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
+using System.Transactions;
+using VerticalPlatform.Core.Data.Collections.ParameterCollections;
+using VerticalPlatform.Core.Data.Entities.Parameters;
+using VerticalPlatform.Core.Data.Dao.Implementations;
+using VerticalPlatform.Core.Helpers;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -47,10 +52,7 @@ namespace VerticalPlatform.Core.Services
 
         public Vendor GetVendor(int vendorId)
         {
-            return DataAccess.QuerySingle(
-                "SELECT vendor_id, site_id, vendor_name, enabled FROM vendor WHERE vendor_id = @vendorId",
-                new { vendorId },
-                r => new Vendor { Id = r.Get<int>("vendor_id"), SiteId = r.Get<int>("site_id"), Name = r.Get<string>("vendor_name"), Enabled = r.Get<bool>("enabled") });
+            return DataAccess.QuerySingle(VendorColumns + " WHERE v.vendor_id = @vendorId", new { vendorId }, ReadVendor);
         }
 
         #endregion
@@ -887,5 +889,901 @@ namespace VerticalPlatform.Core.Services
             types.TotalCount = types.Count;
             return types;
         }
+
+        #region Vendors (J23)
+
+        private const string VendorColumns =
+            "SELECT v.vendor_id, v.site_id, v.vendor_name, v.internal_name, v.enabled, v.parent_vendor_id, v.rank, v.has_image, v.keywords, v.description FROM vendor v";
+
+        private const string VendorSettingsTemplateColumns =
+            "SELECT vendor_settings_template_id, vendor_id, template_name, sort_order, has_enabled_actions, enabled FROM vendor_settings_template";
+
+        /// <summary>
+        /// A page of the site's vendors that the criteria select (one vendor by id, or those whose name or internal name starts with
+        /// the name; parents or children; assigned to one of the admin users), in the order of a column; TotalCount is the count of
+        /// all that match.
+        /// </summary>
+        public VendorCollection GetVendors(VendorListQueryParameter criteria)
+        {
+            string sortColumn;
+            switch (criteria.SortColumn)
+            {
+                case "Name":
+                    sortColumn = "lower(v.vendor_name)";
+                    break;
+                case "Rank":
+                    sortColumn = "v.rank";
+                    break;
+                case "Enabled":
+                    sortColumn = "v.enabled";
+                    break;
+                default:
+                    sortColumn = "v.vendor_id";
+                    break;
+            }
+
+            int[] adminUserIds = StringHelper.GetIntegerListFromCommaSeparatedList(criteria.AdminUserIds).ToArray();
+            VendorCollection vendors = new VendorCollection();
+            int total;
+            vendors.AddRange(DataAccess.QueryPage(
+                VendorColumns.Replace(" FROM ", ", count(*) OVER () AS total_count FROM ") +
+                " WHERE v.site_id = @SiteId AND (@VendorId = 0 OR v.vendor_id = @VendorId) AND (@VendorId > 0 OR coalesce(@VendorName::text, '') = '' " +
+                "OR v.vendor_name ILIKE @VendorName::text || '%' OR v.internal_name ILIKE @VendorName::text || '%') " +
+                "AND (@vendorType = 0 OR (@vendorType = 1) = (v.parent_vendor_id IS NULL)) " +
+                "AND (cardinality(@adminUserIds) = 0 OR v.vendor_id IN (SELECT vendor_id FROM admin_user_to_vendor WHERE user_id = ANY (@adminUserIds))) " +
+                "ORDER BY " + sortColumn + (criteria.SortOrder == "desc" ? " DESC" : string.Empty) + ", v.vendor_id OFFSET @offset LIMIT @count",
+                new
+                {
+                    criteria.SiteId,
+                    criteria.VendorId,
+                    criteria.VendorName,
+                    vendorType = (int)criteria.VendorType,
+                    adminUserIds,
+                    offset = Math.Max(criteria.StartIndex - 1, 0),
+                    count = Math.Max(criteria.EndIndex - criteria.StartIndex + 1, 0)
+                },
+                ReadVendor,
+                out total));
+            vendors.TotalCount = total;
+            return vendors;
+        }
+
+        /// <summary>
+        /// Adds (Id 0) or updates the vendor; Id is set to the row's.
+        /// </summary>
+        public void SaveVendor(Vendor vendor)
+        {
+            var args = new { vendor.Id, vendor.SiteId, vendor.Name, vendor.InternalName, vendor.Enabled, vendor.ParentVendorId, vendor.Rank, vendor.HasImage, vendor.KeyWords, vendor.Description };
+            vendor.Id = (int)DataAccess.ExecuteScalar(vendor.Id > 0
+                ? "UPDATE vendor SET vendor_name = @Name, internal_name = @InternalName, enabled = @Enabled, parent_vendor_id = @ParentVendorId, rank = @Rank, " +
+                  "has_image = @HasImage, keywords = @KeyWords, description = @Description WHERE vendor_id = @Id RETURNING vendor_id"
+                : "INSERT INTO vendor (site_id, vendor_name, internal_name, enabled, parent_vendor_id, rank, has_image, keywords, description) VALUES (@SiteId, @Name, " +
+                  "@InternalName, @Enabled, @ParentVendorId, @Rank, @HasImage, @KeyWords, @Description) RETURNING vendor_id",
+                args);
+        }
+
+        /// <summary>
+        /// The child vendors of the vendor on the site, by name.
+        /// </summary>
+        public VendorCollection GetChildVendorsByParentVendorId(int siteId, int parentVendorId)
+        {
+            VendorCollection vendors = new VendorCollection();
+            vendors.AddRange(DataAccess.Query(VendorColumns + " WHERE v.site_id = @siteId AND v.parent_vendor_id = @parentVendorId ORDER BY v.vendor_name, v.vendor_id", new { siteId, parentVendorId }, ReadVendor));
+            return vendors;
+        }
+
+        /// <summary>
+        /// Makes the vendors of the first list (ids, comma separated) children of the vendor and frees those of the second.
+        /// </summary>
+        public void SaveChildVendorsList(int vendorId, string childVendorIds, string removedChildVendorIds)
+        {
+            DataAccess.Execute(
+                "UPDATE vendor SET parent_vendor_id = NULL WHERE parent_vendor_id = @vendorId AND vendor_id = ANY (@removed); " +
+                "UPDATE vendor SET parent_vendor_id = @vendorId WHERE vendor_id = ANY (@children) AND vendor_id <> @vendorId",
+                new
+                {
+                    vendorId,
+                    children = StringHelper.GetIntegerListFromCommaSeparatedList(childVendorIds).ToArray(),
+                    removed = StringHelper.GetIntegerListFromCommaSeparatedList(removedChildVendorIds).ToArray()
+                });
+        }
+
+        /// <summary>
+        /// Disables the child vendors of a vendor that is disabled, when asked to.
+        /// </summary>
+        public void DisableChildVendors(Vendor vendor, bool disableChildVendors)
+        {
+            if (disableChildVendors && !vendor.Enabled)
+            {
+                DataAccess.Execute("UPDATE vendor SET enabled = FALSE WHERE parent_vendor_id = @Id", new { vendor.Id });
+            }
+        }
+
+        /// <summary>
+        /// Gives the target vendor the products, categories, associations and admin users of the source vendor and of its children
+        /// (sourceChildVendorString: their ids, comma separated), makes the source's children the target's (or its parent's) and
+        /// disables the source.
+        /// </summary>
+        public bool MoveVendorToVendor(Vendor sourceVendor, Vendor targetVendor, int siteId, VendorCollection sourceChildVendors, string sourceChildVendorString)
+        {
+            int[] sourceIds = StringHelper.GetIntegerListFromCommaSeparatedList(sourceChildVendorString).ToArray();
+            var args = new { sourceIds, source = sourceVendor.Id, target = targetVendor.Id, parent = targetVendor.ParentVendorId ?? targetVendor.Id, vendor = (int)ContentType.Vendor };
+            using (TransactionScope scope = new TransactionScope())
+            {
+                DataAccess.Execute(
+                    "INSERT INTO product_vendor (product_id, vendor_id, enabled) SELECT product_id, @target, bool_or(enabled) FROM product_vendor " +
+                    "WHERE vendor_id = ANY (@sourceIds) GROUP BY product_id ON CONFLICT (product_id, vendor_id) DO NOTHING; " +
+                    "DELETE FROM product_vendor WHERE vendor_id = ANY (@sourceIds) AND vendor_id <> @target; " +
+                    "UPDATE product SET manufacturer_id = @target WHERE manufacturer_id = ANY (@sourceIds); " +
+                    "INSERT INTO category_vendor (category_id, vendor_id, enabled) SELECT category_id, @target, bool_or(enabled) FROM category_vendor " +
+                    "WHERE vendor_id = ANY (@sourceIds) GROUP BY category_id ON CONFLICT (category_id, vendor_id) DO NOTHING; " +
+                    "DELETE FROM category_vendor WHERE vendor_id = ANY (@sourceIds) AND vendor_id <> @target; " +
+                    "UPDATE content_to_content c SET associated_content_id = @target WHERE associated_content_type_id = @vendor AND associated_content_id = ANY (@sourceIds) " +
+                    "AND NOT EXISTS (SELECT 1 FROM content_to_content t WHERE t.site_id = c.site_id AND t.content_type_id = c.content_type_id AND t.content_id = c.content_id " +
+                    "AND t.associated_content_type_id = @vendor AND t.associated_content_id = @target); " +
+                    "INSERT INTO admin_user_to_vendor (user_id, vendor_id, site_id, enabled) SELECT user_id, @target, min(site_id), TRUE FROM admin_user_to_vendor " +
+                    "WHERE vendor_id = ANY (@sourceIds) GROUP BY user_id ON CONFLICT (user_id, vendor_id) DO NOTHING; " +
+                    "UPDATE vendor SET parent_vendor_id = @parent WHERE parent_vendor_id = @source AND vendor_id <> @parent; " +
+                    "UPDATE vendor SET enabled = FALSE WHERE vendor_id = @source",
+                    args);
+                scope.Complete();
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// The vendor's parameters.
+        /// </summary>
+        public VendorParameterCollection GetVendorParametersByVendorId(int vendorId)
+        {
+            VendorParameterCollection parameters = new VendorParameterCollection();
+            parameters.AddRange(DataAccess.Query(
+                "SELECT vendor_parameter_id, vendor_id, parameter_type_id, parameter_value, enabled FROM vendor_parameter WHERE vendor_id = @vendorId ORDER BY vendor_parameter_id",
+                new { vendorId },
+                r => new VendorParameter
+                {
+                    Id = r.Get<int>("vendor_parameter_id"),
+                    VendorId = r.Get<int>("vendor_id"),
+                    ParameterType = (ParameterType)r.Get<int>("parameter_type_id"),
+                    ParameterValue = r.Get<string>("parameter_value"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return parameters;
+        }
+
+        /// <summary>
+        /// Adds or updates each of the vendor's parameters (one of a type a vendor).
+        /// </summary>
+        public void SaveVendorParameters(Vendor vendor, VendorParameterCollection parameters)
+        {
+            foreach (VendorParameter parameter in parameters)
+            {
+                parameter.VendorId = vendor.Id;
+                parameter.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO vendor_parameter (vendor_id, parameter_type_id, parameter_value, enabled) VALUES (@VendorId, @type, @ParameterValue, TRUE) " +
+                    "ON CONFLICT (vendor_id, parameter_type_id) DO UPDATE SET parameter_value = EXCLUDED.parameter_value, enabled = TRUE RETURNING vendor_parameter_id",
+                    new { parameter.VendorId, type = (int)parameter.ParameterType, parameter.ParameterValue });
+            }
+        }
+
+        /// <summary>
+        /// The bits of a specification's display options: in the vertical matrix, on the lead form, in the services list, on the vendor card.
+        /// </summary>
+        public int GetSpecificationDisplayOptions(bool verticalDescriptionMatrix, bool leadForm, bool servicesList, bool vendorCard)
+        {
+            return (verticalDescriptionMatrix ? SpecificationDisplayOptions.VerticalDescriptionMatrix : 0) | (leadForm ? SpecificationDisplayOptions.LeadForm : 0)
+                | (servicesList ? SpecificationDisplayOptions.ServicesList : 0) | (vendorCard ? SpecificationDisplayOptions.VendorCard : 0);
+        }
+
+        /// <summary>
+        /// The specifications of a content (a vendor), each with its specification type.
+        /// </summary>
+        public SpecificationInformationCollection GetSpecificationInformation(ContentType contentType, int contentId)
+        {
+            SpecificationInformationCollection specifications = new SpecificationInformationCollection();
+            specifications.AddRange(this.GetVendorSpecifications(contentId).Select(s => new SpecificationInformation { Specification = s, SpecificationType = this.GetSpecificationType(s.SpecificationTypeId) }));
+            return specifications;
+        }
+
+        public void DeleteSpecification(int specificationId)
+        {
+            DataAccess.Execute("DELETE FROM vendor_specification WHERE vendor_specification_id = @specificationId", new { specificationId });
+        }
+
+        /// <summary>
+        /// Makes the vendor's specifications those of the list.
+        /// </summary>
+        public void SaveVendorSpecifications(Vendor vendor, SpecificationCollection specifications)
+        {
+            DataAccess.Execute(
+                "DELETE FROM vendor_specification WHERE vendor_id = @vendorId AND NOT (specification_type_id = ANY (@keep))",
+                new { vendorId = vendor.Id, keep = specifications.Select(s => s.SpecificationTypeId).ToArray() });
+            foreach (Specification specification in specifications)
+            {
+                specification.ContentType = ContentType.Vendor;
+                specification.ContentId = vendor.Id;
+                specification.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO vendor_specification (vendor_id, specification_type_id, specification_value, display_options, enabled) " +
+                    "VALUES (@ContentId, @SpecificationTypeId, @SpecificationValue, @DisplayOptions, @Enabled) ON CONFLICT (vendor_id, specification_type_id) " +
+                    "DO UPDATE SET specification_value = EXCLUDED.specification_value, display_options = EXCLUDED.display_options, enabled = EXCLUDED.enabled " +
+                    "RETURNING vendor_specification_id",
+                    new { specification.ContentId, specification.SpecificationTypeId, specification.SpecificationValue, specification.DisplayOptions, specification.Enabled });
+            }
+        }
+
+        /// <summary>
+        /// Saves the vendor's fixed URL; a vendor without one gets its name's, shown on the site's VendorDetail page.
+        /// </summary>
+        public void SaveVendorFixedUrl(Vendor vendor, FixedUrl fixedUrl)
+        {
+            fixedUrl = fixedUrl ?? new FixedUrl();
+            if (string.IsNullOrEmpty(fixedUrl.Url))
+            {
+                fixedUrl.Url = "/" + StringHelper.FormatUrl(vendor.Name) + "-" + vendor.Id.ToString(CultureInfo.InvariantCulture) + "/";
+            }
+
+            fixedUrl.PageId = fixedUrl.PageId > 0 ? fixedUrl.PageId : new SiteService().GetPageIdForSiteByName(vendor.SiteId, "VendorDetail");
+            fixedUrl.SiteId = vendor.SiteId;
+            fixedUrl.ContentType = ContentType.Vendor;
+            fixedUrl.ContentId = vendor.Id;
+            fixedUrl.Enabled = true;
+            new FixedUrlService().SaveFixedUrl(fixedUrl);
+        }
+
+        /// <summary>
+        /// Makes the articles associated with the vendor those of the list (the vendor is the associated content of each),
+        /// inserting the new ones batchSize at a time.
+        /// </summary>
+        public void SaveVendorAssociations(Vendor vendor, VendorToContentAssociationCollection associations, int batchSize)
+        {
+            ContentService contentService = new ContentService();
+            List<ContentToContent> contents = associations.Select(a => a.ContentToContent).ToList();
+            DataAccess.Execute(
+                "DELETE FROM content_to_content WHERE associated_content_type_id = @vendor AND associated_content_id = @vendorId AND NOT (content_to_content_id = ANY (@keep))",
+                new { vendor = (int)ContentType.Vendor, vendorId = vendor.Id, keep = contents.Where(c => c.Id > 0).Select(c => c.Id).ToArray() });
+            foreach (ContentToContent content in contents.Where(c => c.Id > 0))
+            {
+                contentService.SaveContentToContent(content);
+            }
+
+            List<ContentToContent> added = contents.Where(c => c.Id == 0).ToList();
+            for (int start = 0; start < added.Count; start += batchSize)
+            {
+                using (TransactionScope scope = new TransactionScope())
+                {
+                    foreach (ContentToContent content in added.Skip(start).Take(batchSize))
+                    {
+                        content.AssociatedContentType = ContentType.Vendor;
+                        content.AssociatedContentId = vendor.Id;
+                        content.AssociatedSiteId = vendor.SiteId;
+                        contentService.SaveContentToContent(content);
+                    }
+
+                    scope.Complete();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Makes the vendor's admin users those of the list.
+        /// </summary>
+        public void SaveAdminUserToVendorAssociations(Vendor vendor, AdminUserToVendorCollection adminUserToVendors)
+        {
+            DataAccess.Execute(
+                "DELETE FROM admin_user_to_vendor WHERE vendor_id = @vendorId AND NOT (user_id = ANY (@keep))",
+                new { vendorId = vendor.Id, keep = adminUserToVendors.Select(a => a.UserId).ToArray() });
+            UserService userService = new UserService();
+            foreach (AdminUserToVendor adminUserToVendor in adminUserToVendors)
+            {
+                adminUserToVendor.VendorId = vendor.Id;
+                userService.SaveUserToVendor(adminUserToVendor);
+            }
+        }
+
+        /// <summary>
+        /// Makes the vendor's contacts those of the list, each with its e-mails, addresses, phones, websites and locations.
+        /// </summary>
+        public void SaveVendorContactInformations(Vendor vendor, ContactInformationCollection contacts)
+        {
+            DataAccess.Execute(
+                "DELETE FROM content_location WHERE content_type_id = @contactType AND content_id IN (SELECT contact_id FROM contact WHERE contact_entity_type_id = @vendorEntity " +
+                "AND contact_entity_id = @vendorId AND contact_type_id IS NOT NULL AND NOT (contact_id = ANY (@keep))); " +
+                "DELETE FROM contact WHERE contact_entity_type_id = @vendorEntity AND contact_entity_id = @vendorId AND contact_type_id IS NOT NULL AND NOT (contact_id = ANY (@keep))",
+                new { contactType = (int)ContentType.Contact, vendorEntity = (int)ContactEntityType.Vendor, vendorId = vendor.Id, keep = contacts.Select(c => c.Contact.Id).Where(id => id > 0).ToArray() });
+            ContactService contactService = new ContactService();
+            LocationService locationService = new LocationService();
+            foreach (ContactInformation contact in contacts)
+            {
+                contact.Contact.ContactEntityTypeId = ContactEntityType.Vendor;
+                contact.Contact.ContactEntityId = vendor.Id;
+                contact.Contact.Enabled = true;
+                contactService.SaveContactInformation(contact);
+                DataAccess.Execute(
+                    "DELETE FROM contact_email WHERE contact_id = @id AND NOT (contact_email_id = ANY (@emails)); " +
+                    "DELETE FROM contact_address WHERE contact_id = @id AND NOT (contact_address_id = ANY (@addresses)); " +
+                    "DELETE FROM contact_phone WHERE contact_id = @id AND NOT (contact_phone_id = ANY (@phones)); " +
+                    "DELETE FROM contact_website WHERE contact_id = @id AND NOT (contact_website_id = ANY (@websites))",
+                    new
+                    {
+                        id = contact.Contact.Id,
+                        emails = contact.Emails.Select(e => e.ContactEmail.Id).ToArray(),
+                        addresses = contact.Addresses.Select(a => a.ContactAddress.Id).ToArray(),
+                        phones = contact.Phones.Select(p => p.ContactPhone.Id).ToArray(),
+                        websites = contact.Websites.Select(w => w.ContactWebsite.Id).ToArray()
+                    });
+                locationService.SaveContentLocations(ContentType.Contact, contact.Contact.Id, contact.ModifiedLocations, contact.DeletedLocations);
+                contact.DeletedLocations.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Saves the vendor's locations (on its site) and deletes the removed ones; when asked to, gives all its products the vendor's
+        /// locations.
+        /// </summary>
+        public void SaveVendorLocations(Vendor vendor, ContentLocationCollection modifiedLocations, ContentLocationCollection deletedLocations, bool updateAllProductsLocation)
+        {
+            foreach (ContentLocation location in modifiedLocations)
+            {
+                location.SiteId = vendor.SiteId;
+            }
+
+            new LocationService().SaveContentLocations(ContentType.Vendor, vendor.Id, modifiedLocations, deletedLocations);
+            deletedLocations.Clear();
+            if (updateAllProductsLocation)
+            {
+                DataAccess.Execute(
+                    "DELETE FROM content_location WHERE content_type_id = @product AND content_id IN (SELECT product_id FROM product_vendor WHERE vendor_id = @vendorId); " +
+                    "INSERT INTO content_location (site_id, content_type_id, content_id, location_type_id, location_id, exclude, enabled) " +
+                    "SELECT l.site_id, @product, pv.product_id, l.location_type_id, l.location_id, l.exclude, l.enabled FROM content_location l " +
+                    "JOIN product_vendor pv ON pv.vendor_id = l.content_id WHERE l.content_type_id = @vendor AND l.content_id = @vendorId",
+                    new { product = (int)ContentType.Product, vendor = (int)ContentType.Vendor, vendorId = vendor.Id });
+            }
+        }
+
+        /// <summary>
+        /// Makes the vendor's currency locations those of the list.
+        /// </summary>
+        public void SaveVendorCurrencyLocations(int vendorId, VendorCurrencyLocationCollection currencyLocations)
+        {
+            DataAccess.Execute(
+                "DELETE FROM vendor_currency_location WHERE vendor_id = @vendorId AND NOT (vendor_currency_location_id = ANY (@keep))",
+                new { vendorId, keep = currencyLocations.Select(c => c.Id).Where(id => id > 0).ToArray() });
+            foreach (VendorCurrencyLocation currencyLocation in currencyLocations)
+            {
+                currencyLocation.VendorId = vendorId;
+                var args = new { currencyLocation.Id, vendorId, type = (int)currencyLocation.LocationType, currencyLocation.LocationId, currencyLocation.CurrencyId, currencyLocation.Enabled };
+                currencyLocation.Id = (int)DataAccess.ExecuteScalar(currencyLocation.Id > 0
+                    ? "UPDATE vendor_currency_location SET location_type_id = @type, location_id = @LocationId, currency_id = @CurrencyId, enabled = @Enabled " +
+                      "WHERE vendor_currency_location_id = @Id RETURNING vendor_currency_location_id"
+                    : "INSERT INTO vendor_currency_location (vendor_id, location_type_id, location_id, currency_id, enabled) VALUES (@vendorId, @type, @LocationId, " +
+                      "@CurrencyId, @Enabled) RETURNING vendor_currency_location_id",
+                    args);
+            }
+        }
+
+        /// <summary>
+        /// Gives all the vendor's products of the site the vendor's currency locations.
+        /// </summary>
+        public void SaveVendorCurrencyLocationToProducts(int vendorId, VendorCurrencyLocationCollection currencyLocations, int siteId)
+        {
+            DataAccess.Execute(
+                "DELETE FROM product_currency_location WHERE product_id IN (SELECT pv.product_id FROM product_vendor pv JOIN product p ON p.product_id = pv.product_id " +
+                "WHERE pv.vendor_id = @vendorId AND p.site_id = @siteId); " +
+                "INSERT INTO product_currency_location (product_id, location_type_id, location_id, currency_id) SELECT pv.product_id, c.location_type_id, c.location_id, " +
+                "c.currency_id FROM vendor_currency_location c JOIN product_vendor pv ON pv.vendor_id = c.vendor_id JOIN product p ON p.product_id = pv.product_id " +
+                "WHERE c.vendor_id = @vendorId AND c.enabled AND p.site_id = @siteId",
+                new { vendorId, siteId });
+        }
+
+        /// <summary>
+        /// The vendor's office set-up for the lead type on the site, or null.
+        /// </summary>
+        public VendorOfficeSetup GetVendorOfficeSetupByVendorIdActionIdSiteId(int vendorId, int actionId, int siteId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT vendor_office_setup_id, vendor_id, site_id, action_id, description, enabled FROM vendor_office_setup WHERE vendor_id = @vendorId AND action_id = @actionId AND site_id = @siteId",
+                new { vendorId, actionId, siteId },
+                ReadVendorOfficeSetup);
+        }
+
+        /// <summary>
+        /// Makes the vendor's office set-up on the site the lead types of the list.
+        /// </summary>
+        public void SaveVendorOfficeSetupInformation(int siteId, int vendorId, VendorOfficeSetupCollection officeSetups)
+        {
+            DataAccess.Execute(
+                "DELETE FROM vendor_office_setup WHERE vendor_id = @vendorId AND site_id = @siteId AND NOT (action_id = ANY (@keep))",
+                new { vendorId, siteId, keep = officeSetups.Select(o => o.ActionId).ToArray() });
+            foreach (VendorOfficeSetup officeSetup in officeSetups)
+            {
+                officeSetup.VendorId = vendorId;
+                officeSetup.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO vendor_office_setup (vendor_id, site_id, action_id, description, enabled) VALUES (@vendorId, @siteId, @ActionId, @Description, @Enabled) " +
+                    "ON CONFLICT (vendor_id, action_id) DO UPDATE SET description = EXCLUDED.description, enabled = EXCLUDED.enabled RETURNING vendor_office_setup_id",
+                    new { vendorId, siteId, officeSetup.ActionId, officeSetup.Description, officeSetup.Enabled });
+            }
+        }
+
+        /// <summary>
+        /// A new vendor, or a vendor that was enabled or disabled, takes its category links with it.
+        /// </summary>
+        public void UpdateCategoryHierarchy(Vendor originalVendor, Vendor vendor)
+        {
+            if (originalVendor == null || originalVendor.Enabled != vendor.Enabled)
+            {
+                DataAccess.Execute("UPDATE category_vendor SET enabled = @Enabled WHERE vendor_id = @Id", new { vendor.Id, vendor.Enabled });
+            }
+        }
+
+        /// <summary>
+        /// Saves the vendor's metadata (content type Vendor).
+        /// </summary>
+        public void SaveVendorMetadata(ContentMetadata metadata, Vendor vendor)
+        {
+            metadata.SiteId = vendor.SiteId;
+            metadata.ContentType = ContentType.Vendor;
+            metadata.ContentId = vendor.Id;
+            metadata.Enabled = true;
+            new ContentService().SaveContentMetadata(metadata);
+        }
+
+        /// <summary>
+        /// The vendor's settings templates.
+        /// </summary>
+        public VendorSettingsTemplateCollection GetVendorSettingsTemplateByVendorIdList(int vendorId)
+        {
+            VendorSettingsTemplateCollection templates = new VendorSettingsTemplateCollection();
+            templates.AddRange(DataAccess.Query(VendorSettingsTemplateColumns + " WHERE vendor_id = @vendorId ORDER BY sort_order, vendor_settings_template_id", new { vendorId }, ReadVendorSettingsTemplate));
+            return templates;
+        }
+
+        /// <summary>
+        /// Makes the vendor's settings templates those of the list, each with its categories, locations, price groups (with their
+        /// locations) and actions.
+        /// </summary>
+        public void SaveVendorSettingsTemplateInformationList(int vendorId, int siteId, VendorSettingsTemplateInformationCollection templates)
+        {
+            LocationService locationService = new LocationService();
+            int[] keep = templates.Select(t => t.VendorSettingsTemplate.Id).Where(id => id > 0).ToArray();
+            DataAccess.Execute(
+                "DELETE FROM content_location WHERE (content_type_id = @templateType AND content_id IN (SELECT vendor_settings_template_id FROM vendor_settings_template " +
+                "WHERE vendor_id = @vendorId AND NOT (vendor_settings_template_id = ANY (@keep)))) OR (content_type_id = @currencyType AND content_id IN " +
+                "(SELECT c.vendor_settings_template_currency_id FROM vendor_settings_template_currency c JOIN vendor_settings_template t " +
+                "ON t.vendor_settings_template_id = c.vendor_settings_template_id WHERE t.vendor_id = @vendorId AND NOT (t.vendor_settings_template_id = ANY (@keep)))); " +
+                "DELETE FROM action_content WHERE content_type_id = @templateType AND content_id IN (SELECT vendor_settings_template_id FROM vendor_settings_template " +
+                "WHERE vendor_id = @vendorId AND NOT (vendor_settings_template_id = ANY (@keep))); " +
+                "DELETE FROM vendor_settings_template WHERE vendor_id = @vendorId AND NOT (vendor_settings_template_id = ANY (@keep))",
+                new { vendorId, keep, templateType = (int)ContentType.VendorSettingsTemplate, currencyType = (int)ContentType.VendorCurrencyLocation });
+            foreach (VendorSettingsTemplateInformation information in templates)
+            {
+                VendorSettingsTemplate template = information.VendorSettingsTemplate;
+                template.VendorId = vendorId;
+                var args = new { template.Id, vendorId, template.Name, template.SortOrder, information.HasEnabledActions, template.Enabled };
+                template.Id = (int)DataAccess.ExecuteScalar(template.Id > 0
+                    ? "UPDATE vendor_settings_template SET template_name = @Name, sort_order = @SortOrder, has_enabled_actions = @HasEnabledActions, enabled = @Enabled " +
+                      "WHERE vendor_settings_template_id = @Id RETURNING vendor_settings_template_id"
+                    : "INSERT INTO vendor_settings_template (vendor_id, template_name, sort_order, has_enabled_actions, enabled) VALUES (@vendorId, @Name, @SortOrder, " +
+                      "@HasEnabledActions, @Enabled) RETURNING vendor_settings_template_id",
+                    args);
+
+                DataAccess.Execute(
+                    "DELETE FROM vendor_settings_template_category WHERE vendor_settings_template_id = @Id AND NOT (vendor_settings_template_category_id = ANY (@keep))",
+                    new { template.Id, keep = information.ModifiedCategories.Select(c => c.Id).Where(id => id > 0).ToArray() });
+                foreach (VendorSettingsTemplateCategory category in information.ModifiedCategories.Where(c => c.Id == 0))
+                {
+                    category.VendorSettingsTemplateId = template.Id;
+                    category.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO vendor_settings_template_category (vendor_settings_template_id, category_id, enabled) VALUES (@VendorSettingsTemplateId, @CategoryId, @Enabled) " +
+                        "RETURNING vendor_settings_template_category_id",
+                        new { category.VendorSettingsTemplateId, category.CategoryId, category.Enabled });
+                }
+
+                locationService.SaveContentLocations(ContentType.VendorSettingsTemplate, template.Id, information.ModifiedLocations, information.DeletedLocations);
+                information.DeletedLocations.Clear();
+
+                int[] keepCurrencies = information.ModifiedCurrencyLocations.Select(c => c.VendorSettingsTemplateCurrency.Id).Where(id => id > 0).ToArray();
+                DataAccess.Execute(
+                    "DELETE FROM content_location WHERE content_type_id = @currencyType AND content_id IN (SELECT vendor_settings_template_currency_id " +
+                    "FROM vendor_settings_template_currency WHERE vendor_settings_template_id = @Id AND NOT (vendor_settings_template_currency_id = ANY (@keep))); " +
+                    "DELETE FROM vendor_settings_template_currency WHERE vendor_settings_template_id = @Id AND NOT (vendor_settings_template_currency_id = ANY (@keep))",
+                    new { template.Id, keep = keepCurrencies, currencyType = (int)ContentType.VendorCurrencyLocation });
+                foreach (VendorSettingsTemplateCurrencyLocation currencyLocation in information.ModifiedCurrencyLocations)
+                {
+                    VendorSettingsTemplateCurrency currency = currencyLocation.VendorSettingsTemplateCurrency;
+                    currency.VendorSettingsTemplateId = template.Id;
+                    currency.Id = (int)DataAccess.ExecuteScalar(currency.Id > 0
+                        ? "UPDATE vendor_settings_template_currency SET currency_id = @CurrencyId, currency_name = @Name WHERE vendor_settings_template_currency_id = @Id " +
+                          "RETURNING vendor_settings_template_currency_id"
+                        : "INSERT INTO vendor_settings_template_currency (vendor_settings_template_id, currency_id, currency_name) VALUES (@VendorSettingsTemplateId, " +
+                          "@CurrencyId, @Name) RETURNING vendor_settings_template_currency_id",
+                        new { currency.Id, currency.VendorSettingsTemplateId, currency.CurrencyId, currency.Name });
+                    foreach (ContentLocation location in currencyLocation.UpdatedLocations.Where(l => l.Id < 0))
+                    {
+                        location.Id = 0;
+                    }
+
+                    locationService.SaveContentLocations(ContentType.VendorCurrencyLocation, currency.Id, currencyLocation.UpdatedLocations, currencyLocation.DeletedLocations);
+                    currencyLocation.DeletedLocations.Clear();
+                }
+
+                new LeadService().SaveActionContents(ContentType.VendorSettingsTemplate, template.Id, information.ModifiedActionContentInformationList);
+            }
+        }
+
+        /// <summary>
+        /// The count of the vendor's products that are enabled (or disabled).
+        /// </summary>
+        public int GetProductCountByEnabledStatusVendorId(int vendorId, bool enabled)
+        {
+            return Convert.ToInt32(DataAccess.ExecuteScalar(
+                "SELECT count(*) FROM product p JOIN product_vendor pv ON pv.product_id = p.product_id WHERE pv.vendor_id = @vendorId AND p.enabled = @enabled",
+                new { vendorId, enabled }), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The count of the vendor's products of the status (Enabled, Disabled or All).
+        /// </summary>
+        public int GetProductCountByVendorId(int vendorId, ProductStatus productStatus)
+        {
+            return productStatus == ProductStatus.All
+                ? this.GetProductCountByEnabledStatusVendorId(vendorId, true) + this.GetProductCountByEnabledStatusVendorId(vendorId, false)
+                : this.GetProductCountByEnabledStatusVendorId(vendorId, productStatus == ProductStatus.Enabled);
+        }
+
+        /// <summary>
+        /// The count of the vendor's products: all of them, or the enabled (live) ones.
+        /// </summary>
+        public int GetProductCounts(bool allProducts, Vendor vendor)
+        {
+            return this.GetProductCountByVendorId(vendor.Id, allProducts ? ProductStatus.All : ProductStatus.Enabled);
+        }
+
+        /// <summary>
+        /// Enables or disables the vendor's products (one of them, or those of a category, when given) and their category links.
+        /// </summary>
+        public void UpdateProductCategoryEnabledStatusByVendorEnabledStatus(int vendorId, bool enabled, int? productId, int? categoryId)
+        {
+            DataAccess.Execute(
+                "UPDATE product SET enabled = @enabled WHERE product_id IN (SELECT product_id FROM product_vendor WHERE vendor_id = @vendorId) " +
+                "AND (@productId::integer IS NULL OR product_id = @productId) " +
+                "AND (@categoryId::integer IS NULL OR product_id IN (SELECT product_id FROM product_to_category WHERE category_id = @categoryId)); " +
+                "UPDATE product_to_category SET enabled = @enabled WHERE product_id IN (SELECT product_id FROM product_vendor WHERE vendor_id = @vendorId) " +
+                "AND (@productId::integer IS NULL OR product_id = @productId) AND (@categoryId::integer IS NULL OR category_id = @categoryId)",
+                new { vendorId, enabled, productId, categoryId });
+        }
+
+        /// <summary>
+        /// Writes the product template of a vendor: a row for each of its products of the status, with the mandatory columns and
+        /// (unless simplified) the URL and rank. Returns the file's path.
+        /// </summary>
+        public string CreateProductExcelForVendor(ExcelDownloadInformation downloadInformation)
+        {
+            List<string> columns = ProductUploadTemplateMandatoryFields.Split(',').ToList();
+            if (!downloadInformation.IsSimplified)
+            {
+                columns.AddRange(new[] { "Url Name", "Url", "Rank" });
+            }
+
+            return WriteExcel(downloadInformation, "ProductBook", columns, ReadVendorProducts(downloadInformation.ContentId, downloadInformation.ProductStatus).Select(r => r.Take(columns.Count).ToArray()));
+        }
+
+        /// <summary>
+        /// Writes the report of a vendor's products: all of them (RequestedReport AllProducts) or the live ones. Returns the file's path.
+        /// </summary>
+        public string CreateProductExcelReportForVendor(ExcelDownloadInformation downloadInformation)
+        {
+            ProductStatus status = downloadInformation.RequestedReport == "LiveProducts" ? ProductStatus.Enabled : ProductStatus.All;
+            List<string> columns = new List<string> { "Product Id", "Product Name", "Catalog Number", "Url Name", "Url", "Rank", "Enabled" };
+            return WriteExcel(downloadInformation, downloadInformation.RequestedReport ?? "Products", columns, ReadVendorProducts(downloadInformation.ContentId, status));
+        }
+
+        /// <summary>
+        /// A page (1-based pageIndex) of the vendor's products on the site of a product status of the vendor's summary (a rank,
+        /// 5 all, 6 live), by name; TotalCount is the count of all.
+        /// </summary>
+        public ProductCollection GetProductsByVendorId(int siteId, int vendorId, int pageSize, int pageIndex, int productStatus)
+        {
+            ProductCollection products = new ProductCollection();
+            int total;
+            products.AddRange(DataAccess.QueryPage(
+                "SELECT p.product_id, p.site_id, p.product_name, p.enabled, count(*) OVER () AS total_count FROM product p JOIN product_vendor pv ON pv.product_id = p.product_id " +
+                "WHERE pv.vendor_id = @vendorId AND p.site_id = @siteId AND " + ProductStatusCondition + " ORDER BY p.product_name, p.product_id OFFSET @offset LIMIT @pageSize",
+                new { siteId, vendorId, status = productStatus, offset = (pageIndex - 1) * pageSize, pageSize },
+                ReadProduct,
+                out total));
+            products.TotalCount = total;
+            return products;
+        }
+
+        /// <summary>
+        /// Enables or disables the product.
+        /// </summary>
+        public void SaveProduct(Product product)
+        {
+            DataAccess.Execute("UPDATE product SET product_name = @Name, enabled = @Enabled WHERE product_id = @Id", new { product.Id, product.Name, product.Enabled });
+        }
+
+        /// <summary>
+        /// The vendor's leads on the site, counted by lead type.
+        /// </summary>
+        public VendorLeadCountCollection GetVendorLeadSummary(int vendorId, int siteId)
+        {
+            VendorLeadCountCollection counts = new VendorLeadCountCollection();
+            counts.AddRange(DataAccess.Query(
+                "SELECT a.action_id, a.title, count(*) AS lead_count FROM lead l JOIN action a ON a.action_id = l.action_id WHERE l.vendor_id = @vendorId " +
+                "AND l.site_id = @siteId GROUP BY a.action_id, a.title ORDER BY a.title",
+                new { vendorId, siteId },
+                r => new VendorLeadCounts { VendorId = vendorId, ActionId = r.Get<int>("action_id"), ActionTitle = r.Get<string>("title"), LeadCount = (int)r.Get<long>("lead_count") }));
+            return counts;
+        }
+
+        /// <summary>
+        /// The articles of the site that are associated with the vendor, by article type.
+        /// </summary>
+        public VendorArticleCountCollection GetVendorArticleSummary(int vendorId, int siteId)
+        {
+            ArticleService articleService = new ArticleService();
+            VendorArticleCountCollection summary = new VendorArticleCountCollection();
+            foreach (IGrouping<int, Article> articles in DataAccess.Query(
+                "SELECT c.content_id FROM content_to_content c JOIN article a ON a.article_id = c.content_id WHERE c.content_type_id = @article " +
+                "AND c.associated_content_type_id = @vendor AND c.associated_content_id = @vendorId AND a.site_id = @siteId ORDER BY c.sort_order, a.article_title",
+                new { article = (int)ContentType.Article, vendor = (int)ContentType.Vendor, vendorId, siteId },
+                r => articleService.GetArticle(r.Get<int>("content_id"))).GroupBy(a => a.TypeId))
+            {
+                VendorArticleCounts counts = new VendorArticleCounts
+                {
+                    ArticleTypeId = articles.Key,
+                    ArticleTypeName = articleService.GetArticleType(articles.Key).ArticleTypeName,
+                    ArticleCount = articles.Count()
+                };
+                counts.Articles.AddRange(articles);
+                summary.Add(counts);
+            }
+
+            return summary;
+        }
+
+        /// <summary>
+        /// Everything that the tabs of the vendor show, read from the database.
+        /// </summary>
+        public VendorTabInformation GetVendorTabInformation(int vendorId, int siteId)
+        {
+            Vendor vendor = this.GetVendor(vendorId);
+            if (vendor == null)
+            {
+                throw new VerticalPlatformException("Vendor " + vendorId.ToString(CultureInfo.InvariantCulture) + " does not exist.");
+            }
+
+            LocationService locationService = new LocationService();
+            LeadService leadService = new LeadService();
+            VendorTabInformation information = new VendorTabInformation
+            {
+                Vendor = vendor,
+                FixedUrl = new FixedUrlService().GetFixedUrl(ContentType.Vendor, vendorId) ?? new FixedUrl(),
+                ProductSummary = DataAccess.QuerySingle(
+                    "SELECT count(*) FILTER (WHERE p.rank < 0) AS minimized, count(*) FILTER (WHERE p.rank = 0) AS standard, count(*) FILTER (WHERE p.rank = 1) AS featured, " +
+                    "count(*) FILTER (WHERE p.rank = 2) AS featured_plus, count(*) AS total, count(*) FILTER (WHERE p.enabled) AS live " +
+                    "FROM product p JOIN product_vendor pv ON pv.product_id = p.product_id WHERE pv.vendor_id = @vendorId AND p.site_id = @siteId",
+                    new { vendorId, siteId },
+                    r => new VendorProductCounts
+                    {
+                        MinimizedCount = (int)r.Get<long>("minimized"),
+                        StandardCount = (int)r.Get<long>("standard"),
+                        FeaturedCount = (int)r.Get<long>("featured"),
+                        FeaturedPlusCount = (int)r.Get<long>("featured_plus"),
+                        TotalCount = (int)r.Get<long>("total"),
+                        LiveProductCount = (int)r.Get<long>("live")
+                    })
+            };
+            information.AdminUserToVendors.AddRange(DataAccess.Query(
+                "SELECT admin_user_to_vendor_id, user_id, vendor_id, site_id, enabled FROM admin_user_to_vendor WHERE vendor_id = @vendorId ORDER BY admin_user_to_vendor_id",
+                new { vendorId },
+                UserService.ReadAdminUserToVendor));
+            information.ContactInformationList.AddRange(new ContactService().GetContactInformationList(ContactEntityType.Vendor, vendorId));
+            information.ParameterList.AddRange(this.GetVendorParametersByVendorId(vendorId));
+            information.SpecificationList.AddRange(this.GetVendorSpecifications(vendorId));
+            information.ContentAssociationList.AddRange(new ContentService().GetContentToContentByContentTypesAssociatedContentId(ContentType.Article, ContentType.Vendor, vendorId)
+                .Select(c => new VendorToContentAssociation { ContentToContent = c }));
+            information.ModifiedLocations.AddRange(locationService.GetContentLocations(ContentType.Vendor, vendorId));
+            information.ModifiedCurrencyLocations.AddRange(DataAccess.Query(
+                "SELECT vendor_currency_location_id, vendor_id, location_type_id, location_id, currency_id, enabled FROM vendor_currency_location WHERE vendor_id = @vendorId " +
+                "ORDER BY vendor_currency_location_id",
+                new { vendorId },
+                r => new VendorCurrencyLocation
+                {
+                    Id = r.Get<int>("vendor_currency_location_id"),
+                    VendorId = r.Get<int>("vendor_id"),
+                    LocationType = (LocationType)r.Get<int>("location_type_id"),
+                    LocationId = r.Get<int>("location_id"),
+                    CurrencyId = r.Get<int>("currency_id"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            information.ModifiedOfficeSetups.AddRange(DataAccess.Query(
+                "SELECT vendor_office_setup_id, vendor_id, site_id, action_id, description, enabled FROM vendor_office_setup WHERE vendor_id = @vendorId AND site_id = @siteId " +
+                "ORDER BY vendor_office_setup_id",
+                new { vendorId, siteId },
+                ReadVendorOfficeSetup));
+            foreach (VendorSettingsTemplate template in this.GetVendorSettingsTemplateByVendorIdList(vendorId))
+            {
+                VendorSettingsTemplateInformation templateInformation = new VendorSettingsTemplateInformation
+                {
+                    VendorSettingsTemplate = template,
+                    HasEnabledActions = (bool)DataAccess.ExecuteScalar("SELECT has_enabled_actions FROM vendor_settings_template WHERE vendor_settings_template_id = @Id", new { template.Id })
+                };
+                templateInformation.ModifiedCategories.AddRange(DataAccess.Query(
+                    "SELECT vendor_settings_template_category_id, vendor_settings_template_id, category_id, enabled FROM vendor_settings_template_category " +
+                    "WHERE vendor_settings_template_id = @Id ORDER BY vendor_settings_template_category_id",
+                    new { template.Id },
+                    r => new VendorSettingsTemplateCategory
+                    {
+                        Id = r.Get<int>("vendor_settings_template_category_id"),
+                        VendorSettingsTemplateId = r.Get<int>("vendor_settings_template_id"),
+                        CategoryId = r.Get<int>("category_id"),
+                        Enabled = r.Get<bool>("enabled")
+                    }));
+                templateInformation.ModifiedLocations.AddRange(locationService.GetContentLocations(ContentType.VendorSettingsTemplate, template.Id));
+                foreach (VendorSettingsTemplateCurrency currency in DataAccess.Query(
+                    "SELECT vendor_settings_template_currency_id, vendor_settings_template_id, currency_id, currency_name FROM vendor_settings_template_currency " +
+                    "WHERE vendor_settings_template_id = @Id ORDER BY vendor_settings_template_currency_id",
+                    new { template.Id },
+                    r => new VendorSettingsTemplateCurrency
+                    {
+                        Id = r.Get<int>("vendor_settings_template_currency_id"),
+                        VendorSettingsTemplateId = r.Get<int>("vendor_settings_template_id"),
+                        CurrencyId = r.Get<int>("currency_id"),
+                        Name = r.Get<string>("currency_name")
+                    }))
+                {
+                    VendorSettingsTemplateCurrencyLocation currencyLocation = new VendorSettingsTemplateCurrencyLocation { VendorSettingsTemplateCurrency = currency };
+                    currencyLocation.UpdatedLocations.AddRange(locationService.GetContentLocations(ContentType.VendorCurrencyLocation, currency.Id));
+                    templateInformation.ModifiedCurrencyLocations.Add(currencyLocation);
+                }
+
+                templateInformation.ModifiedActionContentInformationList.AddRange(leadService.GetActionContentInformation(siteId, ContentType.VendorSettingsTemplate, template.Id));
+                information.ModifiedVendorSettingsTemplateInformationList.Add(templateInformation);
+            }
+
+            information.ChildVendorList.AddRange(this.GetChildVendorsByParentVendorId(siteId, vendorId).Select(v => v.Id));
+            return information;
+        }
+
+        /// <summary>
+        /// Saves a vendor from Add Vendor: the vendor (enabled as enableVendor, its products too when asked), its parameters, its
+        /// contact with its website's URL, its fixed URL, its specifications and its child vendors (ids, comma separated).
+        /// </summary>
+        public void SaveVendorInformation(Vendor vendor, VendorParameterCollection parameters, ContactInformation contactInformation, Url url, FixedUrl fixedUrl,
+            SpecificationInformationCollection specifications, bool enableVendor, bool changeVendorAssociatedProducts, string childVendorIds, string removedChildVendorIds)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                Vendor original = vendor.Id > 0 ? this.GetVendor(vendor.Id) : null;
+                vendor.ParentVendorId = original == null ? null : original.ParentVendorId;
+                vendor.InternalName = original == null ? null : original.InternalName;
+                vendor.Description = original == null ? null : original.Description;
+                vendor.Enabled = original == null || enableVendor;
+                this.SaveVendor(vendor);
+                this.SaveVendorParameters(vendor, parameters);
+                if (contactInformation.Websites.Count > 0)
+                {
+                    contactInformation.Websites[0].Url = url;
+                }
+
+                contactInformation.Contact.ContactEntityId = vendor.Id;
+                contactInformation.Contact.Enabled = true;
+                new ContactService().SaveContactInformation(contactInformation);
+                fixedUrl.ContentId = vendor.Id;
+                this.SaveVendorFixedUrl(vendor, fixedUrl);
+                SpecificationCollection specificationCollection = new SpecificationCollection();
+                specificationCollection.AddRange(specifications.Select(s => s.Specification));
+                this.SaveVendorSpecifications(vendor, specificationCollection);
+                if (changeVendorAssociatedProducts)
+                {
+                    this.UpdateProductCategoryEnabledStatusByVendorEnabledStatus(vendor.Id, vendor.Enabled, null, null);
+                }
+
+                this.SaveChildVendorsList(vendor.Id, childVendorIds, removedChildVendorIds);
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// The currency that a new vendor's prices are in (currency.is_default), or null.
+        /// </summary>
+        public Currency GetDefaultCurrency()
+        {
+            return DataAccess.QuerySingle(CurrencyColumns + " WHERE is_default ORDER BY currency_id LIMIT 1", null, ReadCurrency);
+        }
+
+        private SpecificationCollection GetVendorSpecifications(int vendorId)
+        {
+            SpecificationCollection specifications = new SpecificationCollection();
+            specifications.AddRange(DataAccess.Query(
+                "SELECT vendor_specification_id, vendor_id, specification_type_id, specification_value, display_options, enabled FROM vendor_specification " +
+                "WHERE vendor_id = @vendorId ORDER BY vendor_specification_id",
+                new { vendorId },
+                r => new Specification
+                {
+                    Id = r.Get<int>("vendor_specification_id"),
+                    ContentType = ContentType.Vendor,
+                    ContentId = r.Get<int>("vendor_id"),
+                    SpecificationTypeId = r.Get<int>("specification_type_id"),
+                    SpecificationValue = r.Get<string>("specification_value"),
+                    DisplayOptions = r.Get<int>("display_options"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return specifications;
+        }
+
+        /// <summary>
+        /// The condition of a vendor's product summary status (@status): a rank, 5 all, 6 live.
+        /// </summary>
+        private const string ProductStatusCondition =
+            "CASE @status WHEN 7 THEN p.rank < 0 WHEN 8 THEN p.rank = 0 WHEN 9 THEN p.rank = 1 WHEN 10 THEN p.rank = 2 WHEN 6 THEN p.enabled ELSE TRUE END";
+
+        /// <summary>
+        /// The vendor's products of the status: id, name, catalog number, URL name, URL, rank, enabled.
+        /// </summary>
+        private static List<object[]> ReadVendorProducts(int vendorId, ProductStatus status)
+        {
+            return DataAccess.Query(
+                "SELECT p.product_id, p.product_name, p.catalog_number, p.url_name, p.url, p.rank, p.enabled FROM product p JOIN product_vendor pv ON pv.product_id = p.product_id " +
+                "WHERE pv.vendor_id = @vendorId AND (@status = 3 OR p.enabled = (@status = 1)) ORDER BY p.product_name, p.product_id",
+                new { vendorId, status = (int)status },
+                r => new object[]
+                {
+                    r.Get<int>("product_id"),
+                    r.Get<string>("product_name"),
+                    r.Get<string>("catalog_number"),
+                    r.Get<string>("url_name"),
+                    r.Get<string>("url"),
+                    r.Get<int>("rank"),
+                    r.Get<bool>("enabled")
+                });
+        }
+
+        private static Vendor ReadVendor(IDataRecord record)
+        {
+            return new Vendor
+            {
+                Id = record.Get<int>("vendor_id"),
+                SiteId = record.Get<int>("site_id"),
+                Name = record.Get<string>("vendor_name"),
+                InternalName = record.Get<string>("internal_name"),
+                Enabled = record.Get<bool>("enabled"),
+                ParentVendorId = record.Get<int?>("parent_vendor_id"),
+                Rank = record.Get<int>("rank"),
+                HasImage = record.Get<bool>("has_image"),
+                KeyWords = record.Get<string>("keywords"),
+                Description = record.Get<string>("description")
+            };
+        }
+
+        private static VendorOfficeSetup ReadVendorOfficeSetup(IDataRecord record)
+        {
+            return new VendorOfficeSetup
+            {
+                Id = record.Get<int>("vendor_office_setup_id"),
+                VendorId = record.Get<int>("vendor_id"),
+                SiteId = record.Get<int>("site_id"),
+                ActionId = record.Get<int>("action_id"),
+                Description = record.Get<string>("description"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        private static VendorSettingsTemplate ReadVendorSettingsTemplate(IDataRecord record)
+        {
+            return new VendorSettingsTemplate
+            {
+                Id = record.Get<int>("vendor_settings_template_id"),
+                VendorId = record.Get<int>("vendor_id"),
+                Name = record.Get<string>("template_name"),
+                SortOrder = record.Get<int>("sort_order"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
     }
 }

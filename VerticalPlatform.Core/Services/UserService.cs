@@ -356,9 +356,9 @@ namespace VerticalPlatform.Core.Services
         {
             UserRoleCollection roles = new UserRoleCollection();
             roles.AddRange(DataAccess.Query(
-                "SELECT user_id, role_id, site_id, enabled FROM user_role WHERE user_id = @userId AND site_id IS NOT DISTINCT FROM @siteId::integer ORDER BY user_role_id",
+                "SELECT user_role_id, user_id, role_id, site_id, enabled FROM user_role WHERE user_id = @userId AND site_id IS NOT DISTINCT FROM @siteId::integer ORDER BY user_role_id",
                 new { userId, siteId },
-                r => new UserRole { UserId = r.Get<int>("user_id"), RoleId = r.Get<int>("role_id"), SiteId = r.Get<int?>("site_id"), Enabled = r.Get<bool>("enabled") }));
+                ReadUserRole));
             return roles;
         }
 
@@ -742,5 +742,111 @@ namespace VerticalPlatform.Core.Services
                 new { publicUserId },
                 r => new PublicUserNickname { Id = r.Get<int>("public_user_nickname_id"), PublicUserId = r.Get<int>("public_user_id"), Nickname = r.Get<string>("nickname") });
         }
+
+        #region Admin users of vendors (J23)
+
+        private const string AdminUserToVendorColumns = "SELECT admin_user_to_vendor_id, user_id, vendor_id, site_id, enabled FROM admin_user_to_vendor";
+
+        /// <summary>
+        /// All the user's roles, for any site.
+        /// </summary>
+        public UserRoleCollection GetUserRoles(int userId)
+        {
+            UserRoleCollection roles = new UserRoleCollection();
+            roles.AddRange(DataAccess.Query("SELECT user_role_id, user_id, role_id, site_id, enabled FROM user_role WHERE user_id = @userId ORDER BY user_role_id", new { userId }, ReadUserRole));
+            return roles;
+        }
+
+        /// <summary>
+        /// The role of that name, or null.
+        /// </summary>
+        public Role GetRoleByName(string roleName)
+        {
+            return DataAccess.QuerySingle(RoleColumns + " WHERE role_name = @roleName", new { roleName }, ReadRole);
+        }
+
+        /// <summary>
+        /// The enabled users that have one of the roles (names, comma separated) for the site or for all sites, by name.
+        /// </summary>
+        public UserCollection GetUsersForRolesBySiteId(int siteId, string roleNames)
+        {
+            UserCollection users = new UserCollection();
+            users.AddRange(DataAccess.Query(
+                UserColumns + " WHERE enabled AND user_id IN (SELECT ur.user_id FROM user_role ur JOIN role r ON r.role_id = ur.role_id " +
+                "WHERE ur.enabled AND (ur.site_id = @siteId OR ur.site_id IS NULL) AND r.role_name = ANY (@roleNames)) ORDER BY first_name, last_name, user_id",
+                new { siteId, roleNames = roleNames.Split(',').Select(n => n.Trim()).ToArray() },
+                ReadUser));
+            return users;
+        }
+
+        /// <summary>
+        /// The vendor's admin users that have the role (of any site).
+        /// </summary>
+        public AdminUserToVendorCollection GetAdminUserVendorAssociationsByVendorIdRole(int vendorId, string roleName)
+        {
+            return AdminUserToVendors(
+                " WHERE vendor_id = @vendorId AND user_id IN (SELECT ur.user_id FROM user_role ur JOIN role r ON r.role_id = ur.role_id WHERE r.role_name = @roleName) ORDER BY admin_user_to_vendor_id",
+                new { vendorId, roleName });
+        }
+
+        /// <summary>
+        /// The vendors that the admin user is assigned to.
+        /// </summary>
+        public AdminUserToVendorCollection GetAdminUserVendorAssociationsByUserId(int userId)
+        {
+            return AdminUserToVendors(" WHERE user_id = @userId ORDER BY admin_user_to_vendor_id", new { userId });
+        }
+
+        /// <summary>
+        /// Assigns the admin user to the vendor.
+        /// </summary>
+        public void SaveUserToVendor(AdminUserToVendor adminUserToVendor)
+        {
+            adminUserToVendor.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO admin_user_to_vendor (user_id, vendor_id, site_id, enabled) VALUES (@UserId, @VendorId, @SiteId, TRUE) " +
+                "ON CONFLICT (user_id, vendor_id) DO UPDATE SET site_id = EXCLUDED.site_id, enabled = TRUE RETURNING admin_user_to_vendor_id",
+                new { adminUserToVendor.UserId, adminUserToVendor.VendorId, adminUserToVendor.SiteId });
+        }
+
+        /// <summary>
+        /// Takes the admin user off all the vendors it is assigned to.
+        /// </summary>
+        public void DeleteAdminUserByUserId(int userId)
+        {
+            DataAccess.Execute("DELETE FROM admin_user_to_vendor WHERE user_id = @userId", new { userId });
+        }
+
+        private static AdminUserToVendorCollection AdminUserToVendors(string where, object args)
+        {
+            AdminUserToVendorCollection associations = new AdminUserToVendorCollection();
+            associations.AddRange(DataAccess.Query(AdminUserToVendorColumns + where, args, ReadAdminUserToVendor));
+            return associations;
+        }
+
+        internal static AdminUserToVendor ReadAdminUserToVendor(IDataRecord record)
+        {
+            return new AdminUserToVendor
+            {
+                Id = record.Get<int>("admin_user_to_vendor_id"),
+                UserId = record.Get<int>("user_id"),
+                VendorId = record.Get<int>("vendor_id"),
+                SiteId = record.Get<int>("site_id"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        private static UserRole ReadUserRole(IDataRecord record)
+        {
+            return new UserRole
+            {
+                Id = record.Get<int>("user_role_id"),
+                UserId = record.Get<int>("user_id"),
+                RoleId = record.Get<int>("role_id"),
+                SiteId = record.Get<int?>("site_id"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
     }
 }

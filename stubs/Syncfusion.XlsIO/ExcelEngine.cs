@@ -16,7 +16,8 @@ namespace Syncfusion.XlsIO
 
     public enum ExcelOpenType
     {
-        Automatic
+        Automatic,
+        SpreadsheetML2010
     }
 
     public enum ExcelHAlign

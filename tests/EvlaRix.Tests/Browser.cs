@@ -153,9 +153,18 @@ namespace EvlaRix.Tests
         /// </summary>
         public Browser InDialog(string dialogPath, string button, params string[] set)
         {
+            return InDialog(dialogPath, dialog => dialog.Submit(button, set));
+        }
+
+        /// <summary>
+        /// Opens a dialog as <see cref="InDialog(string, string, string[])"/> does, walks it (and the dialogs that it leads to) with
+        /// <paramref name="steps"/>, then posts back the page as the dialog's closing script does.
+        /// </summary>
+        public Browser InDialog(string dialogPath, Action<Browser> steps)
+        {
             Uri pageUrl = Url;
             string pageHtml = Html;
-            Get(dialogPath + (dialogPath.Contains("?") ? "&" : "?") + "inframe=1").Submit(button, set);
+            steps(Get(dialogPath + (dialogPath.Contains("?") ? "&" : "?") + "inframe=1"));
             DialogHtml = Html;
             Url = pageUrl;
             Html = pageHtml;
@@ -279,7 +288,8 @@ namespace EvlaRix.Tests
                 string name = Attr(area.Groups[1].Value, "name");
                 if (name != null)
                 {
-                    fields[name] = Decode(area.Groups[2].Value);
+                    // A browser drops the line break that starts a text area's content.
+                    fields[name] = Regex.Replace(Decode(area.Groups[2].Value), @"^\r?\n", string.Empty);
                 }
             }
 

@@ -1,12 +1,13 @@
-using System.Collections.Generic;
+using System;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Data.Collections
 {
     /// <summary>
-    /// A list of Vendor entities.
+    /// A list of Vendor entities; a page of the vendor list sets TotalCount.
     /// </summary>
-    public class VendorCollection : List<Vendor>
+    [Serializable]
+    public class VendorCollection : EntityCollection<Vendor>
     {
     }
 }

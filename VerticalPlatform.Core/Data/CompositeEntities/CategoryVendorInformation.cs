@@ -10,5 +10,7 @@ namespace VerticalPlatform.Core.Data.CompositeEntities
         public CategoryVendor CategoryVendor { get; set; }
 
         public Vendor Vendor { get; set; }
+
+        public Category Category { get; set; }
     }
 }

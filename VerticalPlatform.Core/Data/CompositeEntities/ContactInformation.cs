@@ -22,5 +22,14 @@ namespace VerticalPlatform.Core.Data.CompositeEntities
         public AddressInformationCollection Addresses { get; set; }
 
         public PhoneInformationCollection Phones { get; set; }
+
+        public WebsiteInformationCollection Websites { get; set; } = new WebsiteInformationCollection();
+
+        /// <summary>
+        /// The locations of a vendor contact as edited, and those removed, before the vendor is saved (content type Contact).
+        /// </summary>
+        public ContentLocationCollection ModifiedLocations { get; set; } = new ContentLocationCollection();
+
+        public ContentLocationCollection DeletedLocations { get; set; } = new ContentLocationCollection();
     }
 }

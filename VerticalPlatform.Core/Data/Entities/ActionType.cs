@@ -10,6 +10,10 @@ namespace VerticalPlatform.Core.Data.Entities
         Clickthrough = 2,
         DirectClickthrough = 3,
         LeadResponse = 4,
-        CollectCustomerInformation = 5
+        CollectCustomerInformation = 5,
+
+        // The lead types that a vendor's office set-up and its settings templates' action locations list.
+        Submission = Lead,
+        Display = Lead
     }
 }

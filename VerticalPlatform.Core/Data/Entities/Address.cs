@@ -22,5 +22,9 @@ namespace VerticalPlatform.Core.Data.Entities
         public string Company { get; set; }
 
         public int Country { get; set; }
+
+        public string Attention { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

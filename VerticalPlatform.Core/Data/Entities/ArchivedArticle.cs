@@ -25,5 +25,14 @@ namespace VerticalPlatform.Core.Data.Entities
         public DateTime DatePublished { get; set; }
 
         public DateTime Archived { get; set; }
+
+        /// <summary>
+        /// The article type: TypeId under the name that the vendor profile reads.
+        /// </summary>
+        public int ArticleTypeId
+        {
+            get { return this.TypeId; }
+            set { this.TypeId = value; }
+        }
     }
 }

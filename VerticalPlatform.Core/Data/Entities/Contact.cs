@@ -12,5 +12,10 @@ namespace VerticalPlatform.Core.Data.Entities
         public int ContactEntityId { get; set; }
 
         public bool Enabled { get; set; }
+
+        /// <summary>
+        /// A vendor contact's kind (ContactType GeneralVendorContact or SalesVendorContact); 0 for a user's contact.
+        /// </summary>
+        public int ContactTypeId { get; set; }
     }
 }

@@ -6,6 +6,8 @@ namespace VerticalPlatform.Core.Data.Entities
     public enum ContactEntityType
     {
         User = 1,
-        UserProfile = User
+        UserProfile = User,
+        AdminUser = User,
+        Vendor = 2
     }
 }

@@ -46,7 +46,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Asset = 31,
         Unknown = 0,
         ArticleType = 40,
-        Articles = 41,
+        Articles = Article,
         Authors = 42,
         Collection = 43,
         ForumThread = 44,
@@ -82,6 +82,16 @@ namespace VerticalPlatform.Core.Data.Entities
         Product_Properties = 75,
         Products = Product,
         ProductTabs = Specification,
-        SearchGroups = SearchGroup
+        SearchGroups = SearchGroup,
+
+        // The vendors' area (J23): VendorInfoModel and VendorTopTenContent name the vendor, product and article types Vendors,
+        // Products and Articles (the same values); a vendor contact's and a settings template's locations, a price group's.
+        Vendors = Vendor,
+        Contact = 90,
+        VendorSettingsTemplate = 91,
+        VendorPage = VendorSettingsTemplate,
+        VendorCurrencyLocation = 92,
+        BulkEmails = 93,
+        Solution = 94
     }
 }

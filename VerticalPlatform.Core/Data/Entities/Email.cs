@@ -10,5 +10,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public ContactType ContactType { get; set; }
 
         public string EmailAddress { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

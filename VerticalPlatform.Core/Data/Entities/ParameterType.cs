@@ -219,6 +219,40 @@ namespace VerticalPlatform.Core.Data.Entities
         CustomPropList = CustomPropertiesSetting,
         CustomPropertiesEnabled = CustomPropertiesSetting,
         ArticleTypeSettingsIsShortTitleRequired = ArticleShortTitleSettings,
-        ArticleTypeSettingsIsSypnosisRequired = SynopsisSetting
+        ArticleTypeSettingsIsSypnosisRequired = SynopsisSetting,
+
+        // Vendor parameters (J23): the parameters tab, the profile management and rule file tabs. Add Vendor, the top ten content
+        // and the category association dialogs name some of them otherwise.
+        EnablePrimaryLead = 230,
+        DisableAllAction = 231,
+        LeadsForIndividualProducts = 232,
+        DisableOtherLeadFormSubmits = 233,
+        SecondaryLeadButton = 234,
+        International_Contact_First = 235,
+        ShowAddress = 236,
+        ShowEmail = 237,
+        ShowPhoneNumbers = 238,
+        ShowWebsite = 239,
+        LeadRealTimeTransLog = 240,
+        LeadRealTimeTransUrl = 241,
+        LeadRealTimeTransUrlTrackScript = 242,
+        DisableFeaturedStatus = 243,
+        DisableFeaturePlusStatus = 244,
+        VendorRealTimeTransLog = 245,
+        LeadReportApiPassword = 246,
+        ShowAskAQuestion = 247,
+        RuleFileContent = 248,
+        VendorSummary = 249,
+        VendorArticle = 250,
+        VendorCategory = 251,
+        VendorTopTen = 252,
+        VendorProfileDisplayTabs = 253,
+        ShowPopupInformationOnProductSearchResultsPage = 254,
+        ShowImageOnVendorMatrixResults = ShowImage,
+        ShowPriceOnVendorMatrixResults = ShowPrice,
+        ShowRequestInformationLinkInSearchResults = ShowRequestInformationLink,
+        DisableAction = DisableAllAction,
+        Vendors_TopTenContentAssociation = VendorTopTen,
+        VendorManualContentCategoryAssociation = VendorCategory
     }
 }

@@ -12,5 +12,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public string Number { get; set; }
 
         public int Country { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

@@ -7,6 +7,10 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         Standard = 0,
         Featured = 1,
-        Premier = 2
+        Premier = 2,
+
+        // The ranks of vendors beside those of products: a new vendor's (VendorControl) and Add Vendor's default.
+        Ranked = 3,
+        Good = 4
     }
 }

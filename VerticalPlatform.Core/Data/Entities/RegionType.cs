@@ -7,6 +7,13 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         Country = 1,
         State = 2,
-        Forum = 3
+        Forum = 3,
+
+        // The vendor pages offer the regions of countries under these names.
+        Generic = Country,
+        Standard = Country,
+        StaticManyToMany = Country,
+        Region = Country,
+        Custom = Country
     }
 }

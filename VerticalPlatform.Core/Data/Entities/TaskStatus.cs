@@ -8,6 +8,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Pending = 1,
         Running = 2,
         Completed = 3,
-        Failed = 4
+        Failed = 4,
+        New = Pending
     }
 }

@@ -17,5 +17,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public UrlType UrlTypeId { get; set; }
 
         public bool NewWindow { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

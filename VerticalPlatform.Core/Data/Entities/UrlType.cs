@@ -6,6 +6,8 @@ namespace VerticalPlatform.Core.Data.Entities
     public enum UrlType
     {
         External = 1,
-        Category = 2
+        Category = 2,
+        ExternalUrl = External,
+        DefaulUrl = External
     }
 }

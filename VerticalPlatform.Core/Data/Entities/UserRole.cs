@@ -12,5 +12,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public int? SiteId { get; set; }
 
         public bool Enabled { get; set; }
+
+        public int Id { get; set; }
     }
 }

@@ -14,5 +14,18 @@ namespace VerticalPlatform.Core.Data.Entities
         public bool Enabled { get; set; }
 
         public string InternalName { get; set; }
+
+        public int? ParentVendorId { get; set; }
+
+        public int Rank { get; set; }
+
+        public bool HasImage { get; set; }
+
+        /// <summary>
+        /// The vendor's keywords, separated by '|'.
+        /// </summary>
+        public string KeyWords { get; set; }
+
+        public string Description { get; set; }
     }
 }

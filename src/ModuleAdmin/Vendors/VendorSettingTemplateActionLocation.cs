@@ -8,20 +8,14 @@ using System.Web.UI.WebControls;
 
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.Admin.Rapid.Application.ViewModels.DataLoadViewModel;
-using VerticalPlatform.Admin.Rapid.Domain.BusinessLogic;
-using VerticalPlatform.Admin.Rapid.Domain.BusinessLogic.Interfaces;
 using VerticalPlatform.Core;
-using VerticalPlatform.Core.Authentication;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Entities.Parameters;
-using VerticalPlatform.Core.Data.QueryObjects;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Utilities;
 
 using StructureMap;
 

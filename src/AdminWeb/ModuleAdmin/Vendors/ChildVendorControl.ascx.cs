@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using VerticalPlatform.Core.Data.Collections;
-using VerticalPlatform.Admin.Web.Services;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;

@@ -14,6 +14,8 @@ using EvlaRix.Helpers;
 
 namespace EvlaRix.ModuleAdmin.Vendors
 {
+    using Category = VerticalPlatform.Core.Data.Entities.Category;
+
     public partial class AddVendorSettingsTemplateCategories : DialogBase
     {
         private const int CategoryIdColumn = 0;

@@ -10,6 +10,8 @@ using EvlaRix.Helpers;
 
 namespace EvlaRix.ModuleAdmin.Vendors
 {
+	using Category = VerticalPlatform.Core.Data.Entities.Category;
+
 	public class VendorCategory : PageBase
 	{
 		private const int CategoryIdColumn = 0;

@@ -8,11 +8,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.Common;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
-using SiteContextSettings = VerticalPlatform.Admin.Web.SiteContextSettings;
 using System.Globalization;
 
 namespace EvlaRix.ModuleAdmin.Vendors

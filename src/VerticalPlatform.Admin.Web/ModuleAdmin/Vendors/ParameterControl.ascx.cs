@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Web.UI.WebControls;
-using VerticalPlatform.Admin.Security;
 using VerticalPlatform.Admin.Web.Extensions;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Entities.Parameters;
 using VerticalPlatform.Core.Services;
-using EvlaRix.Extensions;
 using EvlaRix.Helpers;
 
 namespace EvlaRix.ModuleAdmin.Vendors

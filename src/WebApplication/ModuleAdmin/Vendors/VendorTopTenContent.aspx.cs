@@ -48,6 +48,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
+            BindContentTypes(this.contentTypeddl);
 
             if (int.TryParse(Request.QueryString["cid"], out _contentId))
             {
@@ -55,7 +56,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 contentIdText.Text = _contentId.ToString();
 
                 var contentToContentItem = VendorInfoModel.GetContentToContentByAssociatedId(VendorInfoModel.VendorTopTenContent, _contentId);
-                contentTypeddl.SelectedValue = contentToContentItem.ContentType.ToString();
+                contentTypeddl.SelectedValue = ((int)contentToContentItem.AssociatedContentType).ToString(CultureInfo.InvariantCulture);
                 contentTypeddl.Enabled = false;
                 this.sortOrderText.Text = contentToContentItem.SortOrder.ToString(CultureInfo.InvariantCulture);
             }
@@ -88,8 +89,6 @@ namespace EvlaRix.ModuleAdmin.Vendors
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-
-            BindContentTypes(this.contentTypeddl);
         }
 
         public override void OnSave()

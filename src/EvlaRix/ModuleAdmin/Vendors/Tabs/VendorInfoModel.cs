@@ -20,6 +20,8 @@ using System.Globalization;
 
 namespace EvlaRix.ModuleAdmin.Vendors
 {
+    using Contact = VerticalPlatform.Core.Data.Entities.Contact;
+
     public static class VendorInfoModel
     {
         private const string VendorInfoSessionKey = "EvlaRix.ModuleAdmin.Vendors.VendorInfoModel.VendorInfo";

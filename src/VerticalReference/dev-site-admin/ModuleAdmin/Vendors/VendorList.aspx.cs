@@ -24,7 +24,6 @@ using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
 using Syncfusion.XlsIO;
 using EvlaRix.Helpers;
 using VP.Rapid.Domain.Tasks;
-using VP.Rapid.Domain.Common;
 using VP.Rapid.Application.Tasks;
 using StructureMap;
 

@@ -8,6 +8,8 @@ using VerticalPlatform.Core.Data.Entities;
 
 namespace EvlaRix.ModuleAdmin.Vendors
 {
+    using Contact = VerticalPlatform.Core.Data.Entities.Contact;
+
     public class VendorContactContactType : DialogBase
     {
         protected DropDownList ddlContactType;

@@ -7,7 +7,6 @@ using VerticalPlatform.Core;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Entities.Parameters;
 using VerticalPlatform.Core.Helpers;
-using VerticalPlatform.Core.Utility;
 
 namespace EvlaRix.ModuleAdmin.Vendors
 {
@@ -28,7 +27,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
         public override DialogButtons Buttons
         {
-            get { return DialogButtons.OkCancel; }
+            get { return DialogButtons.SaveCancel; }
         }
 
         public override string SaveButtonCaption

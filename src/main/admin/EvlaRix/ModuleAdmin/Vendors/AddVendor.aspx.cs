@@ -22,6 +22,8 @@ using System.Globalization;
 
 namespace EvlaRix.ModuleAdmin.Vendors
 {
+	using Contact = VerticalPlatform.Core.Data.Entities.Contact;
+
 	/// <summary>
 	/// This class displays/saves the details of a vendor.
 	/// </summary>
