@@ -111,6 +111,15 @@ namespace VerticalPlatform.Admin.Web.Configuration
         }
 
         /// <summary>
+        /// Rows on a page of the lists that page by the query string (the exhibitions' pager), and the page links that
+        /// ModuleAdmin/Pager.ascx shows.
+        /// </summary>
+        public static int GetPagerSize()
+        {
+            return int.Parse(GetSetting("PagerSize"), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// Rows on a page of the vendor list.
         /// </summary>
         public static int GetVendorListingPageSize()

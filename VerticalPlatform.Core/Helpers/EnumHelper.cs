@@ -135,6 +135,14 @@ namespace VerticalPlatform.Core.Helpers
         }
 
         /// <summary>
+        /// The product list item of a name that GetProductDisplaySetting gives (0 for another name).
+        /// </summary>
+        public static ProductDisplaySetting GetProductDisplaySetting(string displayName)
+        {
+            return Enum.GetValues(typeof(ProductDisplaySetting)).Cast<ProductDisplaySetting>().FirstOrDefault(item => GetProductDisplaySetting(item) == displayName);
+        }
+
+        /// <summary>
         /// The value's name in words: "FreeTextField" is "Free Text Field".
         /// </summary>
         public static string ToWords(Enum value)
@@ -158,6 +166,37 @@ namespace VerticalPlatform.Core.Helpers
         public static string GetReviewStatusDisplayText(ReviewStatus reviewStatus)
         {
             return reviewStatus == ReviewStatus.PaymentSent ? "Payment Sent" : SplitWords(reviewStatus.ToString());
+        }
+
+        public static string GetForumThreadDisplaySettingText(this ForumThreadDisplaySetting displaySetting)
+        {
+            return ToWords(displaySetting);
+        }
+
+        public static string GetForumThreadSortingPropertyText(this ForumThreadSortingProperty sortingProperty)
+        {
+            return ToWords(sortingProperty);
+        }
+
+        public static string ArticleListDisplaySettings(this ArticleListDisplaySetting displaySetting)
+        {
+            return ToWords(displaySetting);
+        }
+
+        /// <summary>
+        /// The article list item of a name that ArticleListDisplaySettings gives (None for another name).
+        /// </summary>
+        public static ArticleListDisplaySetting GetArticleListDisplaySettings(string displayName)
+        {
+            return Enum.GetValues(typeof(ArticleListDisplaySetting)).Cast<ArticleListDisplaySetting>().FirstOrDefault(item => ArticleListDisplaySettings(item) == displayName);
+        }
+
+        /// <summary>
+        /// "Last12Hours" becomes "Last 12 Hours".
+        /// </summary>
+        public static string GetTimePeriod(TimePeriod timePeriod)
+        {
+            return Regex.Replace(timePeriod.ToString(), "(?<=[a-z])(?=[A-Z0-9])|(?<=[0-9])(?=[A-Z])", " ");
         }
 
         /// <summary>

@@ -9,5 +9,9 @@ namespace VerticalPlatform.Core.Data.Collections
     [Serializable]
     public class VendorCollection : EntityCollection<Vendor>
     {
+        /// <summary>
+        /// The count of all the items of a paged query (this list holds one page), or null.
+        /// </summary>
+        public int? TotalCount { get; set; }
     }
 }

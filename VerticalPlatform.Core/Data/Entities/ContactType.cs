@@ -9,12 +9,12 @@ namespace VerticalPlatform.Core.Data.Entities
         HomePhone = 2,
         MainEmail = 3,
         Work = 4,
+        CompanyDepartmentEmail = 5,
 
         // A vendor contact's kind (contact.contact_type_id: GeneralVendorContact or SalesVendorContact) and the kinds of its
         // addresses, e-mails, phones and websites; Business and Email are the names that the vendor pages give the values above.
         Business = CompanyAddress,
         Email = MainEmail,
-        Default = 5,
         Phones = 6,
         SupportPhone = 7,
         General = 8,
@@ -26,6 +26,7 @@ namespace VerticalPlatform.Core.Data.Entities
         FacebookWebsite = 13,
         GeneralVendorContact = 14,
         SalesVendorContact = 15,
-        BlogWebsite = 16
+        BlogWebsite = 16,
+        Default = 17
     }
 }

@@ -83,15 +83,28 @@ namespace VerticalPlatform.Core.Data.Entities
         Products = Product,
         ProductTabs = Specification,
         SearchGroups = SearchGroup,
+        Web = 80,
+        Campaign = 81,
+        Exhibition = 82,
+        ExhibitionCategory = 83,
+        ExhibitionVendorSpecial = 84,
+        SubSite = 85,
+        Author = Authors,
+        Password = 90,
+        GalleryPhoto = 91,
+        ContentSelectionsAllContentTypes = 92,
+        SelectedItem = 93,
+        Catalogues = Catalog,
 
-        // The vendors' area (J23): VendorInfoModel and VendorTopTenContent name the vendor, product and article types Vendors,
-        // Products and Articles (the same values); a vendor contact's and a settings template's locations, a price group's.
+        // The vendors' area (J23): VendorInfoModel and VendorTopTenContent name the vendor, product, article and campaign types
+        // Vendors, Products, Articles and BulkEmails (the same values); a vendor contact's and a settings template's locations, a
+        // price group's.
         Vendors = Vendor,
-        Contact = 90,
-        VendorSettingsTemplate = 91,
+        BulkEmails = Campaign,
+        Contact = 100,
+        VendorSettingsTemplate = 101,
         VendorPage = VendorSettingsTemplate,
-        VendorCurrencyLocation = 92,
-        BulkEmails = 93,
-        Solution = 94
+        VendorCurrencyLocation = 102,
+        Solution = 103
     }
 }

@@ -3,9 +3,9 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A lead that a public site recorded (table lead): the lead type (action) submitted for a content item of a vendor.
+    /// A lead that a public user sent for a vendor (table lead): on a lead type (ActionId), about a product or not, by a public
+    /// user; the public sites make them.
     /// </summary>
-    [Serializable]
     public class Lead
     {
         public int Id { get; set; }
@@ -14,12 +14,23 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public int ActionId { get; set; }
 
-        public ContentType ContentType { get; set; }
+        public int VendorId { get; set; }
 
-        public int ContentId { get; set; }
+        public int? ProductId { get; set; }
 
-        public int? VendorId { get; set; }
+        public int? PublicUserId { get; set; }
+
+        public LeadStatus LeadStatus { get; set; }
 
         public DateTime Created { get; set; }
+
+        /// <summary>
+        /// The product that the lead is about (0: none): ProductId under the name that the vendor analytics group the leads by.
+        /// </summary>
+        public int ContentId
+        {
+            get { return this.ProductId ?? 0; }
+            set { this.ProductId = value; }
+        }
     }
 }
