@@ -3,6 +3,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using VerticalPlatform.Core.Common;
 using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data.Entities.Parameters;
+using VerticalPlatform.Core.Services;
 
 namespace VerticalPlatform.Core.Helpers
 {
@@ -197,6 +199,28 @@ namespace VerticalPlatform.Core.Helpers
             return Regex.Replace(timePeriod.ToString(), "(?<=[a-z])(?=[A-Z0-9])|(?<=[0-9])(?=[A-Z])", " ");
         }
 
+        /// <summary>
+        /// The rank's name on the site: a featured or premier (featured plus) rank shows as the site's FeaturedDisplayText or
+        /// FeaturedPlusDisplayText parameter when it has one; a first or second party rank (products) as its RankFirstParty or
+        /// RankSecondParty parameter.
+        /// </summary>
+        public static string GetRankDisplayName(Rank rank, int siteId)
+        {
+            if (rank == Rank.FirstParty || rank == Rank.SecondParty)
+            {
+                return VerticalPlatform.Core.Web.UI.Extensions.EnumExtensions.DisplayName(rank, rank == Rank.FirstParty ? ParameterType.RankFirstParty : ParameterType.RankSecondParty, siteId);
+            }
+
+            ParameterType? parameterType = rank == Rank.Featured ? ParameterType.FeaturedDisplayText : rank == Rank.Premier ? ParameterType.FeaturedPlusDisplayText : (ParameterType?)null;
+            SiteParameter parameter = parameterType.HasValue ? new SiteService().GetSiteParameter(siteId, parameterType.Value) : null;
+            return parameter != null && !string.IsNullOrEmpty(parameter.ParameterValue) ? parameter.ParameterValue : SplitWords(rank.ToString());
+        }
+
+        public static string GetVendorProfileDisplaySettingText(VendorProfileDisplaySettings setting)
+        {
+            return SplitWords(setting.ToString());
+        }
+
         #region Products (J19)
 
         public static string GetMultimediaTypeName(MultimediaType multimediaType)
@@ -210,19 +234,6 @@ namespace VerticalPlatform.Core.Helpers
         public static string GetLinkTypeName(LinkType linkType)
         {
             return linkType.ToString().Replace('_', ' ');
-        }
-
-        /// <summary>
-        /// The rank's name on the site (the site parameter of a first or second party rank names it), as the product details show it.
-        /// </summary>
-        public static string GetRankDisplayName(Rank rank, int siteId)
-        {
-            if (rank == Rank.FirstParty || rank == Rank.SecondParty)
-            {
-                return VerticalPlatform.Core.Web.UI.Extensions.EnumExtensions.DisplayName(rank, rank == Rank.FirstParty ? ParameterType.RankFirstParty : ParameterType.RankSecondParty, siteId);
-            }
-
-            return rank.ToString();
         }
 
         #endregion

@@ -55,6 +55,14 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
+        /// The archived product of that product id, or null.
+        /// </summary>
+        public ArchivedProduct GetArchivedProductByProductId(int productId)
+        {
+            return DataAccess.QuerySingle(ArchivedColumns + " FROM archived_product WHERE product_id = @productId", new { productId }, ReadArchivedProduct);
+        }
+
+        /// <summary>
         /// Keeps whether the archived product is to be restored, and whether hidden.
         /// </summary>
         public void SaveArchivedProduct(ArchivedProduct product)

@@ -1,14 +1,15 @@
-using VerticalPlatform.Core.Data.Collections;
+using System;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Data.CompositeEntities
 {
     /// <summary>
-    /// An action of a site with its setting on a content (null: not set).
+    /// A lead type (action) with its settings on a content (null: not set).
     /// </summary>
+    [Serializable]
     public class ActionContentInformation
     {
-        public Action Action { get; set; }
+        public Entities.Action Action { get; set; }
 
         public ActionContent ActionContent { get; set; }
     }

@@ -5,12 +5,12 @@ using VerticalPlatform.Core.Data.Entities;
 namespace VerticalPlatform.Core.Data.CompositeEntities
 {
     /// <summary>
-    /// A content's lead action locations with their content locations.
+    /// Where a lead type (action) of a content is offered, with the locations it is made of.
     /// </summary>
     [Serializable]
     public class ContentLeadActionLocationInformation
     {
-        public ContentLeadActionLocation ContentLeadActionLocation { get; set; }
+        public ContentLeadActionLocation ContentLeadActionLocation { get; set; } = new ContentLeadActionLocation();
 
         public ContentLocationCollection ContentLocations { get; set; } = new ContentLocationCollection();
     }

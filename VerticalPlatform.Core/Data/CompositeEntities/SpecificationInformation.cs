@@ -3,7 +3,7 @@ using VerticalPlatform.Core.Data.Entities;
 namespace VerticalPlatform.Core.Data.CompositeEntities
 {
     /// <summary>
-    /// A category's specification type with the type itself; for a product or a model, its specification value with the type.
+    /// A category's specification type with the type itself; for a product, a model or a vendor, its specification value with the type.
     /// </summary>
     public class SpecificationInformation
     {
@@ -11,6 +11,9 @@ namespace VerticalPlatform.Core.Data.CompositeEntities
 
         public CategorySpecificationType CategorySpecificationType { get; set; }
 
+        /// <summary>
+        /// A content's (a vendor's) specification of the type.
+        /// </summary>
         public Specification Specification { get; set; }
     }
 }

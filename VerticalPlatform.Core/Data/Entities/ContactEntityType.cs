@@ -7,6 +7,7 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         User = 1,
         UserProfile = User,
+        AdminUser = User,
         Vendor = 2
     }
 }

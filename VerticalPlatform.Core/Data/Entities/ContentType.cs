@@ -46,7 +46,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Asset = 31,
         Unknown = 0,
         ArticleType = 40,
-        Articles = 41,
+        Articles = Article,
         Authors = 42,
         Collection = 43,
         ForumThread = 44,
@@ -95,8 +95,20 @@ namespace VerticalPlatform.Core.Data.Entities
         ContentSelectionsAllContentTypes = 92,
         SelectedItem = 93,
         Catalogues = Catalog,
-        // Products (J19): the contents that a product's tabs keep beside it. A vendor settings template is one content under the
-        // names of its readers (VendorSettings, VendorSettingsTemplate).
+
+        // The vendors' area (J23): VendorInfoModel and VendorTopTenContent name the vendor, product, article and campaign types
+        // Vendors, Products, Articles and BulkEmails (the same values); a vendor contact's and a settings template's locations, a
+        // price group's.
+        Vendors = Vendor,
+        BulkEmails = Campaign,
+        Contact = 100,
+        VendorSettingsTemplate = 101,
+        VendorPage = VendorSettingsTemplate,
+        VendorCurrencyLocation = 102,
+        Solution = 103,
+
+        // Products (J19): the contents that a product's tabs keep beside it. A vendor settings template and the locations of its
+        // currencies are named VendorSettings and VendorSettingsTemplateCurrency by the product's action and price dialogs.
         Model = 300,
         ProductVendorPrice = 301,
         ProductUrl = 302,
@@ -109,8 +121,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Coupon = 309,
         ProductLabel = 310,
         Attribute = 311,
-        VendorSettingsTemplate = 312,
         VendorSettings = VendorSettingsTemplate,
-        VendorSettingsTemplateCurrency = 313
+        VendorSettingsTemplateCurrency = VendorCurrencyLocation
     }
 }

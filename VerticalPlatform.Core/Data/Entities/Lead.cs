@@ -23,5 +23,14 @@ namespace VerticalPlatform.Core.Data.Entities
         public LeadStatus LeadStatus { get; set; }
 
         public DateTime Created { get; set; }
+
+        /// <summary>
+        /// The product that the lead is about (0: none): ProductId under the name that the vendor analytics group the leads by.
+        /// </summary>
+        public int ContentId
+        {
+            get { return this.ProductId ?? 0; }
+            set { this.ProductId = value; }
+        }
     }
 }

@@ -8,8 +8,12 @@ namespace VerticalPlatform.Core.Data.Entities
         Standard = 0,
         Featured = 1,
         Premier = 2,
-        High = 3,
-        FirstParty = 4,
-        SecondParty = 5
+
+        // The ranks of vendors beside those of products: a new vendor's (VendorControl) and Add Vendor's default.
+        Ranked = 3,
+        Good = 4,
+        High = 5,
+        FirstParty = 6,
+        SecondParty = 7
     }
 }

@@ -8,6 +8,12 @@ namespace VerticalPlatform.Core.Data.Entities
         Country = 1,
         State = 2,
         Forum = 3,
+
+        // The vendor pages offer the regions of countries under these names.
+        Generic = Country,
+        Standard = Country,
+        StaticManyToMany = Country,
+        Custom = Country,
         // The product pages' names of a region of countries (the region editor makes regions of countries or of states).
         Shipping = Country,
         Web = Country,

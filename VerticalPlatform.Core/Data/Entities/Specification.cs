@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A specification value of a product (table product_specification) or of a model (model_specification); DisplayOptions holds SpecificationDisplayOption flags.
+    /// A specification value of a product (table product_specification), of a model (model_specification) or of a vendor (vendor_specification); DisplayOptions holds SpecificationDisplayOption flags.
     /// </summary>
     [Serializable]
     public class Specification

@@ -8,6 +8,8 @@ namespace VerticalPlatform.Core.Data.Entities
         External = 1,
         Category = 2,
         Product = 3,
-        Clickthrough = 4
+        Clickthrough = 4,
+        ExternalUrl = External,
+        DefaulUrl = External
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// The settings template of a vendor for some of its categories (table vendor_settings_template): the locations, actions and price groups that a new product of the vendor in those categories starts with.
+    /// A settings template of a vendor (table vendor_settings_template): the categories, locations, price groups and actions that the vendor's products take from it.
     /// </summary>
     [Serializable]
     public class VendorSettingsTemplate
@@ -11,8 +11,6 @@ namespace VerticalPlatform.Core.Data.Entities
         public int Id { get; set; }
 
         public int VendorId { get; set; }
-
-        public int SiteId { get; set; }
 
         public string Name { get; set; }
 

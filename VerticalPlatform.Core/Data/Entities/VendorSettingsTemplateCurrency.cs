@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A price group of a vendor settings template (table vendor_settings_template_currency): a currency for the locations of its content locations.
+    /// A price group of a vendor settings template: a named currency (table vendor_settings_template_currency); its locations are content locations of content type VendorCurrencyLocation.
     /// </summary>
     [Serializable]
     public class VendorSettingsTemplateCurrency
