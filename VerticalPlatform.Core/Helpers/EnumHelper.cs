@@ -89,5 +89,10 @@ namespace VerticalPlatform.Core.Helpers
         {
             return SplitWords(messageType.ToString());
         }
+
+        public static string GetEmailProviderName(EmailProvider emailProvider)
+        {
+            return SplitWords(emailProvider.ToString());
+        }
     }
 }

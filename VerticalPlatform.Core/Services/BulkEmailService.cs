@@ -50,27 +50,10 @@ namespace VerticalPlatform.Core.Services
         /// </summary>
         public EmailTemplateCollection GetEmailTemplatesWithSorting(int siteId, string sortExpression, string sortOrder)
         {
-            string column;
-            switch ((sortExpression ?? string.Empty).ToLowerInvariant())
-            {
-                case "name":
-                case "templatename":
-                    column = "lower(template_name)";
-                    break;
-                case "created":
-                case "modified":
-                case "enabled":
-                    column = sortExpression.ToLowerInvariant();
-                    break;
-                default:
-                    column = "email_template_id";
-                    break;
-            }
-
-            string direction = string.Equals(sortOrder, "desc", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC";
             EmailTemplateCollection templates = new EmailTemplateCollection();
             templates.AddRange(DataAccess.Query(
-                "SELECT " + EmailTemplateColumns + " FROM email_template WHERE site_id = @siteId ORDER BY " + column + " " + direction + ", email_template_id",
+                "SELECT " + EmailTemplateColumns + " FROM email_template WHERE site_id = @siteId ORDER BY " + SortColumn(sortExpression, "email_template_id", "lower(template_name)") + " " +
+                SortDirection(sortOrder) + ", email_template_id",
                 new { siteId },
                 ReadEmailTemplate));
             return templates;
@@ -295,7 +278,243 @@ namespace VerticalPlatform.Core.Services
             {
                 Id = r.Get<int>("campaign_type_id"),
                 SiteId = r.Get<int>("site_id"),
-                Name = r.Get<string>("campaign_type_name")
+                BulkEmailTypeId = r.Get<int>("bulk_email_type_id"),
+                Name = r.Get<string>("campaign_type_name"),
+                EmailProvider = (EmailProvider)r.Get<int>("email_provider_id"),
+                FromName = r.Get<string>("from_name"),
+                FromEmail = r.Get<string>("from_email"),
+                EmailSubject = r.Get<string>("email_subject"),
+                ScheduleId = r.Get<int?>("schedule_id"),
+                EmailsPerUser = r.Get<int?>("emails_per_user"),
+                UniquePerUser = r.Get<bool>("unique_per_user"),
+                VendorSpecific = r.Get<bool>("vendor_specific"),
+                SiteContentDriven = r.Get<bool>("site_content_driven"),
+                Recurring = r.Get<bool>("recurring"),
+                RecipientsCappedEnabled = r.Get<bool>("recipients_capped_enabled"),
+                Enabled = r.Get<bool>("enabled"),
+                Created = r.Get<DateTime>("created"),
+                Modified = r.Get<DateTime>("modified")
+            };
+        }
+
+        #endregion
+
+        #region Bulk e-mail types, their fields and lists (J29)
+
+        /// <summary>
+        /// The site's bulk e-mail types of rows startRow to endRow (1-based), sorted by the grid's expression (id, name, created, modified).
+        /// </summary>
+        public BulkEmailTypeCollection GetBulkEmailTypes(int siteId, int startRow, int endRow, string sortExpression, string sortDirection)
+        {
+            var args = new { siteId, offset = Math.Max(startRow - 1, 0), count = Math.Max(endRow - startRow + 1, 0) };
+            BulkEmailTypeCollection types = new BulkEmailTypeCollection();
+            types.AddRange(DataAccess.Query(
+                "SELECT * FROM bulk_email_type WHERE site_id = @siteId ORDER BY " + SortColumn(sortExpression, "bulk_email_type_id", "lower(bulk_email_type_name)") + " " +
+                SortDirection(sortDirection) + ", bulk_email_type_id OFFSET @offset LIMIT @count",
+                args,
+                ReadBulkEmailType));
+            types.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM bulk_email_type WHERE site_id = @siteId", args));
+            return types;
+        }
+
+        public BulkEmailType GetBulkEmailType(int bulkEmailTypeId)
+        {
+            return DataAccess.QuerySingle("SELECT * FROM bulk_email_type WHERE bulk_email_type_id = @bulkEmailTypeId", new { bulkEmailTypeId }, ReadBulkEmailType);
+        }
+
+        /// <summary>
+        /// Inserts the type (Id 0, which it then gets) or updates it.
+        /// </summary>
+        public void SaveBulkEmailType(BulkEmailType bulkEmailType)
+        {
+            var args = new
+            {
+                bulkEmailType.Id,
+                bulkEmailType.SiteId,
+                bulkEmailType.Name,
+                EmailProvider = (int)bulkEmailType.EmailProvider,
+                bulkEmailType.EmailsPerUser,
+                bulkEmailType.UniquePerUser,
+                bulkEmailType.VendorSpecific,
+                bulkEmailType.SiteContentDriven,
+                bulkEmailType.Recurring,
+                bulkEmailType.Enabled,
+                now = DateTime.UtcNow
+            };
+            if (bulkEmailType.Id == 0)
+            {
+                bulkEmailType.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO bulk_email_type (site_id, bulk_email_type_name, email_provider_id, emails_per_user, unique_per_user, vendor_specific, site_content_driven, recurring, enabled, created, modified) " +
+                    "VALUES (@SiteId, @Name, @EmailProvider, @EmailsPerUser, @UniquePerUser, @VendorSpecific, @SiteContentDriven, @Recurring, @Enabled, @now, @now) RETURNING bulk_email_type_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE bulk_email_type SET bulk_email_type_name = @Name, email_provider_id = @EmailProvider, emails_per_user = @EmailsPerUser, unique_per_user = @UniquePerUser, " +
+                    "vendor_specific = @VendorSpecific, site_content_driven = @SiteContentDriven, recurring = @Recurring, enabled = @Enabled, modified = @now WHERE bulk_email_type_id = @Id",
+                    args);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the type with its fields; a type that a campaign type uses is refused (ConstraintException).
+        /// </summary>
+        public void DeleteBulkEmailTypeAndField(int bulkEmailTypeId)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                DataAccess.Execute("DELETE FROM bulk_email_type_field WHERE bulk_email_type_id = @bulkEmailTypeId", new { bulkEmailTypeId });
+                DataAccess.Execute("DELETE FROM bulk_email_type WHERE bulk_email_type_id = @bulkEmailTypeId", new { bulkEmailTypeId });
+                scope.Complete();
+            }
+        }
+
+        public BulkEmailTypeField GetBulkEmailTypeField(int bulkEmailTypeFieldId)
+        {
+            return DataAccess.QuerySingle("SELECT * FROM bulk_email_type_field WHERE bulk_email_type_field_id = @bulkEmailTypeFieldId", new { bulkEmailTypeFieldId }, ReadBulkEmailTypeField);
+        }
+
+        /// <summary>
+        /// The type's entry of the field, or null.
+        /// </summary>
+        public BulkEmailTypeField GetBulkEmailTypeField(int bulkEmailTypeId, int fieldId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT * FROM bulk_email_type_field WHERE bulk_email_type_id = @bulkEmailTypeId AND field_id = @fieldId", new { bulkEmailTypeId, fieldId }, ReadBulkEmailTypeField);
+        }
+
+        public BulkEmailTypeFieldCollection GetBulkEmailTypeFields(int bulkEmailTypeId)
+        {
+            BulkEmailTypeFieldCollection fields = new BulkEmailTypeFieldCollection();
+            fields.AddRange(DataAccess.Query(
+                "SELECT * FROM bulk_email_type_field WHERE bulk_email_type_id = @bulkEmailTypeId ORDER BY bulk_email_type_field_id", new { bulkEmailTypeId }, ReadBulkEmailTypeField));
+            return fields;
+        }
+
+        /// <summary>
+        /// The fields of all the site's bulk e-mail types.
+        /// </summary>
+        public BulkEmailTypeFieldCollection GetBulkEmailTypeFieldsForTheSite(int siteId)
+        {
+            BulkEmailTypeFieldCollection fields = new BulkEmailTypeFieldCollection();
+            fields.AddRange(DataAccess.Query(
+                "SELECT f.* FROM bulk_email_type_field f JOIN bulk_email_type t ON t.bulk_email_type_id = f.bulk_email_type_id WHERE t.site_id = @siteId ORDER BY f.bulk_email_type_field_id",
+                new { siteId },
+                ReadBulkEmailTypeField));
+            return fields;
+        }
+
+        public void SaveBulkEmailTypeField(BulkEmailTypeField bulkEmailTypeField)
+        {
+            if (bulkEmailTypeField.Id == 0)
+            {
+                bulkEmailTypeField.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO bulk_email_type_field (bulk_email_type_id, field_id, enabled, campaign_type_related) VALUES (@BulkEmailTypeId, @FieldId, @Enabled, @CampaignTypeRelated) RETURNING bulk_email_type_field_id",
+                    new { bulkEmailTypeField.BulkEmailTypeId, bulkEmailTypeField.FieldId, bulkEmailTypeField.Enabled, bulkEmailTypeField.CampaignTypeRelated });
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE bulk_email_type_field SET enabled = @Enabled, campaign_type_related = @CampaignTypeRelated WHERE bulk_email_type_field_id = @Id",
+                    new { bulkEmailTypeField.Id, bulkEmailTypeField.Enabled, bulkEmailTypeField.CampaignTypeRelated });
+            }
+        }
+
+        public void DeleteBulkEmailTypeField(int bulkEmailTypeFieldId)
+        {
+            DataAccess.Execute("DELETE FROM bulk_email_type_field WHERE bulk_email_type_field_id = @bulkEmailTypeFieldId", new { bulkEmailTypeFieldId });
+        }
+
+        /// <summary>
+        /// The campaign types of the bulk e-mail type, one page of pageSize (pageNumber from 1), sorted by id or name.
+        /// </summary>
+        public CampaignTypeCollection GetCampaignTypesForBulkEmailType(int bulkEmailTypeId, int pageSize, int pageNumber, string sortCriteria, string sortDirection)
+        {
+            var args = new { bulkEmailTypeId, offset = Math.Max(pageNumber - 1, 0) * pageSize, count = pageSize };
+            CampaignTypeCollection types = new CampaignTypeCollection();
+            types.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_type WHERE bulk_email_type_id = @bulkEmailTypeId ORDER BY " + SortColumn(sortCriteria, "campaign_type_id", "lower(campaign_type_name)") + " " +
+                SortDirection(sortDirection) + ", campaign_type_id OFFSET @offset LIMIT @count",
+                args,
+                ReadCampaignType));
+            types.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM campaign_type WHERE bulk_email_type_id = @bulkEmailTypeId", args));
+            return types;
+        }
+
+        /// <summary>
+        /// The mailing lists that the site keeps at its e-mail providers.
+        /// </summary>
+        public BulkEmailListCollection GetBulkEmailLists(int siteId)
+        {
+            BulkEmailListCollection lists = new BulkEmailListCollection();
+            lists.AddRange(DataAccess.Query("SELECT * FROM bulk_email_list WHERE site_id = @siteId ORDER BY bulk_email_list_id", new { siteId }, ReadBulkEmailList));
+            return lists;
+        }
+
+        /// <summary>
+        /// The ORDER BY column of a grid's sort expression: id, name, created, modified, enabled (else the id).
+        /// </summary>
+        private static string SortColumn(string sortExpression, string idColumn, string nameColumn)
+        {
+            switch ((sortExpression ?? string.Empty).ToLowerInvariant())
+            {
+                case "name":
+                    return nameColumn;
+                case "created":
+                case "modified":
+                case "enabled":
+                    return sortExpression.ToLowerInvariant();
+                default:
+                    return idColumn;
+            }
+        }
+
+        private static string SortDirection(string sortDirection)
+        {
+            return string.Equals(sortDirection, "desc", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC";
+        }
+
+        private static BulkEmailType ReadBulkEmailType(IDataRecord r)
+        {
+            return new BulkEmailType
+            {
+                Id = r.Get<int>("bulk_email_type_id"),
+                SiteId = r.Get<int>("site_id"),
+                Name = r.Get<string>("bulk_email_type_name"),
+                EmailProvider = (EmailProvider)r.Get<int>("email_provider_id"),
+                EmailsPerUser = r.Get<int?>("emails_per_user"),
+                UniquePerUser = r.Get<bool>("unique_per_user"),
+                VendorSpecific = r.Get<bool>("vendor_specific"),
+                SiteContentDriven = r.Get<bool>("site_content_driven"),
+                Recurring = r.Get<bool>("recurring"),
+                Enabled = r.Get<bool>("enabled"),
+                Created = r.Get<DateTime>("created"),
+                Modified = r.Get<DateTime>("modified")
+            };
+        }
+
+        private static BulkEmailTypeField ReadBulkEmailTypeField(IDataRecord r)
+        {
+            return new BulkEmailTypeField
+            {
+                Id = r.Get<int>("bulk_email_type_field_id"),
+                BulkEmailTypeId = r.Get<int>("bulk_email_type_id"),
+                FieldId = r.Get<int>("field_id"),
+                Enabled = r.Get<bool>("enabled"),
+                CampaignTypeRelated = r.Get<bool>("campaign_type_related")
+            };
+        }
+
+        private static BulkEmailList ReadBulkEmailList(IDataRecord r)
+        {
+            return new BulkEmailList
+            {
+                Id = r.Get<int>("bulk_email_list_id"),
+                SiteId = r.Get<int>("site_id"),
+                Provider = (EmailProvider)r.Get<int>("email_provider_id"),
+                ProviderListId = r.Get<string>("provider_list_id"),
+                ListName = r.Get<string>("list_name")
             };
         }
 

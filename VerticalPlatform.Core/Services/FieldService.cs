@@ -331,5 +331,65 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Bulk e-mail (J29)
+
+        /// <summary>
+        /// The site's user fields (those of its registration form), that a bulk e-mail type subscribes its users through.
+        /// </summary>
+        public FieldCollection GetCustomUserFields(int siteId)
+        {
+            return this.GetUserFields(siteId, FieldType.All);
+        }
+
+        /// <summary>
+        /// The mappings whose destination is the field.
+        /// </summary>
+        public FieldToFieldCollection GetFieldToFieldMappingByDestinationField(int fieldId)
+        {
+            FieldToFieldCollection mappings = new FieldToFieldCollection();
+            mappings.AddRange(DataAccess.Query(FieldToFieldColumns + " WHERE destination_field_id = @fieldId ORDER BY field_to_field_id", new { fieldId }, ReadFieldToField));
+            return mappings;
+        }
+
+        /// <summary>
+        /// The mappings whose prerequisite is the field.
+        /// </summary>
+        public FieldToFieldCollection GetFieldToFieldMappingByPrerequisiteField(int fieldId)
+        {
+            FieldToFieldCollection mappings = new FieldToFieldCollection();
+            mappings.AddRange(DataAccess.Query(FieldToFieldColumns + " WHERE prerequisite_field_id = @fieldId ORDER BY field_to_field_id", new { fieldId }, ReadFieldToField));
+            return mappings;
+        }
+
+
+        /// <summary>
+        /// Adds the option (its Id is set) or updates it.
+        /// </summary>
+        public void SaveFieldOption(FieldOption fieldOption)
+        {
+            if (fieldOption.Id == 0)
+            {
+                fieldOption.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO field_option (field_id, field_option_value, enabled) VALUES (@FieldId, @FieldOptionValue, @Enabled) RETURNING field_option_id",
+                    new { fieldOption.FieldId, fieldOption.FieldOptionValue, fieldOption.Enabled });
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE field_option SET field_option_value = @FieldOptionValue, enabled = @Enabled WHERE field_option_id = @Id",
+                    new { fieldOption.Id, fieldOption.FieldOptionValue, fieldOption.Enabled });
+            }
+        }
+
+        /// <summary>
+        /// Deletes the option; one that users chose or a mapping uses is refused (ConstraintException).
+        /// </summary>
+        public void DeleteFieldOption(int fieldOptionId)
+        {
+            DataAccess.Execute("DELETE FROM field_option WHERE field_option_id = @fieldOptionId", new { fieldOptionId });
+        }
+
+        #endregion
     }
 }

@@ -646,7 +646,7 @@ namespace VerticalPlatform.Core.Services
                 random.GetBytes(salt);
             }
 
-            login.PublicUserId = (int)DataAccess.ExecuteScalar("INSERT INTO public_user (site_id) VALUES (@siteId) RETURNING public_user_id", new { siteId = login.SiteId });
+            login.PublicUserId = (int)DataAccess.ExecuteScalar("INSERT INTO public_user (site_id, email) VALUES (@siteId, @email) RETURNING public_user_id", new { siteId = login.SiteId, email = login.Email });
             login.Id = (int)DataAccess.ExecuteScalar(
                 "INSERT INTO public_user_login (public_user_id, site_id, email, password_hash, password_salt, enabled) " +
                 "VALUES (@publicUserId, @siteId, @email, @hash, @salt, @enabled) RETURNING public_user_login_id",
@@ -711,6 +711,200 @@ namespace VerticalPlatform.Core.Services
             {
                 return Convert.ToBase64String(sha.ComputeHash(salt.Concat(Encoding.UTF8.GetBytes(password)).ToArray()));
             }
+        }
+
+        #endregion
+
+        #region Public users' e-mail and fields (J29)
+
+        private const string PublicUserColumns = "SELECT public_user_id, site_id, email, email_opt_out, created FROM public_user";
+
+        public PublicUser GetPublicUser(int publicUserId)
+        {
+            return DataAccess.QuerySingle(PublicUserColumns + " WHERE public_user_id = @publicUserId", new { publicUserId }, ReadPublicUser);
+        }
+
+        /// <summary>
+        /// The site's public users of rows startRow to endRow (1-based) whose e-mail holds the text, by e-mail.
+        /// </summary>
+        public PublicUserCollection GetPublicUsersWithPaging(int siteId, int startRow, int endRow, string email)
+        {
+            var args = new { siteId, email = "%" + (email ?? string.Empty).Trim() + "%", offset = Math.Max(startRow - 1, 0), count = Math.Max(endRow - startRow + 1, 0) };
+            const string Where = " WHERE site_id = @siteId AND email ILIKE @email";
+            PublicUserCollection users = new PublicUserCollection();
+            users.AddRange(DataAccess.Query(PublicUserColumns + Where + " ORDER BY lower(email), public_user_id OFFSET @offset LIMIT @count", args, ReadPublicUser));
+            users.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM public_user" + Where, args));
+            return users;
+        }
+
+        /// <summary>
+        /// The public users of every site with the e-mail.
+        /// </summary>
+        public PublicUserCollection GetPublicUsersByEmail(string email)
+        {
+            PublicUserCollection users = new PublicUserCollection();
+            users.AddRange(DataAccess.Query(PublicUserColumns + " WHERE lower(email) = lower(@email) ORDER BY public_user_id", new { email }, ReadPublicUser));
+            return users;
+        }
+
+        /// <summary>
+        /// The site's public users that the bulk e-mail type sends to, one page of pageSize (pageIndex from 1): those who have not
+        /// opted out and filled in one of the type's enabled fields (an option field with an enabled option).
+        /// </summary>
+        public PublicUserCollection GetPublicUserByBulkEmailTypeIdSiteId(int bulkEmailTypeId, int siteId, int pageSize, int pageIndex)
+        {
+            var args = new { bulkEmailTypeId, siteId, offset = Math.Max(pageIndex - 1, 0) * pageSize, count = pageSize };
+            const string Where = " WHERE site_id = @siteId AND NOT email_opt_out AND email IS NOT NULL AND EXISTS (SELECT 1 FROM public_user_field f " +
+                "JOIN bulk_email_type_field t ON t.field_id = f.field_id AND t.enabled WHERE t.bulk_email_type_id = @bulkEmailTypeId AND f.public_user_id = public_user.public_user_id " +
+                "AND (NOT f.is_field_option OR EXISTS (SELECT 1 FROM public_user_field_option o WHERE o.public_user_field_id = f.public_user_field_id AND o.enabled)))";
+            PublicUserCollection users = new PublicUserCollection();
+            users.AddRange(DataAccess.Query(PublicUserColumns + Where + " ORDER BY lower(email), public_user_id OFFSET @offset LIMIT @count", args, ReadPublicUser));
+            users.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM public_user" + Where, args));
+            return users;
+        }
+
+        /// <summary>
+        /// Updates the public user's e-mail and opt-out.
+        /// </summary>
+        public void SavePublicUser(PublicUser publicUser)
+        {
+            DataAccess.Execute(
+                "UPDATE public_user SET email = @Email, email_opt_out = @EmailOptOut WHERE public_user_id = @Id",
+                new { publicUser.Id, publicUser.Email, publicUser.EmailOptOut });
+        }
+
+        /// <summary>
+        /// The public user's profile, or null.
+        /// </summary>
+        public PublicUserProfile GetPublicUserProfileByUserId(int publicUserId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT public_user_profile_id, public_user_id, first_name, last_name, enabled FROM public_user_profile WHERE public_user_id = @publicUserId",
+                new { publicUserId },
+                r => new PublicUserProfile
+                {
+                    Id = r.Get<int>("public_user_profile_id"),
+                    PublicUserId = r.Get<int>("public_user_id"),
+                    FirstName = r.Get<string>("first_name"),
+                    LastName = r.Get<string>("last_name"),
+                    Enabled = r.Get<bool>("enabled")
+                });
+        }
+
+        /// <summary>
+        /// The public user's login, or null.
+        /// </summary>
+        public PublicUserLogin GetPublicUserLoginByPublicUserId(int publicUserId)
+        {
+            return DataAccess.QuerySingle(PublicUserLoginColumns + " WHERE public_user_id = @publicUserId ORDER BY public_user_login_id", new { publicUserId }, ReadPublicUserLogin);
+        }
+
+        /// <summary>
+        /// The fields that the public user filled in, each with its chosen options.
+        /// </summary>
+        public PublicUserFieldInformationCollection GetPublicUserFieldInformation(int publicUserId)
+        {
+            PublicUserFieldInformationCollection information = new PublicUserFieldInformationCollection();
+            foreach (PublicUserField field in DataAccess.Query(PublicUserFieldColumns + " WHERE public_user_id = @publicUserId ORDER BY public_user_field_id", new { publicUserId }, ReadPublicUserField))
+            {
+                information.Add(new PublicUserFieldInformation { UserField = field, UserFieldOptions = this.GetPublicUserFieldOptions(field.Id) });
+            }
+
+            return information;
+        }
+
+        /// <summary>
+        /// The public user's entry of the field, or null.
+        /// </summary>
+        public PublicUserField GetPublicUserField(int publicUserId, int fieldId)
+        {
+            return DataAccess.QuerySingle(PublicUserFieldColumns + " WHERE public_user_id = @publicUserId AND field_id = @fieldId", new { publicUserId, fieldId }, ReadPublicUserField);
+        }
+
+        public void SavePublicUserField(PublicUserField userField)
+        {
+            if (userField.Id == 0)
+            {
+                userField.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO public_user_field (public_user_id, field_id, is_field_option, field_value) VALUES (@PublicUserId, @FieldId, @IsFieldOption, @FieldValue) RETURNING public_user_field_id",
+                    new { userField.PublicUserId, userField.FieldId, userField.IsFieldOption, userField.FieldValue });
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE public_user_field SET is_field_option = @IsFieldOption, field_value = @FieldValue WHERE public_user_field_id = @Id",
+                    new { userField.Id, userField.IsFieldOption, userField.FieldValue });
+            }
+        }
+
+        public void DeletePublicUserField(int publicUserFieldId)
+        {
+            DataAccess.Execute("DELETE FROM public_user_field WHERE public_user_field_id = @publicUserFieldId", new { publicUserFieldId });
+        }
+
+        public PublicUserFieldOptionCollection GetPublicUserFieldOptions(int publicUserFieldId)
+        {
+            PublicUserFieldOptionCollection options = new PublicUserFieldOptionCollection();
+            options.AddRange(DataAccess.Query(
+                "SELECT public_user_field_option_id, public_user_field_id, field_option_id, enabled FROM public_user_field_option WHERE public_user_field_id = @publicUserFieldId ORDER BY public_user_field_option_id",
+                new { publicUserFieldId },
+                r => new PublicUserFieldOption
+                {
+                    Id = r.Get<int>("public_user_field_option_id"),
+                    PublicUserFieldId = r.Get<int>("public_user_field_id"),
+                    FieldOptionId = r.Get<int>("field_option_id"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return options;
+        }
+
+        /// <summary>
+        /// Adds the chosen option (a new one is enabled) or updates its enabled flag.
+        /// </summary>
+        public void SavePublicUserFieldOption(PublicUserFieldOption option)
+        {
+            if (option.Id == 0)
+            {
+                option.Enabled = true;
+                option.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO public_user_field_option (public_user_field_id, field_option_id, enabled) VALUES (@PublicUserFieldId, @FieldOptionId, TRUE) RETURNING public_user_field_option_id",
+                    new { option.PublicUserFieldId, option.FieldOptionId });
+            }
+            else
+            {
+                DataAccess.Execute("UPDATE public_user_field_option SET enabled = @Enabled WHERE public_user_field_option_id = @Id", new { option.Id, option.Enabled });
+            }
+        }
+
+        public void DeletePublicUserFieldOptionByPublicUserFieldId(int publicUserFieldId)
+        {
+            DataAccess.Execute("DELETE FROM public_user_field_option WHERE public_user_field_id = @publicUserFieldId", new { publicUserFieldId });
+        }
+
+        private const string PublicUserFieldColumns = "SELECT public_user_field_id, public_user_id, field_id, is_field_option, field_value FROM public_user_field";
+
+        private static PublicUser ReadPublicUser(IDataRecord record)
+        {
+            return new PublicUser
+            {
+                Id = record.Get<int>("public_user_id"),
+                SiteId = record.Get<int>("site_id"),
+                Email = record.Get<string>("email"),
+                EmailOptOut = record.Get<bool>("email_opt_out"),
+                Created = record.Get<DateTime>("created")
+            };
+        }
+
+        private static PublicUserField ReadPublicUserField(IDataRecord record)
+        {
+            return new PublicUserField
+            {
+                Id = record.Get<int>("public_user_field_id"),
+                PublicUserId = record.Get<int>("public_user_id"),
+                FieldId = record.Get<int>("field_id"),
+                IsFieldOption = record.Get<bool>("is_field_option"),
+                FieldValue = record.Get<string>("field_value")
+            };
         }
 
         #endregion

@@ -1,3 +1,5 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
@@ -10,5 +12,23 @@ namespace VerticalPlatform.Core.Data.Entities
         public int SiteId { get; set; }
 
         public string Name { get; set; }
+
+        public EmailProvider EmailProvider { get; set; }
+
+        public int? EmailsPerUser { get; set; }
+
+        public bool UniquePerUser { get; set; }
+
+        public bool VendorSpecific { get; set; }
+
+        public bool SiteContentDriven { get; set; }
+
+        public bool Recurring { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public DateTime Created { get; set; }
+
+        public DateTime Modified { get; set; }
     }
 }

@@ -10,5 +10,7 @@ namespace VerticalPlatform.Core.Data.Entities
         public int FieldId { get; set; }
 
         public string FieldOptionValue { get; set; }
+
+        public bool Enabled { get; set; }
     }
 }

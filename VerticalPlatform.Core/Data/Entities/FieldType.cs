@@ -6,6 +6,8 @@ namespace VerticalPlatform.Core.Data.Entities
     public enum FieldType
     {
         All = 0,
-        User = 1
+        User = 1,
+        CheckList = 10,
+        CheckListBox = CheckList
     }
 }

@@ -10,5 +10,9 @@ namespace VerticalPlatform.Core.Data.Entities
         public int PublicUserId { get; set; }
 
         public bool Enabled { get; set; }
+
+        public string FirstName { get; set; }
+
+        public string LastName { get; set; }
     }
 }

@@ -155,6 +155,8 @@ namespace VerticalPlatform.Core.Data.Entities
 
         // The names that the spider settings dialogs look the two spider tasks up by.
         SpiderAlerting = SpiderAlertTask,
-        SpiderAlert = ConsumePageViewQueue
+        SpiderAlert = ConsumePageViewQueue,
+        GeneratePublicUserReport = CreatePublicUsersReport,
+        DownloadUserParticipatonReport = DownloadBulkEmailSubscribers
     }
 }

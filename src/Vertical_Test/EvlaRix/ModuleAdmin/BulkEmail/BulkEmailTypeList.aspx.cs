@@ -12,7 +12,6 @@ using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Services.Interfaces;
 using VerticalPlatform.Admin.Web;
 using EvlaRix.Helpers;
 

@@ -13,7 +13,6 @@ using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Services.Interfaces;
 using VerticalPlatform.Core.Data.Entities.Settings;
 using EvlaRix.Helpers;
 

@@ -1,0 +1,36 @@
+// Stand-in for the WiredMinds e-mail service, the outside bulk e-mail provider that sends the campaigns (it can't be had):
+// a small working replacement that keeps the provider's mailing lists as files in the folder of its parameter Folder
+// (lists/<list id>.txt, one subscriber a line: e-mail, name, subscribed or unsubscribed, the time of the change).
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Web.Hosting;
+using VerticalPlatform.BulkEmail.Interfaces;
+
+namespace WiredMinds.BulkEmail
+{
+    /// <summary>
+    /// The WiredMinds provider, made by BulkEmailFactory with the parameters of the appSettings BulkEmail.WiredMinds.*.
+    /// </summary>
+    public class WiredMindsProvider : IBulkEmailProvider
+    {
+        private readonly string _folder;
+
+        public WiredMindsProvider(NameValueCollection parameters)
+        {
+            string folder = parameters["Folder"] ?? "~/App_Data/BulkEmailProvider";
+            _folder = folder.StartsWith("~/", StringComparison.Ordinal) ? HostingEnvironment.MapPath(folder) : folder;
+            Directory.CreateDirectory(_folder);
+        }
+
+        public string GetProviderName()
+        {
+            return "WiredMinds";
+        }
+
+        public IMailingListManager GetMailingListManager()
+        {
+            return new MailingListManager(Path.Combine(_folder, "lists"));
+        }
+    }
+}
