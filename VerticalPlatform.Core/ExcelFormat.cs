@@ -7,6 +7,7 @@ namespace VerticalPlatform.Core
     {
         Excel2003 = 1,
         Excel2007 = 2,
-        Xlsx = Excel2007
+        Xlsx = Excel2007,
+        Xls = Excel2003
     }
 }

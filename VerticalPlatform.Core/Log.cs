@@ -28,6 +28,11 @@ namespace VerticalPlatform.Core
             Write("ERROR", message + Environment.NewLine + exception);
         }
 
+        public static void Warn(string message)
+        {
+            Write("WARN", message);
+        }
+
         private static void Write(string level, string message)
         {
             string path = GetFilePath();

@@ -74,6 +74,14 @@ namespace VerticalPlatform.Admin.Web.Configuration
             return int.Parse(GetSetting("DefaultPageSize"), CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// Recipients that a segment's recipient report downloads at once; a bigger report is made offline.
+        /// </summary>
+        public static int GetExcelReportRecipientLimit
+        {
+            get { return int.Parse(GetSetting("ExcelReportRecipientLimit"), CultureInfo.InvariantCulture); }
+        }
+
         private static string GetSetting(string key)
         {
             return ConfigurationManager.AppSettings[key];

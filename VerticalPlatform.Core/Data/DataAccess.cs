@@ -9,7 +9,8 @@ namespace VerticalPlatform.Core.Data
 {
     /// <summary>
     /// Runs SQL on the platform's PostgreSQL database (connection string "VerticalPlatform").
-    /// The properties of <c>args</c> (an anonymous object) are the @parameters of the SQL; a null value is sent as NULL.
+    /// The properties of <c>args</c> (an anonymous object), or its entries when it is a dictionary, are the @parameters of the
+    /// SQL; a null value is sent as NULL.
     /// Database failures are thrown as <see cref="DataException"/>, a refused foreign or unique key as <see cref="ConstraintException"/>.
     /// </summary>
     public static class DataAccess
@@ -78,7 +79,14 @@ namespace VerticalPlatform.Core.Data
                 using (NpgsqlConnection connection = new NpgsqlConnection(ConfigurationManager.ConnectionStrings[ConnectionStringName].ConnectionString))
                 using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
                 {
-                    if (args != null)
+                    if (args is IDictionary<string, object>)
+                    {
+                        foreach (KeyValuePair<string, object> parameter in (IDictionary<string, object>)args)
+                        {
+                            command.Parameters.AddWithValue(parameter.Key, parameter.Value ?? DBNull.Value);
+                        }
+                    }
+                    else if (args != null)
                     {
                         foreach (PropertyInfo property in args.GetType().GetProperties())
                         {

@@ -94,5 +94,33 @@ namespace VerticalPlatform.Core.Helpers
         {
             return SplitWords(emailProvider.ToString());
         }
+
+        /// <summary>
+        /// The name of a segment type: the first of its names (Dynamic, Email List, File Upload, Merge Suppression).
+        /// </summary>
+        public static string GetSegmentTypeName(SegmentType segmentType)
+        {
+            switch (segmentType)
+            {
+                case SegmentType.Dynamic:
+                    return "Dynamic";
+                case SegmentType.EmailList:
+                    return "Email List";
+                case SegmentType.FileUpload:
+                    return "File Upload";
+                default:
+                    return SplitWords(segmentType.ToString());
+            }
+        }
+
+        public static string GetSegmentOperatorName(SegmentOperator segmentOperator)
+        {
+            return SplitWords(segmentOperator.ToString());
+        }
+
+        public static string GetSegmentFieldTypeName(SegmentFieldType segmentFieldType)
+        {
+            return SplitWords(segmentFieldType.ToString());
+        }
     }
 }

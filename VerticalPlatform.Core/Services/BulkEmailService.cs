@@ -1,19 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Transactions;
 using System.Web;
+using Syncfusion.XlsIO;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Services.Interfaces;
 
 namespace VerticalPlatform.Core.Services
 {
     /// <summary>
     /// Bulk e-mail types, campaigns and their segments.
     /// </summary>
-    public class BulkEmailService
+    public class BulkEmailService : IBulkEmailService
     {
         /// <summary>
         /// The site's bulk e-mail types by name.
@@ -515,6 +520,687 @@ namespace VerticalPlatform.Core.Services
                 Provider = (EmailProvider)r.Get<int>("email_provider_id"),
                 ProviderListId = r.Get<string>("provider_list_id"),
                 ListName = r.Get<string>("list_name")
+            };
+        }
+
+        #endregion
+
+        #region Segments, their rules and addresses, and the recipients they select (J31)
+
+        public Segment GetSegment(int segmentId)
+        {
+            return DataAccess.QuerySingle("SELECT * FROM segment WHERE segment_id = @segmentId", new { segmentId }, ReadSegment);
+        }
+
+        /// <summary>
+        /// The site's segments of rows startRow to endRow (1-based) whose name holds the text, of the type (null: all) and status
+        /// (1 enabled, 2 disabled, else all), sorted by id, name, created or modified.
+        /// </summary>
+        public SegmentCollection GetSegmentsBySiteIdFilteringAndPaging(int siteId, int startRow, int endRow, string name, int? segmentType, string sortExpression, string sortDirection, int status)
+        {
+            var args = new { siteId, name = "%" + (name ?? string.Empty).Trim() + "%", segmentType, status, offset = Math.Max(startRow - 1, 0), count = Math.Max(endRow - startRow + 1, 0) };
+            const string Where = " WHERE site_id = @siteId AND segment_name ILIKE @name AND (@segmentType::integer IS NULL OR segment_type_id = @segmentType) " +
+                "AND (@status NOT IN (1, 2) OR enabled = (@status = 1))";
+            SegmentCollection segments = new SegmentCollection();
+            segments.AddRange(DataAccess.Query(
+                "SELECT * FROM segment" + Where + " ORDER BY " + SortColumn(sortExpression, "segment_id", "lower(segment_name)") + " " + SortDirection(sortDirection) +
+                ", segment_id OFFSET @offset LIMIT @count",
+                args,
+                ReadSegment));
+            segments.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM segment" + Where, args));
+            return segments;
+        }
+
+        /// <summary>
+        /// The site's segments of the type and status (1 enabled, 2 disabled, else all), by name.
+        /// </summary>
+        public SegmentCollection GetSegmentsByTypeAndSite(int siteId, SegmentType segmentType, int status)
+        {
+            SegmentCollection segments = new SegmentCollection();
+            segments.AddRange(DataAccess.Query(
+                "SELECT * FROM segment WHERE site_id = @siteId AND segment_type_id = @segmentType AND (@status NOT IN (1, 2) OR enabled = (@status = 1)) ORDER BY lower(segment_name), segment_id",
+                new { siteId, segmentType = (int)segmentType, status },
+                ReadSegment));
+            return segments;
+        }
+
+        /// <summary>
+        /// Inserts the segment (Id 0, which it then gets; a new segment is enabled) or updates its name and capped flag.
+        /// </summary>
+        public void SaveSegment(Segment segment)
+        {
+            DateTime now = DateTime.UtcNow;
+            if (segment.Id == 0)
+            {
+                segment.Enabled = true;
+                segment.Created = now;
+                segment.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO segment (site_id, segment_name, segment_type_id, capped_applicable, enabled, created, modified) VALUES (@SiteId, @Name, @Type, @CappedApplicable, TRUE, @now, @now) RETURNING segment_id",
+                    new { segment.SiteId, segment.Name, Type = (int)segment.Type, segment.CappedApplicable, now });
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE segment SET segment_name = @Name, capped_applicable = @CappedApplicable, modified = @now WHERE segment_id = @Id",
+                    new { segment.Id, segment.Name, segment.CappedApplicable, now });
+            }
+
+            segment.Modified = now;
+        }
+
+        /// <summary>
+        /// Deletes the segment with its rules and addresses; a segment that a campaign uses is refused (ConstraintException).
+        /// </summary>
+        public void DeleteSegment(int segmentId)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                DataAccess.Execute("DELETE FROM segment_condition WHERE segment_field_id IN (SELECT segment_field_id FROM segment_field WHERE segment_id = @segmentId)", new { segmentId });
+                DataAccess.Execute("DELETE FROM segment_field WHERE segment_id = @segmentId", new { segmentId });
+                DataAccess.Execute("DELETE FROM segment_additional_email WHERE segment_id = @segmentId", new { segmentId });
+                DataAccess.Execute("DELETE FROM segment WHERE segment_id = @segmentId", new { segmentId });
+                scope.Complete();
+            }
+        }
+
+        public SegmentFieldCollection GetSegmentFields(int segmentId)
+        {
+            SegmentFieldCollection fields = new SegmentFieldCollection();
+            fields.AddRange(DataAccess.Query("SELECT * FROM segment_field WHERE segment_id = @segmentId ORDER BY segment_field_id", new { segmentId }, ReadSegmentField));
+            return fields;
+        }
+
+        /// <summary>
+        /// Inserts the rule (Id 0, which it then gets) or updates it.
+        /// </summary>
+        public void SaveSegmentField(SegmentField segmentField)
+        {
+            var args = new { segmentField.Id, segmentField.SegmentId, FieldId = segmentField.FieldId > 0 ? (int?)segmentField.FieldId : null, FieldType = (int)segmentField.FieldType };
+            if (segmentField.Id == 0)
+            {
+                segmentField.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO segment_field (segment_id, field_id, segment_field_type_id) VALUES (@SegmentId, @FieldId, @FieldType) RETURNING segment_field_id", args);
+            }
+            else
+            {
+                DataAccess.Execute("UPDATE segment_field SET field_id = @FieldId, segment_field_type_id = @FieldType WHERE segment_field_id = @Id", args);
+            }
+        }
+
+        public void DeleteSegmentField(int segmentFieldId)
+        {
+            DataAccess.Execute("DELETE FROM segment_condition WHERE segment_field_id = @segmentFieldId; DELETE FROM segment_field WHERE segment_field_id = @segmentFieldId", new { segmentFieldId });
+        }
+
+        public SegmentConditionCollection GetSegmentConditions(int segmentFieldId)
+        {
+            SegmentConditionCollection conditions = new SegmentConditionCollection();
+            conditions.AddRange(DataAccess.Query(
+                "SELECT * FROM segment_condition WHERE segment_field_id = @segmentFieldId ORDER BY segment_condition_id", new { segmentFieldId }, ReadSegmentCondition));
+            return conditions;
+        }
+
+        /// <summary>
+        /// Inserts the condition (Id 0, which it then gets) or updates it; it keeps the kind of its rule (field_type_id).
+        /// </summary>
+        public void SaveSegmentCondition(SegmentCondition segmentCondition)
+        {
+            var args = new { segmentCondition.Id, segmentCondition.SegmentFieldId, Operator = (int)segmentCondition.Operator, segmentCondition.Value };
+            if (segmentCondition.Id == 0)
+            {
+                segmentCondition.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO segment_condition (segment_id, segment_field_id, field_type_id, operator_id, value) " +
+                    "SELECT segment_id, segment_field_id, segment_field_type_id, @Operator, @Value FROM segment_field WHERE segment_field_id = @SegmentFieldId RETURNING segment_condition_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute("UPDATE segment_condition SET operator_id = @Operator, value = @Value WHERE segment_condition_id = @Id", args);
+            }
+        }
+
+        public void DeleteSegmentCondition(int segmentConditionId)
+        {
+            DataAccess.Execute("DELETE FROM segment_condition WHERE segment_condition_id = @segmentConditionId", new { segmentConditionId });
+        }
+
+        /// <summary>
+        /// Saves the segment as a new one with copies of the rules and their conditions.
+        /// </summary>
+        public void CloneExpressionTypeSegments(Segment segment, SegmentFieldCollection segmentFields)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                this.SaveSegment(segment);
+                foreach (SegmentField field in segmentFields)
+                {
+                    SegmentConditionCollection conditions = this.GetSegmentConditions(field.Id);
+                    SegmentField copy = new SegmentField { SegmentId = segment.Id, FieldId = field.FieldId, FieldType = field.FieldType };
+                    this.SaveSegmentField(copy);
+                    foreach (SegmentCondition condition in conditions)
+                    {
+                        this.SaveSegmentCondition(new SegmentCondition { SegmentFieldId = copy.Id, Operator = condition.Operator, Value = condition.Value });
+                    }
+                }
+
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// Saves the segment as a new one holding the addresses.
+        /// </summary>
+        public void SaveSegmentRecipients(Segment segment, StringEntityCollection emails)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                segment.Id = 0;
+                this.SaveSegment(segment);
+                foreach (string email in emails.Distinct(StringComparer.OrdinalIgnoreCase))
+                {
+                    this.SaveSegmentAdditionalEmail(new SegmentAdditionalEmail { SegmentId = segment.Id, Email = email });
+                }
+
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// The segment's addresses of rows startRow to endRow (1-based), sorted by e-mail or id.
+        /// </summary>
+        public SegmentAdditionalEmailCollection GetSegmentAdditionalEmails(int segmentId, int startRow, int endRow, string sortExpression, string sortDirection)
+        {
+            var args = new { segmentId, offset = Math.Max(startRow - 1, 0), count = Math.Max(endRow - startRow + 1, 0) };
+            string column = string.Equals(sortExpression, "email", StringComparison.OrdinalIgnoreCase) ? "lower(email)" : "segment_additional_email_id";
+            SegmentAdditionalEmailCollection emails = new SegmentAdditionalEmailCollection();
+            emails.AddRange(DataAccess.Query(
+                "SELECT * FROM segment_additional_email WHERE segment_id = @segmentId ORDER BY " + column + " " + SortDirection(sortDirection) + ", segment_additional_email_id OFFSET @offset LIMIT @count",
+                args,
+                ReadSegmentAdditionalEmail));
+            emails.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM segment_additional_email WHERE segment_id = @segmentId", args));
+            return emails;
+        }
+
+        public SegmentAdditionalEmailCollection GetSegmentAdditionalEmailsBySegment(int segmentId)
+        {
+            SegmentAdditionalEmailCollection emails = new SegmentAdditionalEmailCollection();
+            emails.AddRange(DataAccess.Query(
+                "SELECT * FROM segment_additional_email WHERE segment_id = @segmentId ORDER BY segment_additional_email_id", new { segmentId }, ReadSegmentAdditionalEmail));
+            return emails;
+        }
+
+        public SegmentAdditionalEmail GetSegmentAdditionalEmail(int segmentAdditionalEmailId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT * FROM segment_additional_email WHERE segment_additional_email_id = @segmentAdditionalEmailId", new { segmentAdditionalEmailId }, ReadSegmentAdditionalEmail);
+        }
+
+        public void SaveSegmentAdditionalEmail(SegmentAdditionalEmail segmentAdditionalEmail)
+        {
+            segmentAdditionalEmail.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO segment_additional_email (segment_id, email) VALUES (@SegmentId, @Email) RETURNING segment_additional_email_id",
+                new { segmentAdditionalEmail.SegmentId, segmentAdditionalEmail.Email });
+        }
+
+        public void DeleteSegmentAdditionalEmail(int segmentAdditionalEmailId)
+        {
+            DataAccess.Execute("DELETE FROM segment_additional_email WHERE segment_additional_email_id = @segmentAdditionalEmailId", new { segmentAdditionalEmailId });
+        }
+
+        public CampaignSegmentCollection GetCampaignSegments(int campaignId)
+        {
+            CampaignSegmentCollection segments = new CampaignSegmentCollection();
+            segments.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_segment WHERE campaign_id = @campaignId ORDER BY campaign_segment_id",
+                new { campaignId },
+                r => new CampaignSegment
+                {
+                    Id = r.Get<int>("campaign_segment_id"),
+                    CampaignId = r.Get<int>("campaign_id"),
+                    SegmentId = r.Get<int>("segment_id"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return segments;
+        }
+
+        public void SaveCampaignSegment(CampaignSegment campaignSegment)
+        {
+            campaignSegment.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO campaign_segment (campaign_id, segment_id, enabled) VALUES (@CampaignId, @SegmentId, @Enabled) RETURNING campaign_segment_id",
+                new { campaignSegment.CampaignId, campaignSegment.SegmentId, campaignSegment.Enabled });
+        }
+
+        public void DeleteCampaignSegment(int campaignSegmentId)
+        {
+            DataAccess.Execute("DELETE FROM campaign_segment WHERE campaign_segment_id = @campaignSegmentId", new { campaignSegmentId });
+        }
+
+        /// <summary>
+        /// The saved rules of the segments (a campaign's, or any chosen), with the site's fields, states and regions.
+        /// </summary>
+        public CampaignSegmentInformation RetrieveSegmentInformation(SegmentCollection segments, Campaign campaign, CampaignType campaignType)
+        {
+            CampaignSegmentInformation information = new CampaignSegmentInformation();
+            foreach (Segment segment in segments)
+            {
+                SegmentInformation segmentInformation = new SegmentInformation { Segment = this.GetSegment(segment.Id) ?? segment };
+                foreach (SegmentField field in this.GetSegmentFields(segment.Id))
+                {
+                    SegmentFieldInformation fieldInformation = new SegmentFieldInformation { SegmentField = field };
+                    fieldInformation.SegmentConditions.AddRange(this.GetSegmentConditions(field.Id));
+                    segmentInformation.SegmentFieldInformation.Add(fieldInformation);
+                }
+
+                information.SegmentInformation.Add(segmentInformation);
+            }
+
+            return information;
+        }
+
+        /// <summary>
+        /// The addresses that the segments select, of rows startIndex to endIndex (1-based) that hold the search text, by e-mail.
+        /// A dynamic segment selects its site's public users who meet every rule (a rule: any of its conditions; a field rule with
+        /// no condition: the user filled in the field); a list segment selects its addresses. Exclusion (file upload) segments
+        /// take their addresses away from those of the others; public users who opted out of e-mail are never selected.
+        /// </summary>
+        public StringEntityCollection GetCampaignRecipientsPreview(CampaignSegmentInformation segmentInformation, int startIndex, string searchText, int endIndex)
+        {
+            Dictionary<string, object> args = new Dictionary<string, object>();
+            string recipients = RecipientsQuery(segmentInformation, args);
+            args["search"] = "%" + (searchText ?? string.Empty).Trim() + "%";
+            args["offset"] = Math.Max(startIndex - 1, 0);
+            args["count"] = (int)Math.Min(int.MaxValue, Math.Max((long)endIndex - startIndex + 1, 0));
+            string selected = "SELECT email FROM (" + recipients + ") r WHERE email ILIKE @search";
+
+            StringEntityCollection emails = new StringEntityCollection();
+            emails.AddRange(DataAccess.Query(selected + " ORDER BY lower(email), email OFFSET @offset LIMIT @count", args, r => r.Get<string>("email")));
+            emails.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM (" + selected + ") s", args));
+            return emails;
+        }
+
+        /// <summary>
+        /// The segment's recipients of rows startIndex to endIndex (1-based) as public users (Id 0 for an address of no public user).
+        /// </summary>
+        public PublicUserCollection GetSegmentRecipients(int segmentId, int startIndex, int endIndex)
+        {
+            Dictionary<string, object> args = new Dictionary<string, object>();
+            string recipients = this.SegmentRecipientsQuery(segmentId, args);
+            args["offset"] = Math.Max(startIndex - 1, 0);
+            args["count"] = Math.Max(endIndex - startIndex + 1, 0);
+
+            PublicUserCollection users = new PublicUserCollection();
+            users.AddRange(DataAccess.Query(
+                "SELECT r.email, coalesce((SELECT min(public_user_id) FROM public_user pu WHERE lower(pu.email) = lower(r.email) AND pu.site_id = s.site_id), 0) AS public_user_id, s.site_id " +
+                "FROM (" + recipients + ") r CROSS JOIN (SELECT site_id FROM segment WHERE segment_id = @segmentId) s ORDER BY lower(r.email), r.email OFFSET @offset LIMIT @count",
+                args,
+                r => new PublicUser { Id = r.Get<int>("public_user_id"), SiteId = r.Get<int>("site_id"), Email = r.Get<string>("email") }));
+            users.TotalCount = this.GetSegmentRecipientCount(segmentId);
+            return users;
+        }
+
+        public int GetSegmentRecipientCount(int segmentId)
+        {
+            Dictionary<string, object> args = new Dictionary<string, object>();
+            return Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM (" + this.SegmentRecipientsQuery(segmentId, args) + ") r", args));
+        }
+
+        /// <summary>
+        /// Writes up to maximum of the segment's recipients (public user id, e-mail) on the user sheet, and their count on the summary sheet.
+        /// </summary>
+        public void RenderUserList(Segment segment, IWorksheet userSheet, IWorksheet summarySheet, int maximum)
+        {
+            userSheet.Name = "Segment Recipients";
+            userSheet.Range[1, 1].Value = "Public User Id";
+            userSheet.Range[1, 2].Value = "Email";
+            PublicUserCollection users = this.GetSegmentRecipients(segment.Id, 1, maximum);
+            int row = 2;
+            foreach (PublicUser user in users)
+            {
+                userSheet.Range[row, 1].Value = user.Id.ToString(CultureInfo.InvariantCulture);
+                userSheet.Range[row, 2].Value = user.Email;
+                row++;
+            }
+
+            summarySheet.Range["B14"].Value = "Total Number of recipients - " + users.TotalCount.GetValueOrDefault();
+        }
+
+        private string SegmentRecipientsQuery(int segmentId, Dictionary<string, object> args)
+        {
+            args["segmentId"] = segmentId;
+            Segment segment = this.GetSegment(segmentId);
+            SegmentCollection segments = new SegmentCollection();
+            if (segment != null)
+            {
+                segments.Add(segment);
+            }
+
+            return RecipientsQuery(this.RetrieveSegmentInformation(segments, null, null), args);
+        }
+
+        /// <summary>
+        /// The SQL (one column, email) of the addresses that the segments select; its parameters are added to args.
+        /// </summary>
+        private static string RecipientsQuery(CampaignSegmentInformation segmentInformation, Dictionary<string, object> args)
+        {
+            List<string> included = new List<string>();
+            List<string> excluded = new List<string>();
+            List<int> siteIds = new List<int>();
+            bool anyIncluded = segmentInformation.SegmentInformation.Any(s => s.Segment.Type != SegmentType.Exclusion);
+            foreach (SegmentInformation information in segmentInformation.SegmentInformation)
+            {
+                Segment segment = information.Segment;
+                siteIds.Add(segment.SiteId);
+                string query = segment.Type == SegmentType.Dynamic ? DynamicSegmentQuery(information, args) : ListSegmentQuery(segment, args);
+                (anyIncluded && segment.Type == SegmentType.Exclusion ? excluded : included).Add(query);
+            }
+
+            if (included.Count == 0)
+            {
+                return "SELECT NULL::varchar AS email WHERE FALSE";
+            }
+
+            string sites = siteIds.Count == 0 ? "0" : string.Join(", ", siteIds.Distinct().Select(id => id.ToString(CultureInfo.InvariantCulture)));
+            return "SELECT DISTINCT ON (lower(email)) email FROM (" + string.Join(" UNION ", included) + ") i WHERE email IS NOT NULL AND email <> '' " +
+                (excluded.Count == 0 ? string.Empty : "AND lower(email) NOT IN (SELECT lower(email) FROM (" + string.Join(" UNION ", excluded) + ") e WHERE email IS NOT NULL) ") +
+                "AND lower(email) NOT IN (SELECT lower(email) FROM public_user WHERE email_opt_out AND email IS NOT NULL AND site_id IN (" + sites + "))";
+        }
+
+        private static string ListSegmentQuery(Segment segment, Dictionary<string, object> args)
+        {
+            string name = Parameter(args, segment.Id);
+            return "SELECT email FROM segment_additional_email WHERE segment_id = @" + name;
+        }
+
+        private static string DynamicSegmentQuery(SegmentInformation information, Dictionary<string, object> args)
+        {
+            List<string> rules = new List<string>();
+            foreach (SegmentFieldInformation field in information.SegmentFieldInformation)
+            {
+                List<string> conditions = new List<string>();
+                if (field.SegmentField.FieldType == SegmentFieldType.Location)
+                {
+                    foreach (SegmentCondition condition in field.SegmentConditions)
+                    {
+                        int regionId;
+                        if (int.TryParse(condition.Value, out regionId))
+                        {
+                            string inRegion = "EXISTS (SELECT 1 FROM public_user_profile p JOIN region rg ON rg.region_id = @" + Parameter(args, regionId) +
+                                " JOIN region_location rl ON rl.region_id = rg.region_id AND rl.enabled WHERE p.public_user_id = pu.public_user_id " +
+                                "AND rl.location_id = CASE rg.region_type_id WHEN 1 THEN p.country_id ELSE p.state_id END)";
+                            conditions.Add(condition.Operator == SegmentOperator.NotEquals || condition.Operator == SegmentOperator.NotLike ? "NOT " + inRegion : inRegion);
+                        }
+                    }
+
+                    if (conditions.Count > 0)
+                    {
+                        rules.Add("(" + string.Join(" OR ", conditions) + ")");
+                    }
+                }
+                else
+                {
+                    foreach (SegmentCondition condition in field.SegmentConditions)
+                    {
+                        conditions.Add("(" + Comparison("f.field_value", condition, args) + " OR EXISTS (SELECT 1 FROM public_user_field_option o JOIN field_option fo ON fo.field_option_id = o.field_option_id " +
+                            "WHERE o.public_user_field_id = f.public_user_field_id AND o.enabled AND " + Comparison("fo.field_option_value", condition, args) + "))");
+                    }
+
+                    rules.Add("EXISTS (SELECT 1 FROM public_user_field f WHERE f.public_user_id = pu.public_user_id AND f.field_id = @" + Parameter(args, field.SegmentField.FieldId) +
+                        (conditions.Count == 0 ? string.Empty : " AND (" + string.Join(" OR ", conditions) + ")") + ")");
+                }
+            }
+
+            if (rules.Count == 0)
+            {
+                return "SELECT NULL::varchar AS email WHERE FALSE";
+            }
+
+            return "SELECT pu.email FROM public_user pu WHERE pu.site_id = @" + Parameter(args, information.Segment.SiteId) + " AND NOT pu.email_opt_out AND " + string.Join(" AND ", rules);
+        }
+
+        /// <summary>
+        /// The SQL that compares the column with the condition's value: as numbers when the value is one, else as text without case.
+        /// </summary>
+        private static string Comparison(string column, SegmentCondition condition, Dictionary<string, object> args)
+        {
+            decimal number;
+            bool numeric = decimal.TryParse(condition.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out number);
+            string value = "@" + Parameter(args, numeric ? (object)number : condition.Value);
+            string left = numeric ? "(CASE WHEN " + column + " ~ '^\\s*-?[0-9]+(\\.[0-9]+)?\\s*$' THEN trim(" + column + ")::numeric END)" : "lower(" + column + ")";
+            string right = numeric ? value : "lower(" + value + ")";
+            switch (condition.Operator)
+            {
+                case SegmentOperator.NotEquals:
+                    return left + " <> " + right;
+                case SegmentOperator.GreaterThan:
+                    return left + " > " + right;
+                case SegmentOperator.GreaterThanOrEqualTo:
+                    return left + " >= " + right;
+                case SegmentOperator.LessThan:
+                    return left + " < " + right;
+                case SegmentOperator.LessThanOrEqualTo:
+                    return left + " <= " + right;
+                case SegmentOperator.Like:
+                    return column + " ILIKE '%' || " + value + "::text || '%'";
+                case SegmentOperator.NotLike:
+                    return column + " NOT ILIKE '%' || " + value + "::text || '%'";
+                default:
+                    return left + " = " + right;
+            }
+        }
+
+        /// <summary>
+        /// Adds the value as a new parameter p0, p1 ... and gives its name.
+        /// </summary>
+        private static string Parameter(Dictionary<string, object> args, object value)
+        {
+            string name = "p" + args.Count.ToString(CultureInfo.InvariantCulture);
+            args[name] = value;
+            return name;
+        }
+
+        public Campaign GetCampaign(int campaignId)
+        {
+            return DataAccess.QuerySingle("SELECT * FROM campaign WHERE campaign_id = @campaignId", new { campaignId }, ReadCampaign);
+        }
+
+        private static Campaign ReadCampaign(IDataRecord r)
+        {
+            return new Campaign
+            {
+                Id = r.Get<int>("campaign_id"),
+                SiteId = r.Get<int>("site_id"),
+                CampaignTypeId = r.Get<int>("campaign_type_id"),
+                Name = r.Get<string>("campaign_name"),
+                Status = (CampaignStatus)r.Get<int>("campaign_status_id"),
+                NotifiedStatus = (CampaignStatus)r.Get<int>("notified_status_id"),
+                ProviderCampaignId = r.Get<string>("provider_campaign_id"),
+                FromName = r.Get<string>("from_name"),
+                FromEmail = r.Get<string>("from_email"),
+                Subject = r.Get<string>("subject"),
+                PreHeaderText = r.Get<string>("pre_header_text"),
+                HtmlTemplateId = r.Get<int>("html_template_id"),
+                TextTemplateId = r.Get<int?>("text_template_id"),
+                CampaignScheduledDate = r.Get<DateTime?>("campaign_scheduled_date"),
+                CampaignRescheduledDate = r.Get<DateTime?>("campaign_rescheduled_date"),
+                CampaignDeployedDate = r.Get<DateTime?>("campaign_deployed_date"),
+                SpecialComments = r.Get<string>("special_comments"),
+                Locked = r.Get<bool>("locked"),
+                LockedTimestamp = r.Get<DateTime?>("locked_timestamp"),
+                ErrorState = r.Get<bool>("error_state"),
+                Private = r.Get<bool>("private"),
+                CappedRecipients = r.Get<int>("capped_recipients"),
+                Enabled = r.Get<bool>("enabled"),
+                Created = r.Get<DateTime>("created"),
+                Modified = r.Get<DateTime>("modified")
+            };
+        }
+
+        private static Segment ReadSegment(IDataRecord r)
+        {
+            return new Segment
+            {
+                Id = r.Get<int>("segment_id"),
+                SiteId = r.Get<int>("site_id"),
+                Name = r.Get<string>("segment_name"),
+                Type = (SegmentType)r.Get<int>("segment_type_id"),
+                CappedApplicable = r.Get<bool>("capped_applicable"),
+                Enabled = r.Get<bool>("enabled"),
+                Created = r.Get<DateTime>("created"),
+                Modified = r.Get<DateTime>("modified")
+            };
+        }
+
+        private static SegmentField ReadSegmentField(IDataRecord r)
+        {
+            return new SegmentField
+            {
+                Id = r.Get<int>("segment_field_id"),
+                SegmentId = r.Get<int>("segment_id"),
+                FieldId = r.Get<int?>("field_id").GetValueOrDefault(),
+                FieldType = (SegmentFieldType)r.Get<int>("segment_field_type_id")
+            };
+        }
+
+        private static SegmentCondition ReadSegmentCondition(IDataRecord r)
+        {
+            return new SegmentCondition
+            {
+                Id = r.Get<int>("segment_condition_id"),
+                SegmentFieldId = r.Get<int>("segment_field_id"),
+                FieldTypeId = r.Get<int>("field_type_id"),
+                Operator = (SegmentOperator)r.Get<int>("operator_id"),
+                Value = r.Get<string>("value")
+            };
+        }
+
+        private static SegmentAdditionalEmail ReadSegmentAdditionalEmail(IDataRecord r)
+        {
+            return new SegmentAdditionalEmail { Id = r.Get<int>("segment_additional_email_id"), SegmentId = r.Get<int>("segment_id"), Email = r.Get<string>("email") };
+        }
+
+        #endregion
+
+        #region Campaign contents, content groups, owners, logs and statistics (J30)
+
+        /// <summary>
+        /// The content of the template's pane for the campaign or campaign type, or null.
+        /// </summary>
+        public CampaignContent GetTemplatePaneContent(ContentType contentType, int contentId, int emailTemplateId, string pane)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT * FROM campaign_content WHERE content_type_id = @contentType AND content_id = @contentId AND email_template_id = @emailTemplateId AND pane = @pane",
+                new { contentType = (int)contentType, contentId, emailTemplateId, pane },
+                ReadCampaignContent);
+        }
+
+        /// <summary>
+        /// Inserts the pane's content (Id 0, which it then gets) or updates it.
+        /// </summary>
+        public void SaveCampaignContent(CampaignContent campaignContent)
+        {
+            var args = new { campaignContent.Id, ContentType = (int)campaignContent.ContentType, campaignContent.ContentId, campaignContent.EmailTemplateId, campaignContent.Pane, campaignContent.Content };
+            if (campaignContent.Id == 0)
+            {
+                campaignContent.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO campaign_content (content_type_id, content_id, email_template_id, pane, content) VALUES (@ContentType, @ContentId, @EmailTemplateId, @Pane, @Content) RETURNING campaign_content_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute("UPDATE campaign_content SET content = @Content WHERE campaign_content_id = @Id", args);
+            }
+        }
+
+        public CampaignTypeContentGroupCollection GetCampaignTypeContentGroupsByCampaignTypeId(int campaignTypeId)
+        {
+            CampaignTypeContentGroupCollection groups = new CampaignTypeContentGroupCollection();
+            groups.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_type_content_group WHERE campaign_type_id = @campaignTypeId ORDER BY campaign_type_content_group_id",
+                new { campaignTypeId },
+                r => new CampaignTypeContentGroup
+                {
+                    Id = r.Get<int>("campaign_type_content_group_id"),
+                    CampaignTypeId = r.Get<int>("campaign_type_id"),
+                    Name = r.Get<string>("group_name"),
+                    Title = r.Get<string>("title"),
+                    ContentType = (ContentType)r.Get<int>("content_type_id"),
+                    MinContent = r.Get<int>("min_content"),
+                    MaxContent = r.Get<int>("max_content"),
+                    TruncationLength = r.Get<int>("truncation_length"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return groups;
+        }
+
+        public CampaignUserCollection GetCampaignUsers(int campaignId)
+        {
+            CampaignUserCollection users = new CampaignUserCollection();
+            users.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_user WHERE campaign_id = @campaignId ORDER BY campaign_user_id",
+                new { campaignId },
+                r => new CampaignUser { Id = r.Get<int>("campaign_user_id"), CampaignId = r.Get<int>("campaign_id"), UserId = r.Get<int>("user_id"), Enabled = r.Get<bool>("enabled") }));
+            return users;
+        }
+
+        /// <summary>
+        /// The campaign's log entries of the severity (INFO, ERROR), newest first.
+        /// </summary>
+        public CampaignLogCollection GetCampaignLogsByCampaignIdAndSeverity(int campaignId, string severity)
+        {
+            CampaignLogCollection logs = new CampaignLogCollection();
+            logs.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_log WHERE campaign_id = @campaignId AND severity = @severity ORDER BY log_timestamp DESC, campaign_log_id DESC",
+                new { campaignId, severity },
+                ReadCampaignLog));
+            return logs;
+        }
+
+        /// <summary>
+        /// The campaign's statistics, or null before it was deployed.
+        /// </summary>
+        public CampaignStatistic GetCampaignStatisticsForCampaign(int campaignId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT * FROM campaign_statistic WHERE campaign_id = @campaignId",
+                new { campaignId },
+                r => new CampaignStatistic
+                {
+                    Id = r.Get<int>("campaign_statistic_id"),
+                    CampaignId = r.Get<int>("campaign_id"),
+                    EmailsSent = r.Get<int>("emails_sent"),
+                    Opens = r.Get<int>("opens"),
+                    Clicks = r.Get<int>("clicks"),
+                    Unsubscribes = r.Get<int>("unsubscribes"),
+                    SoftBounces = r.Get<int>("soft_bounces"),
+                    HardBounces = r.Get<int>("hard_bounces")
+                });
+        }
+
+        private static CampaignContent ReadCampaignContent(IDataRecord r)
+        {
+            return new CampaignContent
+            {
+                Id = r.Get<int>("campaign_content_id"),
+                ContentType = (ContentType)r.Get<int>("content_type_id"),
+                ContentId = r.Get<int>("content_id"),
+                EmailTemplateId = r.Get<int>("email_template_id"),
+                Pane = r.Get<string>("pane"),
+                Content = r.Get<string>("content")
+            };
+        }
+
+        private static CampaignLog ReadCampaignLog(IDataRecord r)
+        {
+            return new CampaignLog
+            {
+                Id = r.Get<int>("campaign_log_id"),
+                CampaignId = r.Get<int>("campaign_id"),
+                Timestamp = r.Get<DateTime>("log_timestamp"),
+                Severity = r.Get<string>("severity"),
+                Event = r.Get<string>("event"),
+                Status = r.Get<string>("status"),
+                ProviderId = r.Get<string>("provider_id"),
+                Message = r.Get<string>("message")
             };
         }
 

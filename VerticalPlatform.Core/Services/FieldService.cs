@@ -364,6 +364,28 @@ namespace VerticalPlatform.Core.Services
 
 
         /// <summary>
+        /// The fields that a segment rule of the kind (SegmentFieldType) may name: Profile, the site's registration form fields;
+        /// Dynamic, the fields of its other forms; Location names no field.
+        /// </summary>
+        public FieldCollection GetFieldsBySegmentFieldTypeId(int segmentFieldTypeId, int siteId)
+        {
+            if (segmentFieldTypeId == (int)SegmentFieldType.Profile)
+            {
+                return this.GetCustomUserFields(siteId);
+            }
+
+            FieldCollection fields = new FieldCollection();
+            if (segmentFieldTypeId == (int)SegmentFieldType.Dynamic)
+            {
+                fields.AddRange(QueryFields(
+                    " WHERE site_id = @siteId AND field_content_type_id IS DISTINCT FROM @registration",
+                    new { siteId, registration = (int)ContentType.RegistrationPageFields, fieldType = (int)FieldType.All }));
+            }
+
+            return fields;
+        }
+
+        /// <summary>
         /// Adds the option (its Id is set) or updates it.
         /// </summary>
         public void SaveFieldOption(FieldOption fieldOption)

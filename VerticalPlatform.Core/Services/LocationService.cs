@@ -216,5 +216,27 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Segment rules (J31)
+
+        /// <summary>
+        /// The country's enabled states by name.
+        /// </summary>
+        public StateCollection GetStatesByCountryId(int countryId)
+        {
+            StateCollection states = new StateCollection();
+            states.AddRange(DataAccess.Query("SELECT state_id, country_id, state_name, flag1 FROM state WHERE enabled AND country_id = @countryId ORDER BY state_name", new { countryId }, ReadState));
+            return states;
+        }
+
+        /// <summary>
+        /// The site's regions and those of all sites, all on one page.
+        /// </summary>
+        public RegionCollection GetAllRegionsForSite(int siteId)
+        {
+            return this.GetAllRegionsForSite(siteId, int.MaxValue, 1, "name", "asc");
+        }
+
+        #endregion
     }
 }

@@ -332,5 +332,20 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Campaign schedules (J30)
+
+        /// <summary>
+        /// The schedule, or null.
+        /// </summary>
+        public Schedule GetSchedule(int scheduleId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT schedule_id, site_id, time_zone_id, enabled FROM schedule WHERE schedule_id = @scheduleId",
+                new { scheduleId },
+                r => new Schedule { Id = r.Get<int>("schedule_id"), SiteId = r.Get<int>("site_id"), TimeZoneId = r.Get<string>("time_zone_id"), Enabled = r.Get<bool>("enabled") });
+        }
+
+        #endregion
     }
 }

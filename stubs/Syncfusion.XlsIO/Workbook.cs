@@ -34,6 +34,8 @@ namespace Syncfusion.XlsIO
     {
         IRange this[int row, int column] { get; }
 
+        IRange this[string name] { get; }
+
         string Value { get; set; }
 
         double ColumnWidth { get; set; }
@@ -169,6 +171,18 @@ namespace Syncfusion.XlsIO
         public IRange this[int row, int column]
         {
             get { return new Range(_sheet, row, column); }
+        }
+
+        /// <summary>
+        /// The cell of an A1 address, e.g. "B14".
+        /// </summary>
+        public IRange this[string name]
+        {
+            get
+            {
+                NPOI.SS.Util.CellReference reference = new NPOI.SS.Util.CellReference(name);
+                return new Range(_sheet, reference.Row + 1, reference.Col + 1);
+            }
         }
 
         public string Value

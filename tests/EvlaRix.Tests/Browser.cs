@@ -100,6 +100,14 @@ namespace EvlaRix.Tests
                 .ToList();
         }
 
+        /// <summary>
+        /// Calls a method of a script web service (.asmx) as the pages' scripts do: a JSON post; Html is the JSON answer.
+        /// </summary>
+        public Browser PostJson(string path, string json)
+        {
+            return Send(HttpMethod.Post, new Uri(Url ?? Site.Url, path), new StringContent(json, Encoding.UTF8, "application/json"));
+        }
+
         /// <summary>Drops the session cookie, as when the session on the server has ended; the sign-in cookie stays.</summary>
         public void ForgetSession()
         {

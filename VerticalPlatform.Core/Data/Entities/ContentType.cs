@@ -39,6 +39,10 @@ namespace VerticalPlatform.Core.Data.Entities
         Slide = 27,
         Post = 28,
         Review = 29,
-        Editorial = 30
+        Editorial = 30,
+        Campaign = 81,
+        BulkEmailCampaignContent = Campaign,
+        CampaignType = 85,
+        CmpContentPane = CampaignType
     }
 }

@@ -1,24 +1,25 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// Kinds of bulk email segments.
+    /// Kinds of bulk email segments (segment.segment_type_id): a dynamic segment selects the public users by its rules, an
+    /// e-mail list or file upload segment holds its addresses. The pages name each kind in several ways; each group is one value.
     /// </summary>
     public enum SegmentType
     {
-        CVS = 1,
-        ConstantContact = 2,
-        Dynamic = 3,
-        EmailList = 4,
-        Exclusion = 5,
-        Expression = 6,
-        FileUpload = 7,
-        ICONTACT = 8,
-        Inclusion = 9,
-        MergeSuppression = 10,
-        Paste = 11,
-        Query = 12,
-        Static = 13,
-        StaticTemplate = 14,
-        UserDefined = 15
+        Dynamic = 1,
+        UserDefined = Dynamic,
+        Query = Dynamic,
+        Expression = Dynamic,
+        EmailList = 2,
+        Static = EmailList,
+        ConstantContact = EmailList,
+        Paste = EmailList,
+        Inclusion = EmailList,
+        FileUpload = 3,
+        StaticTemplate = FileUpload,
+        ICONTACT = FileUpload,
+        CVS = FileUpload,
+        Exclusion = FileUpload,
+        MergeSuppression = 4
     }
 }

@@ -157,6 +157,7 @@ namespace VerticalPlatform.Core.Data.Entities
         SpiderAlerting = SpiderAlertTask,
         SpiderAlert = ConsumePageViewQueue,
         GeneratePublicUserReport = CreatePublicUsersReport,
-        DownloadUserParticipatonReport = DownloadBulkEmailSubscribers
+        DownloadUserParticipatonReport = DownloadBulkEmailSubscribers,
+        CreateSegmentRecipientsAndReport = CreateSegmentRecipientsReport
     }
 }

@@ -948,7 +948,7 @@ namespace EvlaRix
             return segmentRuleEditorPageUrl;
         }
 
-        internal static string GetSegmentListPageUrl(int? pagerIndex)
+        internal static string GetSegmentListPageUrl(int? pagerIndex = null)
         {
             string segmentListPageUrl = string.Empty;
             if (pagerIndex.HasValue)
@@ -1089,6 +1089,24 @@ namespace EvlaRix
         internal static string GetLeadTypeConfirmationEMailDesignerUrl(int leadFormId)
         {
             return string.Format("~/Platform/Site/LeadEmailDesigner.aspx?{0}={1}", "lfid", leadFormId);
+        }
+
+        /// <summary>
+        /// The address on the site's public web site (its primary HTTP alias) where the e-mail provider reports a campaign's events.
+        /// </summary>
+        internal static string GetCampaignHandlerUrl(int siteId, int campaignId, int version, string providerName)
+        {
+            VerticalPlatform.Core.Services.SiteService siteService = VerticalPlatform.Core.Services.ServiceFactory.CreateService<VerticalPlatform.Core.Services.SiteService>();
+            VerticalPlatform.Core.Data.Entities.Site site = siteService.GetSite(siteId);
+            VerticalPlatform.Core.Data.Entities.HttpAlias alias = siteService.GetPrimaryHttpAlias(siteId);
+            string host = alias == null ? string.Empty : (site.IsHttps ? "https://" : "http://") + alias.HttpAliasName;
+            return string.Format(
+                CultureInfo.InvariantCulture,
+                "{0}/Handlers/CampaignHandler.ashx?cmpid={1}&ver={2}&provider={3}",
+                host,
+                campaignId,
+                version,
+                HttpUtility.UrlEncode(providerName));
         }
     }
 }

@@ -9,6 +9,8 @@ namespace VerticalPlatform.Core.Web.Dto.TemplatesDownload
 
         public int SiteId { get; set; }
 
+        public int ContentId { get; set; }
+
         public int UserId { get; set; }
 
         public bool IsProductTemplate { get; set; }

@@ -13,7 +13,6 @@ using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Validation;
 using EvlaRix.Helpers;
 
 namespace EvlaRix.ModuleAdmin.BulkEmail
