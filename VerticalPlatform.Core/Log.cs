@@ -65,5 +65,18 @@ namespace VerticalPlatform.Core
 
             return path;
         }
+
+        public static void Information(string message)
+        {
+            Write("INFO", message);
+        }
+
+        /// <summary>
+        /// An error with a title that tells where it arose.
+        /// </summary>
+        public static void Error(string message, string title)
+        {
+            Write("ERROR", title + ": " + message);
+        }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using VerticalPlatform.Core.Common;
 using VerticalPlatform.Core.Data.Entities;
@@ -20,11 +22,25 @@ namespace VerticalPlatform.Core.Helpers
         }
 
         /// <summary>
-        /// The value kept in custom_property.property_data_type: the data type's name without "Type".
+        /// The name that a custom property keeps as its data type: the .NET type whose TryParse checks a value, or Rating.
         /// </summary>
         public static string GetCustomPropertyDataType(CustomPropertyDataType dataType)
         {
-            return dataType.ToString().Replace("Type", string.Empty);
+            switch (dataType)
+            {
+                case CustomPropertyDataType.TextType:
+                    return typeof(string).ToString();
+                case CustomPropertyDataType.NumberType:
+                    return typeof(decimal).ToString();
+                case CustomPropertyDataType.DateType:
+                    return typeof(DateTime).ToString();
+                case CustomPropertyDataType.RatingType:
+                case CustomPropertyDataType.Rating:
+                case CustomPropertyDataType.RatingsControl:
+                    return CustomPropertyDataType.Rating.ToString();
+                default:
+                    return dataType.ToString();
+            }
         }
 
         public static string GetImageSizeExtensionName(ThumbImagesSize size)
@@ -80,6 +96,40 @@ namespace VerticalPlatform.Core.Helpers
             return Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", " ");
         }
 
+        /// <summary>
+        /// The author detail's name as the article type parameters dialog lists it.
+        /// </summary>
+        public static string AuthorDisplaySettings(AuthorDataItem authorDataItem)
+        {
+            return ToWords(authorDataItem);
+        }
+
+        /// <summary>
+        /// The author detail of a name that AuthorDisplaySettings gives (None for another name).
+        /// </summary>
+        public static AuthorDataItem GetAuthorDisplaySetting(string displayName)
+        {
+            return Enum.GetValues(typeof(AuthorDataItem)).Cast<AuthorDataItem>().FirstOrDefault(item => AuthorDisplaySettings(item) == displayName);
+        }
+
+        public static string GetFriendlyArticleMultimediaGalleryTypeName(ArticleMultimediaGalleryType galleryType)
+        {
+            return galleryType == ArticleMultimediaGalleryType.HTML5 ? "HTML5" : ToWords(galleryType);
+        }
+
+        public static string GetProductDisplaySetting(ProductDisplaySetting displaySetting)
+        {
+            return ToWords(displaySetting);
+        }
+
+        /// <summary>
+        /// The value's name in words: "FreeTextField" is "Free Text Field".
+        /// </summary>
+        public static string ToWords(Enum value)
+        {
+            return SplitWords(value.ToString());
+        }
+
         public static string GetApplicationTypeName(ApplicationType applicationType)
         {
             return SplitWords(applicationType.ToString());
@@ -121,6 +171,14 @@ namespace VerticalPlatform.Core.Helpers
         public static string GetSegmentFieldTypeName(SegmentFieldType segmentFieldType)
         {
             return SplitWords(segmentFieldType.ToString());
+        }
+
+        /// <summary>
+        /// The status's name in words; the one value of PaymentSent, Finalized and GiftVoucherAssigned is "Payment Sent".
+        /// </summary>
+        public static string GetReviewStatusDisplayText(ReviewStatus reviewStatus)
+        {
+            return reviewStatus == ReviewStatus.PaymentSent ? "Payment Sent" : SplitWords(reviewStatus.ToString());
         }
     }
 }

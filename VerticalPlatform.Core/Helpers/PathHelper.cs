@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -18,6 +19,14 @@ namespace VerticalPlatform.Core.Helpers
         {
             string extension = Path.GetExtension(fileName ?? string.Empty);
             return ImageExtensions.Any(e => string.Equals(e, extension, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The URL with a query value that changes each time, so that a browser loads the (re-uploaded) file again.
+        /// </summary>
+        public static string CacheBust(string url)
+        {
+            return url + (url.Contains("?") ? "&" : "?") + "v=" + DateTime.UtcNow.Ticks.ToString(CultureInfo.InvariantCulture);
         }
     }
 }

@@ -204,6 +204,25 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
+        /// <summary>
+        /// The site's field of that name and kind, or null.
+        /// </summary>
+        public Field GetFieldByNameSiteIdFieldType(string fieldName, int siteId, FieldType fieldType)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT field_id, site_id, field_name, field_type_id, enabled FROM field WHERE field_name = @fieldName AND site_id = @siteId AND field_type_id = @fieldType " +
+                "ORDER BY field_id LIMIT 1",
+                new { fieldName, siteId, fieldType = (int)fieldType },
+                r => new Field
+                {
+                    Id = r.Get<int>("field_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    FieldText = r.Get<string>("field_name"),
+                    FieldType = (FieldType)r.Get<int>("field_type_id"),
+                    Enabled = r.Get<bool>("enabled")
+                });
+        }
+
         #region Form fields
 
         /// <summary>

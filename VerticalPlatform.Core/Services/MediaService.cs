@@ -35,5 +35,55 @@ namespace VerticalPlatform.Core.Services
                 new { contentTypeId = (int)contentType },
                 r => (ThumbImagesSize)r.Get<int>("image_size_id")).ToArray();
         }
+
+        /// <summary>
+        /// The extension of the content images that the media server makes.
+        /// </summary>
+        public string DefaultImageExtension
+        {
+            get { return ".jpg"; }
+        }
+
+        /// <summary>
+        /// The address of the folder of the site's images of the content type (GetContentImage without a file name).
+        /// </summary>
+        public string GetContentTypeMediaPath(Site site, ContentType contentType)
+        {
+            return GetContentImage(site, contentType, string.Empty);
+        }
+
+        /// <summary>
+        /// The width and height of the image size, as the media server makes it.
+        /// </summary>
+        public ImageDimensions GetImageDimensions(ThumbImagesSize size)
+        {
+            switch (size)
+            {
+                case ThumbImagesSize.Small:
+                    return new ImageDimensions(100, 100);
+                case ThumbImagesSize.Template:
+                    return new ImageDimensions(150, 150);
+                case ThumbImagesSize.Medium:
+                    return new ImageDimensions(300, 300);
+                default:
+                    return new ImageDimensions(600, 600);
+            }
+        }
+
+        /// <summary>
+        /// The address of the site's folder on its media server: media url / site code /.
+        /// </summary>
+        public string GetSiteMediaPath(Site site)
+        {
+            return (site.MediaUrl ?? string.Empty).TrimEnd('/') + "/" + site.Code + "/";
+        }
+
+        /// <summary>
+        /// The address of a content's own image (the file named by its id, GetContentImageFileName) on the site's media server.
+        /// </summary>
+        public string GetContentImage(Site site, ContentType contentType, int contentId)
+        {
+            return GetContentImage(site, contentType, GetContentImageFileName(contentId, ThumbImagesSize.NotSet, DefaultImageExtension));
+        }
     }
 }

@@ -1,17 +1,25 @@
-using System;
 using System.Web.Script.Serialization;
 using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
 using VerticalPlatform.Messaging;
 
 namespace VerticalPlatform.Core.Services
 {
     /// <summary>
-    /// Queues messages for the platform's background programs in the table queued_message: the queue's name and the message
-    /// as JSON. A message that can't be queued is a MessagingException.
+    /// Queues messages to the platform's background programs (table message_queue: the kind of message and its JSON).
+    /// A message that can't be queued is a MessagingException.
     /// </summary>
     public class MessagingService
     {
+        /// <summary>
+        /// Tells the search indexer that a content item changed.
+        /// </summary>
+        public void QueueSearchableDataModifiedContent(ModifiedSearchContentDataInformation modifiedContent)
+        {
+            Queue("SearchableDataModifiedContent", modifiedContent);
+        }
+
         /// <summary>
         /// Asks for a segment's recipient report to be made offline and its path mailed.
         /// </summary>
@@ -20,17 +28,17 @@ namespace VerticalPlatform.Core.Services
             Queue("SegmentRecipientRegenerate", downloadInformation);
         }
 
-        private static void Queue(string queueName, object message)
+        private static void Queue(string messageType, object message)
         {
             try
             {
                 DataAccess.Execute(
-                    "INSERT INTO queued_message (queue_name, message_body, created) VALUES (@queueName, @body, @created)",
-                    new { queueName, body = new JavaScriptSerializer().Serialize(message), created = DateTime.UtcNow });
+                    "INSERT INTO message_queue (message_type, body) VALUES (@messageType, @body)",
+                    new { messageType, body = new JavaScriptSerializer().Serialize(message) });
             }
             catch (DataException ex)
             {
-                throw new MessagingException("The message could not be queued to " + queueName + ".", ex);
+                throw new MessagingException("The message could not be queued as " + messageType + ".", ex);
             }
         }
     }

@@ -35,6 +35,27 @@ SELECT u.user_id, m.application_message_id FROM admin_user u, application_messag
 WHERE u.aspnet_user_id = '6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b02' AND m.message_text = 'Maintenance tonight at 22:00.';
 UPDATE membership_user SET last_password_changed_date = (now() AT TIME ZONE 'utc') - interval '85 days' WHERE user_name = 'limited';
 
+-- J14: an article that the archive task moved out (the archived article list).
+INSERT INTO archived_article (article_id, site_id, article_type_id, article_title, author_name, date_published)
+SELECT 900001, site_id, 0, 'Archived test article', 'Archive Author', now() AT TIME ZONE 'utc' FROM site WHERE site_name = 'EvlaRix Demo';
+
+-- J17: categories for sub-homes (fixed ids that the tests name, above those that the site makes).
+INSERT INTO category (category_id, site_id, category_name)
+SELECT id, site_id, name FROM site, (VALUES (910001, 'Sub-home test category'), (910002, 'Second sub-home test category')) AS c (id, name)
+WHERE site_name = 'EvlaRix Demo';
+
+-- J18: a category to associate articles with; an article with two sections (the second without a title) and its association,
+-- as content (content type 47), with a content category (50) of the same id: the association whose settings list the sections.
+INSERT INTO category (category_id, site_id, category_name)
+SELECT 920001, site_id, 'Association test category' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article_type (article_type_id, site_id, article_type)
+SELECT 920001, site_id, 'Association test type' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article (article_id, site_id, article_type_id, article_title)
+SELECT 920001, site_id, 920001, 'Association test article' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article_section (article_id, section_title, sort_order) VALUES (920001, 'Introduction', 1), (920001, NULL, 2);
+INSERT INTO content_to_content (content_to_content_id, site_id, content_type_id, content_id, associated_site_id, associated_content_type_id, associated_content_id)
+SELECT 920001, site_id, 47, 920001, site_id, 50, 920001 FROM site WHERE site_name = 'EvlaRix Demo';
+
 -- J06: a disabled user (registration form) field of the seeded site, for the field list's enable toggle.
 INSERT INTO field (site_id, field_name, field_type_id, field_content_type_id, enabled)
 SELECT site_id, 'Nickname', 1, 12, FALSE FROM site WHERE site_name = 'EvlaRix Demo';
@@ -50,3 +71,22 @@ INSERT INTO task_history (task_id, start_time, end_time, status_code) VALUES
     (9001, now() - interval '1 day', now() - interval '1 day', 2),
     (9002, now() - interval '1 day', now() - interval '1 day', 3);
 INSERT INTO task_trigger (trigger_id, task_id, trigger_name, trigger_type_id) VALUES (9001, 9001, 'J03 daily', 6);
+
+-- J15: a review article type with its template article (article type template 930001) and a review type of it; two authors
+-- with e-mail addresses and a review of each: 930002 by Rita, who has not verified it, 930003 by Victor, who has.
+INSERT INTO article_type (article_type_id, site_id, article_type)
+SELECT 930001, site_id, 'Review test type' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article (article_id, site_id, article_type_id, article_title, is_article_template)
+SELECT 930001, site_id, 930001, 'Review test template', TRUE FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article_type_template (article_type_template_id, site_id, article_type_id, template_id)
+SELECT 930001, site_id, 930001, 930001 FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO review_type (review_type_id, site_id, article_type_id, article_type_template_id, review_type_name, title)
+SELECT 930001, site_id, 930001, 930001, 'Test product reviews', 'Product reviews' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO author (author_id, site_id, first_name, last_name, email)
+SELECT id, site_id, first, last, email FROM site,
+    (VALUES (930001, 'Rita', 'Reviewer', 'rita.reviewer@example.com'), (930002, 'Victor', 'Verified', 'victor.verified@example.com')) AS a (id, first, last, email)
+WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article (article_id, site_id, article_type_id, article_title)
+SELECT id, site_id, 930001, title FROM site, (VALUES (930002, 'Unverified test review'), (930003, 'Verified test review')) AS r (id, title)
+WHERE site_name = 'EvlaRix Demo';
+INSERT INTO article_author (article_id, author_id, verified) VALUES (930002, 930001, FALSE), (930003, 930002, TRUE);

@@ -9,6 +9,7 @@ namespace VerticalPlatform.Core.Data.Entities
         LeadType = Lead,
         Clickthrough = 2,
         DirectClickthrough = 3,
-        LeadResponse = 4
+        LeadResponse = 4,
+        CollectCustomerInformation = 5
     }
 }

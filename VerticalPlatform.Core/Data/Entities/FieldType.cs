@@ -7,6 +7,7 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         All = 0,
         User = 1,
+        SelectableField = 2,
         CheckList = 10,
         CheckListBox = CheckList
     }

@@ -1,8 +1,11 @@
+using System;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
     /// A region of one site, or of all sites (SiteId null): countries or states (table region), with the bits of its locations (GeoLocation).
     /// </summary>
+    [Serializable]
     public class Region
     {
         public int Id { get; set; }

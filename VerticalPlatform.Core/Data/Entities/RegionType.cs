@@ -6,6 +6,7 @@ namespace VerticalPlatform.Core.Data.Entities
     public enum RegionType
     {
         Country = 1,
-        State = 2
+        State = 2,
+        Forum = 3
     }
 }

@@ -18,6 +18,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Size960X720 = 9,
         Size2048X1080 = 10,
         MediumLowQuality = 11,
-        MediumHighQuality = 12
+        MediumHighQuality = 12,
+        Template = 13
     }
 }

@@ -384,7 +384,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
         private void DownLoadExcelFile(string filePath, string fileName)
         {
-            if (!string.IsNullOrEmpty(filePath) && !string.IsNullOrEmpty(fileName) && File.Exists(filePath))
+            if (!string.IsNullOrEmpty(filePath) && !string.IsNullOrEmpty(fileName) && System.IO.File.Exists(filePath))
             {
                 Response.ContentType = "application/octet-stream";
                 Response.AppendHeader("Content-Disposition", "attachment; filename=" + fileName);

@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Reflection;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Helpers;
 
 namespace VerticalPlatform.Core.Web.UI.Extensions
 {
@@ -17,6 +19,21 @@ namespace VerticalPlatform.Core.Web.UI.Extensions
             FieldInfo field = value.GetType().GetField(value.ToString());
             DescriptionAttribute description = field == null ? null : (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
             return description == null ? value.ToString() : description.Description;
+        }
+
+        public static string DisplayName(this AuthorDataItem authorDataItem)
+        {
+            return EnumHelper.AuthorDisplaySettings(authorDataItem);
+        }
+
+        public static string DisplayName(this ThumbImagesSize size)
+        {
+            return EnumHelper.ToWords(size);
+        }
+
+        public static string ResourceTypeEnumText(this ResourceType resourceType)
+        {
+            return resourceType == ResourceType.HTMLWidget ? "HTML Widget" : EnumHelper.ToWords(resourceType);
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 
 using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web;
-using VerticalPlatform.Admin.Web.Portal;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Collections;
@@ -1582,7 +1581,7 @@ namespace EvlaRix.ModuleAdmin.Articles
                     if (!string.IsNullOrEmpty(articleTagName) && articleTags.Tags.FirstOrDefault(t => t.TagName == articleTagName) == null)
                     {
                         var user = _userService.GetUser(AdminContext.Current.LoggedUser.AspnetUserId.Value);
-                        var tag = new Tag();
+                        var tag = new VerticalPlatform.Core.Data.Entities.Tag();
                         tag.IsPublicUser = false;
                         tag.TagName = articleTagName;
                         tag.Enabled = true;

@@ -215,7 +215,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
         private void DownLoadExcelFile(string relativeFilePath, string fileName)
         {
-            if (!string.IsNullOrEmpty(relativeFilePath) && !string.IsNullOrEmpty(fileName) && File.Exists(relativeFilePath))
+            if (!string.IsNullOrEmpty(relativeFilePath) && !string.IsNullOrEmpty(fileName) && System.IO.File.Exists(relativeFilePath))
             {
                 System.Web.HttpResponse r;
                 r = System.Web.HttpContext.Current.Response;
