@@ -226,10 +226,21 @@ stop_pid() {
     rm -f "$file"
 }
 
+# Mono's time zones (TZDIR): the system's, and the Windows ids that the code names (AddCampaignSchedule's default).
+time_zones() {
+    local dir="$RUN/zoneinfo" entry
+    mkdir -p "$dir"
+    for entry in /usr/share/zoneinfo/*; do
+        ln -sfn "$entry" "$dir/$(basename "$entry")"
+    done
+    ln -sfn /usr/share/zoneinfo/America/Los_Angeles "$dir/Pacific Standard Time"
+}
+
 fastcgi_start() {
     say "starting fastcgi-mono-server4 on 127.0.0.1:$EVLARIX_FASTCGI_PORT for $WEB"
     : > "$RUN/fastcgi.log"
-    nohup fastcgi-mono-server4 --applications="/:$WEB" --socket="tcp:127.0.0.1:$EVLARIX_FASTCGI_PORT" \
+    time_zones
+    TZDIR="$RUN/zoneinfo" nohup fastcgi-mono-server4 --applications="/:$WEB" --socket="tcp:127.0.0.1:$EVLARIX_FASTCGI_PORT" \
         --logfile="$RUN/fastcgi.log" --loglevels=Standard < /dev/null > "$RUN/fastcgi.out" 2>&1 &
     echo $! > "$RUN/fastcgi.pid"
 }

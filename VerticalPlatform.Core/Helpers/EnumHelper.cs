@@ -142,7 +142,7 @@ namespace VerticalPlatform.Core.Helpers
 
         public static string GetEmailProviderName(EmailProvider emailProvider)
         {
-            return SplitWords(emailProvider.ToString());
+            return emailProvider == EmailProvider.WiredMinds ? "Wired Minds" : SplitWords(emailProvider.ToString());
         }
 
         /// <summary>

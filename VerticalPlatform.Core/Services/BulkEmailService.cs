@@ -1136,18 +1136,7 @@ namespace VerticalPlatform.Core.Services
             groups.AddRange(DataAccess.Query(
                 "SELECT * FROM campaign_type_content_group WHERE campaign_type_id = @campaignTypeId ORDER BY campaign_type_content_group_id",
                 new { campaignTypeId },
-                r => new CampaignTypeContentGroup
-                {
-                    Id = r.Get<int>("campaign_type_content_group_id"),
-                    CampaignTypeId = r.Get<int>("campaign_type_id"),
-                    Name = r.Get<string>("group_name"),
-                    Title = r.Get<string>("title"),
-                    ContentType = (ContentType)r.Get<int>("content_type_id"),
-                    MinContent = r.Get<int>("min_content"),
-                    MaxContent = r.Get<int>("max_content"),
-                    TruncationLength = r.Get<int>("truncation_length"),
-                    Enabled = r.Get<bool>("enabled")
-                }));
+                ReadCampaignTypeContentGroup));
             return groups;
         }
 
@@ -1220,6 +1209,288 @@ namespace VerticalPlatform.Core.Services
                 Status = r.Get<string>("status"),
                 ProviderId = r.Get<string>("provider_id"),
                 Message = r.Get<string>("message")
+            };
+        }
+
+        #endregion
+
+        #region Campaign types, their schedules and content groups (J30)
+
+        /// <summary>
+        /// The site's campaign types, one page of pageSize (pageIndex from 1), sorted by id, name, created or modified.
+        /// </summary>
+        public CampaignTypeCollection GetCampaignTypes(int siteId, int pageSize, int pageIndex, string sortExpression, string sortDirection)
+        {
+            var args = new { siteId, offset = Math.Max(pageIndex - 1, 0) * pageSize, count = pageSize };
+            CampaignTypeCollection types = new CampaignTypeCollection();
+            types.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_type WHERE site_id = @siteId ORDER BY " + SortColumn(sortExpression, "campaign_type_id", "lower(campaign_type_name)") + " " +
+                SortDirection(sortDirection) + ", campaign_type_id OFFSET @offset LIMIT @count",
+                args,
+                ReadCampaignType));
+            types.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM campaign_type WHERE site_id = @siteId", args));
+            return types;
+        }
+
+        /// <summary>
+        /// Inserts the campaign type (Id 0, which it then gets) or updates it.
+        /// </summary>
+        public void SaveCampaignType(CampaignType campaignType)
+        {
+            var args = new
+            {
+                campaignType.Id,
+                campaignType.SiteId,
+                campaignType.BulkEmailTypeId,
+                campaignType.Name,
+                EmailProvider = (int)campaignType.EmailProvider,
+                campaignType.FromName,
+                campaignType.FromEmail,
+                campaignType.EmailSubject,
+                campaignType.ScheduleId,
+                campaignType.EmailsPerUser,
+                campaignType.UniquePerUser,
+                campaignType.VendorSpecific,
+                campaignType.SiteContentDriven,
+                campaignType.Recurring,
+                campaignType.RecipientsCappedEnabled,
+                campaignType.Enabled,
+                now = DateTime.UtcNow
+            };
+            if (campaignType.Id == 0)
+            {
+                campaignType.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO campaign_type (site_id, bulk_email_type_id, campaign_type_name, email_provider_id, from_name, from_email, email_subject, schedule_id, emails_per_user, " +
+                    "unique_per_user, vendor_specific, site_content_driven, recurring, recipients_capped_enabled, enabled, created, modified) VALUES (@SiteId, @BulkEmailTypeId, @Name, " +
+                    "@EmailProvider, @FromName, @FromEmail, @EmailSubject, @ScheduleId, @EmailsPerUser, @UniquePerUser, @VendorSpecific, @SiteContentDriven, @Recurring, " +
+                    "@RecipientsCappedEnabled, @Enabled, @now, @now) RETURNING campaign_type_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE campaign_type SET bulk_email_type_id = @BulkEmailTypeId, campaign_type_name = @Name, email_provider_id = @EmailProvider, from_name = @FromName, " +
+                    "from_email = @FromEmail, email_subject = @EmailSubject, schedule_id = @ScheduleId, emails_per_user = @EmailsPerUser, unique_per_user = @UniquePerUser, " +
+                    "vendor_specific = @VendorSpecific, site_content_driven = @SiteContentDriven, recurring = @Recurring, recipients_capped_enabled = @RecipientsCappedEnabled, " +
+                    "enabled = @Enabled, modified = @now WHERE campaign_type_id = @Id",
+                    args);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the campaign type with its templates, content groups, pane contents and schedule; one that a campaign uses is
+        /// refused (ConstraintException).
+        /// </summary>
+        public void DeleteCampaignType(int campaignTypeId)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                var args = new { campaignTypeId, contentType = (int)ContentType.CampaignType };
+                DataAccess.Execute("DELETE FROM campaign_type_email_template WHERE campaign_type_id = @campaignTypeId", args);
+                DataAccess.Execute("DELETE FROM campaign_type_content_group WHERE campaign_type_id = @campaignTypeId", args);
+                DataAccess.Execute("DELETE FROM campaign_content WHERE content_type_id = @contentType AND content_id = @campaignTypeId", args);
+                int? scheduleId = DataAccess.QuerySingle("DELETE FROM campaign_type WHERE campaign_type_id = @campaignTypeId RETURNING schedule_id", args, r => r.Get<int?>("schedule_id"));
+                DataAccess.Execute("DELETE FROM schedule WHERE schedule_id = @scheduleId", new { scheduleId });
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// Copies the campaign type ("Copy of ...", without a schedule) with its templates, content groups and pane contents.
+        /// </summary>
+        public CampaignType CloneCampaignType(int campaignTypeId)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                CampaignType campaignType = this.GetCampaignType(campaignTypeId);
+                campaignType.Id = 0;
+                campaignType.Name = "Copy of " + campaignType.Name;
+                campaignType.ScheduleId = null;
+                this.SaveCampaignType(campaignType);
+                var args = new { campaignTypeId, newId = campaignType.Id, contentType = (int)ContentType.CampaignType };
+                DataAccess.Execute(
+                    "INSERT INTO campaign_type_email_template (campaign_type_id, email_template_id, enabled, default_html_template, default_text_template) " +
+                    "SELECT @newId, email_template_id, enabled, default_html_template, default_text_template FROM campaign_type_email_template WHERE campaign_type_id = @campaignTypeId",
+                    args);
+                DataAccess.Execute(
+                    "INSERT INTO campaign_type_content_group (campaign_type_id, group_name, title, content_type_id, min_content, max_content, truncation_length, enabled) " +
+                    "SELECT @newId, group_name, title, content_type_id, min_content, max_content, truncation_length, enabled FROM campaign_type_content_group WHERE campaign_type_id = @campaignTypeId",
+                    args);
+                DataAccess.Execute(
+                    "INSERT INTO campaign_content (content_type_id, content_id, email_template_id, pane, content) " +
+                    "SELECT content_type_id, @newId, email_template_id, pane, content FROM campaign_content WHERE content_type_id = @contentType AND content_id = @campaignTypeId",
+                    args);
+                scope.Complete();
+                return campaignType;
+            }
+        }
+
+        /// <summary>
+        /// The site's e-mail templates by name.
+        /// </summary>
+        public EmailTemplateCollection GetEmailTemplates(int siteId)
+        {
+            return this.GetEmailTemplatesWithSorting(siteId, "name", "asc");
+        }
+
+        /// <summary>
+        /// The templates that the campaign type offers.
+        /// </summary>
+        public EmailTemplateCollection GetEmailTemplatesByCampaignTypeId(int campaignTypeId)
+        {
+            EmailTemplateCollection templates = new EmailTemplateCollection();
+            templates.AddRange(DataAccess.Query(
+                "SELECT " + EmailTemplateColumns + " FROM email_template WHERE email_template_id IN (SELECT email_template_id FROM campaign_type_email_template WHERE campaign_type_id = @campaignTypeId) " +
+                "ORDER BY lower(template_name), email_template_id",
+                new { campaignTypeId },
+                ReadEmailTemplate));
+            return templates;
+        }
+
+        /// <summary>
+        /// The schedule in words, e.g. "Weekly on Monday at 10:00 AM (Pacific Standard Time)".
+        /// </summary>
+        public string GetScheduleDetail(int scheduleId)
+        {
+            SchedulerService schedulerService = ServiceFactory.CreateService<SchedulerService>();
+            Schedule schedule = schedulerService.GetSchedule(scheduleId);
+            if (schedule == null)
+            {
+                return string.Empty;
+            }
+
+            string detail = schedule.ScheduleType.ToString();
+            switch (schedule.ScheduleType)
+            {
+                case ScheduleType.Onetime:
+                    OnetimeSchedule once = schedulerService.GetOnetimeSchedule(scheduleId);
+                    detail = "Once on " + once.DateTime.ToString("yyyy/MM/dd hh:mm tt", CultureInfo.InvariantCulture);
+                    break;
+                case ScheduleType.Daily:
+                    DailySchedule daily = schedulerService.GetDailySchedule(scheduleId);
+                    detail = "Every " + daily.RecurrenceInterval + " day(s) at " + daily.Time.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+                    break;
+                case ScheduleType.Weekly:
+                    WeeklySchedule weekly = schedulerService.GetWeeklySchedule(scheduleId);
+                    detail = "Every " + weekly.RecurrenceInterval + " week(s) on " + weekly.Weekday + " at " + weekly.Time.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+                    break;
+                case ScheduleType.Monthly:
+                    MonthlySchedule monthly = schedulerService.GetMonthlySchedule(scheduleId);
+                    detail = "Every " + monthly.RecurrenceInterval + " month(s) on day " + monthly.Day + " at " + monthly.Time.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+                    break;
+            }
+
+            return detail + " (" + schedule.TimeZoneId + ")";
+        }
+
+        public void SaveCampaignTypeSchedule(CampaignType campaignType, Schedule schedule, OnetimeSchedule onetimeSchedule)
+        {
+            this.SaveSchedule(campaignType, schedule, new { oneTime = (DateTime?)onetimeSchedule.DateTime, timeOfDay = (DateTime?)null, interval = (int?)null, startDate = (DateTime?)null, endDate = (DateTime?)null, weekday = (int?)null, day = (int?)null });
+        }
+
+        public void SaveCampaignTypeSchedule(CampaignType campaignType, Schedule schedule, DailySchedule dailySchedule)
+        {
+            this.SaveSchedule(campaignType, schedule, new { oneTime = (DateTime?)null, timeOfDay = (DateTime?)dailySchedule.Time, interval = (int?)dailySchedule.RecurrenceInterval, startDate = (DateTime?)dailySchedule.StartDate, endDate = (DateTime?)dailySchedule.EndDate, weekday = (int?)null, day = (int?)null });
+        }
+
+        public void SaveCampaignTypeSchedule(CampaignType campaignType, Schedule schedule, WeeklySchedule weeklySchedule)
+        {
+            this.SaveSchedule(campaignType, schedule, new { oneTime = (DateTime?)null, timeOfDay = (DateTime?)weeklySchedule.Time, interval = (int?)weeklySchedule.RecurrenceInterval, startDate = (DateTime?)weeklySchedule.StartDate, endDate = (DateTime?)weeklySchedule.EndDate, weekday = (int?)weeklySchedule.Weekday, day = (int?)null });
+        }
+
+        public void SaveCampaignTypeSchedule(CampaignType campaignType, Schedule schedule, MonthlySchedule monthlySchedule)
+        {
+            this.SaveSchedule(campaignType, schedule, new { oneTime = (DateTime?)null, timeOfDay = (DateTime?)monthlySchedule.Time, interval = (int?)monthlySchedule.RecurrenceInterval, startDate = (DateTime?)monthlySchedule.StartDate, endDate = (DateTime?)monthlySchedule.EndDate, weekday = (int?)null, day = (int?)monthlySchedule.Day });
+        }
+
+        /// <summary>
+        /// Inserts the schedule (Id 0, which it and the campaign type then get) or updates it, with the details of its type.
+        /// </summary>
+        private void SaveSchedule(CampaignType campaignType, Schedule schedule, object details)
+        {
+            Dictionary<string, object> args = new Dictionary<string, object>();
+            foreach (System.Reflection.PropertyInfo property in details.GetType().GetProperties())
+            {
+                args[property.Name] = property.GetValue(details, null);
+            }
+
+            args["id"] = schedule.Id;
+            args["siteId"] = campaignType.SiteId;
+            args["scheduleType"] = (int)schedule.ScheduleType;
+            args["timeZoneId"] = schedule.TimeZoneId;
+            args["enabled"] = schedule.Enabled;
+            using (TransactionScope scope = new TransactionScope())
+            {
+                if (schedule.Id == 0)
+                {
+                    schedule.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO schedule (site_id, schedule_type_id, time_zone_id, time_of_day, recurrence_interval, start_date, end_date, weekday, day_of_month, one_time, enabled) " +
+                        "VALUES (@siteId, @scheduleType, @timeZoneId, @timeOfDay, @interval, @startDate, @endDate, @weekday, @day, @oneTime, @enabled) RETURNING schedule_id",
+                        args);
+                }
+                else
+                {
+                    DataAccess.Execute(
+                        "UPDATE schedule SET schedule_type_id = @scheduleType, time_zone_id = @timeZoneId, time_of_day = @timeOfDay, recurrence_interval = @interval, start_date = @startDate, " +
+                        "end_date = @endDate, weekday = @weekday, day_of_month = @day, one_time = @oneTime, enabled = @enabled WHERE schedule_id = @id",
+                        args);
+                }
+
+                campaignType.ScheduleId = schedule.Id;
+                DataAccess.Execute("UPDATE campaign_type SET schedule_id = @scheduleId WHERE campaign_type_id = @campaignTypeId", new { scheduleId = schedule.Id, campaignTypeId = campaignType.Id });
+                scope.Complete();
+            }
+        }
+
+        public CampaignTypeContentGroup GetCampaignTypeContentGroup(int campaignTypeContentGroupId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT * FROM campaign_type_content_group WHERE campaign_type_content_group_id = @campaignTypeContentGroupId", new { campaignTypeContentGroupId }, ReadCampaignTypeContentGroup);
+        }
+
+        /// <summary>
+        /// Inserts the content group (Id 0, which it then gets) or updates it.
+        /// </summary>
+        public void SaveCampaignTypeContentGroup(CampaignTypeContentGroup group)
+        {
+            var args = new { group.Id, group.CampaignTypeId, group.Name, group.Title, ContentType = (int)group.ContentType, group.MinContent, group.MaxContent, group.TruncationLength, group.Enabled };
+            if (group.Id == 0)
+            {
+                group.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO campaign_type_content_group (campaign_type_id, group_name, title, content_type_id, min_content, max_content, truncation_length, enabled) " +
+                    "VALUES (@CampaignTypeId, @Name, @Title, @ContentType, @MinContent, @MaxContent, @TruncationLength, @Enabled) RETURNING campaign_type_content_group_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE campaign_type_content_group SET group_name = @Name, title = @Title, content_type_id = @ContentType, min_content = @MinContent, max_content = @MaxContent, " +
+                    "truncation_length = @TruncationLength, enabled = @Enabled WHERE campaign_type_content_group_id = @Id",
+                    args);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the content group; one whose contents a campaign carries is refused (ConstraintException).
+        /// </summary>
+        public void DeleteCampaignTypeContentGroup(int campaignTypeContentGroupId)
+        {
+            DataAccess.Execute("DELETE FROM campaign_type_content_group WHERE campaign_type_content_group_id = @campaignTypeContentGroupId", new { campaignTypeContentGroupId });
+        }
+
+        private static CampaignTypeContentGroup ReadCampaignTypeContentGroup(IDataRecord r)
+        {
+            return new CampaignTypeContentGroup
+            {
+                Id = r.Get<int>("campaign_type_content_group_id"),
+                CampaignTypeId = r.Get<int>("campaign_type_id"),
+                Name = r.Get<string>("group_name"),
+                Title = r.Get<string>("title"),
+                ContentType = (ContentType)r.Get<int>("content_type_id"),
+                MinContent = r.Get<int>("min_content"),
+                MaxContent = r.Get<int?>("max_content"),
+                TruncationLength = r.Get<int>("truncation_length"),
+                Enabled = r.Get<bool>("enabled")
             };
         }
 

@@ -341,9 +341,79 @@ namespace VerticalPlatform.Core.Services
         public Schedule GetSchedule(int scheduleId)
         {
             return DataAccess.QuerySingle(
-                "SELECT schedule_id, site_id, time_zone_id, enabled FROM schedule WHERE schedule_id = @scheduleId",
+                "SELECT * FROM schedule WHERE schedule_id = @scheduleId",
                 new { scheduleId },
-                r => new Schedule { Id = r.Get<int>("schedule_id"), SiteId = r.Get<int>("site_id"), TimeZoneId = r.Get<string>("time_zone_id"), Enabled = r.Get<bool>("enabled") });
+                r => new Schedule
+                {
+                    Id = r.Get<int>("schedule_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    ScheduleType = (ScheduleType)r.Get<int>("schedule_type_id"),
+                    TimeZoneId = r.Get<string>("time_zone_id"),
+                    Enabled = r.Get<bool>("enabled")
+                });
+        }
+
+        /// <summary>
+        /// The daily details of the schedule, or null when it is of another type.
+        /// </summary>
+        public DailySchedule GetDailySchedule(int scheduleId)
+        {
+            return ReadScheduleDetails(scheduleId, ScheduleType.Daily, r => new DailySchedule
+            {
+                Id = r.Get<int>("schedule_id"),
+                ScheduleId = r.Get<int>("schedule_id"),
+                Time = r.Get<DateTime>("time_of_day"),
+                RecurrenceInterval = r.Get<int>("recurrence_interval"),
+                StartDate = r.Get<DateTime>("start_date"),
+                EndDate = r.Get<DateTime>("end_date"),
+                Enabled = r.Get<bool>("enabled")
+            });
+        }
+
+        public WeeklySchedule GetWeeklySchedule(int scheduleId)
+        {
+            return ReadScheduleDetails(scheduleId, ScheduleType.Weekly, r => new WeeklySchedule
+            {
+                Id = r.Get<int>("schedule_id"),
+                ScheduleId = r.Get<int>("schedule_id"),
+                Weekday = (DayOfWeek)r.Get<int>("weekday"),
+                Time = r.Get<DateTime>("time_of_day"),
+                RecurrenceInterval = r.Get<int>("recurrence_interval"),
+                StartDate = r.Get<DateTime>("start_date"),
+                EndDate = r.Get<DateTime>("end_date"),
+                Enabled = r.Get<bool>("enabled")
+            });
+        }
+
+        public MonthlySchedule GetMonthlySchedule(int scheduleId)
+        {
+            return ReadScheduleDetails(scheduleId, ScheduleType.Monthly, r => new MonthlySchedule
+            {
+                Id = r.Get<int>("schedule_id"),
+                ScheduleId = r.Get<int>("schedule_id"),
+                Day = r.Get<int>("day_of_month"),
+                Time = r.Get<DateTime>("time_of_day"),
+                RecurrenceInterval = r.Get<int>("recurrence_interval"),
+                StartDate = r.Get<DateTime>("start_date"),
+                EndDate = r.Get<DateTime>("end_date"),
+                Enabled = r.Get<bool>("enabled")
+            });
+        }
+
+        public OnetimeSchedule GetOnetimeSchedule(int scheduleId)
+        {
+            return ReadScheduleDetails(scheduleId, ScheduleType.Onetime, r => new OnetimeSchedule
+            {
+                Id = r.Get<int>("schedule_id"),
+                ScheduleId = r.Get<int>("schedule_id"),
+                DateTime = r.Get<DateTime>("one_time"),
+                Enabled = r.Get<bool>("enabled")
+            });
+        }
+
+        private static T ReadScheduleDetails<T>(int scheduleId, ScheduleType scheduleType, Func<IDataRecord, T> read)
+        {
+            return DataAccess.QuerySingle("SELECT * FROM schedule WHERE schedule_id = @scheduleId AND schedule_type_id = @scheduleType", new { scheduleId, scheduleType = (int)scheduleType }, read);
         }
 
         #endregion

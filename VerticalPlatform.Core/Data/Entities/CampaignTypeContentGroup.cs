@@ -17,7 +17,7 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public int MinContent { get; set; }
 
-        public int MaxContent { get; set; }
+        public int? MaxContent { get; set; }
 
         public int TruncationLength { get; set; }
 

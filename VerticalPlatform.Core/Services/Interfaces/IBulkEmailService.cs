@@ -1,3 +1,4 @@
+using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 
 namespace VerticalPlatform.Core.Services.Interfaces
@@ -7,6 +8,14 @@ namespace VerticalPlatform.Core.Services.Interfaces
     /// </summary>
     public interface IBulkEmailService
     {
+        Campaign GetCampaign(int campaignId);
+
+        CampaignType GetCampaignType(int campaignTypeId);
+
+        EmailTemplate GetEmailTemplate(int emailTemplateId);
+
+        EmailTemplatePaneCollection GetEmailTemplatePanes(int emailTemplateId);
+
         void SaveCampaignContent(CampaignContent campaignContent);
     }
 }

@@ -286,7 +286,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             {
                 if (_newCampaignType)
                 {
-                    return DialogButtons.Save;
+                    return DialogButtons.SaveAndContinue;
                 }
                 else
                 {

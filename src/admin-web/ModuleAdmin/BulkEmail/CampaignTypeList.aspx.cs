@@ -664,7 +664,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 htmlWriter.RenderBeginTag(HtmlTextWriterTag.Ul);
             }
 
-            foreach (CampaignTypeContentGroup campaignTypeContentGroup in campaignTypeContentGroups)
+            foreach (VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup campaignTypeContentGroup in campaignTypeContentGroups)
             {
                 htmlWriter.RenderBeginTag(HtmlTextWriterTag.Li);
                 htmlWriter.WriteEncodedText(campaignTypeContentGroup.Name);

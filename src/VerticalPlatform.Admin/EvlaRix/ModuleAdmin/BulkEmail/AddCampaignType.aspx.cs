@@ -5,13 +5,10 @@ using System.Collections.Specialized;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web.UI;
-using VerticalPlatform.Admin.RestFul;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.Queries;
 using VerticalPlatform.Core.Services;
 using System.Globalization;
-using VerticalPlatform.Admin.Configuration;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Core.Helpers;
 
@@ -232,7 +229,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             BulkEmailTypeFieldCollection fields = _bulkEmailService.GetBulkEmailTypeFields(campaignType.BulkEmailTypeId);
             if (isExisting)
             {
-                foreach (BulkEmailTypeField bulkEmailField in fields)
+                foreach (VerticalPlatform.Core.Data.Entities.BulkEmailTypeField bulkEmailField in fields)
                 {
                     if (bulkEmailField.CampaignTypeRelated)
                     {
@@ -251,7 +248,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             }
             else
             {
-                foreach (BulkEmailTypeField bulkEmailField in fields)
+                foreach (VerticalPlatform.Core.Data.Entities.BulkEmailTypeField bulkEmailField in fields)
                 {
                     if (bulkEmailField.CampaignTypeRelated)
                     {

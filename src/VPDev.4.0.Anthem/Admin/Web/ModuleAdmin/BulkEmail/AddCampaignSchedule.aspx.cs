@@ -16,8 +16,6 @@ using System.Globalization;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Data;
-using VerticalPlatform.Core.Configuration;
-using VerticalPlatform.Core.Util;
 using VerticalPlatform.Admin.Web.UI;
 
 namespace EvlaRix.ModuleAdmin.BulkEmail
