@@ -190,6 +190,8 @@ EOF
         [ -f "$ROOT/$f" ] || die "$f is missing"
         psql_as "$EVLARIX_DB_USER" "$EVLARIX_DB" -f "$ROOT/$f" > /dev/null
     done
+    # The bulk e-mail provider's stand-in keeps lists and campaigns of this database's sites and campaigns: a new database, a new provider.
+    rm -rf "$WEB/App_Data/BulkEmailProvider"
 }
 
 # --- the scheduler service's stand-in (stubs/SchedulerService) ----------------------------------------
@@ -281,6 +283,8 @@ http {
             fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
             fastcgi_param PATH_INFO "";
             fastcgi_read_timeout 300s;
+            # The campaign deployment streams its progress (CampaignDeployProgress.aspx).
+            fastcgi_buffering off;
             fastcgi_pass 127.0.0.1:$EVLARIX_FASTCGI_PORT;
         }
     }

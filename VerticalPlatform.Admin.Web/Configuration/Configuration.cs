@@ -81,6 +81,14 @@ namespace VerticalPlatform.Admin.Web.Configuration
             get { return int.Parse(GetSetting("ExcelReportRecipientLimit"), CultureInfo.InvariantCulture); }
         }
 
+        /// <summary>
+        /// The secret that signs the public users' links to their subscription preferences.
+        /// </summary>
+        public static string SubscriptionPreferencesHMACSecretKey
+        {
+            get { return GetSetting("SubscriptionPreferencesHMACSecretKey"); }
+        }
+
         private static string GetSetting(string key)
         {
             return ConfigurationManager.AppSettings[key];

@@ -8,5 +8,9 @@ namespace VerticalPlatform.BulkEmail.Interfaces
         string GetProviderName();
 
         IMailingListManager GetMailingListManager();
+
+        ICampaignManager GetCampaignManager();
+
+        IScheduleManager GetScheduleManager();
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Specialized;
+
 namespace VerticalPlatform.BulkEmail.Interfaces
 {
     /// <summary>
@@ -14,5 +17,15 @@ namespace VerticalPlatform.BulkEmail.Interfaces
         /// Changes a subscriber's e-mail in the list.
         /// </summary>
         void UpdateSubscriberEmail(string listId, string oldEmail, string newEmail, string name);
+
+        /// <summary>
+        /// Adds the users to the list, or updates them (name, interests); an unsubscribed user stays unsubscribed.
+        /// </summary>
+        void ListBatchSubscribe(string listId, BulkEmailUserCollection users);
+
+        /// <summary>
+        /// The e-mails of the list that unsubscribed or bounced since the date.
+        /// </summary>
+        StringCollection UnsubscribedAndBouncedList(string listId, DateTime since);
     }
 }

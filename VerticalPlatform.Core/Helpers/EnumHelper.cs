@@ -180,5 +180,47 @@ namespace VerticalPlatform.Core.Helpers
         {
             return reviewStatus == ReviewStatus.PaymentSent ? "Payment Sent" : SplitWords(reviewStatus.ToString());
         }
+
+        /// <summary>
+        /// The name of a campaign status: the name that the add campaign dialog gives its value.
+        /// </summary>
+        public static string GetCampaignStatusName(CampaignStatus status)
+        {
+            switch (status)
+            {
+                case CampaignStatus.InProgress:
+                    return "In Progress";
+                case CampaignStatus.Submitted:
+                    return "Submitted";
+                case CampaignStatus.MaterialsReceived:
+                    return "Materials Received";
+                case CampaignStatus.Approved:
+                    return "Approved";
+                case CampaignStatus.PublishAndDeploy:
+                    return "Publish And Deploy";
+                case CampaignStatus.Scheduled:
+                    return "Scheduled";
+                case CampaignStatus.Sent:
+                    return "Sent";
+                default:
+                    return SplitWords(status.ToString());
+            }
+        }
+
+        /// <summary>
+        /// The status of a name that GetCampaignStatusName gives, or Unknown.
+        /// </summary>
+        public static int GetCampaignStatusByText(string text)
+        {
+            foreach (CampaignStatus status in Enum.GetValues(typeof(CampaignStatus)))
+            {
+                if (GetCampaignStatusName(status) == text)
+                {
+                    return (int)status;
+                }
+            }
+
+            return (int)CampaignStatus.Unknown;
+        }
     }
 }

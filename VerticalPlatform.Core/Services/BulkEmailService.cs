@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
+using System.Net.Mail;
 using System.Text.RegularExpressions;
 using System.Transactions;
 using System.Web;
@@ -11,6 +12,7 @@ using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services.Interfaces;
 
 namespace VerticalPlatform.Core.Services
@@ -1206,7 +1208,7 @@ namespace VerticalPlatform.Core.Services
                 Timestamp = r.Get<DateTime>("log_timestamp"),
                 Severity = r.Get<string>("severity"),
                 Event = r.Get<string>("event"),
-                Status = r.Get<string>("status"),
+                Status = (CampaignStatus)r.Get<int>("status_id"),
                 ProviderId = r.Get<string>("provider_id"),
                 Message = r.Get<string>("message")
             };
@@ -1490,6 +1492,614 @@ namespace VerticalPlatform.Core.Services
                 MinContent = r.Get<int>("min_content"),
                 MaxContent = r.Get<int?>("max_content"),
                 TruncationLength = r.Get<int>("truncation_length"),
+                Enabled = r.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
+
+        #region Campaigns (J30)
+
+        /// <summary>
+        /// The site's campaigns (not deleted) that the filters keep, one page of pageSize (pageIndex from 1): the id (0: any),
+        /// a part of the name, the statuses (a comma list of CampaignStatus values, or null), the type, private or public, the
+        /// scheduled day (MM/dd/yyyy), the vendor, the year created and an associated content item; sorted by id, name,
+        /// created, modified or scheduled.
+        /// </summary>
+        public CampaignCollection GetCampaigns(int campaignId, int siteId, string name, string statuses, int? campaignTypeId, bool? isPrivate, int pageSize, int pageIndex,
+            string sortExpression, string sortOrder, string scheduledDate, int vendorId, int? year, int? associatedContentId)
+        {
+            DateTime day;
+            bool hasDay = DateTime.TryParse(scheduledDate, CultureInfo.GetCultureInfo("en-US"), DateTimeStyles.None, out day);
+            Dictionary<string, object> args = new Dictionary<string, object>
+            {
+                { "campaignId", campaignId },
+                { "siteId", siteId },
+                { "name", "%" + (name ?? string.Empty).Trim() + "%" },
+                { "statuses", string.IsNullOrEmpty(statuses) ? null : statuses.Split(',').Select(s => int.Parse(s, CultureInfo.InvariantCulture)).ToArray() },
+                { "campaignTypeId", campaignTypeId },
+                { "isPrivate", isPrivate },
+                { "day", hasDay ? (DateTime?)day.Date : null },
+                { "vendorId", vendorId },
+                { "year", year },
+                { "contentId", associatedContentId },
+                { "campaignContentType", (int)ContentType.Campaign },
+                { "offset", Math.Max(pageIndex - 1, 0) * pageSize },
+                { "count", pageSize }
+            };
+            const string Where = " WHERE NOT c.deleted AND c.site_id = @siteId AND (@campaignId = 0 OR c.campaign_id = @campaignId) AND c.campaign_name ILIKE @name " +
+                "AND (@statuses::integer[] IS NULL OR c.campaign_status_id = ANY (@statuses)) AND (@campaignTypeId::integer IS NULL OR c.campaign_type_id = @campaignTypeId) " +
+                "AND (@isPrivate::boolean IS NULL OR c.private = @isPrivate) " +
+                "AND (@day::timestamp IS NULL OR date_trunc('day', coalesce(c.campaign_rescheduled_date, c.campaign_scheduled_date)) = @day) " +
+                "AND (@year::integer IS NULL OR date_part('year', c.created) = @year) " +
+                "AND (@vendorId = 0 OR EXISTS (SELECT 1 FROM content_to_content cc WHERE cc.content_type_id = @campaignContentType AND cc.content_id = c.campaign_id AND cc.associated_content_id = @vendorId)) " +
+                "AND (@contentId::integer IS NULL OR EXISTS (SELECT 1 FROM campaign_content_data d WHERE d.campaign_id = c.campaign_id AND d.content_id = @contentId))";
+            string column;
+            switch ((sortExpression ?? string.Empty).ToLowerInvariant())
+            {
+                case "scheduled":
+                    column = "coalesce(c.campaign_rescheduled_date, c.campaign_scheduled_date)";
+                    break;
+                default:
+                    column = "c." + SortColumn(sortExpression, "campaign_id", "lower(campaign_name)").Replace("lower(", "lower(c.");
+                    break;
+            }
+
+            CampaignCollection campaigns = new CampaignCollection();
+            campaigns.AddRange(DataAccess.Query("SELECT c.* FROM campaign c" + Where + " ORDER BY " + column + " " + SortDirection(sortOrder) + ", c.campaign_id DESC OFFSET @offset LIMIT @count", args, ReadCampaign));
+            campaigns.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM campaign c" + Where, args));
+            return campaigns;
+        }
+
+        /// <summary>
+        /// The site's deleted campaigns, newest first, one page.
+        /// </summary>
+        public CampaignCollection GetSoftDeletedCampaigns(int siteId, int pageSize, int pageIndex)
+        {
+            var args = new { siteId, offset = Math.Max(pageIndex - 1, 0) * pageSize, count = pageSize };
+            CampaignCollection campaigns = new CampaignCollection();
+            campaigns.AddRange(DataAccess.Query("SELECT * FROM campaign WHERE deleted AND site_id = @siteId ORDER BY modified DESC, campaign_id DESC OFFSET @offset LIMIT @count", args, ReadCampaign));
+            campaigns.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM campaign WHERE deleted AND site_id = @siteId", args));
+            return campaigns;
+        }
+
+        /// <summary>
+        /// Deletes the campaign softly (Deleted: it leaves the campaign list for the deleted campaigns' list) or restores it (Active).
+        /// </summary>
+        public void ToggleCampaignDeleteStatus(int campaignId, StatusType status)
+        {
+            DataAccess.Execute("UPDATE campaign SET deleted = @deleted, modified = @now WHERE campaign_id = @campaignId", new { campaignId, deleted = status == StatusType.Deleted, now = DateTime.UtcNow });
+        }
+
+        /// <summary>
+        /// Deletes the campaign with all that belongs to it.
+        /// </summary>
+        public void DeleteCampaign(int campaignId)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                var args = new { campaignId, contentType = (int)ContentType.Campaign };
+                foreach (string table in new[] { "campaign_segment", "campaign_user", "campaign_log", "campaign_statistic", "campaign_content_data", "campaign_recipient" })
+                {
+                    DataAccess.Execute("DELETE FROM " + table + " WHERE campaign_id = @campaignId", args);
+                }
+
+                DataAccess.Execute("DELETE FROM campaign_content WHERE content_type_id = @contentType AND content_id = @campaignId", args);
+                DataAccess.Execute("DELETE FROM content_to_content WHERE content_type_id = @contentType AND content_id = @campaignId", args);
+                DataAccess.Execute("DELETE FROM campaign WHERE campaign_id = @campaignId", args);
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// Inserts the campaign (Id 0, which it then gets) or updates it; Created and Modified are set here.
+        /// </summary>
+        public void SaveCampaign(Campaign campaign)
+        {
+            DateTime now = DateTime.UtcNow;
+            Dictionary<string, object> args = new Dictionary<string, object>
+            {
+                { "id", campaign.Id }, { "siteId", campaign.SiteId }, { "campaignTypeId", campaign.CampaignTypeId }, { "name", campaign.Name },
+                { "status", (int)campaign.Status }, { "notifiedStatus", (int)campaign.NotifiedStatus }, { "providerCampaignId", campaign.ProviderCampaignId },
+                { "fromName", campaign.FromName }, { "fromEmail", campaign.FromEmail }, { "subject", campaign.Subject }, { "preHeaderText", campaign.PreHeaderText },
+                { "htmlTemplateId", campaign.HtmlTemplateId }, { "textTemplateId", campaign.TextTemplateId }, { "scheduled", campaign.CampaignScheduledDate },
+                { "rescheduled", campaign.CampaignRescheduledDate }, { "deployed", campaign.CampaignDeployedDate }, { "specialComments", campaign.SpecialComments },
+                { "locked", campaign.Locked }, { "lockedTimestamp", campaign.LockedTimestamp }, { "errorState", campaign.ErrorState }, { "private", campaign.Private },
+                { "cappedRecipients", campaign.CappedRecipients }, { "enabled", campaign.Enabled }, { "now", now }
+            };
+            if (campaign.Id == 0)
+            {
+                campaign.Created = now;
+                campaign.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO campaign (site_id, campaign_type_id, campaign_name, campaign_status_id, notified_status_id, provider_campaign_id, from_name, from_email, subject, " +
+                    "pre_header_text, html_template_id, text_template_id, campaign_scheduled_date, campaign_rescheduled_date, campaign_deployed_date, special_comments, locked, " +
+                    "locked_timestamp, error_state, private, capped_recipients, enabled, created, modified) VALUES (@siteId, @campaignTypeId, @name, @status, @notifiedStatus, " +
+                    "@providerCampaignId, @fromName, @fromEmail, @subject, @preHeaderText, @htmlTemplateId, @textTemplateId, @scheduled, @rescheduled, @deployed, @specialComments, " +
+                    "@locked, @lockedTimestamp, @errorState, @private, @cappedRecipients, @enabled, @now, @now) RETURNING campaign_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE campaign SET campaign_type_id = @campaignTypeId, campaign_name = @name, campaign_status_id = @status, notified_status_id = @notifiedStatus, " +
+                    "provider_campaign_id = @providerCampaignId, from_name = @fromName, from_email = @fromEmail, subject = @subject, pre_header_text = @preHeaderText, " +
+                    "html_template_id = @htmlTemplateId, text_template_id = @textTemplateId, campaign_scheduled_date = @scheduled, campaign_rescheduled_date = @rescheduled, " +
+                    "campaign_deployed_date = @deployed, special_comments = @specialComments, locked = @locked, locked_timestamp = @lockedTimestamp, error_state = @errorState, " +
+                    "private = @private, capped_recipients = @cappedRecipients, enabled = @enabled, modified = @now WHERE campaign_id = @id",
+                    args);
+            }
+
+            campaign.Modified = now;
+        }
+
+        /// <summary>
+        /// A copy of the campaign ("Copy of ...", in progress, not sent yet) with its templates' pane contents.
+        /// </summary>
+        public Campaign DuplicateCampaign(int campaignId)
+        {
+            return this.CopyCampaign(campaignId, false, false);
+        }
+
+        /// <summary>
+        /// A copy of the campaign with its pane contents, segments and owners, and its content data.
+        /// </summary>
+        public Campaign CloneCampaign(int campaignId)
+        {
+            return this.CopyCampaign(campaignId, true, true);
+        }
+
+        /// <summary>
+        /// A copy of the campaign with its pane contents, segments and owners, without its content data.
+        /// </summary>
+        public Campaign CloneCampaignWithoutTheContentData(int campaignId)
+        {
+            return this.CopyCampaign(campaignId, true, false);
+        }
+
+        /// <summary>
+        /// The next campaign of a recurring campaign type: a copy of the deployed campaign with its content data, scheduled at the
+        /// type's next date after it. Nothing for a type that does not recur or whose schedule has no next date.
+        /// </summary>
+        public void CreateNextCampaign(Campaign campaign)
+        {
+            CampaignType campaignType = this.GetCampaignType(campaign.CampaignTypeId);
+            DateTime? next = campaignType.Recurring ? this.NextCampaignScheduledDate(campaignType, campaign.CampaignScheduledDate ?? DateTime.UtcNow) : null;
+            if (next.HasValue)
+            {
+                Campaign copy = this.CopyCampaign(campaign.Id, true, true);
+                copy.Name = campaign.Name;
+                copy.CampaignScheduledDate = next;
+                this.SaveCampaign(copy);
+            }
+        }
+
+        private Campaign CopyCampaign(int campaignId, bool withSegmentsAndOwners, bool withContentData)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                Campaign campaign = this.GetCampaign(campaignId);
+                campaign.Id = 0;
+                campaign.Name = "Copy of " + campaign.Name;
+                campaign.Status = CampaignStatus.InProgress;
+                campaign.NotifiedStatus = CampaignStatus.Unknown;
+                campaign.ProviderCampaignId = null;
+                campaign.CampaignRescheduledDate = null;
+                campaign.CampaignDeployedDate = null;
+                campaign.Locked = false;
+                campaign.LockedTimestamp = null;
+                campaign.ErrorState = false;
+                this.SaveCampaign(campaign);
+                var args = new { campaignId, newId = campaign.Id, contentType = (int)ContentType.Campaign };
+                DataAccess.Execute(
+                    "INSERT INTO campaign_content (content_type_id, content_id, email_template_id, pane, content) " +
+                    "SELECT content_type_id, @newId, email_template_id, pane, content FROM campaign_content WHERE content_type_id = @contentType AND content_id = @campaignId", args);
+                if (withSegmentsAndOwners)
+                {
+                    DataAccess.Execute("INSERT INTO campaign_segment (campaign_id, segment_id, enabled) SELECT @newId, segment_id, enabled FROM campaign_segment WHERE campaign_id = @campaignId", args);
+                    DataAccess.Execute("INSERT INTO campaign_user (campaign_id, user_id, enabled) SELECT @newId, user_id, enabled FROM campaign_user WHERE campaign_id = @campaignId", args);
+                }
+
+                if (withContentData)
+                {
+                    DataAccess.Execute(
+                        "INSERT INTO campaign_content_data (campaign_id, campaign_type_content_group_id, content_type_id, content_id, sort_order, enabled) " +
+                        "SELECT @newId, campaign_type_content_group_id, content_type_id, content_id, sort_order, enabled FROM campaign_content_data WHERE campaign_id = @campaignId", args);
+                }
+
+                scope.Complete();
+                return campaign;
+            }
+        }
+
+        /// <summary>
+        /// The site's campaign types by name.
+        /// </summary>
+        public CampaignTypeCollection GetCampaignTypes(int siteId)
+        {
+            return this.GetCampaignTypes(siteId, int.MaxValue, 1, "name", "asc");
+        }
+
+        /// <summary>
+        /// The site's campaign types that are vendor specific (or not), by name.
+        /// </summary>
+        public CampaignTypeCollection GetCampaignTypesVendorSpecific(int siteId, bool vendorSpecific)
+        {
+            CampaignTypeCollection types = new CampaignTypeCollection();
+            types.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_type WHERE site_id = @siteId AND vendor_specific = @vendorSpecific ORDER BY lower(campaign_type_name), campaign_type_id", new { siteId, vendorSpecific }, ReadCampaignType));
+            return types;
+        }
+
+        /// <summary>
+        /// The first date of the campaign type's schedule after the date (null: now), or null when it has no schedule or no date is left.
+        /// </summary>
+        public DateTime? NextCampaignScheduledDate(CampaignType campaignType, DateTime? after)
+        {
+            if (campaignType == null || !campaignType.ScheduleId.HasValue)
+            {
+                return null;
+            }
+
+            SchedulerService schedulerService = ServiceFactory.CreateService<SchedulerService>();
+            int scheduleId = campaignType.ScheduleId.Value;
+            DateTime from = after ?? DateTime.Now;
+            Schedule schedule = schedulerService.GetSchedule(scheduleId);
+            switch (schedule == null ? (ScheduleType)0 : schedule.ScheduleType)
+            {
+                case ScheduleType.Onetime:
+                    DateTime once = schedulerService.GetOnetimeSchedule(scheduleId).DateTime;
+                    return once > from ? (DateTime?)once : null;
+                case ScheduleType.Daily:
+                    DailySchedule daily = schedulerService.GetDailySchedule(scheduleId);
+                    return NextDate(from, daily.StartDate, daily.EndDate, daily.Time, d => ((d - daily.StartDate.Date).Days % Math.Max(daily.RecurrenceInterval, 1)) == 0);
+                case ScheduleType.Weekly:
+                    WeeklySchedule weekly = schedulerService.GetWeeklySchedule(scheduleId);
+                    return NextDate(from, weekly.StartDate, weekly.EndDate, weekly.Time, d => d.DayOfWeek == weekly.Weekday && ((d - weekly.StartDate.Date).Days / 7) % Math.Max(weekly.RecurrenceInterval, 1) == 0);
+                case ScheduleType.Monthly:
+                    MonthlySchedule monthly = schedulerService.GetMonthlySchedule(scheduleId);
+                    return NextDate(from, monthly.StartDate, monthly.EndDate, monthly.Time, d => d.Day == monthly.Day && (((d.Year - monthly.StartDate.Year) * 12) + d.Month - monthly.StartDate.Month) % Math.Max(monthly.RecurrenceInterval, 1) == 0);
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// The first day from start to end (at the time of day) after the date that the rule takes, or null.
+        /// </summary>
+        private static DateTime? NextDate(DateTime after, DateTime start, DateTime end, DateTime time, Func<DateTime, bool> takes)
+        {
+            for (DateTime day = (after.Date > start.Date ? after.Date : start.Date); day <= end.Date; day = day.AddDays(1))
+            {
+                DateTime at = day.Add(time.TimeOfDay);
+                if (at > after && takes(day))
+                {
+                    return at;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// The pane contents of the campaign or campaign type (ContentType Campaign or CampaignType).
+        /// </summary>
+        public CampaignContentCollection GetCampaignContentList(ContentType contentType, int contentId)
+        {
+            CampaignContentCollection contents = new CampaignContentCollection();
+            contents.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_content WHERE content_type_id = @contentType AND content_id = @contentId ORDER BY campaign_content_id", new { contentType = (int)contentType, contentId }, ReadCampaignContent));
+            return contents;
+        }
+
+        public void DeleteCampaignContent(int campaignContentId)
+        {
+            DataAccess.Execute("DELETE FROM campaign_content WHERE campaign_content_id = @campaignContentId", new { campaignContentId });
+        }
+
+        /// <summary>
+        /// The campaign's content items of the content group, in their sort order.
+        /// </summary>
+        public CampaignContentDataCollection GetCampaignContentDataList(int campaignId, int campaignTypeContentGroupId)
+        {
+            CampaignContentDataCollection contents = new CampaignContentDataCollection();
+            contents.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_content_data WHERE campaign_id = @campaignId AND campaign_type_content_group_id = @campaignTypeContentGroupId ORDER BY sort_order, campaign_content_data_id",
+                new { campaignId, campaignTypeContentGroupId },
+                ReadCampaignContentData));
+            return contents;
+        }
+
+        public CampaignContentData GetCampaignContentData(int campaignContentDataId)
+        {
+            return DataAccess.QuerySingle("SELECT * FROM campaign_content_data WHERE campaign_content_data_id = @campaignContentDataId", new { campaignContentDataId }, ReadCampaignContentData);
+        }
+
+        /// <summary>
+        /// Inserts the content item (Id 0, which it then gets) or updates it; its content type is its group's.
+        /// </summary>
+        public void SaveCampaignContentData(CampaignContentData contentData)
+        {
+            var args = new { contentData.Id, contentData.CampaignId, contentData.CampaignTypeContentGroupId, contentData.ContentId, contentData.SortOrder, contentData.Enabled };
+            if (contentData.Id == 0)
+            {
+                contentData.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO campaign_content_data (campaign_id, campaign_type_content_group_id, content_type_id, content_id, sort_order, enabled) " +
+                    "SELECT @CampaignId, @CampaignTypeContentGroupId, content_type_id, @ContentId, @SortOrder, @Enabled FROM campaign_type_content_group " +
+                    "WHERE campaign_type_content_group_id = @CampaignTypeContentGroupId RETURNING campaign_content_data_id",
+                    args);
+            }
+            else
+            {
+                DataAccess.Execute(
+                    "UPDATE campaign_content_data SET campaign_type_content_group_id = @CampaignTypeContentGroupId, content_id = @ContentId, sort_order = @SortOrder, enabled = @Enabled " +
+                    "WHERE campaign_content_data_id = @Id",
+                    args);
+            }
+        }
+
+        public void DeleteCampaignContentData(int campaignContentDataId)
+        {
+            DataAccess.Execute("DELETE FROM campaign_content_data WHERE campaign_content_data_id = @campaignContentDataId", new { campaignContentDataId });
+        }
+
+        /// <summary>
+        /// The campaign's owners with their admin users.
+        /// </summary>
+        public CampaignUserInformationCollection GetCampaignUserInformationList(int campaignId)
+        {
+            UserService userService = ServiceFactory.CreateService<UserService>();
+            CampaignUserInformationCollection information = new CampaignUserInformationCollection();
+            foreach (CampaignUser campaignUser in this.GetCampaignUsers(campaignId))
+            {
+                information.Add(new CampaignUserInformation { CampaignUser = campaignUser, User = userService.GetUser(campaignUser.UserId) });
+            }
+
+            return information;
+        }
+
+        public void SaveCampaignUser(CampaignUser campaignUser)
+        {
+            campaignUser.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO campaign_user (campaign_id, user_id, enabled) VALUES (@CampaignId, @UserId, @Enabled) RETURNING campaign_user_id",
+                new { campaignUser.CampaignId, campaignUser.UserId, campaignUser.Enabled });
+        }
+
+        public void DeleteCampaignUser(int campaignUserId)
+        {
+            DataAccess.Execute("DELETE FROM campaign_user WHERE campaign_user_id = @campaignUserId", new { campaignUserId });
+        }
+
+        /// <summary>
+        /// Writes the event in the campaign's log; errors and failures with the severity ERROR, the rest INFO.
+        /// </summary>
+        public void LogCampaignEvent(Campaign campaign, CampaignLogEvent logEvent, string message)
+        {
+            bool error = logEvent == CampaignLogEvent.Error || logEvent == CampaignLogEvent.TestEmailSendingFailed || logEvent == CampaignLogEvent.CampaignDeploymentFailed;
+            DataAccess.Execute(
+                "INSERT INTO campaign_log (campaign_id, log_timestamp, severity, event, status_id, provider_id, message) VALUES (@campaignId, @now, @severity, @logEvent, @status, @providerId, @message)",
+                new
+                {
+                    campaignId = campaign.Id,
+                    now = DateTime.UtcNow,
+                    severity = error ? "ERROR" : "INFO",
+                    logEvent = logEvent.ToString(),
+                    status = (int)campaign.Status,
+                    providerId = campaign.ProviderCampaignId,
+                    message
+                });
+        }
+
+        /// <summary>
+        /// The campaign's log, newest first.
+        /// </summary>
+        public CampaignLogCollection GetCampaignLogsByCampaignId(int campaignId)
+        {
+            CampaignLogCollection logs = new CampaignLogCollection();
+            logs.AddRange(DataAccess.Query("SELECT * FROM campaign_log WHERE campaign_id = @campaignId ORDER BY log_timestamp DESC, campaign_log_id DESC", new { campaignId }, ReadCampaignLog));
+            return logs;
+        }
+
+        /// <summary>
+        /// Tells the campaign's owners its new status (by e-mail) and keeps it as the status they know.
+        /// </summary>
+        public void SendCampaignStatusChangeEmail(Campaign campaign, User changedBy)
+        {
+            string by = changedBy == null ? string.Empty : " by " + (changedBy.FirstName + " " + changedBy.LastName).Trim();
+            this.MailOwners(campaign, "Campaign '" + campaign.Name + "' is " + EnumHelper.GetCampaignStatusName(campaign.Status),
+                "<p>The status of the campaign '" + HttpUtility.HtmlEncode(campaign.Name) + "' was changed to " + EnumHelper.GetCampaignStatusName(campaign.Status) + HttpUtility.HtmlEncode(by) + ".</p>");
+            campaign.NotifiedStatus = campaign.Status;
+            DataAccess.Execute("UPDATE campaign SET notified_status_id = @status WHERE campaign_id = @campaignId", new { status = (int)campaign.Status, campaignId = campaign.Id });
+        }
+
+        /// <summary>
+        /// Tells the campaign's owners that its deployment failed, and why.
+        /// </summary>
+        public void SendDeploymentFailedMail(Campaign campaign, string message)
+        {
+            this.MailOwners(campaign, "Campaign '" + campaign.Name + "' deployment failed", "<p>The deployment of the campaign '" + HttpUtility.HtmlEncode(campaign.Name) + "' failed: " + HttpUtility.HtmlEncode(message) + "</p>");
+        }
+
+        private void MailOwners(Campaign campaign, string subject, string body)
+        {
+            MailAddressCollection owners = new MailAddressCollection();
+            foreach (string email in DataAccess.Query(
+                "SELECT m.email FROM campaign_user cu JOIN admin_user u ON u.user_id = cu.user_id JOIN membership_user m ON m.user_id = u.aspnet_user_id " +
+                "WHERE cu.campaign_id = @campaignId AND cu.enabled AND m.email IS NOT NULL AND m.email <> ''",
+                new { campaignId = campaign.Id },
+                r => r.Get<string>("email")))
+            {
+                owners.Add(email);
+            }
+
+            if (owners.Count > 0)
+            {
+                ServiceFactory.CreateService<EmailService>().SendMail(new MailAddress(string.IsNullOrEmpty(campaign.FromEmail) ? "evlarix@localhost" : campaign.FromEmail), owners, subject, body, true, false);
+            }
+        }
+
+        /// <summary>
+        /// The campaign's e-mail as HTML: its HTML template with each pane's content of the campaign (or else of its campaign type),
+        /// each content group mark [[group]] filled with the campaign's content items of that group, and its preheader.
+        /// </summary>
+        public string ProcessHtmlTemplate(int campaignId)
+        {
+            Campaign campaign = this.GetCampaign(campaignId);
+            return this.ProcessCampaignTemplate(campaign, campaign.HtmlTemplateId, true);
+        }
+
+        /// <summary>
+        /// The campaign's e-mail as text, from its text template as ProcessHtmlTemplate does; a campaign without one is refused.
+        /// </summary>
+        public string ProcessTextTemplate(int campaignId)
+        {
+            Campaign campaign = this.GetCampaign(campaignId);
+            if (!campaign.TextTemplateId.HasValue)
+            {
+                throw new ServiceException("The campaign has no text template.");
+            }
+
+            return this.ProcessCampaignTemplate(campaign, campaign.TextTemplateId.Value, false);
+        }
+
+        private string ProcessCampaignTemplate(Campaign campaign, int emailTemplateId, bool html)
+        {
+            EmailTemplate emailTemplate = this.GetEmailTemplate(emailTemplateId);
+            if (emailTemplate == null || string.IsNullOrEmpty(emailTemplate.Template))
+            {
+                throw new ServiceException("The email template has no content.");
+            }
+
+            CampaignContentCollection contents = this.GetCampaignContentList(ContentType.Campaign, campaign.Id);
+            if (!contents.Any(c => c.EmailTemplateId == emailTemplateId))
+            {
+                contents = this.GetCampaignContentList(ContentType.CampaignType, campaign.CampaignTypeId);
+            }
+
+            ContentService contentService = ServiceFactory.CreateService<ContentService>();
+            Dictionary<string, string> groups = new Dictionary<string, string>();
+            foreach (CampaignTypeContentGroup group in this.GetCampaignTypeContentGroupsByCampaignTypeId(campaign.CampaignTypeId))
+            {
+                IEnumerable<string> names = this.GetCampaignContentDataList(campaign.Id, group.Id).Where(d => d.Enabled)
+                    .Select(d => contentService.GetContentName(group.ContentType, d.ContentId) ?? d.ContentId.ToString(CultureInfo.InvariantCulture))
+                    .Select(name => group.TruncationLength > 0 && name.Length > group.TruncationLength ? name.Substring(0, group.TruncationLength) : name);
+                groups[group.Name] = html ? string.Join("<br />", names.Select(HttpUtility.HtmlEncode)) : string.Join(Environment.NewLine, names);
+            }
+
+            Dictionary<string, string> panes = new Dictionary<string, string>();
+            foreach (EmailTemplatePane pane in this.GetEmailTemplatePanes(emailTemplateId))
+            {
+                CampaignContent content = contents.FirstOrDefault(c => c.EmailTemplateId == emailTemplateId && c.Pane == pane.Pane);
+                string text = pane.Enabled && content != null ? content.Content ?? string.Empty : string.Empty;
+                panes[pane.Pane] = Regex.Replace(text, @"\[\[([^\[\]]+)\]\]", m => groups.ContainsKey(m.Groups[1].Value) ? groups[m.Groups[1].Value] : m.Value);
+            }
+
+            panes[PreheaderTextPlaceHolder] = html ? HttpUtility.HtmlEncode(campaign.PreHeaderText ?? string.Empty) : campaign.PreHeaderText;
+            return ReplacePanes(emailTemplate.Template, panes);
+        }
+
+        /// <summary>
+        /// The site's mailing list at the provider; the first request makes it (list id site-{site id}).
+        /// </summary>
+        public BulkEmailList GetBulkEmailList(int siteId, EmailProvider provider)
+        {
+            var args = new { siteId, provider = (int)provider, listId = "site-" + siteId.ToString(CultureInfo.InvariantCulture), listName = "Site " + siteId.ToString(CultureInfo.InvariantCulture) };
+            return DataAccess.QuerySingle("SELECT * FROM bulk_email_list WHERE site_id = @siteId AND email_provider_id = @provider ORDER BY bulk_email_list_id", args, ReadBulkEmailList)
+                ?? DataAccess.QuerySingle(
+                    "INSERT INTO bulk_email_list (site_id, email_provider_id, provider_list_id, list_name) VALUES (@siteId, @provider, @listId, @listName) RETURNING *", args, ReadBulkEmailList);
+        }
+
+        /// <summary>
+        /// The saved segments of the campaign with their rules.
+        /// </summary>
+        public CampaignSegmentInformation BuildCampaignSegmentInformation(int campaignId)
+        {
+            SegmentCollection segments = new SegmentCollection();
+            segments.AddRange(this.GetCampaignSegments(campaignId).Where(cs => cs.Enabled).Select(cs => this.GetSegment(cs.SegmentId)).Where(s => s != null));
+            return this.RetrieveSegmentInformation(segments, this.GetCampaign(campaignId), null);
+        }
+
+        /// <summary>
+        /// Keeps the addresses that the campaign's segments select (no more than its capped recipients, when it has a cap) as its
+        /// recipients, waiting to be sent; each is of its segment's site.
+        /// </summary>
+        public void SaveCampaignRecipients(int campaignId)
+        {
+            Campaign campaign = this.GetCampaign(campaignId);
+            Dictionary<string, object> args = new Dictionary<string, object>();
+            string recipients = RecipientsQuery(this.BuildCampaignSegmentInformation(campaignId), args);
+            args["campaignId"] = campaignId;
+            args["siteId"] = campaign.SiteId;
+            args["status"] = (int)CampaignRecipientStatus.PendingToSend;
+            args["cap"] = campaign.CappedRecipients > 0 ? (int?)campaign.CappedRecipients : null;
+            DataAccess.Execute(
+                "INSERT INTO campaign_recipient (campaign_id, site_id, email, status_id) SELECT @campaignId, coalesce((SELECT min(pu.site_id) FROM public_user pu WHERE lower(pu.email) = lower(r.email)), @siteId), " +
+                "r.email, @status FROM (" + recipients + ") r ORDER BY lower(r.email) LIMIT @cap",
+                args);
+        }
+
+        public void DeleteCampaignRecipientsForCampaign(int campaignId)
+        {
+            DataAccess.Execute("DELETE FROM campaign_recipient WHERE campaign_id = @campaignId", new { campaignId });
+        }
+
+        /// <summary>
+        /// The campaign's recipients.
+        /// </summary>
+        public CampaignRecipientCollection GetCampaignRecipients(int campaignId)
+        {
+            CampaignRecipientCollection recipients = new CampaignRecipientCollection();
+            recipients.AddRange(DataAccess.Query(CampaignRecipientColumns + " WHERE r.campaign_id = @campaignId ORDER BY lower(r.email)", new { campaignId }, ReadCampaignRecipient));
+            return recipients;
+        }
+
+        /// <summary>
+        /// The campaign's recipients of the site, each with its name and the site's campaigns that wait to be sent to it.
+        /// </summary>
+        public CampaignRecipientCollection GetCampaignRecipients(int siteId, int campaignId, int take)
+        {
+            CampaignRecipientCollection recipients = new CampaignRecipientCollection();
+            recipients.AddRange(DataAccess.Query(
+                CampaignRecipientColumns + " WHERE r.campaign_id = @campaignId AND r.site_id = @siteId ORDER BY lower(r.email)",
+                new { campaignId, siteId },
+                ReadCampaignRecipient));
+            foreach (CampaignRecipient recipient in recipients)
+            {
+                recipient.CampaignIds.AddRange(DataAccess.Query(
+                    "SELECT DISTINCT campaign_id FROM campaign_recipient WHERE site_id = @siteId AND lower(email) = lower(@email) AND status_id = @pending ORDER BY campaign_id",
+                    new { siteId, email = recipient.Email, pending = (int)CampaignRecipientStatus.PendingToSend },
+                    r => r.Get<int>("campaign_id")));
+            }
+
+            return recipients;
+        }
+
+        private const string CampaignRecipientColumns =
+            "SELECT r.*, (SELECT trim(coalesce(p.first_name, '') || ' ' || coalesce(p.last_name, '')) FROM public_user pu JOIN public_user_profile p ON p.public_user_id = pu.public_user_id " +
+            "WHERE pu.site_id = r.site_id AND lower(pu.email) = lower(r.email) ORDER BY pu.public_user_id LIMIT 1) AS recipient_name FROM campaign_recipient r";
+
+        private static CampaignRecipient ReadCampaignRecipient(IDataRecord r)
+        {
+            return new CampaignRecipient
+            {
+                Id = r.Get<int>("campaign_recipient_id"),
+                CampaignId = r.Get<int>("campaign_id"),
+                SiteId = r.Get<int>("site_id"),
+                Email = r.Get<string>("email"),
+                Name = r.Get<string>("recipient_name"),
+                Status = (CampaignRecipientStatus)r.Get<int>("status_id")
+            };
+        }
+
+        private static CampaignContentData ReadCampaignContentData(IDataRecord r)
+        {
+            return new CampaignContentData
+            {
+                Id = r.Get<int>("campaign_content_data_id"),
+                CampaignId = r.Get<int>("campaign_id"),
+                CampaignTypeContentGroupId = r.Get<int>("campaign_type_content_group_id"),
+                ContentType = (ContentType)r.Get<int>("content_type_id"),
+                ContentId = r.Get<int>("content_id"),
+                SortOrder = r.Get<int>("sort_order"),
                 Enabled = r.Get<bool>("enabled")
             };
         }

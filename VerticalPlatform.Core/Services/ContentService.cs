@@ -309,6 +309,25 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
+        /// True when the content item is of the type (a type that has a table).
+        /// </summary>
+        public bool ValidateContentTypeAndContent(ContentType contentType, int contentId)
+        {
+            string[] table = ContentTable(contentType);
+            return table != null && DataAccess.ExecuteScalar("SELECT 1 FROM " + table[0] + " WHERE " + table[1] + " = @contentId", new { contentId }) != null;
+        }
+
+        /// <summary>
+        /// The associations from the content items (ids separated by commas) to the items of the associated type, of every site.
+        /// </summary>
+        public ContentToContentCollection GetContentToContentCollection(ContentType contentType, ContentType associatedContentType, string contentId)
+        {
+            return QueryContentToContent(
+                "WHERE content_type_id = @contentType AND content_id = ANY (@contentIds) AND associated_content_type_id = @associatedType ORDER BY sort_order, content_to_content_id",
+                new { contentType = (int)contentType, contentIds = ParseIds(contentId), associatedType = (int)associatedContentType });
+        }
+
+        /// <summary>
         /// The site of a content item of a type that has a table (of a site: the site itself), or 0.
         /// </summary>
         public int GetAssociatedContentSiteId(ContentType contentType, int contentId)

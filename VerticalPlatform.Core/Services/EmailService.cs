@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Net.Configuration;
+using System.Linq;
 using System.Net.Mail;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -112,6 +113,38 @@ namespace VerticalPlatform.Core.Services
                 message.To.Add(review.Email);
                 Send(message);
             }
+        }
+
+        /// <summary>
+        /// Sends the message from the address to the addresses: one message to all, or one to each when sendSeparately.
+        /// </summary>
+        public void SendMail(MailAddress from, MailAddressCollection to, string subject, string body, bool isBodyHtml, bool sendSeparately, IEnumerable<Attachment> attachments = null)
+        {
+            foreach (IEnumerable<MailAddress> recipients in sendSeparately ? to.Select(address => (IEnumerable<MailAddress>)new[] { address }) : new[] { (IEnumerable<MailAddress>)to })
+            {
+                using (MailMessage message = new MailMessage { From = from, Subject = subject, Body = body, IsBodyHtml = isBodyHtml })
+                {
+                    foreach (MailAddress address in recipients)
+                    {
+                        message.To.Add(address);
+                    }
+
+                    foreach (Attachment attachment in attachments ?? Enumerable.Empty<Attachment>())
+                    {
+                        message.Attachments.Add(attachment);
+                    }
+
+                    Send(message);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends the message from the address to the address.
+        /// </summary>
+        public void SendMail(MailAddress from, MailAddress to, string subject, string body, bool isBodyHtml, bool sendSeparately)
+        {
+            this.SendMail(from, new MailAddressCollection { to }, subject, body, isBodyHtml, sendSeparately);
         }
 
         /// <summary>

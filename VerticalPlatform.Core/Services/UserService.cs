@@ -919,5 +919,37 @@ namespace VerticalPlatform.Core.Services
                 new { publicUserId },
                 r => new PublicUserNickname { Id = r.Get<int>("public_user_nickname_id"), PublicUserId = r.Get<int>("public_user_id"), Nickname = r.Get<string>("nickname") });
         }
+
+        #region Campaign recipients (J30)
+
+        /// <summary>
+        /// The site's public user of the e-mail, or null.
+        /// </summary>
+        public PublicUser GetPublicUser(int siteId, string email)
+        {
+            return DataAccess.QuerySingle(PublicUserColumns + " WHERE site_id = @siteId AND lower(email) = lower(@email) ORDER BY public_user_id", new { siteId, email }, ReadPublicUser);
+        }
+
+        /// <summary>
+        /// Opts the public users of the e-mail, of every site, out of bulk e-mail.
+        /// </summary>
+        public void OptOutPublicUser(string email)
+        {
+            DataAccess.Execute("UPDATE public_user SET email_opt_out = TRUE WHERE lower(email) = lower(@email)", new { email });
+        }
+
+        /// <summary>
+        /// The key (hex HMAC-SHA256 of the user's id and e-mail) that signs the public user's link to the subscription preferences.
+        /// </summary>
+        public string CreateHMACHashForPublicUser(PublicUser publicUser, string secretKey)
+        {
+            using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(secretKey ?? string.Empty)))
+            {
+                byte[] hash = hmac.ComputeHash(Encoding.UTF8.GetBytes(publicUser.Id.ToString(System.Globalization.CultureInfo.InvariantCulture) + ":" + publicUser.Email));
+                return string.Concat(hash.Select(b => b.ToString("x2", System.Globalization.CultureInfo.InvariantCulture)));
+            }
+        }
+
+        #endregion
     }
 }

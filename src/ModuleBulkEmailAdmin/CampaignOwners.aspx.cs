@@ -139,7 +139,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             int siteId = int.Parse(ddlSites.SelectedValue, CultureInfo.InvariantCulture);
 
             UserService userService = ServiceFactory.CreateService<UserService>();
-            var users = userService.GetAllUsersAssignedToSite(siteId);
+            var users = userService.GetUsersAssignedToSite(siteId);
             Dictionary<int, string> allUsers = new Dictionary<int, string>();
             ddlUsers.Items.Clear();
             bool userAvailable = false;

@@ -1,6 +1,7 @@
 // Stand-in for the WiredMinds e-mail service, the outside bulk e-mail provider that sends the campaigns (it can't be had):
-// a small working replacement that keeps the provider's mailing lists as files in the folder of its parameter Folder
-// (lists/<list id>.txt, one subscriber a line: e-mail, name, subscribed or unsubscribed, the time of the change).
+// a small working replacement that keeps the provider's mailing lists and campaigns as files in the folder of its parameter
+// Folder (lists/<list id>.txt, one subscriber a line: e-mail, name, subscribed or unsubscribed, the time of the change, the
+// interests; campaigns/<id>.xml), and sends a campaign's e-mails into the mail pickup folder of Web.config's mailSettings.
 using System;
 using System.Collections.Specialized;
 using System.IO;
@@ -31,6 +32,16 @@ namespace WiredMinds.BulkEmail
         public IMailingListManager GetMailingListManager()
         {
             return new MailingListManager(Path.Combine(_folder, "lists"));
+        }
+
+        public ICampaignManager GetCampaignManager()
+        {
+            return new CampaignManager(Path.Combine(_folder, "campaigns"));
+        }
+
+        public IScheduleManager GetScheduleManager()
+        {
+            return new CampaignManager(Path.Combine(_folder, "campaigns"), (MailingListManager)this.GetMailingListManager());
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -9,6 +11,10 @@ namespace EvlaRix.Tests
     {
         private const int BulkEmailType = 73;  // (int)EvlaRix.PopupControl.BulkEmailType
         private const int CampaignType = 82;   // (int)EvlaRix.PopupControl.CampaignType
+        private const int AddCampaign = 4;     // (int)EvlaRix.PopupControl.AddCampaign
+        private const int TestEmail = 189;     // (int)EvlaRix.PopupControl.TestEmail
+        private const int CampaignLogs = 219;  // (int)EvlaRix.PopupControl.ViewCampaignLogs
+        private const int CampaignSegments = 179;  // (int)EvlaRix.PopupControl.SelectCampaignSegments
         private const string Service = "/Services/BulkEmailWebService.asmx/";
 
         private static readonly string Run = DateTime.UtcNow.Ticks.ToString("x");
@@ -44,6 +50,99 @@ namespace EvlaRix.Tests
                 admin.PostJson(Service + "GetTemplatePaneContent", "{\"contentTypeId\":85,\"contentId\":" + typeId + ",\"emailTemplateId\":" + templateId + ",\"pane\":\"Body\"}");
                 Assert.True(admin.Has("Hello [[Articles]]"), admin.Html);
             }
+        }
+
+        [Fact]
+        public void AdminAddsACampaignWithAnOwnerAndSendsItsTestEmail()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                NewCampaignType(admin, "Tuesday " + Run);
+
+                // The new campaign's steps: the campaign (of the type's sender, subject and default template), its owners, its content data.
+                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", TypeId("Tuesday " + Run), "txtName", "Issue " + Run);
+                Assert.Contains("pconid=147", admin.Url.Query);
+                admin.Submit("btnAddOwner", "ddlUsers", admin.Options("ddlUsers").First(o => o.Value == "admin").Key);
+                admin.Submit("btnSaveAndContinue");
+                Assert.Contains("pconid=77", admin.Url.Query);
+                string campaignId = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'Issue " + Run + "'");
+                Assert.Equal("1", Site.Sql("SELECT count(*) FROM campaign_user WHERE campaign_id = " + campaignId));
+
+                // A new campaign is in progress: the list's default filter (the active campaigns) shows it, the inactive ones don't.
+                admin.Get("/ModuleAdmin/BulkEmail/CampaignList.aspx");
+                Assert.True(admin.Has("Issue " + Run) && admin.Has(">In Progress<"), admin.Html);
+                admin.Submit("btnApply", "ddlStatus", "Inactive");
+                Assert.False(admin.Has("Issue " + Run), admin.Html);
+
+                // Its test e-mail lands in the mail pickup folder, and the campaign's log shows it.
+                admin.Get("/DialogHost.aspx?pconid=" + TestEmail + "&cmpid=" + campaignId + "&ettype=html")
+                    .Submit("btnOk", "txtEmailList", "tester" + Run + "@example.com", "ddlSendingOptions", "Vertical Platform");
+                string message = Mails().Single(m => m.Contains("To: tester" + Run + "@example.com"));
+                Assert.Contains("Subject: This week - Preview", message);
+                admin.Get("/DialogHost.aspx?pconid=" + CampaignLogs + "&cmpid=" + campaignId);
+                Assert.True(admin.Has("TestEmailSent") && admin.Has("Sent through vertical platform"), admin.Html);
+            }
+        }
+
+        [Fact]
+        public void DeployedCampaignSendsOneMessageToEachRecipientButNoneToAnUnsubscribedUser()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string typeId = NewCampaignType(admin, "Wednesday " + Run);
+                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", typeId, "txtName", "Deploy " + Run);
+                admin.Submit("btnAddOwner").Submit("btnSaveAndContinue").Submit("btnOk");
+                string campaignId = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'Deploy " + Run + "'");
+
+                // Its segment: three addresses, one of a public user who opted out of e-mail.
+                string listId = Site.Sql("INSERT INTO segment (site_id, segment_name, segment_type_id) VALUES (1, 'Readers " + Run + "', 2) RETURNING segment_id");
+                foreach (string user in new[] { "ann", "bob", "out" })
+                {
+                    Site.Sql("INSERT INTO segment_additional_email (segment_id, email) VALUES (" + listId + ", '" + user + Run + "@example.com')");
+                }
+
+                Site.Sql("INSERT INTO public_user (site_id, email, email_opt_out) VALUES (1, 'out" + Run + "@example.com', TRUE)");
+                admin.Get("/DialogHost.aspx?pconid=" + CampaignSegments + "&cmpid=" + campaignId).PostBack("ddlSegmentTypes", "ddlSegmentTypes", "2");
+                admin.Submit("btnAddSegment", "ddlSegments", listId).Submit("btnSave");
+                admin.PostJson(Service + "SaveCampaignPaneContent", "{\"content\":{\"Id\":0,\"ContentId\":" + campaignId + ",\"ContentTypeId\":81,\"EmailTemplateId\":" +
+                    Site.Sql("SELECT html_template_id FROM campaign WHERE campaign_id = " + campaignId) + ",\"Pane\":\"Body\",\"Content\":\"<p>Hello " + Run + "</p>\"}}");
+
+                // Submitted (it goes to the provider, Materials Received), approved, deployed.
+                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign + "&cmpid=" + campaignId).Submit("btnSave", "ddlStatus", "2");
+                Assert.Equal("3", Site.Sql("SELECT campaign_status_id FROM campaign WHERE campaign_id = " + campaignId));
+                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign + "&cmpid=" + campaignId).Submit("btnSave", "ddlStatus", "4");
+                admin.Get("/ModuleAdmin/BulkEmail/CampaignDeployProgress.aspx?cmpid=" + campaignId);
+                Assert.True(admin.Has("Campaign deployed successfully."), admin.Html);
+
+                string[] sent = Mails().Where(m => m.Contains("Hello " + Run)).ToArray();
+                Assert.Equal(2, sent.Length);
+                Assert.Contains(sent, m => m.Contains("To: ann" + Run + "@example.com"));
+                Assert.Contains(sent, m => m.Contains("To: bob" + Run + "@example.com"));
+            }
+        }
+
+        // A campaign type of a new bulk e-mail type through its steps (Weekly's template, a schedule, no content groups); its id.
+        private static string NewCampaignType(Browser admin, string name)
+        {
+            admin.Get("/DialogHost.aspx?pconid=" + BulkEmailType).Submit("btnSave", "txtName", "Bulk " + name);
+            NewTemplate("Template " + name);
+            admin.Get("/DialogHost.aspx?pconid=" + CampaignType).Submit("btnSaveAndContinue", "ddlBulkEmailType", Site.Sql("SELECT bulk_email_type_id FROM bulk_email_type WHERE bulk_email_type_name = 'Bulk " + name + "'"),
+                "txtCampaignType", name, "txtFromName", "Editor", "txtFromEmail", "editor@example.com", "txtSubjectLine", "This week");
+            admin.Submit("btnSaveAndContinue", RowField(admin, "Template " + name, "chkSelect"), "on", RowField(admin, "Template " + name, "defaultHtmlCheckBox"), "on");
+            admin.Submit("btnSaveAndContinue", "txtDate", DateTime.Now.AddYears(1).ToString("yyyy/MM/dd")).Submit("btnOk");
+            return TypeId(name);
+        }
+
+        private static string TypeId(string name)
+        {
+            return Site.Sql("SELECT campaign_type_id FROM campaign_type WHERE campaign_type_name = '" + name + "'");
+        }
+
+        // The messages of the mail pickup folder.
+        private static string[] Mails()
+        {
+            string folder = Path.Combine(Site.Root, "web", "App_Data", "mail");
+            return Directory.Exists(folder) ? Directory.GetFiles(folder, "*.eml").Select(File.ReadAllText).ToArray() : new string[0];
         }
 
         // A template with the pane Body, as J32's steps make it.

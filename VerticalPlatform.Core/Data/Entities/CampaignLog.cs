@@ -17,7 +17,7 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public string Event { get; set; }
 
-        public string Status { get; set; }
+        public CampaignStatus Status { get; set; }
 
         public string ProviderId { get; set; }
 

@@ -1,37 +1,40 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// The states of a bulk e-mail campaign (campaign.campaign_status_id).
+    /// The states of a bulk e-mail campaign (campaign.campaign_status_id). The status dialog names the values 1 to 9 itself;
+    /// the add campaign dialog and the campaign list name some of them otherwise: each group is one value.
     /// </summary>
     public enum CampaignStatus
     {
         Unknown = 0,
         New = 1,
+        InProgress = New,
+        Ready = New,
         Draft = 2,
-        InProgress = 3,
-        MaterialsReceived = 4,
-        DesignGenerated = 5,
-        Submitted = 6,
-        NeedsApproval = 7,
-        Approved = 8,
-        Certification = 9,
-        Finalized = 10,
-        Ready = 11,
-        Waiting = 12,
-        Verifying = 13,
-        Scheduled = 14,
-        ScheduledToDeploy = 15,
-        PublishAndDeploy = 16,
-        Deploying = 17,
-        Sending = 18,
-        TestCampaignSending = 19,
-        Sent = 20,
-        Deployed = 21,
-        Processed = 22,
-        Completed = 23,
-        OnHold = 24,
-        Cancelled = 25,
-        Archived = 26,
-        Deleted = 27
+        Submitted = Draft,
+        Waiting = Draft,
+        MaterialsReceived = 3,
+        Verifying = MaterialsReceived,
+        Approved = 4,
+        NeedsApproval = Approved,
+        Deploying = 5,
+        PublishAndDeploy = Deploying,
+        Sending = Deploying,
+        ScheduledToDeploy = 6,
+        Scheduled = ScheduledToDeploy,
+        TestCampaignSending = 7,
+        Archived = 8,
+        Deleted = 9,
+        OnHold = 10,
+        Cancelled = 11,
+        Sent = 12,
+        Deployed = Sent,
+        Completed = Sent,
+        Processed = 13,
+        DesignGenerated = 14,
+        Certification = 15,
+        Finalized = 16,
+        Sending_Cancelled = 17,
+        Sending_Error = 18
     }
 }

@@ -46,6 +46,8 @@ namespace VerticalPlatform.Core.Data.Entities
         BulkEmailCampaignContent = Campaign,
         CampaignType = 85,
         CmpContentPane = CampaignType,
+        TemplateContent = Campaign,
+        StandardContent = CampaignType,
         Text = 86,
         Date = 87,
         HyperLink = 88,

@@ -11,6 +11,8 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public string Name { get; set; }
 
+        public string InternalName { get; set; }
+
         public bool Enabled { get; set; }
     }
 }

@@ -354,7 +354,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     }
                     else
                     {
-                        ddlStatus.SelectedValue = campaign.Status.ToString();
+                        ddlStatus.SelectedValue = ((int)campaign.Status).ToString(CultureInfo.InvariantCulture);
                     }
 
                     if (campaign.Status != CampaignStatus.InProgress && campaign.Status != CampaignStatus.Submitted && campaign.Status != CampaignStatus.MaterialsReceived)
@@ -520,7 +520,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
         private bool CheckForCampaignTypeContentDataCollection(Campaign campaign, bool isValid)
         {
             CampaignTypeContentGroupCollection campaignTypeContentGroups = _bulkEmailService.GetCampaignTypeContentGroupsByCampaignTypeId(campaign.CampaignTypeId);
-            foreach (CampaignTypeContentGroup ctCntGrp in campaignTypeContentGroups)
+            foreach (VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup ctCntGrp in campaignTypeContentGroups)
             {
                 CampaignContentDataCollection campaignContentDataList = _bulkEmailService.GetCampaignContentDataList(campaign.Id, ctCntGrp.Id);
                 if (campaignContentDataList.Count >= ctCntGrp.MinContent)

@@ -15,7 +15,6 @@ using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.UI.Forms.Core;
 using EvlaRix.Helpers;
 
 #endregion

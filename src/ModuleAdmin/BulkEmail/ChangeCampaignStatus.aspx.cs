@@ -194,7 +194,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             {
 
                 this.PopulateCampaignStatuses(_campaign.Status);
-                ddlStatus.SelectedValue = _campaign.Status.ToString();
+                ddlStatus.SelectedValue = ((int)_campaign.Status).ToString(CultureInfo.InvariantCulture);
                 txtSpecialComments.Text = _campaign.SpecialComments;
                 hdnStatus.Value = EnumHelper.GetCampaignStatusName(_campaign.Status);
 
@@ -282,7 +282,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
             CampaignTypeContentGroupCollection _campaignTypeContentGroups = bulkEmailService.GetCampaignTypeContentGroupsByCampaignTypeId(campaign.CampaignTypeId);
 
-            foreach (CampaignTypeContentGroup item in _campaignTypeContentGroups)
+            foreach (VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup item in _campaignTypeContentGroups)
             {
                 CampaignContentDataCollection contentData = bulkEmailService.GetCampaignContentDataList(campaign.Id, item.Id);
 

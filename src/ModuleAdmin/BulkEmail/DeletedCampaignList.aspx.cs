@@ -10,7 +10,6 @@ using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.UI.Forms.Core;
 using EvlaRix.Helpers;
 
 namespace EvlaRix.ModuleAdmin.BulkEmail

@@ -9,7 +9,6 @@ using Syncfusion.XlsIO;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core;
-using VerticalPlatform.Core.Configurations;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Dao.Implementations;

@@ -119,7 +119,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
 			if (campaignContentData != null)
 			{
-				CampaignTypeContentGroup contentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
+				VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup contentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
 
 				if (contentGroup != null)
 				{
@@ -146,7 +146,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
 		protected void rptrCampaignTypeContentGroup_ItemDataBound(object sender, RepeaterItemEventArgs e)
 		{
-			CampaignTypeContentGroup campaignTypeContentGroup = (CampaignTypeContentGroup)e.Item.DataItem;
+			VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup campaignTypeContentGroup = (VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup)e.Item.DataItem;
 
 			if (campaignTypeContentGroup != null)
 			{
@@ -183,7 +183,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
 			if (campaignContentData != null)
 			{
-				CampaignTypeContentGroup contentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
+				VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup contentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
 
 				Label lblContent = e.Row.FindControl("lblContent") as Label;
 				if (lblContent != null)
@@ -284,7 +284,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 			int id = 0;
 			if (Int32.TryParse(ddlContentGroups.SelectedValue, out id))
 			{
-				CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(id);
+				VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(id);
 				string scriptEncoded = string.Empty;
 
 				if (campaignTypeContentGroup.ContentType == ContentType.Article)
@@ -318,7 +318,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 			{
 				CampaignContentData campaignContentData = new CampaignContentData();
 				PopulateCampaignContentData(campaignContentData);
-				CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
+				VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
 
 				bool isContentIdValid = _contentService.ValidateContentTypeAndContent(campaignTypeContentGroup.ContentType, campaignContentData.ContentId);
 

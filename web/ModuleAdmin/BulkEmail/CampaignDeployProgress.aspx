@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="EvlaRix.ModuleAdmin.BulkEmail.CampaignDeployProgress" Title="Campaign Deployment" %>
