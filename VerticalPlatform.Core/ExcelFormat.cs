@@ -8,6 +8,7 @@ namespace VerticalPlatform.Core
         Excel2003 = 1,
         Excel2007 = 2,
         Xlsx = Excel2007,
-        Xls = Excel2003
+        Xls = Excel2003,
+        Excel97To2003 = Excel2003
     }
 }

@@ -222,5 +222,10 @@ namespace VerticalPlatform.Core.Helpers
 
             return (int)CampaignStatus.Unknown;
         }
+
+        public static string GetCampaignRecipientStatusName(CampaignRecipientStatus status)
+        {
+            return SplitWords(status.ToString());
+        }
     }
 }

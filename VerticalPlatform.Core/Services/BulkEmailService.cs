@@ -11,6 +11,7 @@ using Syncfusion.XlsIO;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
+using VerticalPlatform.Core.Data.Dao.Implementations;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Services.Interfaces;
@@ -1170,20 +1171,7 @@ namespace VerticalPlatform.Core.Services
         /// </summary>
         public CampaignStatistic GetCampaignStatisticsForCampaign(int campaignId)
         {
-            return DataAccess.QuerySingle(
-                "SELECT * FROM campaign_statistic WHERE campaign_id = @campaignId",
-                new { campaignId },
-                r => new CampaignStatistic
-                {
-                    Id = r.Get<int>("campaign_statistic_id"),
-                    CampaignId = r.Get<int>("campaign_id"),
-                    EmailsSent = r.Get<int>("emails_sent"),
-                    Opens = r.Get<int>("opens"),
-                    Clicks = r.Get<int>("clicks"),
-                    Unsubscribes = r.Get<int>("unsubscribes"),
-                    SoftBounces = r.Get<int>("soft_bounces"),
-                    HardBounces = r.Get<int>("hard_bounces")
-                });
+            return DataAccess.QuerySingle("SELECT * FROM campaign_statistic WHERE campaign_id = @campaignId", new { campaignId }, ReadCampaignStatistic);
         }
 
         private static CampaignContent ReadCampaignContent(IDataRecord r)
@@ -2101,6 +2089,181 @@ namespace VerticalPlatform.Core.Services
                 ContentId = r.Get<int>("content_id"),
                 SortOrder = r.Get<int>("sort_order"),
                 Enabled = r.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
+
+        #region Campaign reports (J30)
+
+        /// <summary>
+        /// The statistics of the site's campaigns that have them (the provider's counts, written by the statistics task), with the
+        /// filters and sorting of the query; rows StartIndex to EndIndex.
+        /// </summary>
+        public CampaignStatisticCollection GetCampaignStatistics(CampaignStatisticsQueryParameter query)
+        {
+            Dictionary<string, object> args = new Dictionary<string, object>
+            {
+                { "siteId", query.SiteId }, { "campaignTypeId", query.CampaignTypeId }, { "campaignId", query.CampaignId }, { "vendorId", query.VendorId },
+                { "name", "%" + (query.CampaignName ?? string.Empty).Trim() + "%" }, { "campaignContentType", (int)ContentType.Campaign },
+                { "offset", Math.Max(query.StartIndex - 1, 0) }, { "count", Math.Max(query.EndIndex - query.StartIndex + 1, 0) }
+            };
+            const string From = " FROM campaign_statistic s JOIN campaign c ON c.campaign_id = s.campaign_id JOIN campaign_type t ON t.campaign_type_id = c.campaign_type_id " +
+                "WHERE c.site_id = @siteId AND NOT c.deleted AND (@campaignTypeId::integer IS NULL OR c.campaign_type_id = @campaignTypeId) " +
+                "AND (@campaignId::integer IS NULL OR c.campaign_id = @campaignId) AND c.campaign_name ILIKE @name " +
+                "AND (@vendorId::integer IS NULL OR EXISTS (SELECT 1 FROM content_to_content cc WHERE cc.content_type_id = @campaignContentType AND cc.content_id = c.campaign_id AND cc.associated_content_id = @vendorId))";
+            string column;
+            switch ((query.SortBy ?? string.Empty).ToLowerInvariant())
+            {
+                case "name": column = "lower(c.campaign_name)"; break;
+                case "type": column = "lower(t.campaign_type_name)"; break;
+                case "deploy": column = "c.campaign_deployed_date"; break;
+                case "total": column = "s.emails_sent"; break;
+                case "bounces": column = "s.soft_bounces + s.hard_bounces"; break;
+                case "opens": column = "s.opens"; break;
+                case "clicks": column = "s.clicks"; break;
+                case "unsubscribes": column = "s.unsubscribes"; break;
+                default: column = "c.campaign_id"; break;
+            }
+
+            CampaignStatisticCollection statistics = new CampaignStatisticCollection();
+            statistics.AddRange(DataAccess.Query("SELECT s.*" + From + " ORDER BY " + column + " " + SortDirection(query.SortOrder) + ", c.campaign_id OFFSET @offset LIMIT @count", args, ReadCampaignStatistic));
+            statistics.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*)" + From, args));
+            return statistics;
+        }
+
+        /// <summary>
+        /// The statistics with their campaigns, types, deployment and rates (opens and bounces of the e-mails sent, clicks and
+        /// unsubscribes of the opens).
+        /// </summary>
+        public CampaignStatisticInformationCollection GetCampaignStatisticInformationList(CampaignStatisticCollection statistics)
+        {
+            CampaignStatisticInformationCollection information = new CampaignStatisticInformationCollection { TotalCount = statistics.TotalCount };
+            foreach (CampaignStatistic statistic in statistics)
+            {
+                Campaign campaign = this.GetCampaign(statistic.CampaignId);
+                information.Add(new CampaignStatisticInformation
+                {
+                    Campaign = campaign,
+                    CampaignType = this.GetCampaignType(campaign.CampaignTypeId),
+                    DeployDate = campaign.CampaignDeployedDate ?? campaign.Modified,
+                    TotalSent = statistic.EmailsSent,
+                    OpenRate = statistic.EmailsSent > 0 ? (double)statistic.Opens / statistic.EmailsSent : 0,
+                    BounceRate = statistic.EmailsSent > 0 ? (double)(statistic.SoftBounces + statistic.HardBounces) / statistic.EmailsSent : 0,
+                    ClickThroughRate = statistic.Opens > 0 ? (double)statistic.Clicks / statistic.Opens : 0,
+                    UnsubscribeRate = statistic.Opens > 0 ? (double)statistic.Unsubscribes / statistic.Opens : 0
+                });
+            }
+
+            return information;
+        }
+
+        /// <summary>
+        /// The campaign's recipients of the statuses (a comma list of CampaignRecipientStatus values), rows startIndex to endIndex.
+        /// </summary>
+        public CampaignRecipientCollection GetCampaignRecipientsWithPaging(int campaignId, string statuses, int startIndex, int endIndex)
+        {
+            var args = new
+            {
+                campaignId,
+                statuses = (statuses ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => int.Parse(s, CultureInfo.InvariantCulture)).ToArray(),
+                offset = Math.Max(startIndex - 1, 0),
+                count = Math.Max(endIndex - startIndex + 1, 0)
+            };
+            const string Where = " WHERE r.campaign_id = @campaignId AND (cardinality(@statuses) = 0 OR r.status_id = ANY (@statuses))";
+            CampaignRecipientCollection recipients = new CampaignRecipientCollection();
+            recipients.AddRange(DataAccess.Query(CampaignRecipientColumns + Where + " ORDER BY lower(r.email) OFFSET @offset LIMIT @count", args, ReadCampaignRecipient));
+            recipients.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM campaign_recipient r" + Where, args));
+            return recipients;
+        }
+
+        /// <summary>
+        /// The campaign's recipients who clicked the link, rows startIndex to endIndex.
+        /// </summary>
+        public CampaignRecipientCollection GetClickedCampaignRecipientsWithPaging(int campaignId, string clickUrl, int startIndex, int endIndex)
+        {
+            var args = new { campaignId, clickUrl, offset = Math.Max(startIndex - 1, 0), count = Math.Max(endIndex - startIndex + 1, 0) };
+            const string Where = " WHERE r.campaign_id = @campaignId AND EXISTS (SELECT 1 FROM campaign_recipient_click_url u WHERE u.campaign_recipient_id = r.campaign_recipient_id AND u.click_url = @clickUrl)";
+            CampaignRecipientCollection recipients = new CampaignRecipientCollection();
+            recipients.AddRange(DataAccess.Query(CampaignRecipientColumns + Where + " ORDER BY lower(r.email) OFFSET @offset LIMIT @count", args, ReadCampaignRecipient));
+            recipients.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM campaign_recipient r" + Where, args));
+            return recipients;
+        }
+
+        /// <summary>
+        /// The links of the campaign's e-mail that the recipient clicked.
+        /// </summary>
+        public CampaignRecipientClickUrlCollection GetCampaignRecipientClickUrls(int campaignRecipientId)
+        {
+            CampaignRecipientClickUrlCollection urls = new CampaignRecipientClickUrlCollection();
+            urls.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_recipient_click_url WHERE campaign_recipient_id = @campaignRecipientId ORDER BY campaign_recipient_click_url_id",
+                new { campaignRecipientId },
+                r => new CampaignRecipientClickUrl { Id = r.Get<int>("campaign_recipient_click_url_id"), CampaignRecipientId = r.Get<int>("campaign_recipient_id"), ClickUrl = r.Get<string>("click_url") }));
+            return urls;
+        }
+
+        /// <summary>
+        /// The site's campaigns of the type (0: any) that carry the content item, one page.
+        /// </summary>
+        public CampaignCollection GetCampaignsBySiteIdCampaignTypeContentId(int siteId, int campaignTypeId, int contentId, int pageSize, int pageIndex)
+        {
+            return this.CampaignsCarrying(siteId, campaignTypeId, "d.content_id = @value", contentId, pageSize, pageIndex);
+        }
+
+        /// <summary>
+        /// The site's campaigns of the type (0: any) that carry the content item of the content type (its name).
+        /// </summary>
+        public CampaignCollection GetCampaignsBySiteIdCampaignTypeFilteredContentId(int siteId, int campaignTypeId, int contentId, int pageSize, int pageIndex, string contentType)
+        {
+            ContentType type = (ContentType)Enum.Parse(typeof(ContentType), contentType);
+            return this.CampaignsCarrying(siteId, campaignTypeId, "d.content_id = @value AND d.content_type_id = " + ((int)type).ToString(CultureInfo.InvariantCulture), contentId, pageSize, pageIndex);
+        }
+
+        /// <summary>
+        /// The site's campaigns of the type (0: any) that carry content items of the content group.
+        /// </summary>
+        public CampaignCollection GetCampaignsBySiteIdCampaignTypeContentGroupId(int siteId, int campaignTypeId, int contentGroupId, int pageSize, int pageIndex)
+        {
+            return this.CampaignsCarrying(siteId, campaignTypeId, "d.campaign_type_content_group_id = @value", contentGroupId, pageSize, pageIndex);
+        }
+
+        private CampaignCollection CampaignsCarrying(int siteId, int campaignTypeId, string condition, int value, int pageSize, int pageIndex)
+        {
+            var args = new { siteId, campaignTypeId, value, offset = Math.Max(pageIndex - 1, 0) * pageSize, count = pageSize };
+            string where = " WHERE NOT c.deleted AND c.site_id = @siteId AND (@campaignTypeId = 0 OR c.campaign_type_id = @campaignTypeId) " +
+                "AND EXISTS (SELECT 1 FROM campaign_content_data d WHERE d.campaign_id = c.campaign_id AND " + condition + ")";
+            CampaignCollection campaigns = new CampaignCollection();
+            campaigns.AddRange(DataAccess.Query("SELECT c.* FROM campaign c" + where + " ORDER BY c.campaign_id DESC OFFSET @offset LIMIT @count", args, ReadCampaign));
+            campaigns.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM campaign c" + where, args));
+            return campaigns;
+        }
+
+        /// <summary>
+        /// The campaign's content items of the content type, of one content item (contentId; 0: all).
+        /// </summary>
+        public CampaignContentDataCollection GetCampaignContentDataByCampaignIdContentIdContentType(int campaignId, int contentId, ContentType contentType)
+        {
+            CampaignContentDataCollection contents = new CampaignContentDataCollection();
+            contents.AddRange(DataAccess.Query(
+                "SELECT * FROM campaign_content_data WHERE campaign_id = @campaignId AND content_type_id = @contentType AND (@contentId = 0 OR content_id = @contentId) ORDER BY sort_order, campaign_content_data_id",
+                new { campaignId, contentId, contentType = (int)contentType },
+                ReadCampaignContentData));
+            return contents;
+        }
+
+        private static CampaignStatistic ReadCampaignStatistic(IDataRecord r)
+        {
+            return new CampaignStatistic
+            {
+                Id = r.Get<int>("campaign_statistic_id"),
+                CampaignId = r.Get<int>("campaign_id"),
+                EmailsSent = r.Get<int>("emails_sent"),
+                Opens = r.Get<int>("opens"),
+                Clicks = r.Get<int>("clicks"),
+                Unsubscribes = r.Get<int>("unsubscribes"),
+                SoftBounces = r.Get<int>("soft_bounces"),
+                HardBounces = r.Get<int>("hard_bounces")
             };
         }
 

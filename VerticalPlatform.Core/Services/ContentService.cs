@@ -309,6 +309,21 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
+        /// The content item's name with its site (one entry), or none for a type without a table.
+        /// </summary>
+        public IDictionary<string, int> GetContentNameAndSiteId(ContentType contentType, int contentId)
+        {
+            Dictionary<string, int> nameAndSiteId = new Dictionary<string, int>();
+            string name = this.GetContentName(contentType, contentId);
+            if (name != null)
+            {
+                nameAndSiteId[name] = this.GetAssociatedContentSiteId(contentType, contentId);
+            }
+
+            return nameAndSiteId;
+        }
+
+        /// <summary>
         /// True when the content item is of the type (a type that has a table).
         /// </summary>
         public bool ValidateContentTypeAndContent(ContentType contentType, int contentId)

@@ -510,5 +510,22 @@ namespace VerticalPlatform.Core.Services
                 r => new Vendor { Id = r.Get<int>("vendor_id"), SiteId = r.Get<int>("site_id"), Name = r.Get<string>("vendor_name"), Enabled = r.Get<bool>("enabled") }));
             return vendors;
         }
+
+        #region Vendors' products (J30)
+
+        /// <summary>
+        /// The vendor's products by name.
+        /// </summary>
+        public ProductCollection GetProductsByVendorId(int vendorId)
+        {
+            ProductCollection products = new ProductCollection();
+            products.AddRange(DataAccess.Query(
+                "SELECT p.product_id, p.site_id, p.product_name, p.enabled FROM product p JOIN product_vendor pv ON pv.product_id = p.product_id WHERE pv.vendor_id = @vendorId ORDER BY p.product_name",
+                new { vendorId },
+                ReadProduct));
+            return products;
+        }
+
+        #endregion
     }
 }

@@ -129,7 +129,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 PublicUser user = _userService.GetPublicUser(campaign.SiteId, entity.Email);
                 if (user != null)
                 {
-                    PublicUserProfile userProfile = _userService.GetUserProfile(user.Id);
+                    PublicUserProfile userProfile = _userService.GetPublicUserProfileByUserId(user.Id);
                     firstName = userProfile.FirstName;
                     lastName = userProfile.LastName;
                 }

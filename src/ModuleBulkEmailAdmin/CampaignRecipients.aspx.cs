@@ -102,7 +102,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 PublicUser user = _userService.GetPublicUser(AdminContext.Current.Site.Id, entity.Email);
                 if (user != null)
                 {
-                    PublicUserProfile userProfile = _userService.GetUserProfile(user.Id);
+                    PublicUserProfile userProfile = _userService.GetPublicUserProfileByUserId(user.Id);
                     firstName = userProfile.FirstName;
                     lastName = userProfile.LastName;
                 }

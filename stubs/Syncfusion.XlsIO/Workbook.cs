@@ -49,6 +49,8 @@ namespace Syncfusion.XlsIO
     {
         ExcelKnownColors ColorIndex { get; set; }
 
+        ExcelHAlign HorizontalAlignment { get; set; }
+
         IFont Font { get; }
     }
 

@@ -8,5 +8,9 @@ namespace VerticalPlatform.Core.Data.Collections
     /// </summary>
     public class CampaignRecipientCollection : List<CampaignRecipient>
     {
+        /// <summary>
+        /// The count of all the items of a paged query (this list holds one page), or null.
+        /// </summary>
+        public int? TotalCount { get; set; }
     }
 }

@@ -120,7 +120,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
             if (int.TryParse(ddlContentGroups.SelectedValue, out campaignTypeContentGroupId))
             {
-                CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignTypeContentGroupId);
+                VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignTypeContentGroupId);
                 if (campaignTypeContentGroup != null)
                 {
                     string script = string.Empty;
@@ -241,7 +241,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
             if (campaignContentData != null)
             {
-                CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
+                VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
                 if (campaignTypeContentGroup != null)
                 {
                     ddlContentGroups.SelectedValue = campaignTypeContentGroup.Id.ToString(CultureInfo.InvariantCulture);
@@ -271,7 +271,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     var campaignContentData = new CampaignContentData();
                     this.PopulateCampaignContentData(campaignContentData);
 
-                    CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
+                    VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
 
                     if (_contentService.ValidateContentTypeAndContent(campaignTypeContentGroup.ContentType, campaignContentData.ContentId))
                     {
@@ -334,7 +334,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
         /// <param name="e">The <see cref="RepeaterItemEventArgs"/> instance containing the event data.</param>
         protected void rptrCampaignTypeContentGroup_ItemDataBound(object sender, RepeaterItemEventArgs e)
         {
-            var campaignTypeContentGroup = (CampaignTypeContentGroup)e.Item.DataItem;
+            var campaignTypeContentGroup = (VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup)e.Item.DataItem;
             if (campaignTypeContentGroup != null)
             {
                 var lblContentGroup = e.Item.FindControl("lblContentGroup") as Label;
@@ -412,7 +412,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             var campaignContentData = (CampaignContentData)e.Row.DataItem;
             if (campaignContentData != null)
             {
-                CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
+                VerticalPlatform.Core.Data.Entities.CampaignTypeContentGroup campaignTypeContentGroup = _bulkEmailService.GetCampaignTypeContentGroup(campaignContentData.CampaignTypeContentGroupId);
                 IDictionary<string, int> contentNameAndSiteId = _contentService.GetContentNameAndSiteId(campaignTypeContentGroup.ContentType, campaignContentData.ContentId);
 
                 var lblContent = e.Row.FindControl("lblContent") as Label;

@@ -754,7 +754,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     sheet.Range[rowIndex, emailCol].Value = publicUser.Email;
                     sheet.Range[rowIndex, statusCol].Value = EnumHelper.GetCampaignRecipientStatusName(recipient.Status);
 
-                    var publicUserProfile = _userService.GetUserProfile(publicUser.Id);
+                    var publicUserProfile = _userService.GetPublicUserProfileByUserId(publicUser.Id);
 
                     if (publicUserProfile != null)
                     {
@@ -817,7 +817,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     if (publicUser != null)
                     {
                         sheet.Range[rowIndex, emailCol].Value = publicUser.Email;
-                        var publicUserProfile = _userService.GetUserProfile(publicUser.Id);
+                        var publicUserProfile = _userService.GetPublicUserProfileByUserId(publicUser.Id);
                         if (publicUserProfile != null)
                         {
                             sheet.Range[rowIndex, fNameCol].Value = publicUserProfile.FirstName;
@@ -876,7 +876,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     if (publicUser != null)
                     {
                         sheet.Range[rowIndex, emailCol].Value = publicUser.Email;
-                        var publicUserProfile = _userService.GetUserProfile(publicUser.Id);
+                        var publicUserProfile = _userService.GetPublicUserProfileByUserId(publicUser.Id);
                         if (publicUserProfile != null)
                         {
                             sheet.Range[rowIndex, fNameCol].Value = publicUserProfile.FirstName;
@@ -950,7 +950,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 {
                     sheet.Range[rowIndex, emailCol].Value = publicUser.Email;
 
-                    var publicUserProfile = _userService.GetUserProfile(publicUser.Id);
+                    var publicUserProfile = _userService.GetPublicUserProfileByUserId(publicUser.Id);
 
                     if (publicUserProfile != null)
                     {
@@ -1031,7 +1031,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     if (publicUser != null)
                     {
                         sheet.Range[rowIndex, emailCol].Value = publicUser.Email;
-                        var publicUserProfile = _userService.GetUserProfile(publicUser.Id);
+                        var publicUserProfile = _userService.GetPublicUserProfileByUserId(publicUser.Id);
                         if (publicUserProfile != null)
                         {
                             sheet.Range[rowIndex, fNameCol].Value = publicUserProfile.FirstName;
