@@ -326,6 +326,13 @@ SELECT setval(pg_get_serial_sequence('currency', 'currency_id'), (SELECT max(cur
 INSERT INTO country_to_currency (country_id, currency_id, is_primary) VALUES
     (1, 1, TRUE), (2, 4, TRUE), (3, 3, TRUE), (4, 2, TRUE), (5, 2, TRUE), (6, 2, TRUE), (7, 2, TRUE), (8, 2, TRUE), (11, 5, TRUE);
 
+-- Categories and search (J21, J22; issue 8): the specification type that a new facet (leaf) category gets by default.
+INSERT INTO specification_type (site_id, spec_type) SELECT site_id, 'Description' FROM site WHERE site_name = 'EvlaRix Demo';
+-- The demo site's pages that categories show on, which the category pages look up by name (a new site gets them from its
+-- predefined pages).
+INSERT INTO page (site_id, page_name)
+SELECT site_id, name FROM site, (VALUES ('ProductDirectoryBranch'), ('VerticalMatrix'), ('VendorMatrix'), ('CategoryMatrix'), ('SearchCategory')) AS p (name)
+WHERE site_name = 'EvlaRix Demo';
 -- J12: the seeded site's media url: the media folder (appSetting VpMediaFolder, web/Media) that the site serves at /Media/.
 UPDATE site SET media_url = '/Media/' WHERE site_code = 'demo';
 
@@ -335,10 +342,24 @@ UPDATE site SET media_url = '/Media/' WHERE site_code = 'demo';
 INSERT INTO module (module_name, control_name, is_container) VALUES ('RelatedCategories', '~/Modules/RelatedCategories.ascx', FALSE);
 
 -- The image sizes (ThumbImagesSize Small 1, Medium 2, Large 3) that the media server makes for the content types whose sizes the
--- module settings offer: Category 5, Article 16, Image 25, VendorListResults 26, Slide 27.
+-- module settings offer: Category 5, Article 16, Image 25, VendorListResults 26, Slide 27, Authors 42.
 INSERT INTO content_type_image_size (content_type_id, image_size_id)
-SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;
+SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27, 42]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;
 
 -- ---------------------------------------------------------------------------------------------------------------------
 -- Scheduled tasks (job J03): the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).
 INSERT INTO application_setting (setting_name, setting_value) VALUES ('SchedularServiceSpawnTaskStatus', 'True');
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Exhibitions (job J25): the pages of the seeded site that show an exhibition, its categories and its vendors, which the
+-- exhibitions' fixed URLs name (PageService.GetPageIdForSiteByName).
+INSERT INTO page (site_id, page_name, title)
+SELECT site_id, p, p FROM site, unnest(ARRAY['Exhibition', 'ExhibitionCategory', 'ExhibitionVendor']) AS p WHERE site_name = 'EvlaRix Demo';
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Leads (job J24): the fields that the application defines for every form, by the ids of PredefinedFields (the country and
+-- salutation lists, the form's buttons).
+INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM VALUE VALUES
+    (1, 'Country'), (2, 'Salutation'), (3, 'Submit'), (4, 'Submit page'), (5, 'Submit (first page)'), (6, 'Continue'),
+    (7, 'Continue (first page)'), (8, 'Back');
+SELECT setval(pg_get_serial_sequence('predefined_field', 'predefined_field_id'), 8);

@@ -95,6 +95,22 @@ namespace VerticalPlatform.Admin.Web.Configuration
         }
 
         /// <summary>
+        /// Gets the count of products above which a category's Excel file is made offline and mailed.
+        /// </summary>
+        public static int GetExcelReportGenarateProductLimit
+        {
+            get { return int.Parse(GetSetting("ExcelReportGenarateProductLimit"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
+        /// Gets the count of search options above which a search group's options report is made offline and mailed.
+        /// </summary>
+        public static int SearchOptionsGenerateLimit
+        {
+            get { return int.Parse(GetSetting("SearchOptionsGenerateLimit"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
         /// Rows on a page of the media site manager's files and folders.
         /// </summary>
         public static int GetMediaPageSize()
@@ -108,6 +124,15 @@ namespace VerticalPlatform.Admin.Web.Configuration
         public static int GetHttpRequestLength()
         {
             return int.Parse(GetSetting("HttpRequestLength"), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Rows on a page of the lists that page by the query string (the exhibitions' pager), and the page links that
+        /// ModuleAdmin/Pager.ascx shows.
+        /// </summary>
+        public static int GetPagerSize()
+        {
+            return int.Parse(GetSetting("PagerSize"), CultureInfo.InvariantCulture);
         }
     }
 }

@@ -43,6 +43,16 @@ namespace VerticalPlatform.Core.Helpers
             }
         }
 
+        public static string GetGuidedBrowseStartingMethodName(GuidedBrowseStartingMethod method)
+        {
+            return SplitWords(method.ToString());
+        }
+
+        public static string GetRank(Rank rank)
+        {
+            return rank.ToString();
+        }
+
         public static string GetImageSizeExtensionName(ThumbImagesSize size)
         {
             return SplitWords(size.ToString());
@@ -120,6 +130,14 @@ namespace VerticalPlatform.Core.Helpers
         public static string GetProductDisplaySetting(ProductDisplaySetting displaySetting)
         {
             return ToWords(displaySetting);
+        }
+
+        /// <summary>
+        /// The product list item of a name that GetProductDisplaySetting gives (0 for another name).
+        /// </summary>
+        public static ProductDisplaySetting GetProductDisplaySetting(string displayName)
+        {
+            return Enum.GetValues(typeof(ProductDisplaySetting)).Cast<ProductDisplaySetting>().FirstOrDefault(item => GetProductDisplaySetting(item) == displayName);
         }
 
         /// <summary>
@@ -226,6 +244,37 @@ namespace VerticalPlatform.Core.Helpers
         public static string GetCampaignRecipientStatusName(CampaignRecipientStatus status)
         {
             return SplitWords(status.ToString());
+        }
+
+        public static string GetForumThreadDisplaySettingText(this ForumThreadDisplaySetting displaySetting)
+        {
+            return ToWords(displaySetting);
+        }
+
+        public static string GetForumThreadSortingPropertyText(this ForumThreadSortingProperty sortingProperty)
+        {
+            return ToWords(sortingProperty);
+        }
+
+        public static string ArticleListDisplaySettings(this ArticleListDisplaySetting displaySetting)
+        {
+            return ToWords(displaySetting);
+        }
+
+        /// <summary>
+        /// The article list item of a name that ArticleListDisplaySettings gives (None for another name).
+        /// </summary>
+        public static ArticleListDisplaySetting GetArticleListDisplaySettings(string displayName)
+        {
+            return Enum.GetValues(typeof(ArticleListDisplaySetting)).Cast<ArticleListDisplaySetting>().FirstOrDefault(item => ArticleListDisplaySettings(item) == displayName);
+        }
+
+        /// <summary>
+        /// "Last12Hours" becomes "Last 12 Hours".
+        /// </summary>
+        public static string GetTimePeriod(TimePeriod timePeriod)
+        {
+            return Regex.Replace(timePeriod.ToString(), "(?<=[a-z])(?=[A-Z0-9])|(?<=[0-9])(?=[A-Z])", " ");
         }
     }
 }

@@ -1,12 +1,13 @@
-using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-using VerticalPlatform.Core.Data;
+using System.Linq;
+using System;
 using VerticalPlatform.Core.Data.Collections;
-using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data.Entities.Reporting;
 using VerticalPlatform.Core.Data.Entities.Settings;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -180,6 +181,15 @@ namespace VerticalPlatform.Core.Services
                 "WHERE associated_content_type_id = @associatedType AND associated_content_id = @associatedContentId " +
                 "AND (@contentType::integer IS NULL OR content_type_id = @contentType) AND (@siteId::integer IS NULL OR site_id = @siteId) ORDER BY sort_order, content_to_content_id",
                 new { associatedType = (int)associatedContentType, associatedContentId, contentType = (int?)contentType, siteId });
+        }
+
+        /// <summary>
+        /// The associations with the associated item from content of the type (ContentType.Manual: of any type), on any site.
+        /// </summary>
+        public ContentToContentCollection GetContentToContentByContentTypesAssociatedContentId(ContentType contentType, ContentType associatedContentType, int associatedContentId)
+        {
+            return this.GetContentToContentByContentTypesAssociatedContentId(contentType == ContentType.Manual ? (ContentType?)null : contentType, associatedContentType,
+                associatedContentId, null);
         }
 
         /// <summary>
@@ -431,15 +441,19 @@ namespace VerticalPlatform.Core.Services
         public void SaveContentMetadata(ContentMetadata metadata)
         {
             metadata.Id = (int)DataAccess.ExecuteScalar(
-                "INSERT INTO content_metadata (site_id, content_type_id, content_id, title, description, keywords, no_index, enabled) " +
-                "VALUES (@SiteId, @ContentType, @ContentId, @Title, @Description, @Keywords, @NoIndex, @Enabled) ON CONFLICT (content_type_id, content_id) " +
+                "INSERT INTO content_metadata (site_id, content_type_id, content_id, title, description, keywords, no_index, enabled, referrer_type) " +
+                "VALUES (@SiteId, @ContentType, @ContentId, @Title, @Description, @Keywords, @NoIndex, @Enabled, @ReferrerType) ON CONFLICT (content_type_id, content_id) " +
                 "DO UPDATE SET site_id = excluded.site_id, title = excluded.title, description = excluded.description, keywords = excluded.keywords, " +
-                "no_index = excluded.no_index, enabled = excluded.enabled RETURNING content_metadata_id",
-                new { metadata.SiteId, ContentType = (int)metadata.ContentType, metadata.ContentId, metadata.Title, metadata.Description, metadata.Keywords, metadata.NoIndex, metadata.Enabled });
+                "no_index = excluded.no_index, enabled = excluded.enabled, referrer_type = excluded.referrer_type RETURNING content_metadata_id",
+                new
+                {
+                    metadata.SiteId, ContentType = (int)metadata.ContentType, metadata.ContentId, metadata.Title, metadata.Description, metadata.Keywords, metadata.NoIndex,
+                    metadata.Enabled, ReferrerType = (int)metadata.ReferrerType
+                });
         }
 
         private const string ContentMetadataColumns =
-            "SELECT content_metadata_id, site_id, content_type_id, content_id, title, description, keywords, no_index, enabled FROM content_metadata";
+            "SELECT content_metadata_id, site_id, content_type_id, content_id, title, description, keywords, no_index, enabled, referrer_type FROM content_metadata";
 
         private static ContentMetadata ReadContentMetadata(IDataRecord r)
         {
@@ -453,14 +467,25 @@ namespace VerticalPlatform.Core.Services
                 Description = r.Get<string>("description"),
                 Keywords = r.Get<string>("keywords"),
                 NoIndex = r.Get<string>("no_index"),
-                Enabled = r.Get<bool>("enabled")
+                Enabled = r.Get<bool>("enabled"),
+                ReferrerType = (MetaReferrerPolicyType)r.Get<int>("referrer_type")
             };
         }
 
         #endregion
 
+
         /// <summary>
-        /// The content item's parameters.
+        /// The content item of an entity type (an article), or null.
+        /// </summary>
+        public EntityBase GetEntity(ContentType contentType, int contentId)
+        {
+            Article article = contentType == ContentType.Article ? new ArticleService().GetArticle(contentId) : null;
+            return article == null ? null : new EntityBase { Id = article.Id, SiteId = article.SiteId };
+        }
+
+        /// <summary>
+        /// The parameters of a content item.
         /// </summary>
         public ContentParameterCollection GetContentParameters(ContentType contentType, int contentId)
         {
@@ -471,6 +496,22 @@ namespace VerticalPlatform.Core.Services
                 new { contentType = (int)contentType, contentId },
                 ReadContentParameter));
             return parameters;
+        }
+
+        /// <summary>
+        /// Makes the content item's parameters those of the list.
+        /// </summary>
+        public void SaveContentParameters(ContentType contentType, int contentId, ContentParameterCollection parameters)
+        {
+            DataAccess.Execute(
+                "DELETE FROM content_parameter WHERE content_type_id = @contentType AND content_id = @contentId AND NOT (parameter_type = ANY (@keep))",
+                new { contentType = (int)contentType, contentId, keep = parameters.Select(p => p.ContentParameterType).ToArray() });
+            foreach (ContentParameter parameter in parameters)
+            {
+                parameter.ContentTypeId = contentType;
+                parameter.ContentId = contentId;
+                this.SaveContentParameter(parameter);
+            }
         }
 
         private static ContentParameter ReadContentParameter(IDataRecord record)

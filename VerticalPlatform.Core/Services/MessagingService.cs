@@ -41,5 +41,29 @@ namespace VerticalPlatform.Core.Services
                 throw new MessagingException("The message could not be queued as " + messageType + ".", ex);
             }
         }
+
+        /// <summary>
+        /// Asks for an Excel download (a category's product template or report) to be made offline and its path mailed.
+        /// </summary>
+        public void QueueExcelDownloadInformation(ExcelDownloadInformation downloadInformation)
+        {
+            Queue("ExcelDownload", downloadInformation);
+        }
+
+        /// <summary>
+        /// Asks for the upload of a Rapid task's file (a product template) to the staging products.
+        /// </summary>
+        public void QueueProductStagingUpload(int taskId)
+        {
+            Queue("ProductStagingUpload", new { TaskId = taskId });
+        }
+
+        /// <summary>
+        /// Asks for a search group's options report to be made offline and mailed.
+        /// </summary>
+        public void QueueSearchOptionsReportDownloadInformation(ExcelDownloadInformation downloadInformation)
+        {
+            Queue("SearchOptionsReportDownload", downloadInformation);
+        }
     }
 }

@@ -17,7 +17,7 @@ namespace VerticalPlatform.Core.Services
     /// </summary>
     public class PageService
     {
-        private const string PageColumns = "SELECT page_id, site_id, predefined_page_id, parent_page_id, page_name, title, title_prefix, title_suffix, " +
+        internal const string PageColumns = "SELECT page_id, site_id, predefined_page_id, parent_page_id, page_name, title, title_prefix, title_suffix, " +
             "description_prefix, description_suffix, template, keywords, hidden, navigable, enabled, log_in_to_view, navigation_title, default_title_prefix, sort_order FROM page";
 
         /// <summary>
@@ -411,7 +411,7 @@ namespace VerticalPlatform.Core.Services
             return pages;
         }
 
-        private static Page ReadPage(IDataRecord record)
+        internal static Page ReadPage(IDataRecord record)
         {
             return new Page
             {
@@ -485,6 +485,21 @@ namespace VerticalPlatform.Core.Services
                     Enabled = true
                 }));
             return pages;
+        }
+
+        /// <summary>
+        /// The id of the site's page of the name; a site without one fails (DataException).
+        /// </summary>
+        public int GetPageIdForSiteByName(int siteId, string pageName)
+        {
+            object pageId = DataAccess.ExecuteScalar(
+                "SELECT page_id FROM page WHERE site_id = @siteId AND page_name = @pageName ORDER BY page_id LIMIT 1", new { siteId, pageName });
+            if (pageId == null)
+            {
+                throw new VerticalPlatform.Core.Data.DataException("The site has no page named " + pageName + ".", null);
+            }
+
+            return (int)pageId;
         }
     }
 }

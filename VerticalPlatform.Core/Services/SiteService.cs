@@ -1,14 +1,14 @@
-using System;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Transactions;
 using System.Xml.Linq;
-using VerticalPlatform.Core.Data;
-using VerticalPlatform.Core.Data.Collections;
+using System;
 using VerticalPlatform.Core.Data.Collections.ParameterCollections;
-using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities.Parameters;
+using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -374,21 +374,7 @@ namespace VerticalPlatform.Core.Services
         /// </summary>
         public FixedUrl GetFixedUrl(ContentType contentType, int contentId)
         {
-            return DataAccess.QuerySingle(
-                "SELECT fixed_url_id, site_id, content_type_id, content_id, url, query_string, include_in_sitemap, enabled FROM fixed_url " +
-                "WHERE content_type_id = @contentTypeId AND content_id = @contentId",
-                new { contentTypeId = (int)contentType, contentId },
-                r => new FixedUrl
-                {
-                    Id = r.Get<int>("fixed_url_id"),
-                    SiteId = r.Get<int>("site_id"),
-                    ContentType = (ContentType)r.Get<int>("content_type_id"),
-                    ContentId = r.Get<int>("content_id"),
-                    Url = r.Get<string>("url"),
-                    QueryString = r.Get<string>("query_string"),
-                    IncludeInSitemap = r.Get<bool>("include_in_sitemap"),
-                    Enabled = r.Get<bool>("enabled")
-                });
+            return ServiceFactory.CreateService<FixedUrlService>().GetFixedUrl(contentType, contentId);
         }
 
         /// <summary>
@@ -418,6 +404,19 @@ namespace VerticalPlatform.Core.Services
                 "INSERT INTO site_parameter (site_id, parameter_type_id, parameter_value) VALUES (@siteId, @parameterType, @value) " +
                 "ON CONFLICT (site_id, parameter_type_id) DO UPDATE SET parameter_value = EXCLUDED.parameter_value RETURNING site_parameter_id",
                 new { siteId = parameter.SiteId, parameterType = (int)parameter.ParameterType, value = parameter.ParameterValue });
+        }
+
+
+
+        /// <summary>
+        /// The site's page of this name, or null.
+        /// </summary>
+        public Page GetPage(int siteId, string pageName)
+        {
+            return DataAccess.QuerySingle(
+                PageService.PageColumns + " WHERE site_id = @siteId AND page_name = @pageName ORDER BY page_id",
+                new { siteId, pageName },
+                PageService.ReadPage);
         }
 
         /// <summary>

@@ -5,11 +5,11 @@ using VerticalPlatform.Core.Data.Entities;
 namespace VerticalPlatform.Core.Services
 {
     /// <summary>
-    /// URLs (table url): the links of advertisement slots and the rest.
+    /// URLs (table url): the links of advertisement slots, the external URLs of categories and the rest.
     /// </summary>
     public class UrlService
     {
-        private const string UrlColumns = "SELECT url_id, url_name, url_text, url_type_id FROM url";
+        private const string UrlColumns = "SELECT url_id, url_name, url_text, url_type_id, new_window FROM url";
 
         /// <summary>
         /// The URL, or null.
@@ -24,20 +24,23 @@ namespace VerticalPlatform.Core.Services
         /// </summary>
         public void SaveUrl(Url url)
         {
-            object args = new { id = url.Id, name = url.UrlName, text = url.UrlText, type = (int)url.UrlTypeId };
+            object args = new { id = url.Id, name = url.UrlName, text = url.UrlText, type = (int)url.UrlTypeId, newWindow = url.NewWindow };
             if (url.Id == 0)
             {
-                url.Id = (int)DataAccess.ExecuteScalar("INSERT INTO url (url_name, url_text, url_type_id) VALUES (@name, @text, @type) RETURNING url_id", args);
+                url.Id = (int)DataAccess.ExecuteScalar("INSERT INTO url (url_name, url_text, url_type_id, new_window) VALUES (@name, @text, @type, @newWindow) RETURNING url_id", args);
             }
             else
             {
-                DataAccess.Execute("UPDATE url SET url_name = @name, url_text = @text, url_type_id = @type WHERE url_id = @id", args);
+                DataAccess.Execute("UPDATE url SET url_name = @name, url_text = @text, url_type_id = @type, new_window = @newWindow WHERE url_id = @id", args);
             }
         }
 
+        /// <summary>
+        /// Deletes the URL; a category that links to it stops linking.
+        /// </summary>
         public void DeleteUrl(int urlId)
         {
-            DataAccess.Execute("DELETE FROM url WHERE url_id = @urlId", new { urlId });
+            DataAccess.Execute("UPDATE category SET url_id = NULL WHERE url_id = @urlId; DELETE FROM url WHERE url_id = @urlId", new { urlId });
         }
 
         private static Url ReadUrl(IDataRecord record)
@@ -47,7 +50,8 @@ namespace VerticalPlatform.Core.Services
                 Id = record.Get<int>("url_id"),
                 UrlName = record.Get<string>("url_name"),
                 UrlText = record.Get<string>("url_text"),
-                UrlTypeId = (UrlType)record.Get<int>("url_type_id")
+                UrlTypeId = (UrlType)record.Get<int>("url_type_id"),
+                NewWindow = record.Get<bool>("new_window")
             };
         }
 

@@ -144,6 +144,24 @@ namespace EvlaRix.Tests
             return Url.AbsolutePath.EndsWith(path, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>The last answer of a dialog opened with <see cref="InDialog"/>.</summary>
+        public string DialogHtml { get; private set; }
+
+        /// <summary>
+        /// Opens a dialog (DialogHost.aspx?pconid=N...) in the modal frame of the page shown now (inframe=1, as Js/PopupDialog.js
+        /// does), posts it back with the button and the fields, then posts back the page as the dialog's closing script does.
+        /// </summary>
+        public Browser InDialog(string dialogPath, string button, params string[] set)
+        {
+            Uri pageUrl = Url;
+            string pageHtml = Html;
+            Get(dialogPath + (dialogPath.Contains("?") ? "&" : "?") + "inframe=1").Submit(button, set);
+            DialogHtml = Html;
+            Url = pageUrl;
+            Html = pageHtml;
+            return Post(Fields());
+        }
+
         public void Dispose()
         {
             _client.Dispose();

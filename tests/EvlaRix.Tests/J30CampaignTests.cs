@@ -46,8 +46,8 @@ namespace EvlaRix.Tests
                 string editor = Regex.Match(admin.Html, "href=\"([^\"]*CampaignContentEditor.aspx\\?cmptypeid=" + typeId + "[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&");
                 admin.Get(editor);
                 Assert.True(admin.Has("Campaign Type " + typeId + " - Monday " + Run + ", Template - Weekly " + Run) && admin.Has(">Body</option>"), admin.Html);
-                admin.PostJson(Service + "SaveCampaignPaneContent", "{\"content\":{\"Id\":0,\"ContentId\":" + typeId + ",\"ContentTypeId\":85,\"EmailTemplateId\":" + templateId + ",\"Pane\":\"Body\",\"Content\":\"<p>Hello [[Articles]]</p>\"}}");
-                admin.PostJson(Service + "GetTemplatePaneContent", "{\"contentTypeId\":85,\"contentId\":" + typeId + ",\"emailTemplateId\":" + templateId + ",\"pane\":\"Body\"}");
+                admin.PostJson(Service + "SaveCampaignPaneContent", "{\"content\":{\"Id\":0,\"ContentId\":" + typeId + ",\"ContentTypeId\":95,\"EmailTemplateId\":" + templateId + ",\"Pane\":\"Body\",\"Content\":\"<p>Hello [[Articles]]</p>\"}}");
+                admin.PostJson(Service + "GetTemplatePaneContent", "{\"contentTypeId\":95,\"contentId\":" + typeId + ",\"emailTemplateId\":" + templateId + ",\"pane\":\"Body\"}");
                 Assert.True(admin.Has("Hello [[Articles]]"), admin.Html);
             }
         }

@@ -8,8 +8,8 @@ namespace VerticalPlatform.Core.Data.CompositeEntities
     /// </summary>
     public class FixedUrlInformation
     {
-        public FixedUrl FixedUrl { get; set; }
+        public FixedUrl FixedUrl { get; set; } = new FixedUrl();
 
-        public FixedUrlSettingCollection FixedUrlSettingCollection { get; set; }
+        public FixedUrlSettingCollection FixedUrlSettingCollection { get; set; } = new FixedUrlSettingCollection();
     }
 }

@@ -7,7 +7,9 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         Lead = 1,
         LeadType = Lead,
+        Leads = Lead,
         Clickthrough = 2,
+        ClickThrough = Clickthrough,
         DirectClickthrough = 3,
         LeadResponse = 4,
         CollectCustomerInformation = 5

@@ -24,6 +24,9 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public bool Enabled { get; set; }
 
-        public int? PageId { get; set; }
+        /// <summary>
+        /// The page that shows the content at this URL.
+        /// </summary>
+        public int PageId { get; set; }
     }
 }

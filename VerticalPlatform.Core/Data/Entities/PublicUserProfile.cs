@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
@@ -14,5 +16,24 @@ namespace VerticalPlatform.Core.Data.Entities
         public string FirstName { get; set; }
 
         public string LastName { get; set; }
+
+        public string Address { get; set; }
+
+        public string City { get; set; }
+
+        public string PhoneNumber { get; set; }
+
+        public string GetName()
+        {
+            return ((this.FirstName ?? string.Empty) + " " + (this.LastName ?? string.Empty)).Trim();
+        }
+
+        /// <summary>
+        /// The address and city, separated by a comma.
+        /// </summary>
+        public string GetAddress()
+        {
+            return string.Join(", ", new[] { this.Address, this.City }.Where(s => !string.IsNullOrEmpty(s)));
+        }
     }
 }

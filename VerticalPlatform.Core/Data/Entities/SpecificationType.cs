@@ -12,5 +12,17 @@ namespace VerticalPlatform.Core.Data.Entities
         public string SpecType { get; set; }
 
         public bool Enabled { get; set; }
+
+        public string ValidationExpression { get; set; }
+
+        public bool SearchEnabled { get; set; }
+
+        public bool IsVisible { get; set; }
+
+        public bool IsExpandedView { get; set; }
+
+        public bool DisplayEmpty { get; set; }
+
+        public bool AutoTruncateElasticSearch { get; set; }
     }
 }

@@ -163,7 +163,7 @@ namespace EvlaRix.ModuleAdmin.SubHome
 
             if (subHome != null)
             {
-                Category category = _categoryService.GetById(subHome.CategoryId);
+                VerticalPlatform.Core.Data.Entities.Category category = _categoryService.GetById(subHome.CategoryId);
                 Label lblCategoryName = e.Row.FindControl("lblCategoryName") as Label;
                 lblCategoryName.Text = Server.HtmlEncode(category.Name);
 
