@@ -9,6 +9,8 @@ namespace VerticalPlatform.Core
         Excel2007 = 2,
         Xlsx = Excel2007,
         Xls = Excel2003,
-        Excel97To2003 = Excel2003
+        Excel97To2003 = Excel2003,
+        XlsFormat = Excel2003,
+        XlsxFormat = Excel2007
     }
 }

@@ -363,3 +363,21 @@ INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM
     (1, 'Country'), (2, 'Salutation'), (3, 'Submit'), (4, 'Submit page'), (5, 'Submit (first page)'), (6, 'Continue'),
     (7, 'Continue (first page)'), (8, 'Back');
 SELECT setval(pg_get_serial_sequence('predefined_field', 'predefined_field_id'), 8);
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Vendors (J23): the kinds of contacts and of their addresses, e-mails, phones and websites (ContactType); the region that
+-- a new vendor is located in (all the countries) and the currency of its prices in the US; the roles of the admin users that
+-- are assigned to vendors; the demo site's page that shows a vendor, which a vendor's fixed URL points at.
+INSERT INTO contact_type (contact_type_id, contact_type_name) VALUES
+    (1, 'Company Address'), (2, 'Home Phone'), (3, 'Main Email'), (4, 'Work'), (5, 'Company Department Email'), (6, 'Phones'),
+    (7, 'Support Phone'), (8, 'General'), (9, 'Website'), (10, 'Sales Website'), (11, 'Manufacturer Website'), (12, 'Twitter Website'),
+    (13, 'Facebook Website'), (14, 'General Vendor Contact'), (15, 'Sales Vendor Contact'), (16, 'Blog Website'), (17, 'Default');
+
+INSERT INTO region (region_name, description, region_type_id, flag1, is_default)
+SELECT 'All Countries', 'Every country', 1, bit_or(flag1), TRUE FROM country;
+INSERT INTO region_location (region_id, location_id) SELECT r.region_id, c.country_id FROM region r, country c WHERE r.is_default;
+
+UPDATE currency SET is_default = TRUE WHERE international_symbol = 'USD';
+
+INSERT INTO role (role_name) VALUES ('Media Coordinator'), ('Sales Person');
+INSERT INTO page (site_id, page_name) SELECT site_id, 'VendorDetail' FROM site WHERE site_name = 'EvlaRix Demo';

@@ -49,18 +49,18 @@ namespace VerticalPlatform.Core.Data.Entities
         TemplateContent = Campaign,
         StandardContent = CampaignType,
         None = Unknown,
-        ArticleGallery = 99,
-        PressRelease = 100,
-        MemberArticle = 101,
-        ExpertOpinion = 102,
-        ContentPage = 103,
+        ArticleGallery = 104,
+        PressRelease = 105,
+        MemberArticle = 106,
+        ExpertOpinion = 107,
+        ContentPage = 108,
         Date = 96,
         HyperLink = 97,
         Number = 98,
         Asset = 31,
         Unknown = 0,
         ArticleType = 40,
-        Articles = 41,
+        Articles = Article,
         Authors = 42,
         Collection = 43,
         ForumThread = 44,
@@ -108,6 +108,17 @@ namespace VerticalPlatform.Core.Data.Entities
         GalleryPhoto = 91,
         ContentSelectionsAllContentTypes = 92,
         SelectedItem = 93,
-        Catalogues = Catalog
+        Catalogues = Catalog,
+
+        // The vendors' area (J23): VendorInfoModel and VendorTopTenContent name the vendor, product, article and campaign types
+        // Vendors, Products, Articles and BulkEmails (the same values); a vendor contact's and a settings template's locations, a
+        // price group's.
+        Vendors = Vendor,
+        BulkEmails = Campaign,
+        Contact = 100,
+        VendorSettingsTemplate = 101,
+        VendorPage = VendorSettingsTemplate,
+        VendorCurrencyLocation = 102,
+        Solution = 103
     }
 }
