@@ -22,6 +22,7 @@ namespace VerticalPlatform.Core.Data.Entities
         BreakLine = 29,
         DatePicker = 30,
         CheckBox = 31,
-        Optin = 32
+        Optin = 32,
+        CheckListBox = CheckList
     }
 }

@@ -11,9 +11,9 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public string Name { get; set; }
 
-        public bool Enabled { get; set; }
-
         public string InternalName { get; set; }
+
+        public bool Enabled { get; set; }
 
         public int? ParentVendorId { get; set; }
 

@@ -12,12 +12,10 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web;
-using VerticalPlatform.Admin.Web.Authentication;
 using VerticalPlatform.Core;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.Entities.Refereces;
 using VerticalPlatform.Core.Data.Entities.Settings;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
@@ -386,7 +384,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
         private void DownLoadExcelFile(string filePath, string fileName)
         {
-            if (!string.IsNullOrEmpty(filePath) && !string.IsNullOrEmpty(fileName) && File.Exists(filePath))
+            if (!string.IsNullOrEmpty(filePath) && !string.IsNullOrEmpty(fileName) && System.IO.File.Exists(filePath))
             {
                 Response.ContentType = "application/octet-stream";
                 Response.AppendHeader("Content-Disposition", "attachment; filename=" + fileName);

@@ -407,7 +407,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
         {
             if (!string.IsNullOrEmpty(relativeFilePath) && !string.IsNullOrEmpty(fileName))
             {
-                if (File.Exists(relativeFilePath))
+                if (System.IO.File.Exists(relativeFilePath))
                 {
                     Response.ContentType = "application/octet-stream";
                     Response.AppendHeader("Content-Disposition", "attachment; filename=" + fileName);

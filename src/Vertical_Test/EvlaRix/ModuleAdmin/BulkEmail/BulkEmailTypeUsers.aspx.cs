@@ -13,7 +13,6 @@ using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Services.Interfaces;
 using VerticalPlatform.Core.Data.Entities.Settings;
 using EvlaRix.Helpers;
 
@@ -216,7 +215,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
         private void DownLoadExcelFile(string relativeFilePath, string fileName)
         {
-            if (!string.IsNullOrEmpty(relativeFilePath) && !string.IsNullOrEmpty(fileName) && File.Exists(relativeFilePath))
+            if (!string.IsNullOrEmpty(relativeFilePath) && !string.IsNullOrEmpty(fileName) && System.IO.File.Exists(relativeFilePath))
             {
                 System.Web.HttpResponse r;
                 r = System.Web.HttpContext.Current.Response;
