@@ -203,7 +203,7 @@ scheduler_start() {
     say "starting the scheduler service stand-in on 127.0.0.1:$EVLARIX_SCHEDULER_PORT"
     nohup mono "$ROOT/stubs/SchedulerService/bin/Release/net48/SchedulerService.exe" "$EVLARIX_SCHEDULER_PORT" \
         "Host=127.0.0.1;Port=$EVLARIX_PG_PORT;Database=$EVLARIX_DB;Username=$EVLARIX_DB_USER;Password=$EVLARIX_DB_PASSWORD" \
-        < /dev/null > "$RUN/scheduler.log" 2>&1 &
+        "$WEB/App_Data/uploads/" < /dev/null > "$RUN/scheduler.log" 2>&1 &
     echo $! > "$RUN/scheduler.pid"
 }
 

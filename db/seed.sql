@@ -381,3 +381,11 @@ UPDATE currency SET is_default = TRUE WHERE international_symbol = 'USD';
 
 INSERT INTO role (role_name) VALUES ('Media Coordinator'), ('Sales Person');
 INSERT INTO page (site_id, page_name) SELECT site_id, 'VendorDetail' FROM site WHERE site_name = 'EvlaRix Demo';
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Product uploads (J20): the super user's contact with the e-mail of its sign-in (as the user pages keep an admin user's
+-- e-mail), to which an uploaded product template's task reports.
+INSERT INTO contact (contact_entity_type_id, contact_entity_id) SELECT 1, user_id FROM admin_user WHERE aspnet_user_id = '49678f95-7b5a-45eb-8e3f-744a425626dd';
+INSERT INTO email (contact_type_id, email_address) VALUES (3, 'admin@evlarix.example');
+INSERT INTO contact_email (contact_id, email_id, is_primary)
+SELECT c.contact_id, e.email_id, TRUE FROM contact c, email e WHERE c.contact_entity_type_id = 1 AND e.email_address = 'admin@evlarix.example';

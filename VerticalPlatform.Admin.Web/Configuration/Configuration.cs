@@ -150,5 +150,13 @@ namespace VerticalPlatform.Admin.Web.Configuration
         {
             get { return int.Parse(GetSetting("ToggleVendorAssociatedProductMaxCount"), CultureInfo.InvariantCulture); }
         }
+
+        /// <summary>
+        /// What separates the values of a cell of an uploaded product template (its category ids, compression groups).
+        /// </summary>
+        public static string ExcelMultiValueDelimiter
+        {
+            get { return GetSetting("ExcelMultiValueDelimiter"); }
+        }
     }
 }

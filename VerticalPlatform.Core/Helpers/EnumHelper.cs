@@ -272,6 +272,14 @@ namespace VerticalPlatform.Core.Helpers
         }
 
         /// <summary>
+        /// The name of a staged product row's status in the upload review's filter.
+        /// </summary>
+        public static string GetProductRowStatusName(RowStatus rowStatus)
+        {
+            return SplitWords(rowStatus.ToString());
+        }
+
+        /// <summary>
         /// "Last12Hours" becomes "Last 12 Hours".
         /// </summary>
         public static string GetTimePeriod(TimePeriod timePeriod)

@@ -40,6 +40,15 @@ namespace VerticalPlatform.Core.Helpers
         }
 
         /// <summary>
+        /// Whether the file is an Excel workbook (its extension xls or xlsx, given without the dot).
+        /// </summary>
+        public static bool ValidateExcelFileType(string fileName, out string fileExtension)
+        {
+            fileExtension = Path.GetExtension(fileName ?? string.Empty).TrimStart('.').ToLowerInvariant();
+            return fileExtension == "xls" || fileExtension == "xlsx";
+        }
+
+        /// <summary>
         /// Whether a specification type can have this name: not empty and not one of the product's own search index fields.
         /// </summary>
         public static bool IsAllowedSpecificationType(string specificationType)

@@ -61,6 +61,14 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
+        /// Asks for the valid staged products of a Rapid task (a reviewed product template) to be saved to the products.
+        /// </summary>
+        public void QueueProductProductionUpload(int taskId)
+        {
+            Queue("ProductProductionUpload", new { TaskId = taskId });
+        }
+
+        /// <summary>
         /// Asks for a search group's options report to be made offline and mailed.
         /// </summary>
         public void QueueSearchOptionsReportDownloadInformation(ExcelDownloadInformation downloadInformation)

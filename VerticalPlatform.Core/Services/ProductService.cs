@@ -3,26 +3,21 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Transactions;
 using System.Web.Hosting;
 using System;
 using Syncfusion.XlsIO;
 using VerticalPlatform.Core.Data.Collections;
-using VerticalPlatform.Core.Data.Collections.ParameterCollections;
-using VerticalPlatform.Core.Data.Collections.SettingCollections;
 using VerticalPlatform.Core.Data.CompositeEntities;
-using VerticalPlatform.Core.Data.Dao.Implementations;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.Entities.Parameters;
-using VerticalPlatform.Core.Data.Entities.Settings;
 using VerticalPlatform.Core.Data;
-using VerticalPlatform.Core.Helpers;
 using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
 using System.Transactions;
 using VerticalPlatform.Core.Data.Collections.ParameterCollections;
 using VerticalPlatform.Core.Data.Entities.Parameters;
 using VerticalPlatform.Core.Data.Dao.Implementations;
 using VerticalPlatform.Core.Helpers;
+using VerticalPlatform.Core.Data.Collections.SettingCollections;
+using VerticalPlatform.Core.Data.Entities.Settings;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -619,7 +614,9 @@ namespace VerticalPlatform.Core.Services
         /// <summary>
         /// The columns that an uploaded product template must have (header row, any case).
         /// </summary>
-        public const string ProductUploadTemplateMandatoryFields = "Product Id,Product Name,Catalog Number";
+        public const string ProductUploadTemplateMandatoryFields = "Item Type,Product Id,Product Name,Catalog Number,Category Id,Vendor Id,Vendor Name," +
+            "Parent Product Id,Parent Product Name,Compression Group,Enabled,Hidden,Has Image,Show in Matrix,Show Detail Page,Ignore in Rapid,Rank," +
+            "Search Rank,Url,Start Date,End Date,New Product Rank,New Search Rank";
 
         /// <summary>
         /// The site's specification type of this name (any case), or null.
@@ -764,22 +761,14 @@ namespace VerticalPlatform.Core.Services
         #region Excel files
 
         /// <summary>
-        /// Writes the product template of a category: a row for each of its products of the status, with the mandatory columns and
-        /// (unless simplified) the URL, rank and the category's specification types. Returns the file's path.
+        /// Writes the product template of a category: a row for each of its products of the status, with the template's columns
+        /// (ProductUploadTemplateMandatoryFields) and (unless simplified) the category's specification types (Spec:). Returns the file's path.
         /// </summary>
         public string CreateProductExcelForCategory(ExcelDownloadInformation downloadInformation)
         {
-            List<string> columns = ProductUploadTemplateMandatoryFields.Split(',').ToList();
-            List<SpecificationInformation> specifications = new List<SpecificationInformation>();
-            if (!downloadInformation.IsSimplified)
-            {
-                columns.AddRange(new[] { "Url Name", "Url", "Rank" });
-                specifications = this.GetSpecificationInformation(new[] { downloadInformation.ContentId }).ToList();
-                columns.AddRange(specifications.Select(s => s.SpecificationType.SpecType));
-            }
-
-            List<object[]> rows = ReadProducts(downloadInformation.ContentId, downloadInformation.ProductStatus, specifications);
-            return WriteExcel(downloadInformation, "ProductBook", columns, rows.Select(r => r.Take(columns.Count).ToArray()));
+            List<SpecificationType> specificationTypes = downloadInformation.IsSimplified ? new List<SpecificationType>()
+                : this.GetSpecificationInformation(new[] { downloadInformation.ContentId }).Select(s => s.SpecificationType).ToList();
+            return this.WriteProductTemplate(downloadInformation, "p.product_id IN (SELECT product_id FROM product_to_category WHERE category_id = @contentId)", specificationTypes);
         }
 
         /// <summary>
@@ -869,7 +858,7 @@ namespace VerticalPlatform.Core.Services
         /// <summary>
         /// Writes a header row and the rows into a new workbook of the download's format in ~/App_Data/Excel; returns its path.
         /// </summary>
-        private static string WriteExcel(ExcelDownloadInformation downloadInformation, string name, List<string> columns, IEnumerable<object[]> rows)
+        internal static string WriteExcel(ExcelDownloadInformation downloadInformation, string name, List<string> columns, IEnumerable<object[]> rows)
         {
             string folder = HostingEnvironment.MapPath("~/App_Data/Excel") ?? Path.Combine(Path.GetTempPath(), "Excel");
             Directory.CreateDirectory(folder);
@@ -1454,18 +1443,12 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// Writes the product template of a vendor: a row for each of its products of the status, with the mandatory columns and
-        /// (unless simplified) the URL and rank. Returns the file's path.
+        /// Writes the product template of a vendor: a row for each of its products of the status, with the template's columns
+        /// (ProductUploadTemplateMandatoryFields). Returns the file's path.
         /// </summary>
         public string CreateProductExcelForVendor(ExcelDownloadInformation downloadInformation)
         {
-            List<string> columns = ProductUploadTemplateMandatoryFields.Split(',').ToList();
-            if (!downloadInformation.IsSimplified)
-            {
-                columns.AddRange(new[] { "Url Name", "Url", "Rank" });
-            }
-
-            return WriteExcel(downloadInformation, "ProductBook", columns, ReadVendorProducts(downloadInformation.ContentId, downloadInformation.ProductStatus).Select(r => r.Take(columns.Count).ToArray()));
+            return this.WriteProductTemplate(downloadInformation, "p.product_id IN (SELECT product_id FROM product_vendor WHERE vendor_id = @contentId)", new List<SpecificationType>());
         }
 
         /// <summary>
@@ -3198,6 +3181,161 @@ namespace VerticalPlatform.Core.Services
                 ProductId = record.Get<int>("product_id"),
                 Enabled = record.Get<bool>("enabled")
             };
+        }
+
+        #endregion
+
+        #region Product uploads (J20)
+
+        public string ProductActionHeaderPrefix
+        {
+            get { return "Product:"; }
+        }
+
+        public string ActionSortOrderHeader
+        {
+            get { return "Sort Order"; }
+        }
+
+        public string DefaultAction
+        {
+            get { return "Default"; }
+        }
+
+        public string ClickThroughUrlHeader
+        {
+            get { return "Url"; }
+        }
+
+        public string NewWindowHeader
+        {
+            get { return "New Window"; }
+        }
+
+        /// <summary>
+        /// Writes a column's header (bold) in the first row.
+        /// </summary>
+        public void PopulateColumnHeader(IWorksheet worksheet, int columnIndex, string columnName)
+        {
+            worksheet.Range[1, columnIndex].Value = columnName;
+            worksheet.Range[1, columnIndex].CellStyle.Font.Bold = true;
+        }
+
+        /// <summary>
+        /// Writes the headers of a product template's columns (ProductUploadTemplateMandatoryFields); returns the index of the next column.
+        /// </summary>
+        public int PopulateProductColumnHeaders(IWorksheet worksheet)
+        {
+            int columnIndex = 1;
+            foreach (string columnName in ProductUploadTemplateMandatoryFields.Split(','))
+            {
+                this.PopulateColumnHeader(worksheet, columnIndex++, columnName);
+            }
+
+            return columnIndex;
+        }
+
+        /// <summary>
+        /// The count of the vendor's products of that id (0 for an id that is not a number).
+        /// </summary>
+        public int GetProductsCountByVendorId(string productId, int vendorId)
+        {
+            int id;
+            return int.TryParse(productId, out id) ? Convert.ToInt32(DataAccess.ExecuteScalar(
+                "SELECT count(*) FROM product_vendor WHERE product_id = @id AND vendor_id = @vendorId", new { id, vendorId }), CultureInfo.InvariantCulture) : 0;
+        }
+
+        /// <summary>
+        /// The compression groups of the ids (separated by commas), by title.
+        /// </summary>
+        public ProductCompressionGroupCollection GetProductCompressionGroups(string productCompressionGroupIds)
+        {
+            ProductCompressionGroupCollection groups = new ProductCompressionGroupCollection();
+            groups.AddRange(DataAccess.Query(
+                CompressionGroupColumns + " WHERE product_compression_group_id = ANY (@ids) ORDER BY group_title", new { ids = Ids(productCompressionGroupIds) }, ReadCompressionGroup));
+            return groups;
+        }
+
+        /// <summary>
+        /// The specification types of any of the categories, each once, by name.
+        /// </summary>
+        public SpecificationTypeCollection GetSpecificationTypeByCategoryIdsList(int[] categoryIds)
+        {
+            return SpecificationTypes(
+                SpecificationTypeColumns + " WHERE specification_type_id IN (SELECT specification_type_id FROM category_specification_type WHERE category_id = ANY (@categoryIds)) " +
+                "ORDER BY spec_type",
+                new { categoryIds });
+        }
+
+        /// <summary>
+        /// The specification type, or null (GetSpecificationType under the name that the uploaded specifications dialog calls).
+        /// </summary>
+        public SpecificationType GetSpecificationBySpecificationId(int specificationTypeId)
+        {
+            return this.GetSpecificationType(specificationTypeId);
+        }
+
+        /// <summary>
+        /// The specifications of a staged product of an uploaded template (rapid_specification of item type 1, a product), by type name.
+        /// </summary>
+        public UploadedProductSpecificationCollection GetUploadedProductSpecificationByUploadedProductId(int uploadedProductId)
+        {
+            UploadedProductSpecificationCollection specifications = new UploadedProductSpecificationCollection();
+            specifications.AddRange(DataAccess.Query(
+                "SELECT rs.rapid_specification_id, rs.content_id, rs.specification_type_id, st.spec_type, rs.specification_value FROM rapid_specification rs " +
+                "JOIN specification_type st ON st.specification_type_id = rs.specification_type_id WHERE rs.content_id = @uploadedProductId AND rs.item_type = 1 " +
+                "ORDER BY st.spec_type",
+                new { uploadedProductId },
+                r => new UploadedProductSpecification
+                {
+                    Id = r.Get<int>("rapid_specification_id"),
+                    UploadedProductId = r.Get<int>("content_id"),
+                    SpecificationTypeId = r.Get<int>("specification_type_id"),
+                    SpecificationType = r.Get<string>("spec_type"),
+                    SpecificationValue = r.Get<string>("specification_value")
+                }));
+            return specifications;
+        }
+
+        /// <summary>
+        /// Writes a product template of the products that the condition (on product p, with @contentId) selects among those of the
+        /// download's status: a row a product with its values under the template's columns, then its values of the specification types.
+        /// </summary>
+        private string WriteProductTemplate(ExcelDownloadInformation downloadInformation, string condition, List<SpecificationType> specificationTypes)
+        {
+            List<string> columns = ProductUploadTemplateMandatoryFields.Split(',').ToList();
+            columns.AddRange(specificationTypes.Select(t => "Spec:" + t.SpecType));
+            List<object[]> rows = DataAccess.Query(
+                "SELECT p.product_type_id, p.product_id, p.product_name, p.catalog_number, (SELECT string_agg(category_id::text, ',' ORDER BY category_id) " +
+                "FROM product_to_category WHERE product_id = p.product_id) AS category_ids, v.vendor_id, v.vendor_name, pp.product_id AS parent_id, " +
+                "pp.product_name AS parent_name, (SELECT string_agg(g.group_title, ',' ORDER BY g.group_title) FROM product_compression_group_to_product gp " +
+                "JOIN product_compression_group g ON g.product_compression_group_id = gp.product_compression_group_id WHERE gp.product_id = p.product_id) AS groups, " +
+                "p.enabled, p.hidden, p.has_image, p.show_in_matrix, p.show_detail_page, p.ignore_in_rapid, p.rank, p.search_rank, p.url, " +
+                "(SELECT parameter_value FROM product_parameter WHERE product_id = p.product_id AND parameter_type_id = @startDate) AS start_date, " +
+                "(SELECT parameter_value FROM product_parameter WHERE product_id = p.product_id AND parameter_type_id = @endDate) AS end_date, " +
+                "ARRAY(SELECT coalesce((SELECT ps.specification_value FROM product_specification ps WHERE ps.product_id = p.product_id " +
+                "AND ps.specification_type_id = t.id), '') FROM unnest(@specificationTypeIds::int[]) WITH ORDINALITY AS t (id, n) ORDER BY t.n) AS specification_values " +
+                "FROM product p LEFT JOIN LATERAL (SELECT x.vendor_id, x.vendor_name FROM product_vendor pv JOIN vendor x ON x.vendor_id = pv.vendor_id " +
+                "WHERE pv.product_id = p.product_id ORDER BY pv.is_manufacturer DESC, pv.product_vendor_id LIMIT 1) v ON TRUE LEFT JOIN LATERAL (SELECT x.product_id, " +
+                "x.product_name FROM product_to_product tp JOIN product x ON x.product_id = tp.parent_product_id WHERE tp.product_id = p.product_id LIMIT 1) pp ON TRUE " +
+                "WHERE " + condition + " AND (@status = 3 OR p.enabled = (@status = 1)) ORDER BY p.product_name, p.product_id",
+                new
+                {
+                    contentId = downloadInformation.ContentId,
+                    status = (int)downloadInformation.ProductStatus,
+                    startDate = (int)ParameterType.ProductStartDate,
+                    endDate = (int)ParameterType.ProductEndDate,
+                    specificationTypeIds = specificationTypes.Select(t => t.Id).ToArray()
+                },
+                r => new object[]
+                {
+                    ((ProductType)r.Get<int>("product_type_id")).ToString(), r.Get<int>("product_id"), r.Get<string>("product_name"), r.Get<string>("catalog_number"),
+                    r.Get<string>("category_ids"), r.Get<int?>("vendor_id"), r.Get<string>("vendor_name"), r.Get<int?>("parent_id"), r.Get<string>("parent_name"),
+                    r.Get<string>("groups"), r.Get<bool>("enabled"), r.Get<bool>("hidden"), r.Get<bool>("has_image"), r.Get<bool>("show_in_matrix"),
+                    r.Get<bool>("show_detail_page"), r.Get<bool>("ignore_in_rapid"), ((Rank)r.Get<int>("rank")).ToString(), r.Get<double>("search_rank"), r.Get<string>("url"),
+                    r.Get<string>("start_date"), r.Get<string>("end_date"), null, null
+                }.Concat(r.Get<string[]>("specification_values")).ToArray());
+            return WriteExcel(downloadInformation, "ProductBook", columns, rows);
         }
 
         #endregion

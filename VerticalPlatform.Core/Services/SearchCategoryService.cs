@@ -1014,5 +1014,19 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Product uploads (J20)
+
+        /// <summary>
+        /// The search groups of any of the categories, each once, by name.
+        /// </summary>
+        public SearchGroupCollection GetSearchGroupsByCategoryIdsList(int[] categoryIds)
+        {
+            return SearchGroups(
+                SearchGroupColumns + " WHERE search_group_id IN (SELECT search_group_id FROM category_search_group WHERE category_id = ANY (@categoryIds)) ORDER BY search_group_name",
+                new { categoryIds });
+        }
+
+        #endregion
     }
 }

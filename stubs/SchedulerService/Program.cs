@@ -1,8 +1,9 @@
 // Stand-in for the platform's scheduler service (a separate program, not to be had). It listens on 127.0.0.1 at the port
 // given and answers GET /ajax/GetRunningTasks with the tasks whose status is 'Processing' (the scheduler's word for a
 // task that runs now), read from the task table of the database that the connection string given names:
-// a JSON list of { TaskId, TaskName, TaskType, SiteId, LastRunTime }.
-// Usage: mono SchedulerService.exe <port> <connection string>
+// a JSON list of { TaskId, TaskName, TaskType, SiteId, LastRunTime }. Beside it the background program's product upload
+// consumer runs (ProductUploadProcessor), reading the uploaded templates from the upload folder given.
+// Usage: mono SchedulerService.exe <port> <connection string> <product upload folder>
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,11 +22,13 @@ namespace VerticalPlatform.SchedulerService
 
         private static int Main(string[] args)
         {
-            if (args.Length != 2)
+            if (args.Length != 3)
             {
-                Console.Error.WriteLine("usage: SchedulerService.exe <port> <connection string>");
+                Console.Error.WriteLine("usage: SchedulerService.exe <port> <connection string> <product upload folder>");
                 return 2;
             }
+
+            new System.Threading.Thread(new ProductUploadProcessor(args[1], args[2]).Run) { IsBackground = true }.Start();
 
             string prefix = "http://127.0.0.1:" + int.Parse(args[0], CultureInfo.InvariantCulture) + "/";
             HttpListener listener = new HttpListener();

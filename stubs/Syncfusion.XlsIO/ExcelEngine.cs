@@ -11,7 +11,8 @@ namespace Syncfusion.XlsIO
     public enum ExcelVersion
     {
         Excel97to2003,
-        Excel2007
+        Excel2007,
+        Excel2010
     }
 
     public enum ExcelOpenType
@@ -28,7 +29,8 @@ namespace Syncfusion.XlsIO
 
     public enum ExcelKnownColors
     {
-        Grey_40_percent
+        Grey_40_percent,
+        Pale_blue
     }
 
     public class ExcelWorkbookNotSavedException : Exception
@@ -51,6 +53,12 @@ namespace Syncfusion.XlsIO
         IWorkbook Open(string fileName, ExcelOpenType openType);
 
         IWorkbook Create(int sheetsQuantity);
+
+        IWorkbook Create();
+
+        IWorkbook Open(Stream stream);
+
+        IWorkbook Open(Stream stream, ExcelOpenType openType);
     }
 
     public class ExcelEngine : IDisposable, IApplication, IWorkbooks
@@ -91,6 +99,29 @@ namespace Syncfusion.XlsIO
 
         public void Dispose()
         {
+        }
+
+        /// <summary>
+        /// Whether disposing of the engine with a workbook not saved throws (kept only: nothing is kept of a workbook not saved).
+        /// </summary>
+        public bool ThrowNotSavedOnDestroy { get; set; }
+
+        /// <summary>
+        /// A new workbook of one worksheet.
+        /// </summary>
+        public IWorkbook Create()
+        {
+            return this.Create(1);
+        }
+
+        public IWorkbook Open(Stream stream)
+        {
+            return new Workbook(WorkbookFactory.Create(stream));
+        }
+
+        public IWorkbook Open(Stream stream, ExcelOpenType openType)
+        {
+            return this.Open(stream);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Syncfusion.XlsIO's workbook, worksheet and range (see ExcelEngine.cs), over an NPOI workbook.
 using System;
 using System.IO;
+using System.Linq;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
@@ -16,6 +17,8 @@ namespace Syncfusion.XlsIO
         void SaveAs(string fileName);
 
         void Close();
+
+        void Close(bool saveChanges);
     }
 
     public interface IWorksheets
@@ -28,6 +31,23 @@ namespace Syncfusion.XlsIO
         string Name { get; set; }
 
         IRange Range { get; }
+
+        /// <summary>
+        /// The rectangle of the cells that hold values (an empty range for an empty worksheet).
+        /// </summary>
+        IRange UsedRange { get; }
+
+        bool UsedRangeIncludesFormatting { get; set; }
+
+        /// <summary>
+        /// The rows of the used range.
+        /// </summary>
+        IRange[] Rows { get; }
+
+        /// <summary>
+        /// Removes the row (from 1); the rows below it move up.
+        /// </summary>
+        void DeleteRow(int index);
     }
 
     public interface IRange
@@ -43,6 +63,31 @@ namespace Syncfusion.XlsIO
         ExcelHAlign HorizontalAlignment { get; set; }
 
         IStyle CellStyle { get; }
+
+        /// <summary>
+        /// The rectangle from this cell (row, column) to that one (lastRow, lastColumn), rows and columns from 1.
+        /// </summary>
+        IRange this[int row, int column, int lastRow, int lastColumn] { get; }
+
+        /// <summary>
+        /// The range's rows, columns and cells (row by row), each a range.
+        /// </summary>
+        IRange[] Rows { get; }
+
+        IRange[] Columns { get; }
+
+        IRange[] Cells { get; }
+
+        int Count { get; }
+
+        bool IsBlank { get; }
+
+        string NumberFormat { get; set; }
+    }
+
+    public interface IInterior
+    {
+        ExcelKnownColors ColorIndex { get; set; }
     }
 
     public interface IStyle
@@ -52,6 +97,8 @@ namespace Syncfusion.XlsIO
         ExcelHAlign HorizontalAlignment { get; set; }
 
         IFont Font { get; }
+
+        IInterior Interior { get; }
     }
 
     public interface IFont
@@ -69,14 +116,15 @@ namespace Syncfusion.XlsIO
         public NPOI.SS.UserModel.IWorkbook Book { get; private set; }
 
         /// <summary>
-        /// Excel97to2003 for an .xls workbook. Setting it on a workbook of the other format copies the sheets' values over.
+        /// Excel97to2003 for an .xls workbook (Excel2007 and Excel2010 are .xlsx). Setting it on a workbook of the other format copies the
+        /// sheets' values over.
         /// </summary>
         public ExcelVersion Version
         {
             get { return this.Book is HSSFWorkbook ? ExcelVersion.Excel97to2003 : ExcelVersion.Excel2007; }
             set
             {
-                if (value != this.Version)
+                if ((value == ExcelVersion.Excel97to2003) != (this.Version == ExcelVersion.Excel97to2003))
                 {
                     NPOI.SS.UserModel.IWorkbook copy = value == ExcelVersion.Excel97to2003 ? (NPOI.SS.UserModel.IWorkbook)new HSSFWorkbook() : new XSSFWorkbook();
                     for (int s = 0; s < this.Book.NumberOfSheets; s++)
@@ -131,6 +179,11 @@ namespace Syncfusion.XlsIO
         {
             this.Book.Close();
         }
+
+        public void Close(bool saveChanges)
+        {
+            this.Close();
+        }
     }
 
     internal class Worksheet : IWorksheet
@@ -152,22 +205,78 @@ namespace Syncfusion.XlsIO
         {
             get { return new Range(_sheet, 1, 1); }
         }
+
+        public IRange UsedRange
+        {
+            get
+            {
+                int firstRow = int.MaxValue, lastRow = 0, firstColumn = int.MaxValue, lastColumn = 0;
+                for (int r = _sheet.FirstRowNum; r <= _sheet.LastRowNum; r++)
+                {
+                    IRow row = _sheet.GetRow(r);
+                    for (int c = 0; row != null && c < row.LastCellNum; c++)
+                    {
+                        ICell cell = row.GetCell(c);
+                        if (cell != null && Syncfusion.XlsIO.Range.Text(cell).Length > 0)
+                        {
+                            firstRow = Math.Min(firstRow, r + 1);
+                            lastRow = r + 1;
+                            firstColumn = Math.Min(firstColumn, c + 1);
+                            lastColumn = Math.Max(lastColumn, c + 1);
+                        }
+                    }
+                }
+
+                return lastRow == 0 ? new Range(_sheet, 1, 1, 0, 0) : new Range(_sheet, firstRow, firstColumn, lastRow, lastColumn);
+            }
+        }
+
+        public bool UsedRangeIncludesFormatting { get; set; }
+
+        public IRange[] Rows
+        {
+            get { return this.UsedRange.Rows; }
+        }
+
+        public void DeleteRow(int index)
+        {
+            IRow row = _sheet.GetRow(index - 1);
+            if (row != null)
+            {
+                _sheet.RemoveRow(row);
+            }
+
+            if (index <= _sheet.LastRowNum)
+            {
+                _sheet.ShiftRows(index, _sheet.LastRowNum, -1);
+            }
+        }
     }
 
     /// <summary>
-    /// One cell; rows and columns count from 1, as in XlsIO.
+    /// One cell, or a rectangle of cells from it to (_lastRow, _lastColumn) whose value is its first cell's and whose style is set
+    /// on all of them; rows and columns count from 1, as in XlsIO.
     /// </summary>
-    internal class Range : IRange, IStyle, IFont
+    internal class Range : IRange, IStyle, IFont, IInterior
     {
         private readonly ISheet _sheet;
         private readonly int _row;
         private readonly int _column;
+        private readonly int _lastRow;
+        private readonly int _lastColumn;
 
         public Range(ISheet sheet, int row, int column)
+            : this(sheet, row, column, row, column)
+        {
+        }
+
+        public Range(ISheet sheet, int row, int column, int lastRow, int lastColumn)
         {
             _sheet = sheet;
             _row = row;
             _column = column;
+            _lastRow = lastRow;
+            _lastColumn = lastColumn;
         }
 
         public IRange this[int row, int column]
@@ -222,7 +331,7 @@ namespace Syncfusion.XlsIO
             {
                 this.Style(s =>
                 {
-                    s.FillForegroundColor = IndexedColors.Grey40Percent.Index;
+                    s.FillForegroundColor = value == ExcelKnownColors.Pale_blue ? IndexedColors.PaleBlue.Index : IndexedColors.Grey40Percent.Index;
                     s.FillPattern = FillPattern.SolidForeground;
                 });
             }
@@ -256,15 +365,94 @@ namespace Syncfusion.XlsIO
         }
 
         /// <summary>
-        /// Gives the cell a style of its own, a copy of its style changed by the action.
+        /// Gives each cell a style of its own, a copy of its style changed by the action.
         /// </summary>
         private void Style(Action<ICellStyle> change)
         {
-            ICell cell = this.Cell();
-            ICellStyle style = _sheet.Workbook.CreateCellStyle();
-            style.CloneStyleFrom(cell.CellStyle);
-            change(style);
-            cell.CellStyle = style;
+            foreach (Range range in this.Cells)
+            {
+                ICell cell = range.Cell();
+                ICellStyle style = _sheet.Workbook.CreateCellStyle();
+                style.CloneStyleFrom(cell.CellStyle);
+                change(style);
+                cell.CellStyle = style;
+            }
+        }
+
+        public IRange this[int row, int column, int lastRow, int lastColumn]
+        {
+            get { return new Range(_sheet, row, column, lastRow, lastColumn); }
+        }
+
+        public IRange[] Rows
+        {
+            get
+            {
+                IRange[] rows = new IRange[Math.Max(_lastRow - _row + 1, 0)];
+                for (int r = 0; r < rows.Length; r++)
+                {
+                    rows[r] = new Range(_sheet, _row + r, _column, _row + r, _lastColumn);
+                }
+
+                return rows;
+            }
+        }
+
+        public IRange[] Columns
+        {
+            get
+            {
+                IRange[] columns = new IRange[Math.Max(_lastColumn - _column + 1, 0)];
+                for (int c = 0; c < columns.Length; c++)
+                {
+                    columns[c] = new Range(_sheet, _row, _column + c, _lastRow, _column + c);
+                }
+
+                return columns;
+            }
+        }
+
+        public IRange[] Cells
+        {
+            get
+            {
+                IRange[] cells = new IRange[this.Count];
+                int columns = _lastColumn - _column + 1;
+                for (int i = 0; i < cells.Length; i++)
+                {
+                    cells[i] = new Range(_sheet, _row + (i / columns), _column + (i % columns));
+                }
+
+                return cells;
+            }
+        }
+
+        public int Count
+        {
+            get { return Math.Max(_lastRow - _row + 1, 0) * Math.Max(_lastColumn - _column + 1, 0); }
+        }
+
+        public bool IsBlank
+        {
+            get { return this.Cells.All(c => string.IsNullOrEmpty(c.Value)); }
+        }
+
+        /// <summary>
+        /// The cells' number format ("@": text).
+        /// </summary>
+        public string NumberFormat
+        {
+            get { return this.Cell().CellStyle.GetDataFormatString(); }
+            set
+            {
+                short format = _sheet.Workbook.CreateDataFormat().GetFormat(value);
+                this.Style(s => s.DataFormat = format);
+            }
+        }
+
+        public IInterior Interior
+        {
+            get { return this; }
         }
     }
 }

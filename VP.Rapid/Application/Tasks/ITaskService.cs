@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
 using VP.Rapid.Domain.Tasks;
 
 namespace VP.Rapid.Application.Tasks
@@ -8,5 +11,11 @@ namespace VP.Rapid.Application.Tasks
     public interface ITaskService
     {
         void Save(Task task);
+
+        Task RetrieveById(int id);
+
+        IEnumerable<Task> Retrieve(Expression<Func<Task, bool>> predicate, int startRowIndex, int maximumRows, Expression<Func<Task, object>> orderByPredicate, bool isAscending);
+
+        int Count(Expression<Func<Task, bool>> predicate);
     }
 }

@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using VerticalPlatform.Core.Data;
 using VP.Rapid.Domain.Tasks;
 
@@ -6,8 +10,24 @@ namespace VP.Rapid.Application.Tasks
     /// <summary>
     /// Keeps the Rapid tasks in the table rapid_task.
     /// </summary>
-    public class TaskService : ITaskService
+    public class TaskService : RapidRepository<Task>, ITaskService
     {
+        protected override string Select
+        {
+            get { return "SELECT rapid_task_id, task_name, status, vendor_id, created, site_id, user_id, email FROM rapid_task"; }
+        }
+
+        protected override IDictionary<string, string> Columns { get; } = new Dictionary<string, string>
+        {
+            { "Id", "rapid_task_id" },
+            { "Name", "task_name" },
+            { "Status", "status" },
+            { "VendorId", "vendor_id" },
+            { "Created", "created" },
+            { "SiteId", "site_id" },
+            { "UserId", "user_id" }
+        };
+
         /// <summary>
         /// Inserts a new task (Id 0, then set to the new row's id) or updates it.
         /// </summary>
@@ -28,6 +48,29 @@ namespace VP.Rapid.Application.Tasks
                     "WHERE rapid_task_id = @Id",
                     args);
             }
+        }
+
+        /// <summary>
+        /// The task, or null.
+        /// </summary>
+        public Task RetrieveById(int id)
+        {
+            return this.Retrieve(t => t.Id == id).FirstOrDefault();
+        }
+
+        protected override Task Read(IDataRecord record)
+        {
+            return new Task
+            {
+                Id = record.Get<int>("rapid_task_id"),
+                Name = record.Get<string>("task_name"),
+                Status = record.Get<int>("status"),
+                VendorId = record.Get<int?>("vendor_id"),
+                Created = record.Get<DateTime>("created"),
+                SiteId = record.Get<int>("site_id"),
+                UserId = record.Get<int?>("user_id"),
+                Email = record.Get<string>("email")
+            };
         }
     }
 }

@@ -19,7 +19,7 @@ namespace VP.Rapid.Domain.Tasks
 
         public int SiteId { get; set; }
 
-        public int UserId { get; set; }
+        public int? UserId { get; set; }
 
         public string Email { get; set; }
     }

@@ -17,6 +17,9 @@ namespace VerticalPlatform.Core.Data.Entities
         // The lead types that a vendor's office set-up and its settings templates' action locations list.
         Submission = Lead,
         Display = Lead,
-        LeadGeneration = Lead
+        LeadGeneration = Lead,
+
+        // Product uploads (J20): a clickthrough action, whose template columns add its URL and window.
+        External = Clickthrough
     }
 }

@@ -22,6 +22,9 @@ namespace VerticalPlatform.Core.Data.Entities
         Category = 15,
         Vendor = 16,
         Service = 17,
-        ProductMultiple = 18
+        ProductMultiple = 18,
+
+        // Product uploads (J20): a service product's category is of the services' matrix.
+        VariableContent = Service
     }
 }

@@ -273,6 +273,9 @@ namespace VerticalPlatform.Core.Data.Entities
         DefaultClickthrough = 311,
         ProductStartDate = StartDate,
         ProductEndDate = EndDate,
-        DefaultClickthroughActionId = DefaultClickthrough
+        DefaultClickthroughActionId = DefaultClickthrough,
+
+        // Product uploads (J20): the ranks as a vendor's sponsored products are named (Rank.DisplayName: the site's featured names).
+        Vendor = 312
     }
 }

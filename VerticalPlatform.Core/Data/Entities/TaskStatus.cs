@@ -9,6 +9,19 @@ namespace VerticalPlatform.Core.Data.Entities
         Running = 2,
         Completed = 3,
         Failed = 4,
-        New = Pending
+        New = Pending,
+
+        // Product uploads (J20): the steps of an uploaded product template's task through the background program, under the names
+        // of the upload pages (bulkProductUpload, UploadProductTemplate): staged for review, saved to the products, deleted.
+        Inprocess = Pending,
+        NewTask = Pending,
+        ExecutionInProgress = Running,
+        ProductsSaved = Completed,
+        ExecutionError = Failed,
+        ReadyToSave = 5,
+        ReadyToExecute = 6,
+        FinalProcessingInProgress = 7,
+        SaveError = 8,
+        Deleted = 9
     }
 }

@@ -20,18 +20,14 @@ using StructureMap;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.BulkEmail;
-using VerticalPlatform.Core.Data;
-using VerticalPlatform.Core.Data.Account;
+using DataException = VerticalPlatform.Core.Data.DataException;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Exceptions;
 using VerticalPlatform.Core.Helpers;
-using VerticalPlatform.Core.Search;
 using VerticalPlatform.Core.Services;
 
 using EvlaRix.Helpers;
-using EvlaRix.ModuleAdmin.UserControls;
 
 using VP.Rapid.Application.Products;
 using VP.Rapid.Application.Tasks;
@@ -40,10 +36,12 @@ using VP.Rapid.Domain.Products;
 using VP.Rapid.Domain.Tasks;
 
 using Entities = VerticalPlatform.Core.Data.CompositeEntities;
+using ProductService = VerticalPlatform.Core.Services.ProductService;
 using RaipdProductService = VerticalPlatform.Core.Services.ProductService;
 using Task = VP.Rapid.Domain.Tasks.Task;
-using Product = VP.Rapid.Domain.Products.Product;
+using TaskType = VerticalPlatform.Core.Data.Entities.TaskStatus;
 using Model = VP.Rapid.Domain.Products.Model;
+using File = System.IO.File;
 
 namespace EvlaRix.ModuleAdmin
 {
@@ -434,7 +432,7 @@ namespace EvlaRix.ModuleAdmin
             {
                 case DataControlRowType.DataRow:
 
-                    Product product = (Product)e.Row.DataItem;
+                    VP.Rapid.Domain.Products.Product product = (VP.Rapid.Domain.Products.Product)e.Row.DataItem;
                     IProductService productService = ObjectFactory.GetInstance<IProductService>();
                     IModelService modelService = ObjectFactory.GetInstance<IModelService>();
                     ISpecificationService specificationService = ObjectFactory.GetInstance<ISpecificationService>();
@@ -653,7 +651,7 @@ namespace EvlaRix.ModuleAdmin
                 //task batch view excel link
                 if (e.CommandName == "ViewExcel")
                 {
-                    var excelPath = ResolveUrl(ConfigurationManager.AppSettings["ProductUploadFolder"] + e.CommandArgument?.ToString());
+                    var excelPath = ConfigurationManager.AppSettings["ProductUploadFolder"] + e.CommandArgument?.ToString();
 
                     if (File.Exists(excelPath))
                     {
@@ -773,7 +771,7 @@ namespace EvlaRix.ModuleAdmin
         private void ShowProductDetails(RowStatus? rowStatusFilter)
         {
             IProductService productService = ObjectFactory.GetInstance<IProductService>();
-            EntityCollection<Product> products = new EntityCollection<Product>();
+            EntityCollection<VP.Rapid.Domain.Products.Product> products = new EntityCollection<VP.Rapid.Domain.Products.Product>();
 
             pgProductList.RecordsPerPage = PageSize;
 
@@ -789,7 +787,7 @@ namespace EvlaRix.ModuleAdmin
 
             products.Clear();
 
-            IEnumerable<Product> data;
+            IEnumerable<VP.Rapid.Domain.Products.Product> data;
 
             if (rowStatusFilter != null)
             {
@@ -802,7 +800,7 @@ namespace EvlaRix.ModuleAdmin
                 pgProductList.TotalRecords = productService.Count(predicate: p => p.TaskId == UploadedBatchId);
             }
 
-            foreach (Product product in data)
+            foreach (VP.Rapid.Domain.Products.Product product in data)
             {
                 products.Add(product);
             }
@@ -969,7 +967,7 @@ namespace EvlaRix.ModuleAdmin
         /// </summary>
         /// <param name="product">The product.</param>
         /// <returns></returns>
-        private string GetParentProductName(Product product)
+        private string GetParentProductName(VP.Rapid.Domain.Products.Product product)
         {
             IProductService productService = ObjectFactory.GetInstance<IProductService>();
             string parentProductName = string.Empty;

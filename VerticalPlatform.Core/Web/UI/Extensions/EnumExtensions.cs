@@ -37,10 +37,16 @@ namespace VerticalPlatform.Core.Web.UI.Extensions
         }
 
         /// <summary>
-        /// The rank's name on the site: the value of the site's parameter of the type when the site has one, else the rank's display name.
+        /// The rank's name on the site: the value of the site's parameter of the type when the site has one, else the rank's display name;
+        /// for a vendor's sponsored products (ParameterType.Vendor), the site's featured names (EnumHelper.GetRankDisplayName).
         /// </summary>
         public static string DisplayName(this Rank rank, ParameterType parameterType, int siteId)
         {
+            if (parameterType == ParameterType.Vendor)
+            {
+                return EnumHelper.GetRankDisplayName(rank, siteId);
+            }
+
             VerticalPlatform.Core.Data.Entities.Parameters.SiteParameter parameter = new VerticalPlatform.Core.Services.SiteService().GetSiteParameter(siteId, parameterType);
             return parameter == null || string.IsNullOrEmpty(parameter.ParameterValue) ? ((Enum)rank).DisplayName() : parameter.ParameterValue;
         }

@@ -9,7 +9,7 @@ namespace EvlaRix.ModuleAdmin.Product
     using System.Web;
     using System.Web.UI.WebControls;
     using System.IO;
-    using Configuration = Admin.Web.Configuration;
+    using Configuration = VerticalPlatform.Admin.Web.Configuration.Configuration;
 
     using VerticalPlatform.Admin.Web.UI;
     using VerticalPlatform.Core;
@@ -80,7 +80,7 @@ namespace EvlaRix.ModuleAdmin.Product
 
         private string FileSaveDirectoryPath
         {
-            get { return Server.MapPath("~") + @"\ModuleAdmin\Product\ProductTemplateExcels\"; }
+            get { return Path.Combine(Server.MapPath("~"), "ModuleAdmin", "Product", "ProductTemplateExcels") + Path.DirectorySeparatorChar; }
         }
 
         private string errorList

@@ -8,7 +8,6 @@ using VerticalPlatform.Core.Services;
 using VerticalPlatform.Core.Data.Collections;
 using System.Globalization;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Constants;
 
 
 namespace EvlaRix.ModuleAdmin.Product

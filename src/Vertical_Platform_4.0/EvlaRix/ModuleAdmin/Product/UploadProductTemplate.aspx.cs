@@ -365,7 +365,7 @@ namespace EvlaRix.ModuleAdmin.Product
 
                 Response.ContentType = "application/octet-stream";
                 Response.AppendHeader("Content-Disposition", "attachment; filename=" + fileName);
-                Response.WriteFile(path);
+                Response.WriteFile(fullPath);
                 Response.End();
             }
         }

@@ -13,6 +13,7 @@ using VP.Rapid.Domain.Common;
 using VP.Rapid.Domain.Products;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
+using Specification = VP.Rapid.Domain.Products.Specification;
 
 #endregion Using Directives
 
