@@ -349,3 +349,10 @@ SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27]) AS c CROSS JOIN unnest(ARRAY[1
 -- ---------------------------------------------------------------------------------------------------------------------
 -- Scheduled tasks (job J03): the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).
 INSERT INTO application_setting (setting_name, setting_value) VALUES ('SchedularServiceSpawnTaskStatus', 'True');
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- The pages' web services (job J33): the predefined fields that a form must hold (PredefinedFieldType: the ids) and the
+-- application's fields (of no site) that stand on them, which the form designers offer.
+INSERT INTO predefined_field (field_text) VALUES ('Email Address'), ('Password'), ('Confirm Password'), ('Username'), ('Register'), ('Lead Submit');
+INSERT INTO field (site_id, field_name, field_type_id, predefined_field_id, enabled)
+SELECT NULL, field_text, 1, predefined_field_id, TRUE FROM predefined_field ORDER BY predefined_field_id;

@@ -109,5 +109,13 @@ namespace VerticalPlatform.Admin.Web.Configuration
         {
             return int.Parse(GetSetting("HttpRequestLength"), CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// Suggestions that an autocomplete of the pages (AjaxService) offers at most.
+        /// </summary>
+        public static int GetAutoCompletePageSize()
+        {
+            return int.Parse(GetSetting("AutoCompletePageSize"), CultureInfo.InvariantCulture);
+        }
     }
 }

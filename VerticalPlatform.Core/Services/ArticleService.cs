@@ -1554,5 +1554,139 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Autocompletes and pickers (J33)
+
+        /// <summary>
+        /// Articles of another site (targetSiteId) cross-posted to the site: those whose article type is associated
+        /// (content_to_content, ArticleType) from one of the site's article types.
+        /// </summary>
+        private const string CrossSiteArticles =
+            " FROM article a WHERE a.site_id = @targetSiteId AND NOT a.deleted AND NOT a.is_article_template AND EXISTS (SELECT 1 FROM content_to_content c " +
+            "WHERE c.site_id = @siteId AND c.associated_site_id = @targetSiteId AND c.content_type_id = @articleType AND c.associated_content_type_id = @articleType " +
+            "AND c.associated_content_id = a.article_type_id)";
+
+        /// <summary>
+        /// The site's articles associated with the vendor (content_to_content, either way round).
+        /// </summary>
+        private const string VendorArticles =
+            " FROM article a WHERE a.site_id = @siteId AND NOT a.deleted AND EXISTS (SELECT 1 FROM content_to_content c WHERE " +
+            "(c.content_type_id = @vendor AND c.content_id = @vendorId AND c.associated_content_type_id = @article AND c.associated_content_id = a.article_id) OR " +
+            "(c.content_type_id = @article AND c.content_id = a.article_id AND c.associated_content_type_id = @vendor AND c.associated_content_id = @vendorId))";
+
+        /// <summary>
+        /// At most pageSize of the site's articles whose titles start with the text (any case), by title: enabled or not (either
+        /// for null), templates or not, of the article type, published only, associated with the vendor, as each is given.
+        /// </summary>
+        public ArticleCollection GetArticlesBySiteIdLikeArticleName(int siteId, string articleName, bool? enabled, int pageSize, bool? isArticleTemplate,
+            int? articleTypeId, bool? publishedOnly, int? vendorId)
+        {
+            ArticleCollection articles = new ArticleCollection();
+            articles.AddRange(DataAccess.Query(
+                ArticleColumns + (vendorId.HasValue ? VendorArticles : " FROM article a WHERE a.site_id = @siteId AND NOT a.deleted") +
+                " AND a.article_title ILIKE @articleName || '%' AND (@enabled::boolean IS NULL OR a.enabled = @enabled) " +
+                "AND (@isArticleTemplate::boolean IS NULL OR a.is_article_template = @isArticleTemplate) " +
+                "AND (@articleTypeId::integer IS NULL OR a.article_type_id = @articleTypeId) AND (@publishedOnly::boolean IS NOT TRUE OR a.published) " +
+                "ORDER BY a.article_title, a.article_id LIMIT @pageSize",
+                new
+                {
+                    siteId,
+                    articleName = articleName ?? string.Empty,
+                    enabled,
+                    isArticleTemplate,
+                    articleTypeId,
+                    publishedOnly,
+                    vendorId,
+                    pageSize,
+                    vendor = (int)ContentType.Vendor,
+                    article = (int)ContentType.Article
+                },
+                ReadArticle));
+            return articles;
+        }
+
+        /// <summary>
+        /// The articles of the target site cross-posted to the site, by title, from row startIndex to row endIndex (from 1), with
+        /// the count of all.
+        /// </summary>
+        public ArticleCollection GetCrossSiteArticles(int siteId, int targetSiteId, int startIndex, int endIndex)
+        {
+            return QueryArticlePage(
+                CrossSiteArticles,
+                new { siteId, targetSiteId, articleType = (int)ContentType.ArticleType, skip = Math.Max(startIndex - 1, 0), take = Math.Max(endIndex - startIndex + 1, 0) });
+        }
+
+        /// <summary>
+        /// At most maxCount of the articles of the target site cross-posted to the site whose titles start with the text (any case).
+        /// </summary>
+        public ArticleCollection GetCrossSiteArticles(int siteId, int targetSiteId, string searchText, int maxCount)
+        {
+            ArticleCollection articles = new ArticleCollection();
+            articles.AddRange(DataAccess.Query(
+                ArticleColumns + CrossSiteArticles + " AND a.article_title ILIKE @searchText || '%' ORDER BY a.article_title, a.article_id LIMIT @maxCount",
+                new { siteId, targetSiteId, articleType = (int)ContentType.ArticleType, searchText = searchText ?? string.Empty, maxCount },
+                ReadArticle));
+            return articles;
+        }
+
+        /// <summary>
+        /// The site's articles associated with the vendor, by title, from row startIndex to row endIndex (from 1), with the count of all.
+        /// </summary>
+        public ArticleCollection GetVendorAssociatedArticles(int siteId, int startIndex, int endIndex, int vendorId)
+        {
+            return QueryArticlePage(
+                VendorArticles,
+                new
+                {
+                    siteId,
+                    vendorId,
+                    vendor = (int)ContentType.Vendor,
+                    article = (int)ContentType.Article,
+                    skip = Math.Max(startIndex - 1, 0),
+                    take = Math.Max(endIndex - startIndex + 1, 0)
+                });
+        }
+
+        /// <summary>
+        /// At most pageSize of the site's article types whose names start with the text (any case), by name.
+        /// </summary>
+        public ArticleTypeCollection GetArticleTypes(int siteId, string articleTypeName, int pageSize)
+        {
+            return QueryArticleTypes(
+                "WHERE article_type_id IN (SELECT article_type_id FROM article_type WHERE site_id = @siteId AND article_type ILIKE @articleTypeName || '%' " +
+                "ORDER BY article_type LIMIT @pageSize)",
+                new { siteId, articleTypeName = articleTypeName ?? string.Empty, pageSize });
+        }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's article types by name, with the count of all.
+        /// </summary>
+        public ArticleTypeCollection GetArticleTypes(int siteId, int pageIndex, int pageSize)
+        {
+            ArticleTypeCollection types = QueryArticleTypes(
+                "WHERE article_type_id IN (SELECT article_type_id FROM article_type WHERE site_id = @siteId ORDER BY article_type, article_type_id OFFSET @skip LIMIT @take)",
+                new { siteId, skip = Math.Max(pageIndex - 1, 0) * pageSize, take = pageSize });
+            types.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM article_type WHERE site_id = @siteId", new { siteId }));
+            return types;
+        }
+
+        /// <summary>
+        /// One page (@skip, @take) by title of the articles that fromAndWhere selects, with the count of all in TotalCount.
+        /// </summary>
+        private static ArticleCollection QueryArticlePage(string fromAndWhere, object args)
+        {
+            ArticleCollection articles = new ArticleCollection { TotalCount = 0 };
+            articles.AddRange(DataAccess.Query(
+                ArticleColumns + ", COUNT(*) OVER () AS total_count" + fromAndWhere + " ORDER BY a.article_title, a.article_id OFFSET @skip LIMIT @take",
+                args,
+                r =>
+                {
+                    articles.TotalCount = (int)r.Get<long>("total_count");
+                    return ReadArticle(r);
+                }));
+            return articles;
+        }
+
+        #endregion
     }
 }

@@ -319,5 +319,86 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Campaign pickers (J33)
+
+        private const string CampaignColumns = "SELECT c.campaign_id, c.site_id, c.campaign_type_id, c.campaign_name, c.enabled";
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's campaigns, sorted by sortColumn (id, else the name) and sortOrder (asc, desc), that
+        /// the filters keep: the id (0: any), the text in the name (or, for searchType "Id", the id), the type, enabled or not,
+        /// the start of an associated vendor's name, the status (0: any) and the scheduled dates; with the count of all.
+        /// </summary>
+        public CampaignCollection GetCampaigns(int campaignId, int siteId, string searchText, string searchType, int? campaignTypeId, bool? enabled, int pageSize,
+            int pageIndex, string sortColumn, string sortOrder, string vendor, int deliveryStatus, DateTime? deliveryStartDate, DateTime? deliveryEndDate)
+        {
+            string orderBy = (string.Equals(sortColumn, "id", StringComparison.OrdinalIgnoreCase) ? "c.campaign_id" : "lower(c.campaign_name)") +
+                (string.Equals(sortOrder, "desc", StringComparison.OrdinalIgnoreCase) ? " DESC" : " ASC");
+            bool byId = string.Equals(searchType, "Id", StringComparison.OrdinalIgnoreCase);
+            CampaignCollection campaigns = new CampaignCollection { TotalCount = 0 };
+            campaigns.AddRange(DataAccess.Query(
+                CampaignColumns + ", count(*) OVER () AS total_count FROM campaign c WHERE c.site_id = @siteId AND (@campaignId = 0 OR c.campaign_id = @campaignId) " +
+                "AND (@searchText = '' OR (@byId AND c.campaign_id::text = @searchText) OR (NOT @byId AND c.campaign_name ILIKE '%' || @searchText || '%')) " +
+                "AND (@campaignTypeId::integer IS NULL OR c.campaign_type_id = @campaignTypeId) AND (@enabled::boolean IS NULL OR c.enabled = @enabled) " +
+                "AND (@deliveryStatus = 0 OR c.campaign_status_id = @deliveryStatus) " +
+                "AND (@deliveryStartDate::timestamp IS NULL OR c.campaign_scheduled_date >= @deliveryStartDate) " +
+                "AND (@deliveryEndDate::timestamp IS NULL OR c.campaign_scheduled_date < @deliveryEndDate + interval '1 day') " +
+                "AND (@vendor = '' OR EXISTS (SELECT 1 FROM content_to_content cc JOIN vendor v ON v.vendor_id = cc.associated_content_id " +
+                "WHERE cc.content_type_id = @campaign AND cc.content_id = c.campaign_id AND cc.associated_content_type_id = @vendorType AND v.vendor_name ILIKE @vendor || '%')) " +
+                "ORDER BY " + orderBy + ", c.campaign_id OFFSET @skip LIMIT @take",
+                new
+                {
+                    siteId,
+                    campaignId,
+                    searchText = (searchText ?? string.Empty).Trim(),
+                    byId,
+                    campaignTypeId,
+                    enabled,
+                    deliveryStatus,
+                    deliveryStartDate,
+                    deliveryEndDate,
+                    vendor = (vendor ?? string.Empty).Trim(),
+                    campaign = (int)ContentType.Campaign,
+                    vendorType = (int)ContentType.Vendor,
+                    skip = Math.Max(pageIndex - 1, 0) * pageSize,
+                    take = pageSize
+                },
+                r =>
+                {
+                    campaigns.TotalCount = (int)r.Get<long>("total_count");
+                    return ReadPickerCampaign(r);
+                }));
+            return campaigns;
+        }
+
+        /// <summary>
+        /// At most pageSize of the site's campaigns whose names start with the text (any case), enabled or not (either for null), of
+        /// the campaign type (any for null), by name.
+        /// </summary>
+        public CampaignCollection GetCampaignsBySiteIdCampaignTypeLikeCampaignName(int siteId, string campaignName, bool? enabled, int? campaignTypeId, int pageSize)
+        {
+            CampaignCollection campaigns = new CampaignCollection();
+            campaigns.AddRange(DataAccess.Query(
+                CampaignColumns + " FROM campaign c WHERE c.site_id = @siteId AND c.campaign_name ILIKE @campaignName || '%' " +
+                "AND (@enabled::boolean IS NULL OR c.enabled = @enabled) AND (@campaignTypeId::integer IS NULL OR c.campaign_type_id = @campaignTypeId) " +
+                "ORDER BY c.campaign_name, c.campaign_id LIMIT @pageSize",
+                new { siteId, campaignName = campaignName ?? string.Empty, enabled, campaignTypeId, pageSize },
+                ReadPickerCampaign));
+            return campaigns;
+        }
+
+        private static Campaign ReadPickerCampaign(IDataRecord r)
+        {
+            return new Campaign
+            {
+                Id = r.Get<int>("campaign_id"),
+                SiteId = r.Get<int>("site_id"),
+                CampaignTypeId = r.Get<int>("campaign_type_id"),
+                Name = r.Get<string>("campaign_name"),
+                Enabled = r.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
     }
 }

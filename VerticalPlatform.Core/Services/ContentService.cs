@@ -1,9 +1,12 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Data;
 using System.Globalization;
 using System.Linq;
 using System;
+using System.Text.RegularExpressions;
 using VerticalPlatform.Core.Data.Collections;
+using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities.Reporting;
 using VerticalPlatform.Core.Data.Entities.Settings;
 using VerticalPlatform.Core.Data.Entities;
@@ -487,5 +490,82 @@ namespace VerticalPlatform.Core.Services
                 Enabled = record.Get<bool>("enabled")
             };
         }
+
+        #region Content picker
+
+        /// <summary>
+        /// The rows of a content picker's search query (T-SQL of the picker's query builders) with their columns by name; Total is
+        /// the count of the rows read.
+        /// </summary>
+        public ContentPickerResultInformation GetContentPickerSearchResults(string query, StringCollection columns)
+        {
+            ContentPickerResultInformation information = new ContentPickerResultInformation();
+            information.Results.AddRange(DataAccess.Query(ToPostgreSql(query), null, r => ReadContentPickerRow(r, columns)));
+            information.Total = information.Results.Count;
+            return information;
+        }
+
+        /// <summary>
+        /// The rows of one page of a content picker's browse query (T-SQL whose last statement, SELECT @totalCount = COUNT(*) ...,
+        /// counts all the rows that it matches) with their columns by name, and that count in Total.
+        /// </summary>
+        public ContentPickerResultInformation GetContentPickerBrowseResults(string query, StringCollection columns)
+        {
+            const string TotalCount = "SELECT @totalCount = ";
+            int countIndex = query.IndexOf(TotalCount, StringComparison.OrdinalIgnoreCase);
+            ContentPickerResultInformation information = new ContentPickerResultInformation();
+            information.Results.AddRange(DataAccess.Query(ToPostgreSql(query.Substring(0, countIndex)), null, r => ReadContentPickerRow(r, columns)));
+            information.Total = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT " + query.Substring(countIndex + TotalCount.Length), null), CultureInfo.InvariantCulture);
+            return information;
+        }
+
+        /// <summary>
+        /// The values and texts of a content picker's drop-down query, in its order.
+        /// </summary>
+        public Dictionary<string, string> GetContentPickerDropDownResults(string query, string valueColumn, string textColumn)
+        {
+            Dictionary<string, string> results = new Dictionary<string, string>();
+            foreach (KeyValuePair<string, string> pair in DataAccess.Query(
+                ToPostgreSql(query),
+                null,
+                r => new KeyValuePair<string, string>(ToText(r[valueColumn]), ToText(r[textColumn]))))
+            {
+                results[pair.Key] = pair.Value;
+            }
+
+            return results;
+        }
+
+        /// <summary>
+        /// The picker's T-SQL as PostgreSQL: SELECT TOP (n) becomes a LIMIT n at the end.
+        /// </summary>
+        private static string ToPostgreSql(string query)
+        {
+            Match top = Regex.Match(query, @"SELECT\s+TOP\s*\(\s*(\d+)\s*\)\s*", RegexOptions.IgnoreCase);
+            if (!top.Success)
+            {
+                return query;
+            }
+
+            return query.Remove(top.Index, top.Length).Insert(top.Index, "SELECT ").TrimEnd() + " LIMIT " + top.Groups[1].Value;
+        }
+
+        private static NameValueCollection ReadContentPickerRow(IDataRecord record, StringCollection columns)
+        {
+            NameValueCollection row = new NameValueCollection();
+            foreach (string column in columns)
+            {
+                row.Add(column, ToText(record[column]));
+            }
+
+            return row;
+        }
+
+        private static string ToText(object value)
+        {
+            return value == DBNull.Value ? string.Empty : Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+
+        #endregion
     }
 }

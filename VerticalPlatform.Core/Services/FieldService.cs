@@ -350,5 +350,116 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Form designers
+
+        /// <summary>
+        /// The field of the same name (any case) as the field, of its site and form kind, or null.
+        /// </summary>
+        public Field GetField(Field field)
+        {
+            return DataAccess.QuerySingle(
+                FieldColumns + " WHERE lower(field_name) = lower(@fieldText) AND site_id IS NOT DISTINCT FROM @siteId " +
+                "AND field_content_type_id IS NOT DISTINCT FROM @fieldContentType ORDER BY field_id LIMIT 1",
+                new { fieldText = (field.FieldText ?? string.Empty).Trim(), siteId = field.SiteId, fieldContentType = (int?)field.FieldContentType },
+                ReadField);
+        }
+
+        /// <summary>
+        /// The site's fields of a form kind.
+        /// </summary>
+        public FieldCollection GetCustomFields(int siteId, ContentType fieldContentType)
+        {
+            return this.RetrieveFields(siteId, fieldContentType);
+        }
+
+        /// <summary>
+        /// The site's fields of a form kind and of the field type (every type for FieldType.All).
+        /// </summary>
+        public FieldCollection RetrieveFields(int siteId, ContentType fieldContentType, FieldType fieldType)
+        {
+            return QueryFields(
+                " WHERE site_id = @siteId AND field_content_type_id = @fieldContentType",
+                new { siteId, fieldContentType = (int)fieldContentType, fieldType = (int)fieldType });
+        }
+
+        /// <summary>
+        /// The application's fields (of no site), which stand on its predefined fields, of the field type.
+        /// </summary>
+        public FieldCollection GetApplicationFields(FieldType fieldType)
+        {
+            return QueryFields(" WHERE site_id IS NULL", new { fieldType = (int)fieldType });
+        }
+
+        /// <summary>
+        /// The field's options, enabled or not, in their order.
+        /// </summary>
+        public FieldOptionCollection GetAllFieldOptions(int fieldId)
+        {
+            FieldOptionCollection options = new FieldOptionCollection();
+            options.AddRange(DataAccess.Query(
+                "SELECT field_option_id, field_id, field_option_value, sort_order, enabled FROM field_option WHERE field_id = @fieldId ORDER BY sort_order, field_option_id",
+                new { fieldId },
+                r => new FieldOption
+                {
+                    Id = r.Get<int>("field_option_id"),
+                    FieldId = r.Get<int>("field_id"),
+                    FieldOptionValue = r.Get<string>("field_option_value"),
+                    SortOrder = r.Get<int>("sort_order"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return options;
+        }
+
+        /// <summary>
+        /// Adds the option (its Id is set) or updates it.
+        /// </summary>
+        public void SaveFieldOption(FieldOption option)
+        {
+            object args = new { option.Id, option.FieldId, option.FieldOptionValue, option.SortOrder, option.Enabled };
+            if (option.Id > 0)
+            {
+                DataAccess.Execute(
+                    "UPDATE field_option SET field_option_value = @FieldOptionValue, sort_order = @SortOrder, enabled = @Enabled WHERE field_option_id = @Id", args);
+            }
+            else
+            {
+                option.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO field_option (field_id, field_option_value, sort_order, enabled) VALUES (@FieldId, @FieldOptionValue, @SortOrder, @Enabled) " +
+                    "RETURNING field_option_id",
+                    args);
+            }
+        }
+
+        public void DeleteFieldOption(int fieldOptionId)
+        {
+            DataAccess.Execute("DELETE FROM field_option WHERE field_option_id = @fieldOptionId", new { fieldOptionId });
+        }
+
+        /// <summary>
+        /// The predefined field, or null.
+        /// </summary>
+        public PredefinedField GetPredefinedField(int predefinedFieldId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT predefined_field_id, field_text FROM predefined_field WHERE predefined_field_id = @predefinedFieldId",
+                new { predefinedFieldId },
+                r => new PredefinedField { Id = r.Get<int>("predefined_field_id"), FieldText = r.Get<string>("field_text") });
+        }
+
+        /// <summary>
+        /// The predefined fields of the field type (every type for FieldType.All).
+        /// </summary>
+        public PredefinedFieldCollection GetPredefinedFields(FieldType fieldType)
+        {
+            PredefinedFieldCollection fields = new PredefinedFieldCollection();
+            fields.AddRange(DataAccess.Query(
+                "SELECT predefined_field_id, field_text FROM predefined_field WHERE @fieldType = 0 OR field_type_id = @fieldType ORDER BY predefined_field_id",
+                new { fieldType = (int)fieldType },
+                r => new PredefinedField { Id = r.Get<int>("predefined_field_id"), FieldText = r.Get<string>("field_text") }));
+            return fields;
+        }
+
+        #endregion
     }
 }

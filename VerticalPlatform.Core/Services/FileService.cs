@@ -65,5 +65,27 @@ namespace VerticalPlatform.Core.Services
             files.AddRange(DataAccess.Query(FileColumns + " WHERE site_id = @siteId AND file_name ILIKE @text || '%' ORDER BY file_name LIMIT @count", new { siteId, text, count }, ReadFile));
             return files;
         }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's files by name, with the count of all.
+        /// </summary>
+        public FileCollection GetFilesWithPaging(int siteId, int pageIndex, int pageSize)
+        {
+            FileCollection files = new FileCollection();
+            files.AddRange(DataAccess.Query(
+                FileColumns + " WHERE site_id = @siteId ORDER BY file_name, file_id OFFSET @skip LIMIT @take",
+                new { siteId, skip = System.Math.Max(pageIndex - 1, 0) * pageSize, take = pageSize },
+                ReadFile));
+            files.TotalCount = System.Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM file WHERE site_id = @siteId", new { siteId }));
+            return files;
+        }
+
+        /// <summary>
+        /// At most pageSize of the site's files whose names start with the text (any case).
+        /// </summary>
+        public FileCollection GetFilesLikeFileName(int siteId, string fileName, int pageSize)
+        {
+            return this.GetFilteredFiles(siteId, fileName ?? string.Empty, pageSize);
+        }
     }
 }

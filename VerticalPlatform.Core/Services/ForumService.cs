@@ -382,5 +382,57 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Autocompletes and pickers (J33)
+
+        /// <summary>
+        /// The site's enabled threads from row startIndex to row endIndex (from 1) ordered by sortColumn ("title", else the date made)
+        /// and sortOrder (asc, desc), with the count of all.
+        /// </summary>
+        public ForumThreadCollection GetEnableForumThreadsBySiteId(int startIndex, int endIndex, string sortColumn, string sortOrder, int siteId)
+        {
+            string orderBy = (string.Equals(sortColumn, "title", StringComparison.OrdinalIgnoreCase) ? "th.title" : "th.created") +
+                (string.Equals(sortOrder, "desc", StringComparison.OrdinalIgnoreCase) ? " DESC" : " ASC");
+            ForumThreadCollection threads = new ForumThreadCollection { TotalCount = 0 };
+            threads.AddRange(DataAccess.Query(
+                ThreadColumns + ", COUNT(*) OVER () AS total_count FROM forum_thread th JOIN forum_topic t ON t.forum_topic_id = th.forum_topic_id " +
+                "WHERE t.site_id = @siteId AND th.enabled ORDER BY " + orderBy + ", th.forum_thread_id OFFSET @skip LIMIT @take",
+                new { siteId, skip = Math.Max(startIndex - 1, 0), take = Math.Max(endIndex - startIndex + 1, 0) },
+                r =>
+                {
+                    threads.TotalCount = (int)r.Get<long>("total_count");
+                    return ReadThread(r);
+                }));
+            return threads;
+        }
+
+        /// <summary>
+        /// At most pageSize of the site's topics whose titles start with the text (any case), by title.
+        /// </summary>
+        public ForumTopicCollection GetForumTopicContentResult(int siteId, int pageSize, string text)
+        {
+            ForumTopicCollection topics = new ForumTopicCollection();
+            topics.AddRange(DataAccess.Query(
+                TopicColumns + " FROM forum_topic t WHERE t.site_id = @siteId AND t.title ILIKE @text || '%' ORDER BY t.title LIMIT @pageSize",
+                new { siteId, pageSize, text = text ?? string.Empty },
+                ReadTopic));
+            return topics;
+        }
+
+        /// <summary>
+        /// At most pageSize of the site's threads whose titles start with the text (any case), by title.
+        /// </summary>
+        public ForumThreadCollection GetForumThreadContentResult(int siteId, int pageSize, string text)
+        {
+            ForumThreadCollection threads = new ForumThreadCollection();
+            threads.AddRange(DataAccess.Query(
+                ThreadColumns + " FROM forum_thread th JOIN forum_topic t ON t.forum_topic_id = th.forum_topic_id " +
+                "WHERE t.site_id = @siteId AND th.title ILIKE @text || '%' ORDER BY th.title LIMIT @pageSize",
+                new { siteId, pageSize, text = text ?? string.Empty },
+                ReadThread));
+            return threads;
+        }
+
+        #endregion
     }
 }

@@ -31,12 +31,12 @@ namespace VerticalPlatform.Core.Services
         #region Pages
 
         /// <summary>
-        /// The site's pages, in tree order by name.
+        /// The site's pages in the page tree's order (SavePageList), then by name.
         /// </summary>
         public PageCollection GetSitePages(int siteId)
         {
             PageCollection pages = new PageCollection();
-            pages.AddRange(DataAccess.Query(PageColumns + " WHERE site_id = @siteId ORDER BY page_name, page_id", new { siteId }, ReadPage));
+            pages.AddRange(DataAccess.Query(PageColumns + " WHERE site_id = @siteId ORDER BY sort_order, page_name, page_id", new { siteId }, ReadPage));
             return pages;
         }
 
@@ -486,5 +486,55 @@ namespace VerticalPlatform.Core.Services
                 }));
             return pages;
         }
+
+        #region Pickers and the page tree (J33)
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's pages by title, with the count of all.
+        /// </summary>
+        public PageCollection GetPagesBySiteIdPageIndexPageSize(int siteId, int pageIndex, int pageSize)
+        {
+            PageCollection pages = new PageCollection { TotalCount = 0 };
+            pages.AddRange(DataAccess.Query(
+                PageColumns + " WHERE site_id = @siteId ORDER BY coalesce(title, page_name), page_id OFFSET @skip LIMIT @take",
+                new { siteId, skip = Math.Max(pageIndex - 1, 0) * pageSize, take = pageSize },
+                ReadPage));
+            pages.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM page WHERE site_id = @siteId", new { siteId }));
+            return pages;
+        }
+
+        /// <summary>
+        /// At most pageSize of the site's pages (enabled or not, or either for null) whose titles start with the text (any case).
+        /// </summary>
+        public PageCollection GetPagesBySiteIdLikePageTitle(int siteId, string pageTitle, bool? enabled, int pageSize)
+        {
+            PageCollection pages = new PageCollection();
+            pages.AddRange(DataAccess.Query(
+                PageColumns + " WHERE site_id = @siteId AND coalesce(title, page_name) ILIKE @pageTitle || '%' AND (@enabled::boolean IS NULL OR enabled = @enabled) " +
+                "ORDER BY coalesce(title, page_name), page_id LIMIT @pageSize",
+                new { siteId, pageTitle = pageTitle ?? string.Empty, enabled, pageSize },
+                ReadPage));
+            return pages;
+        }
+
+        /// <summary>
+        /// Saves the parent and order of each of the site's pages in the list (the page tree's order).
+        /// </summary>
+        public void SavePageList(int siteId, PageCollection pages)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                foreach (Page page in pages)
+                {
+                    DataAccess.Execute(
+                        "UPDATE page SET parent_page_id = @ParentPageId, sort_order = @SortOrder WHERE page_id = @Id AND site_id = @siteId",
+                        new { page.Id, page.ParentPageId, page.SortOrder, siteId });
+                }
+
+                scope.Complete();
+            }
+        }
+
+        #endregion
     }
 }

@@ -8,6 +8,7 @@ using System;
 using Syncfusion.XlsIO;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
+using VerticalPlatform.Core.Data.Dao.Implementations;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
@@ -887,5 +888,217 @@ namespace VerticalPlatform.Core.Services
             types.TotalCount = types.Count;
             return types;
         }
+
+        #region Autocompletes and pickers (J33)
+
+        /// <summary>
+        /// The site's vendors whose names start with the text (any case), by name, at most as many as an autocomplete offers.
+        /// </summary>
+        public VendorCollection GetFilteredVendors(int siteId, string text)
+        {
+            return this.GetVendorsBySiteIdLikeVendorName(siteId, text, null, AutoCompleteCount, null);
+        }
+
+        /// <summary>
+        /// At most pageSize of the site's vendors whose names or internal names start with the text (any case), enabled or not
+        /// (either for null), the parent vendors only (parentVendorOnly true), by name.
+        /// </summary>
+        public VendorCollection GetVendorsBySiteIdLikeVendorName(int siteId, string vendorName, bool? enabled, int pageSize, bool? parentVendorOnly)
+        {
+            VendorCollection vendors = new VendorCollection();
+            vendors.AddRange(DataAccess.Query(
+                PickerVendorColumns + " WHERE site_id = @siteId AND (vendor_name ILIKE @vendorName || '%' OR internal_name ILIKE @vendorName || '%') " +
+                "AND (@enabled::boolean IS NULL OR enabled = @enabled) AND (@parentVendorOnly::boolean IS NOT TRUE OR parent_vendor_id IS NULL) " +
+                "ORDER BY vendor_name, vendor_id LIMIT @pageSize",
+                new { siteId, vendorName = vendorName ?? string.Empty, enabled, pageSize, parentVendorOnly },
+                ReadPickerVendor));
+            return vendors;
+        }
+
+        /// <summary>
+        /// Rows StartIndex to EndIndex (from 1) by name of the site's vendors of the query (id, start of the name, kind, enabled), with
+        /// the count of all in TotalCount.
+        /// </summary>
+        public VendorCollection GetVendors(VendorListQueryParameter query)
+        {
+            VendorCollection vendors = new VendorCollection();
+            int total;
+            vendors.AddRange(DataAccess.QueryPage(
+                PickerVendorColumns.Replace(" FROM ", ", count(*) OVER () AS total_count FROM ") + " WHERE site_id = @SiteId " +
+                "AND (@VendorId = 0 OR vendor_id = @VendorId) AND (coalesce(@VendorName::text, '') = '' OR vendor_name ILIKE @VendorName::text || '%') " +
+                "AND (@vendorType = 0 OR (@vendorType = 1) = (parent_vendor_id IS NULL)) AND (@Enabled::boolean IS NULL OR enabled = @Enabled) " +
+                "ORDER BY vendor_name, vendor_id OFFSET @offset LIMIT @count",
+                new
+                {
+                    query.SiteId,
+                    query.VendorId,
+                    query.VendorName,
+                    vendorType = (int)query.VendorType,
+                    query.Enabled,
+                    offset = Math.Max(query.StartIndex - 1, 0),
+                    count = Math.Max(query.EndIndex - query.StartIndex + 1, 0)
+                },
+                ReadPickerVendor,
+                out total));
+            vendors.TotalCount = total;
+            return vendors;
+        }
+
+        /// <summary>
+        /// At most pageSize of the site's products whose names start with the text (any case), by name: enabled or not (either for
+        /// null), of the category, of the status, of the vendor, without the parent products or the products related to a parent.
+        /// </summary>
+        public ProductCollection GetProductsBySiteIdLikeProductName(int siteId, string productName, bool? enabled, int? categoryId, int pageSize, int? status,
+            bool? excludeParent, bool? excludeParentChild, int? vendorId)
+        {
+            ProductCollection products = new ProductCollection();
+            products.AddRange(DataAccess.Query(
+                "SELECT p.product_id, p.site_id, p.product_name, p.enabled " + PickerProducts + " AND p.product_name ILIKE @productName || '%' " +
+                "ORDER BY p.product_name, p.product_id LIMIT @pageSize",
+                new
+                {
+                    siteId,
+                    productName = productName ?? string.Empty,
+                    enabled,
+                    categoryId,
+                    status,
+                    vendorId,
+                    excludeParent = excludeParent ?? false,
+                    excludeParentChild = excludeParentChild ?? false,
+                    pageSize
+                },
+                ReadProduct));
+            return products;
+        }
+
+        /// <summary>
+        /// Rows StartIndex to EndIndex (from 1) by name of the site's products of the query (category, vendor, enabled, status,
+        /// without parents or their products), with the count of all in TotalCount.
+        /// </summary>
+        public ProductCollection GetProducts(ProductListQueryParameter query)
+        {
+            ProductCollection products = new ProductCollection { TotalCount = 0 };
+            int total;
+            products.AddRange(DataAccess.QueryPage(
+                "SELECT p.product_id, p.site_id, p.product_name, p.enabled, count(*) OVER () AS total_count " + PickerProducts +
+                " ORDER BY p.product_name, p.product_id OFFSET @offset LIMIT @count",
+                new
+                {
+                    siteId = query.SiteId,
+                    enabled = query.Enabled,
+                    categoryId = query.CategoryId,
+                    status = (int?)query.Status,
+                    vendorId = query.VendorId,
+                    excludeParent = query.ExcludeParentProducts,
+                    excludeParentChild = query.ExcludeParentChildProducts,
+                    offset = Math.Max(query.StartIndex - 1, 0),
+                    count = Math.Max(query.EndIndex - query.StartIndex + 1, 0)
+                },
+                ReadProduct,
+                out total));
+            products.TotalCount = total;
+            return products;
+        }
+
+        /// <summary>
+        /// At most pageSize of the site's compression groups whose names start with the text (any case), by name.
+        /// </summary>
+        public ProductCompressionGroupCollection GetProductCompressionGroups(string groupName, int siteId, int pageSize)
+        {
+            ProductCompressionGroupCollection groups = new ProductCompressionGroupCollection();
+            groups.AddRange(DataAccess.Query(
+                CompressionGroupColumns + " WHERE site_id = @siteId AND group_name ILIKE @groupName || '%' ORDER BY group_name LIMIT @pageSize",
+                new { siteId, groupName = groupName ?? string.Empty, pageSize },
+                ReadCompressionGroup));
+            return groups;
+        }
+
+        /// <summary>
+        /// At most pageSize of the site's specification types whose names start with the text (any case), by name.
+        /// </summary>
+        public SpecificationTypeCollection GetSpecificationTypes(int siteId, string specificationType, int pageSize)
+        {
+            return SpecificationTypes(
+                SpecificationTypeColumns + " WHERE site_id = @siteId AND spec_type ILIKE @specificationType || '%' ORDER BY spec_type LIMIT @pageSize",
+                new { siteId, specificationType = specificationType ?? string.Empty, pageSize });
+        }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's specification types by name, with the count of all.
+        /// </summary>
+        public SpecificationTypeCollection GetSpecificationTypes(int siteId, int pageIndex, int pageSize)
+        {
+            return this.GetSpecificationTypesBySiteIdPageIndexPageSize(siteId, pageIndex, pageSize, null);
+        }
+
+        /// <summary>
+        /// The specification types of the category (category_specification_type) in its order, enabled or not (either for null).
+        /// </summary>
+        public SpecificationTypeCollection GetSpecificationTypesByCategoryId(int categoryId, bool? enabled)
+        {
+            return SpecificationTypes(
+                "SELECT s.specification_type_id, s.site_id, s.spec_type, s.enabled FROM specification_type s " +
+                "JOIN category_specification_type c ON c.specification_type_id = s.specification_type_id WHERE c.category_id = @categoryId " +
+                "AND (@enabled::boolean IS NULL OR c.enabled = @enabled) ORDER BY c.sort_order, s.spec_type",
+                new { categoryId, enabled });
+        }
+
+        /// <summary>
+        /// The multimedia item, or null.
+        /// </summary>
+        public ProductMultimediaItem GetProductMultimediaItem(int productMultimediaItemId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT product_multimedia_item_id, product_id, sort_order FROM product_multimedia_item WHERE product_multimedia_item_id = @productMultimediaItemId",
+                new { productMultimediaItemId },
+                r => new ProductMultimediaItem
+                {
+                    Id = r.Get<int>("product_multimedia_item_id"),
+                    ProductId = r.Get<int>("product_id"),
+                    SortOrder = r.Get<int>("sort_order")
+                });
+        }
+
+        /// <summary>
+        /// Saves the multimedia item's order; true when the item was there.
+        /// </summary>
+        public bool SaveProductMultimediaItem(ProductMultimediaItem item)
+        {
+            return DataAccess.Execute(
+                "UPDATE product_multimedia_item SET sort_order = @SortOrder WHERE product_multimedia_item_id = @Id", new { item.Id, item.SortOrder }) > 0;
+        }
+
+        /// <summary>
+        /// Suggestions that a vendor autocomplete offers (AjaxService.GetVendors).
+        /// </summary>
+        private const int AutoCompleteCount = 10;
+
+        private const string PickerVendorColumns = "SELECT vendor_id, site_id, vendor_name, internal_name, enabled, parent_vendor_id FROM vendor";
+
+        /// <summary>
+        /// The site's products that the pickers' filters keep (@enabled, @categoryId, @status, @vendorId: null for any; @excludeParent,
+        /// @excludeParentChild).
+        /// </summary>
+        private const string PickerProducts =
+            "FROM product p WHERE p.site_id = @siteId AND (@enabled::boolean IS NULL OR p.enabled = @enabled) " +
+            "AND (@categoryId::integer IS NULL OR EXISTS (SELECT 1 FROM product_to_category pc WHERE pc.product_id = p.product_id AND pc.category_id = @categoryId)) " +
+            "AND (@status::integer IS NULL OR p.status_id = @status) " +
+            "AND (@vendorId::integer IS NULL OR EXISTS (SELECT 1 FROM product_vendor pv WHERE pv.product_id = p.product_id AND pv.vendor_id = @vendorId)) " +
+            "AND NOT (@excludeParent AND EXISTS (SELECT 1 FROM product_to_product pp WHERE pp.parent_product_id = p.product_id)) " +
+            "AND NOT (@excludeParentChild AND EXISTS (SELECT 1 FROM product_to_product pp WHERE pp.product_id = p.product_id))";
+
+        private static Vendor ReadPickerVendor(IDataRecord record)
+        {
+            return new Vendor
+            {
+                Id = record.Get<int>("vendor_id"),
+                SiteId = record.Get<int>("site_id"),
+                Name = record.Get<string>("vendor_name"),
+                InternalName = record.Get<string>("internal_name"),
+                Enabled = record.Get<bool>("enabled")
+            };
+        }
+
+        #endregion
     }
 }

@@ -1014,5 +1014,38 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region Pickers (J33)
+
+        /// <summary>
+        /// The search groups of the category (category_search_group), by name.
+        /// </summary>
+        public SearchGroupCollection GetSearchGroupsByCategoryId(int categoryId)
+        {
+            return SearchGroups(
+                SearchGroupColumns + " WHERE search_group_id IN (SELECT search_group_id FROM category_search_group WHERE category_id = @categoryId) ORDER BY search_group_name",
+                new { categoryId });
+        }
+
+        /// <summary>
+        /// The rows start (1-based; 0 is 1) to end of the options of the site's groups whose name holds the name; TotalCount is the
+        /// count of all matches.
+        /// </summary>
+        public SearchOptionCollection GetSearchOptionsBySiteIdWithPaging(int siteId, string name, int start, int end)
+        {
+            SearchOptionCollection options = new SearchOptionCollection();
+            int total;
+            options.AddRange(DataAccess.QueryPage(
+                SearchOptionColumns.Replace(" FROM ", ", count(*) OVER () AS total_count FROM ") +
+                " WHERE search_group_id IN (SELECT search_group_id FROM search_group WHERE site_id = @siteId) " +
+                "AND search_option_name ILIKE '%' || @name || '%' ORDER BY search_group_id, sort_order, search_option_name OFFSET @offset LIMIT @count",
+                new { siteId, name = name ?? string.Empty, offset = Math.Max(start - 1, 0), count = end - Math.Max(start, 1) + 1 },
+                ReadSearchOption,
+                out total));
+            options.TotalCount = total;
+            return options;
+        }
+
+        #endregion
     }
 }

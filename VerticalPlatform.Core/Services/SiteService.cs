@@ -465,5 +465,17 @@ namespace VerticalPlatform.Core.Services
                 new { siteId, internalUrl = (internalUrl ?? string.Empty).Trim() },
                 r => r.Get<string>("url") + " [" + r.Get<int>("fixed_url_id").ToString(System.Globalization.CultureInfo.InvariantCulture) + "]").ToArray();
         }
+
+        /// <summary>
+        /// The platform's default (admin and data) site, which the application setting DefaultSiteId names; null when none is set.
+        /// The site lists of the content pickers leave it out.
+        /// </summary>
+        public Site GetDefaultSite()
+        {
+            return DataAccess.QuerySingle(
+                SiteColumns + " WHERE site_id::text = (SELECT setting_value FROM application_setting WHERE setting_name = 'DefaultSiteId' AND enabled)",
+                null,
+                ReadSite);
+        }
     }
 }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Syncfusion.XlsIO;
 using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Dto;
 using VerticalPlatform.Core.Data.Entities;
@@ -113,5 +114,51 @@ namespace VerticalPlatform.Core.Services
 
             return filePath;
         }
+
+        #region IP address lists (J33)
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the IP addresses of the group by address, with the count of all in TotalCount.
+        /// </summary>
+        public IPAddressCollection GetIPCollectionByGroupWithPaging(int groupId, int pageSize, int pageIndex)
+        {
+            return QueryIPAddressPage("request_ip_group_id = @groupId", new { groupId, skip = Math.Max(pageIndex - 1, 0) * pageSize, take = pageSize });
+        }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the IP addresses in no group by address, with the count of all in TotalCount.
+        /// </summary>
+        public IPAddressCollection GetIPAddressesUngroupedWithPaging(int pageSize, int pageIndex)
+        {
+            return QueryIPAddressPage("request_ip_group_id IS NULL", new { skip = Math.Max(pageIndex - 1, 0) * pageSize, take = pageSize });
+        }
+
+        public void DeleteIPAddressById(int ipAddressId)
+        {
+            DataAccess.Execute("DELETE FROM request_ip_address WHERE request_ip_address_id = @ipAddressId", new { ipAddressId });
+        }
+
+        private static IPAddressCollection QueryIPAddressPage(string where, object args)
+        {
+            IPAddressCollection addresses = new IPAddressCollection { TotalCount = 0 };
+            addresses.AddRange(DataAccess.Query(
+                "SELECT request_ip_address_id, ip_address, request_ip_group_id, description, count(*) OVER () AS total_count FROM request_ip_address " +
+                "WHERE " + where + " ORDER BY ip_address OFFSET @skip LIMIT @take",
+                args,
+                r =>
+                {
+                    addresses.TotalCount = (int)r.Get<long>("total_count");
+                    return new RequestIPAddress
+                    {
+                        Id = r.Get<int>("request_ip_address_id"),
+                        IPAddress = r.Get<string>("ip_address"),
+                        RequestIPGroupId = r.Get<int?>("request_ip_group_id"),
+                        Description = r.Get<string>("description")
+                    };
+                }));
+            return addresses;
+        }
+
+        #endregion
     }
 }

@@ -1,3 +1,4 @@
+using System.Data;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
@@ -19,14 +20,7 @@ namespace VerticalPlatform.Core.Services
             information.Content = DataAccess.QuerySingle(
                 "SELECT content_tag_id, site_id, content_type_id, content_id, enabled FROM content_tag WHERE content_type_id = @contentType AND content_id = @contentId",
                 new { contentType = (int)contentType, contentId },
-                r => new ContentTag
-                {
-                    Id = r.Get<int>("content_tag_id"),
-                    SiteId = r.Get<int>("site_id"),
-                    ContentType = (ContentType)r.Get<int>("content_type_id"),
-                    ContentId = r.Get<int>("content_id"),
-                    Enabled = r.Get<bool>("enabled")
-                });
+                ReadContentTag);
             if (information.Content != null)
             {
                 information.Tags.AddRange(QueryTags("WHERE t.content_tag_id = @contentTagId", new { contentTagId = information.Content.Id }));
@@ -107,6 +101,53 @@ namespace VerticalPlatform.Core.Services
                     UserId = r.Get<int?>("user_id") ?? 0,
                     Enabled = r.Get<bool>("enabled")
                 }));
+            return tags;
+        }
+
+        /// <summary>
+        /// The content item's tag link, or null.
+        /// </summary>
+        public ContentTag GetContentTag(int contentTagId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT content_tag_id, site_id, content_type_id, content_id, enabled FROM content_tag WHERE content_tag_id = @contentTagId",
+                new { contentTagId },
+                ReadContentTag);
+        }
+
+        private static ContentTag ReadContentTag(IDataRecord r)
+        {
+            return new ContentTag
+            {
+                Id = r.Get<int>("content_tag_id"),
+                SiteId = r.Get<int>("site_id"),
+                ContentType = (ContentType)r.Get<int>("content_type_id"),
+                ContentId = r.Get<int>("content_id"),
+                Enabled = r.Get<bool>("enabled")
+            };
+        }
+
+        /// <summary>
+        /// At most pageSize of the names of the site's tags that start with the text (any case), each once (with its first tag).
+        /// </summary>
+        public TagCollection GetDistinctTagsBySiteIdLikeTagName(int siteId, string tagName, int pageSize)
+        {
+            return QueryTags(
+                "WHERE t.tag_id IN (SELECT min(t2.tag_id) FROM tag t2 JOIN content_tag ct ON ct.content_tag_id = t2.content_tag_id " +
+                "WHERE ct.site_id = @siteId AND t2.tag_name ILIKE @tagName || '%' GROUP BY lower(t2.tag_name) ORDER BY lower(t2.tag_name) LIMIT @pageSize)",
+                new { siteId, tagName = tagName ?? string.Empty, pageSize });
+        }
+
+        /// <summary>
+        /// One page (1-based pageIndex) of the site's tags by name, with the count of all.
+        /// </summary>
+        public TagCollection GetTagsBySiteIdWithPaging(int siteId, int pageIndex, int pageSize)
+        {
+            const string OfSite = "FROM tag t2 JOIN content_tag ct ON ct.content_tag_id = t2.content_tag_id WHERE ct.site_id = @siteId";
+            TagCollection tags = QueryTags(
+                "WHERE t.tag_id IN (SELECT t2.tag_id " + OfSite + " ORDER BY t2.tag_name, t2.tag_id OFFSET @skip LIMIT @take)",
+                new { siteId, skip = System.Math.Max(pageIndex - 1, 0) * pageSize, take = pageSize });
+            tags.TotalCount = System.Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) " + OfSite, new { siteId }));
             return tags;
         }
     }

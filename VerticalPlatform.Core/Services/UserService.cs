@@ -742,5 +742,18 @@ namespace VerticalPlatform.Core.Services
                 new { publicUserId },
                 r => new PublicUserNickname { Id = r.Get<int>("public_user_nickname_id"), PublicUserId = r.Get<int>("public_user_id"), Nickname = r.Get<string>("nickname") });
         }
+
+        /// <summary>
+        /// The site's public user logins whose e-mail addresses start with the text (any case), by address.
+        /// </summary>
+        public PublicUserLoginCollection GetFilteredPublicUserLogins(int siteId, string email)
+        {
+            PublicUserLoginCollection logins = new PublicUserLoginCollection();
+            logins.AddRange(DataAccess.Query(
+                PublicUserLoginColumns + " WHERE site_id = @siteId AND email ILIKE @email || '%' ORDER BY email",
+                new { siteId, email = email ?? string.Empty },
+                ReadPublicUserLogin));
+            return logins;
+        }
     }
 }

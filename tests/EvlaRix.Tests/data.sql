@@ -90,3 +90,9 @@ INSERT INTO article (article_id, site_id, article_type_id, article_title)
 SELECT id, site_id, 930001, title FROM site, (VALUES (930002, 'Unverified test review'), (930003, 'Verified test review')) AS r (id, title)
 WHERE site_name = 'EvlaRix Demo';
 INSERT INTO article_author (article_id, author_id, verified) VALUES (930002, 930001, FALSE), (930003, 930002, TRUE);
+
+-- J33: an admin application message for the seeded admin user, which the master page shows until its close button hides it.
+INSERT INTO application_message (application_message_id, application_type_id, message_type_id, message_text)
+VALUES (93301, 1, 3, 'J33 message to close');
+INSERT INTO user_application_message (user_id, application_message_id)
+SELECT a.user_id, 93301 FROM admin_user a JOIN membership_user m ON m.user_id = a.aspnet_user_id WHERE m.user_name = 'admin';

@@ -6,7 +6,7 @@ namespace VerticalPlatform.Core.Data.Collections
     /// <summary>
     /// A list of File entities.
     /// </summary>
-    public class FileCollection : List<File>
+    public class FileCollection : EntityCollection<File>
     {
     }
 }

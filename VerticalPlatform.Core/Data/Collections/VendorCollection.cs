@@ -6,7 +6,7 @@ namespace VerticalPlatform.Core.Data.Collections
     /// <summary>
     /// A list of Vendor entities.
     /// </summary>
-    public class VendorCollection : List<Vendor>
+    public class VendorCollection : EntityCollection<Vendor>
     {
     }
 }

@@ -82,6 +82,15 @@ namespace VerticalPlatform.Core.Data.Entities
         Product_Properties = 75,
         Products = Product,
         ProductTabs = Specification,
-        SearchGroups = SearchGroup
+        SearchGroups = SearchGroup,
+        // The pages' web services (J33): FormService names the user (registration) fields and the lead form's fields User and
+        // Affiliate; the autocompletes name the tags, campaigns and compression groups ContentTag, CampaignFolder and ProductCompression.
+        User = RegistrationPageFields,
+        Affiliate = LeadType,
+        ContentTag = Tag,
+        Campaign = 81,
+        CampaignFolder = Campaign,
+        ProductCompression = ProductCompressionGroup,
+        BonusAddOn = 400
     }
 }

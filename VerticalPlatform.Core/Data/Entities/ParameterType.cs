@@ -219,6 +219,8 @@ namespace VerticalPlatform.Core.Data.Entities
         CustomPropList = CustomPropertiesSetting,
         CustomPropertiesEnabled = CustomPropertiesSetting,
         ArticleTypeSettingsIsShortTitleRequired = ArticleShortTitleSettings,
-        ArticleTypeSettingsIsSypnosisRequired = SynopsisSetting
+        ArticleTypeSettingsIsSypnosisRequired = SynopsisSetting,
+        // The pages' web services (J33): a site's own registration form (FormService).
+        RegistrationFormDefinition = 500
     }
 }

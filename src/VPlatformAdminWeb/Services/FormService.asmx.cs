@@ -18,6 +18,7 @@ using VerticalPlatform.Core.Services;
 using VerticalPlatform.UI.Forms.Core;
 using Field = VerticalPlatform.Core.Data.Entities.Field;
 using Form = VerticalPlatform.UI.Forms.Core.Form;
+using Page = VerticalPlatform.UI.Forms.Core.Page;
 
 namespace EvlaRix.Services
 {

@@ -25,6 +25,12 @@ using VerticalPlatform.Core.Web.Dto.Task;
 using VerticalPlatform.Admin.Web.UI.Scheduler;
 using EvlaRix.VpMediaServiceReference;
 using EvlaRix.Controls.ContentPicker;
+using UI = VerticalPlatform.Admin.Web.UI;
+using TaskInformation = VerticalPlatform.Admin.Web.UI.Scheduler.TaskInformation;
+using TriggerSetting = VerticalPlatform.Admin.Web.UI.Scheduler.TriggerSetting;
+using Segment = VerticalPlatform.Admin.Web.UI.BulkEmail.Segment;
+using SegmentCondition = VerticalPlatform.Admin.Web.UI.BulkEmail.SegmentCondition;
+using SegmentField = VerticalPlatform.Admin.Web.UI.BulkEmail.SegmentField;
 
 namespace EvlaRix.Services
 {
@@ -477,7 +483,7 @@ namespace EvlaRix.Services
             queryparam.Enabled = enabled;
             if (parentVendorOnly != null)
             {
-                queryparam.VendorType = 1;
+                queryparam.VendorType = VendorType.Parent;
             }
             ProductService productService = ServiceFactory.CreateService<ProductService>();
             VendorCollection resultVendors = productService.GetVendors(queryparam);

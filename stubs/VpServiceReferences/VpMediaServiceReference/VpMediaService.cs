@@ -280,5 +280,21 @@ namespace EvlaRix.VpMediaServiceReference
         {
             return contentId.ToString(CultureInfo.InvariantCulture) + ".jpg";
         }
+
+        /// <summary>
+        /// What the folder holds: its sub-folders, files and their bytes (with those of its sub-folders).
+        /// </summary>
+        public string GetDirectoryInfo(string path)
+        {
+            this.Authenticate();
+            DirectoryInfo folder = new DirectoryInfo(MediaFolder.GetPath(path));
+            FileInfo[] files = folder.GetFiles("*", System.IO.SearchOption.AllDirectories);
+            return string.Format(
+                System.Globalization.CultureInfo.InvariantCulture,
+                "{0} folders, {1} files, {2} bytes",
+                folder.GetDirectories("*", System.IO.SearchOption.AllDirectories).Length,
+                files.Length,
+                files.Sum(file => file.Length));
+        }
     }
 }

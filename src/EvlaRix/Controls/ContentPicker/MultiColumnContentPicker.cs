@@ -6,7 +6,6 @@ using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Utilities;
 using EvlaRix.Controls.ContentPicker.QueryBuilders;
 
 namespace EvlaRix.Controls.ContentPicker

@@ -3,9 +3,7 @@ using System.Globalization;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.SearchFilters;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Utilities;
 
 namespace EvlaRix.Controls.ContentPicker.QueryBuilders
 {
@@ -20,7 +18,7 @@ namespace EvlaRix.Controls.ContentPicker.QueryBuilders
             ContentPickerQueryBuilder builder = new ContentPickerQueryBuilder();
 
             // search only by title
-            parameters.Filters.Add("article_title LIKE '" + (options.SearchText ?? string.Empty).Replace("'", "''") + "%'");
+            parameters.Filters.Add("article_title ILIKE '" + (options.SearchText ?? string.Empty).Replace("'", "''") + "%'");
 
             this.SetCommonParameters(parameters, options);
             this.SetCommonColumns(results, options);
@@ -89,19 +87,19 @@ namespace EvlaRix.Controls.ContentPicker.QueryBuilders
             // for enabled items only
             if (options.Enabled.HasValue)
             {
-                parameters.Filters.Add("article.enabled = " + System.Convert.ToInt32(options.Enabled.Value));
+                parameters.Filters.Add("article.enabled = " + options.Enabled.Value);
             }
 
             // for published items only
             if (options.IsArticlePublished.HasValue)
             {
-                parameters.Filters.Add("published = " + System.Convert.ToInt32(options.IsArticlePublished.Value));
+                parameters.Filters.Add("published = " + options.IsArticlePublished.Value);
             }
 
             // for templates only
             if (options.IsArticleTemplate.HasValue)
             {
-                parameters.Filters.Add("is_article_template = " + System.Convert.ToInt32(options.IsArticleTemplate.Value));
+                parameters.Filters.Add("is_article_template = " + options.IsArticleTemplate.Value);
             }
 
             // join with multiple tables if the article is cross-posted
@@ -110,8 +108,8 @@ namespace EvlaRix.Controls.ContentPicker.QueryBuilders
                 parameters.Joins.Add("INNER JOIN content_to_content ON content_to_content.associated_content_id = article.article_type_id");
                 parameters.Filters.Add("content_to_content.site_id = " + options.SiteId.ToString(CultureInfo.InvariantCulture));
                 parameters.Filters.Add("content_to_content.associated_site_id = " + options.SelectedSiteId.ToString(CultureInfo.InvariantCulture));
-                parameters.Filters.Add("content_to_content.content_type_id = 16");
-                parameters.Filters.Add("content_to_content.associated_content_type_id = 16");
+                parameters.Filters.Add("content_to_content.content_type_id = 40");
+                parameters.Filters.Add("content_to_content.associated_content_type_id = 40");
             }
             else 
             {

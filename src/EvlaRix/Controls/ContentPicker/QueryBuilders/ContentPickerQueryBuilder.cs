@@ -3,9 +3,7 @@ using System.Text;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Data.SearchFilters;
 using VerticalPlatform.Core.Services;
-using VerticalPlatform.Core.Utilities;
 
 namespace EvlaRix.Controls.ContentPicker.QueryBuilders
 {

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using VerticalPlatform.Core.Data.Entities;
+
+namespace VerticalPlatform.Core.Data.Collections
+{
+    /// <summary>
+    /// A list of RequestIPAddress entities.
+    /// </summary>
+    public class IPAddressCollection : List<RequestIPAddress>
+    {
+        /// <summary>
+        /// The count of all the items of a paged query (this list holds one page), or null.
+        /// </summary>
+        public int? TotalCount { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace VerticalPlatform.Core.Data.Entities
+{
+    /// <summary>
+    /// A product's type (product.product_type_id): a generic product keeps its name; a service goes only into service categories.
+    /// </summary>
+    public enum ProductType
+    {
+        Unique = 1,
+        Multiple = 2,
+        Generic = 3,
+        Service = 4
+    }
+}
