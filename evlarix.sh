@@ -99,6 +99,7 @@ EOF
 <!-- Written by evlarix.sh start from settings.env: the addresses of the platform's background services' stand-ins. -->
 <appSettings>
   <add key="VerticalPlatform.SchedulerService.WcfService.BaseUrl" value="http://127.0.0.1:$EVLARIX_SCHEDULER_PORT" />
+  <add key="VerticalPlatform.SpiderService.WcfService.BaseUrl" value="http://127.0.0.1:$EVLARIX_SCHEDULER_PORT" />
 </appSettings>
 EOF
     [ -f "$config" ] || return 0

@@ -1688,5 +1688,18 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// The site's review types that have a review form (FormService's form of the review type), by title.
+        /// </summary>
+        public ReviewTypeCollection GetReviewTypesWithForms(int siteId)
+        {
+            ReviewTypeCollection reviewTypes = new ReviewTypeCollection();
+            reviewTypes.AddRange(DataAccess.Query(
+                ReviewTypeColumns + " WHERE site_id = @siteId AND review_type_id IN (SELECT content_id FROM form WHERE content_type_id = @reviewType) ORDER BY title, review_type_id",
+                new { siteId, reviewType = (int)ContentType.ReviewType },
+                ReadReviewType));
+            return reviewTypes;
+        }
     }
 }

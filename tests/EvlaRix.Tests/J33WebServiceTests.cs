@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -72,6 +73,70 @@ namespace EvlaRix.Tests
                 Assert.DoesNotContain("\"d\"", answer);
                 Assert.True(browser.At("/Login.aspx"), browser.Url.ToString());
             }
+        }
+
+        [Fact]
+        public void TaskListLinksWorkThroughAjaxService()
+        {
+            using (Browser browser = Content.Admin())
+            {
+                Assert.Contains("\"SettingPopupDialogUrl\":\"DialogHost.aspx?pconid=112&tid=9001\"", browser.PostJson(Ajax + "GetTaskSettings", "{\"taskId\":9001}"));
+                Assert.Contains("{\"Id\":9001,\"TaskId\":9001,", browser.PostJson(Ajax + "GetTriggerList", "{\"taskId\":9001}"));
+                Assert.Contains("\"EditPopupDialogUrl\":\"DialogHost.aspx?pconid=175&trgid=9001&tid=9001\"",
+                    browser.PostJson(Ajax + "GetTriggerSettings", "{\"triggerId\":9001}"));
+
+                string history = browser.PostJson(Ajax + "GetTaskHistory", "{\"taskId\":9002,\"pageSize\":10,\"currentPage\":1}");
+                Assert.Contains("\"Status\":\"Failed\"", history);
+                Assert.Contains("\"TotalCount\":1", history);
+            }
+        }
+
+        [Fact]
+        public void PageTreeOrderSavedThroughAjaxServiceIsKept()
+        {
+            using (Browser browser = Content.Admin())
+            {
+                string parent = Content.Unique("Tree");
+                string parentId = AddPage(browser, parent, string.Empty);
+                string firstId = AddPage(browser, parent + " first", parentId);
+                string secondId = AddPage(browser, parent + " second", parentId);
+                browser.PostJson(Ajax + "SavePageList", "{\"pages\":{\"SiteId\":" + SiteId(browser) + ",\"UIPageList\":[{\"PageId\":" + parentId +
+                    ",\"ParentPageId\":null},{\"PageId\":" + secondId + ",\"ParentPageId\":" + parentId + "},{\"PageId\":" + firstId + ",\"ParentPageId\":" + parentId + "}]}}");
+                string tree = browser.PostJson(Ajax + "GetOrganizedSitePages", "{\"siteId\":" + SiteId(browser) + "}");
+                Assert.True(tree.IndexOf(parent + " second", System.StringComparison.Ordinal) < tree.IndexOf(parent + " first", System.StringComparison.Ordinal), tree);
+            }
+        }
+
+        [Fact]
+        public void ReviewFormDesignedIsClonedToAnotherReviewType()
+        {
+            using (Browser browser = Content.Admin())
+            {
+                string designer = "/ModuleAdmin/Article/ReviewFormDesigner.aspx?ctid=2&cid=";
+                string form = "{\"Children\":[{\"__type\":\"VerticalPlatform.UI.Forms.Core.Field\",\"Id\":1,\"FieldText\":\"Email Address\",\"IsRequired\":true}]}";
+                browser.Get(designer + "930001");
+                browser.PostJson(Forms + "SaveFormData", "{\"formData\":{\"FormId\":" + FormId(browser) + ",\"UIForm\":" + form +
+                    ",\"SiteId\":" + SiteId(browser) + ",\"ContentTypeId\":2,\"ContentId\":930001,\"Name\":\"Review form\"}}");
+
+                browser.Get("/DialogHost.aspx?pconid=97&rtid=933001").Submit("btnSave", "reviewTypeList", "930001");
+                Assert.True(browser.Has("The form is copied and saved successfully."), browser.Html);
+                string cloned = FormId(browser.Get(designer + "933001"));
+                Assert.NotEqual("0", cloned);
+                Assert.Contains("\"UIForm\":" + form, browser.PostJson(Forms + "RetrieveFormData", "{\"formId\":" + cloned + "}"));
+            }
+        }
+
+        /// <summary>The id of the form that the review form designer's page opens (0: none yet).</summary>
+        private static string FormId(Browser browser)
+        {
+            return Regex.Match(browser.Html, @"VP\.FormDesigner\.formId = (\d+);").Groups[1].Value;
+        }
+
+        /// <summary>Adds a site page under the parent (empty: none) on Page.aspx and gives its id.</summary>
+        private static string AddPage(Browser browser, string name, string parentId)
+        {
+            browser.Get("/Platform/Page.aspx").Submit("btnSave", "txtPageName", name, "txtTitle", name, "ddlParentPage", parentId);
+            return browser.Get("/Platform/Page.aspx").Options("ddlParentPage").First(o => o.Value == name).Key;
         }
 
         /// <summary>The chosen site's id, as the master page hands it to the scripts.</summary>

@@ -96,3 +96,7 @@ INSERT INTO application_message (application_message_id, application_type_id, me
 VALUES (93301, 1, 3, 'J33 message to close');
 INSERT INTO user_application_message (user_id, application_message_id)
 SELECT a.user_id, 93301 FROM admin_user a JOIN membership_user m ON m.user_id = a.aspnet_user_id WHERE m.user_name = 'admin';
+
+-- J33: a second review type, which gets the review form of 930001 through the clone dialog.
+INSERT INTO review_type (review_type_id, site_id, article_type_id, article_type_template_id, review_type_name, title)
+SELECT 933001, site_id, 930001, 930001, 'J33 clone target reviews', 'Clone target reviews' FROM site WHERE site_name = 'EvlaRix Demo';

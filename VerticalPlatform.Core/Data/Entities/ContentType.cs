@@ -7,6 +7,7 @@ namespace VerticalPlatform.Core.Data.Entities
     /// compare with ArticleType's id. The form field designer (Field.aspx) is reached with the names of its callers (LeadField, LeadForm,
     /// Registration, ReviewFormField) and tells its cases apart by the names of its own switch: each pair is one value.
     /// The search relevance list names Products, ProductTabs and SearchGroups what its dialog names Product, Specification and SearchGroup.
+    /// A review type's form is designed under ExpertReviewStandardField (Navigation) and cloned under ReviewType: one value.
     /// </summary>
     public enum ContentType
     {
@@ -64,7 +65,7 @@ namespace VerticalPlatform.Core.Data.Entities
         VerityResult = 58,
         VerityField = 59,
         HomePage = 60,
-        ReviewType = 61,
+        ReviewType = ExpertReviewStandardField,
         ArticleAuthor = 62,
         Catalog = 15,
         FixedGuidedBrowse = 63,

@@ -86,4 +86,12 @@
         <asp:Button ID="rejectButton" runat="server" Text="Reject" OnClick="RejectButton_Click" CausesValidation="false" />
         <asp:Button ID="cancelButton" runat="server" Text="Cancel" OnClick="cancelButton_Click" CausesValidation="false" />
     </p>
+    <%-- The product and the company are chosen with the content picker: the name in the text box, the id in the hidden field. --%>
+    <script src="<%= ResolveUrl("~/Js/JQuery/jquery.contentPicker.js") %>" type="text/javascript"></script>
+    <script type="text/javascript">
+        $(function () {
+            $('input[id$=productTextBox]').contentPicker({ siteId: VP.SiteId, pageSize: 10, type: 'Product', showName: true, bindings: $('[id$=productHidden]') });
+            $('input[id$=companyTextBox]').contentPicker({ siteId: VP.SiteId, pageSize: 10, type: 'Vendor', showName: true, bindings: $('[id$=companyHidden]') });
+        });
+    </script>
 </asp:Content>

@@ -1,4 +1,10 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.SubHome.AddEditSubHome" %>
+<%-- The category is chosen with the content picker: its name in the text box, its id in hdnCategoryId. --%>
+<script type="text/javascript">
+    $(function () {
+        $('input.categoryPicker').contentPicker({ siteId: VP.SiteId, pageSize: 10, type: 'Category', showName: true, bindings: $('[id$=hdnCategoryId]') });
+    });
+</script>
 <table class="form">
     <tr>
         <td><asp:Literal ID="ltlSubHomeTitle" runat="server" Text="Title:" /></td>

@@ -20,4 +20,6 @@
             </Columns>
         </asp:GridView>
     </asp:Panel>
+    <%-- Up and Down swap two subhomes' order through AjaxService (Js/SubHomeList.js). --%>
+    <script src="<%= ResolveUrl("~/Js/SubHomeList.js") %>" type="text/javascript"></script>
 </asp:Content>

@@ -12,4 +12,11 @@
         <asp:LinkButton ID="viewConfirmationTemplate" runat="server" Text="View" PostBackUrl="~/Platform/Site/RegistrationEmailView.aspx" />
         <asp:HyperLink ID="editConfirmationTemplate" runat="server" NavigateUrl="~/Platform/Site/RegistrationEmailDesigner.aspx" Text="Edit" />
     </div>
+    <%-- The form's parts, through FormService (Js/FormDesigner.js). --%>
+    <div id="formDesigner">
+        <p>Field: <span class="fields"></span> <input type="button" class="addField" value="Add field" /></p>
+        <div class="formParts"></div>
+        <p><input type="button" class="saveForm" value="Save form" /> <span class="formMessage"></span></p>
+    </div>
+    <script src="<%= ResolveUrl("~/Js/FormDesigner.js") %>" type="text/javascript"></script>
 </asp:Content>
