@@ -342,17 +342,54 @@ UPDATE site SET media_url = '/Media/' WHERE site_code = 'demo';
 INSERT INTO module (module_name, control_name, is_container) VALUES ('RelatedCategories', '~/Modules/RelatedCategories.ascx', FALSE);
 
 -- The image sizes (ThumbImagesSize Small 1, Medium 2, Large 3) that the media server makes for the content types whose sizes the
--- module settings offer: Category 5, Article 16, Image 25, VendorListResults 26, Slide 27.
+-- module settings offer: Category 5, Article 16, Image 25, VendorListResults 26, Slide 27, Authors 42.
 INSERT INTO content_type_image_size (content_type_id, image_size_id)
-SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;
+SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27, 42]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;
 
 -- ---------------------------------------------------------------------------------------------------------------------
 -- Scheduled tasks (job J03): the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).
 INSERT INTO application_setting (setting_name, setting_value) VALUES ('SchedularServiceSpawnTaskStatus', 'True');
 
 -- ---------------------------------------------------------------------------------------------------------------------
--- The pages' web services (job J33): the predefined fields that a form must hold (PredefinedFieldType: the ids) and the
--- application's fields (of no site) that stand on them, which the form designers offer.
-INSERT INTO predefined_field (field_text) VALUES ('Email Address'), ('Password'), ('Confirm Password'), ('Username'), ('Register'), ('Lead Submit');
+-- Exhibitions (job J25): the pages of the seeded site that show an exhibition, its categories and its vendors, which the
+-- exhibitions' fixed URLs name (PageService.GetPageIdForSiteByName).
+INSERT INTO page (site_id, page_name, title)
+SELECT site_id, p, p FROM site, unnest(ARRAY['Exhibition', 'ExhibitionCategory', 'ExhibitionVendor']) AS p WHERE site_name = 'EvlaRix Demo';
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Leads (job J24): the fields that the application defines for every form, by the ids of PredefinedFields (the country and
+-- salutation lists, the form's buttons).
+INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM VALUE VALUES
+    (1, 'Country'), (2, 'Salutation'), (3, 'Submit'), (4, 'Submit page'), (5, 'Submit (first page)'), (6, 'Continue'),
+    (7, 'Continue (first page)'), (8, 'Back');
+SELECT setval(pg_get_serial_sequence('predefined_field', 'predefined_field_id'), 8);
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- Vendors (J23): the kinds of contacts and of their addresses, e-mails, phones and websites (ContactType); the region that
+-- a new vendor is located in (all the countries) and the currency of its prices in the US; the roles of the admin users that
+-- are assigned to vendors; the demo site's page that shows a vendor, which a vendor's fixed URL points at.
+INSERT INTO contact_type (contact_type_id, contact_type_name) VALUES
+    (1, 'Company Address'), (2, 'Home Phone'), (3, 'Main Email'), (4, 'Work'), (5, 'Company Department Email'), (6, 'Phones'),
+    (7, 'Support Phone'), (8, 'General'), (9, 'Website'), (10, 'Sales Website'), (11, 'Manufacturer Website'), (12, 'Twitter Website'),
+    (13, 'Facebook Website'), (14, 'General Vendor Contact'), (15, 'Sales Vendor Contact'), (16, 'Blog Website'), (17, 'Default');
+
+INSERT INTO region (region_name, description, region_type_id, flag1, is_default)
+SELECT 'All Countries', 'Every country', 1, bit_or(flag1), TRUE FROM country;
+INSERT INTO region_location (region_id, location_id) SELECT r.region_id, c.country_id FROM region r, country c WHERE r.is_default;
+
+UPDATE currency SET is_default = TRUE WHERE international_symbol = 'USD';
+
+INSERT INTO role (role_name) VALUES ('Media Coordinator'), ('Sales Person');
+INSERT INTO page (site_id, page_name) SELECT site_id, 'VendorDetail' FROM site WHERE site_name = 'EvlaRix Demo';
+
+-- ---------------------------------------------------------------------------------------------------------------------
+-- The pages' web services (job J33): the predefined fields that a registration form must hold (PredefinedFieldType: the ids;
+-- a lead form's submit button is J24's Submit), and the application's fields (of no site) that stand on the predefined
+-- fields, with their controls (FieldType: Text 21, Select 22, Button 28), which the form designers offer.
+INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM VALUE VALUES
+    (9, 'Email Address'), (10, 'Password'), (11, 'Confirm Password'), (12, 'Username'), (13, 'Register');
+SELECT setval(pg_get_serial_sequence('predefined_field', 'predefined_field_id'), 13);
 INSERT INTO field (site_id, field_name, field_type_id, predefined_field_id, enabled)
-SELECT NULL, field_text, 1, predefined_field_id, TRUE FROM predefined_field ORDER BY predefined_field_id;
+SELECT NULL, field_text, CASE WHEN predefined_field_id IN (1, 2) THEN 22 WHEN predefined_field_id IN (3, 4, 5, 6, 7, 8, 13) THEN 28 ELSE 21 END,
+    predefined_field_id, TRUE
+FROM predefined_field ORDER BY predefined_field_id;

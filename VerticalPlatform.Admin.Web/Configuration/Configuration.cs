@@ -111,6 +111,31 @@ namespace VerticalPlatform.Admin.Web.Configuration
         }
 
         /// <summary>
+        /// Rows on a page of the lists that page by the query string (the exhibitions' pager), and the page links that
+        /// ModuleAdmin/Pager.ascx shows.
+        /// </summary>
+        public static int GetPagerSize()
+        {
+            return int.Parse(GetSetting("PagerSize"), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Rows on a page of the vendor list.
+        /// </summary>
+        public static int GetVendorListingPageSize()
+        {
+            return int.Parse(GetSetting("VendorListingPageSize"), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Gets the count of a vendor's products above which enabling or disabling them with the vendor is left to the background program.
+        /// </summary>
+        public static int ToggleVendorAssociatedProductMaxCount
+        {
+            get { return int.Parse(GetSetting("ToggleVendorAssociatedProductMaxCount"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
         /// Suggestions that an autocomplete of the pages (AjaxService) offers at most.
         /// </summary>
         public static int GetAutoCompletePageSize()

@@ -3,6 +3,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using VerticalPlatform.Core.Common;
 using VerticalPlatform.Core.Data.Entities;
+using VerticalPlatform.Core.Data.Entities.Parameters;
+using VerticalPlatform.Core.Services;
 
 namespace VerticalPlatform.Core.Helpers
 {
@@ -133,6 +135,14 @@ namespace VerticalPlatform.Core.Helpers
         }
 
         /// <summary>
+        /// The product list item of a name that GetProductDisplaySetting gives (0 for another name).
+        /// </summary>
+        public static ProductDisplaySetting GetProductDisplaySetting(string displayName)
+        {
+            return Enum.GetValues(typeof(ProductDisplaySetting)).Cast<ProductDisplaySetting>().FirstOrDefault(item => GetProductDisplaySetting(item) == displayName);
+        }
+
+        /// <summary>
         /// The value's name in words: "FreeTextField" is "Free Text Field".
         /// </summary>
         public static string ToWords(Enum value)
@@ -156,6 +166,53 @@ namespace VerticalPlatform.Core.Helpers
         public static string GetReviewStatusDisplayText(ReviewStatus reviewStatus)
         {
             return reviewStatus == ReviewStatus.PaymentSent ? "Payment Sent" : SplitWords(reviewStatus.ToString());
+        }
+
+        public static string GetForumThreadDisplaySettingText(this ForumThreadDisplaySetting displaySetting)
+        {
+            return ToWords(displaySetting);
+        }
+
+        public static string GetForumThreadSortingPropertyText(this ForumThreadSortingProperty sortingProperty)
+        {
+            return ToWords(sortingProperty);
+        }
+
+        public static string ArticleListDisplaySettings(this ArticleListDisplaySetting displaySetting)
+        {
+            return ToWords(displaySetting);
+        }
+
+        /// <summary>
+        /// The article list item of a name that ArticleListDisplaySettings gives (None for another name).
+        /// </summary>
+        public static ArticleListDisplaySetting GetArticleListDisplaySettings(string displayName)
+        {
+            return Enum.GetValues(typeof(ArticleListDisplaySetting)).Cast<ArticleListDisplaySetting>().FirstOrDefault(item => ArticleListDisplaySettings(item) == displayName);
+        }
+
+        /// <summary>
+        /// "Last12Hours" becomes "Last 12 Hours".
+        /// </summary>
+        public static string GetTimePeriod(TimePeriod timePeriod)
+        {
+            return Regex.Replace(timePeriod.ToString(), "(?<=[a-z])(?=[A-Z0-9])|(?<=[0-9])(?=[A-Z])", " ");
+        }
+
+        /// <summary>
+        /// The rank's name on the site: a featured or premier (featured plus) rank shows as the site's FeaturedDisplayText or
+        /// FeaturedPlusDisplayText parameter when it has one.
+        /// </summary>
+        public static string GetRankDisplayName(Rank rank, int siteId)
+        {
+            ParameterType? parameterType = rank == Rank.Featured ? ParameterType.FeaturedDisplayText : rank == Rank.Premier ? ParameterType.FeaturedPlusDisplayText : (ParameterType?)null;
+            SiteParameter parameter = parameterType.HasValue ? new SiteService().GetSiteParameter(siteId, parameterType.Value) : null;
+            return parameter != null && !string.IsNullOrEmpty(parameter.ParameterValue) ? parameter.ParameterValue : SplitWords(rank.ToString());
+        }
+
+        public static string GetVendorProfileDisplaySettingText(VendorProfileDisplaySettings setting)
+        {
+            return SplitWords(setting.ToString());
         }
     }
 }

@@ -142,7 +142,7 @@ namespace VerticalPlatform.Core.Helpers
             return RemoveEndingCharacter(text, ',');
         }
 
-        public static string GetCommaSeparatedString<T>(IEnumerable<T> items)
+        public static string GetCommaSeparatedString<T>(this IEnumerable<T> items)
         {
             return GetSeparatedString(items, item => item, ",");
         }
@@ -178,9 +178,17 @@ namespace VerticalPlatform.Core.Helpers
             return values;
         }
 
-        public static string RemoveEndingPipeline(string text)
+        public static string RemoveEndingPipeline(this string text)
         {
             return text == null ? null : text.TrimEnd('|');
+        }
+
+        /// <summary>
+        /// "IMPORT feed" becomes "Import Feed".
+        /// </summary>
+        public static string GetTitleCaseText(string text)
+        {
+            return CultureInfo.InvariantCulture.TextInfo.ToTitleCase((text ?? string.Empty).ToLowerInvariant());
         }
     }
 }

@@ -351,6 +351,14 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
+        /// <summary>
+        /// The site's user fields (those of its registration form).
+        /// </summary>
+        public FieldCollection GetCustomUserFields(int siteId)
+        {
+            return this.GetUserFields(siteId, FieldType.All);
+        }
+
         #region Form designers
 
         /// <summary>

@@ -1,8 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Transactions;
 using VerticalPlatform.Core.Data;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
+using Action = VerticalPlatform.Core.Data.Entities.Action;
 
 namespace VerticalPlatform.Core.Services
 {
@@ -88,8 +94,10 @@ namespace VerticalPlatform.Core.Services
                 ReadLeadForm);
         }
 
-        private const string LeadFormColumns =
-            "SELECT lead_form_id, site_id, action_id, content_type_id, content_id, for_logged_in_user, title, thank_msg, email_subject, email_body, definition, enabled FROM lead_form";
+        #region Lead forms
+
+        private const string LeadFormColumns = "SELECT lead_form_id, site_id, action_id, content_type_id, content_id, for_logged_in_user, title, definition, thank_msg, " +
+            "email_subject, email_body, confirmation_email_template, enabled FROM lead_form";
 
         /// <summary>
         /// The lead form, or null.
@@ -100,7 +108,7 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// The application's lead form (of no site) for logged-in users or not, or null.
+        /// The application's lead form (of no site, lead type or content) for logged-in users or not, or null.
         /// </summary>
         public LeadForm GetApplicationLeadForm(bool isForLoggedInUser)
         {
@@ -111,46 +119,56 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// Adds the lead form (its Id is set) or updates it.
+        /// Adds (Id 0) or updates the lead form.
         /// </summary>
         public void SaveLeadForm(LeadForm leadForm)
         {
-            object args = new
-            {
-                leadForm.Id,
-                leadForm.SiteId,
-                leadForm.ActionId,
-                leadForm.ContentTypeId,
-                leadForm.ContentId,
-                leadForm.IsForLoggedInUser,
-                leadForm.Title,
-                leadForm.ThankMsg,
-                leadForm.EmailSubject,
-                leadForm.EmailBody,
-                leadForm.Definition,
-                leadForm.Enabled
-            };
+            const string Columns = "site_id, action_id, content_type_id, content_id, for_logged_in_user, title, definition, thank_msg, email_subject, email_body, " +
+                "confirmation_email_template, enabled";
+            const string Values = "@SiteId, @ActionId, @ContentTypeId, @ContentId, @IsForLoggedInUser, @Title, @Definition, @ThankMsg, @EmailSubject, @EmailBody, " +
+                "@ConfirmationEmailTemplate, @Enabled";
             if (leadForm.Id > 0)
             {
-                DataAccess.Execute(
-                    "UPDATE lead_form SET site_id = @SiteId, action_id = @ActionId, content_type_id = @ContentTypeId, content_id = @ContentId, " +
-                    "for_logged_in_user = @IsForLoggedInUser, title = @Title, thank_msg = @ThankMsg, email_subject = @EmailSubject, email_body = @EmailBody, " +
-                    "definition = @Definition, enabled = @Enabled WHERE lead_form_id = @Id",
-                    args);
+                DataAccess.Execute("UPDATE lead_form SET (" + Columns + ") = (" + Values + ") WHERE lead_form_id = @Id", leadForm);
             }
             else
             {
-                leadForm.Id = (int)DataAccess.ExecuteScalar(
-                    "INSERT INTO lead_form (site_id, action_id, content_type_id, content_id, for_logged_in_user, title, thank_msg, email_subject, email_body, definition, enabled) " +
-                    "VALUES (@SiteId, @ActionId, @ContentTypeId, @ContentId, @IsForLoggedInUser, @Title, @ThankMsg, @EmailSubject, @EmailBody, @Definition, @Enabled) " +
-                    "RETURNING lead_form_id",
-                    args);
+                leadForm.Id = (int)DataAccess.ExecuteScalar("INSERT INTO lead_form (" + Columns + ") VALUES (" + Values + ") RETURNING lead_form_id", leadForm);
             }
         }
 
-        public void DeleteLeadForm(int leadFormId)
+        /// <summary>
+        /// Makes the content's lead form of the lead type (for logged-in users or not) a copy of the site's own (SubSite) form.
+        /// </summary>
+        public void ImportLeadFormFromSite(int siteId, int leadTypeId, ContentType contentType, int contentId, bool isForLoggedInUser)
         {
-            DataAccess.Execute("DELETE FROM lead_form WHERE lead_form_id = @leadFormId", new { leadFormId });
+            this.CopyLeadForm(this.GetLeadForm(leadTypeId, ContentType.SubSite, siteId, isForLoggedInUser), siteId, leadTypeId, contentType, contentId, isForLoggedInUser);
+        }
+
+        /// <summary>
+        /// Makes the content's lead form of the lead type (for logged-in users or not) a copy of the form given (nothing when null).
+        /// </summary>
+        internal void CopyLeadForm(LeadForm source, int siteId, int leadTypeId, ContentType contentType, int contentId, bool isForLoggedInUser)
+        {
+            if (source == null)
+            {
+                return;
+            }
+
+            LeadForm leadForm = this.GetLeadForm(leadTypeId, contentType, contentId, isForLoggedInUser) ?? new LeadForm();
+            leadForm.SiteId = siteId;
+            leadForm.ActionId = leadTypeId;
+            leadForm.ContentTypeId = (int)contentType;
+            leadForm.ContentId = contentId;
+            leadForm.IsForLoggedInUser = isForLoggedInUser;
+            leadForm.Title = source.Title;
+            leadForm.Definition = source.Definition;
+            leadForm.ThankMsg = source.ThankMsg;
+            leadForm.EmailSubject = source.EmailSubject;
+            leadForm.EmailBody = source.EmailBody;
+            leadForm.ConfirmationEmailTemplate = source.ConfirmationEmailTemplate;
+            leadForm.Enabled = source.Enabled;
+            this.SaveLeadForm(leadForm);
         }
 
         private static LeadForm ReadLeadForm(IDataRecord r)
@@ -164,46 +182,290 @@ namespace VerticalPlatform.Core.Services
                 ContentId = r.Get<int?>("content_id"),
                 IsForLoggedInUser = r.Get<bool>("for_logged_in_user"),
                 Title = r.Get<string>("title"),
+                Definition = r.Get<string>("definition"),
                 ThankMsg = r.Get<string>("thank_msg"),
                 EmailSubject = r.Get<string>("email_subject"),
                 EmailBody = r.Get<string>("email_body"),
-                Definition = r.Get<string>("definition"),
+                ConfirmationEmailTemplate = r.Get<string>("confirmation_email_template"),
                 Enabled = r.Get<bool>("enabled")
             };
         }
 
-        #region Products (J19)
+        #endregion
+
+        #region Leads
+
+        private const string LeadSelect =
+            "SELECT l.lead_id, l.site_id, l.action_id, l.vendor_id, l.product_id, l.public_user_id, l.lead_status_id, l.created, p.product_name, " +
+            "pp.public_user_profile_id, pp.first_name, pp.last_name, pp.address, pp.city, pp.phone_number, " +
+            "(SELECT pl.email FROM public_user_login pl WHERE pl.public_user_id = l.public_user_id ORDER BY pl.public_user_login_id LIMIT 1) AS email " +
+            "FROM lead l LEFT JOIN product p ON p.product_id = l.product_id LEFT JOIN public_user_profile pp ON pp.public_user_id = l.public_user_id";
 
         /// <summary>
-        /// The site's actions, each with the content's own setting of it (null where the content has none), in the content's order.
+        /// The lead, or null.
         /// </summary>
-        public ActionContentInformationCollection GetActionContentInformation(int siteId, ContentType contentType, int contentId)
+        public Lead GetLead(int leadId)
         {
-            ActionContentInformationCollection actions = new ActionContentInformationCollection();
-            actions.AddRange(DataAccess.Query(
-                "SELECT a.action_id, a.site_id, a.action_type_id, a.action_name, a.title, a.landing_page_id, a.alternate_link_text, a.enabled, " +
-                "ac.action_content_id, ac.enabled AS content_enabled, ac.default_action, ac.sort_order FROM action a LEFT JOIN action_content ac " +
-                "ON ac.action_id = a.action_id AND ac.content_type_id = @contentType AND ac.content_id = @contentId WHERE a.site_id = @siteId " +
-                "ORDER BY ac.sort_order NULLS LAST, a.title, a.action_id",
-                new { siteId, contentType = (int)contentType, contentId },
-                r => new ActionContentInformation
+            LeadDeployInformation lead = DataAccess.QuerySingle(LeadSelect + " WHERE l.lead_id = @leadId", new { leadId }, ReadLeadDeployInformation);
+            return lead == null ? null : lead.Lead;
+        }
+
+        /// <summary>
+        /// Saves the lead's status (the public sites make the leads).
+        /// </summary>
+        public void SaveLead(Lead lead)
+        {
+            DataAccess.Execute("UPDATE lead SET lead_status_id = @status WHERE lead_id = @Id", new { lead.Id, status = (int)lead.LeadStatus });
+        }
+
+        /// <summary>
+        /// Gives the leads of the comma separated ids the status.
+        /// </summary>
+        public void UpdateLeadList(string leadIds, LeadStatus leadStatus)
+        {
+            int[] ids = leadIds.Split(',').Select(id => int.Parse(id.Trim(), CultureInfo.InvariantCulture)).ToArray();
+            DataAccess.Execute("UPDATE lead SET lead_status_id = @status WHERE lead_id = ANY (@ids)", new { ids, status = (int)leadStatus });
+        }
+
+        /// <summary>
+        /// The count of the vendor's leads of the status.
+        /// </summary>
+        public int GetLeadCount(int vendorId, LeadStatus leadStatus)
+        {
+            return Convert.ToInt32(DataAccess.ExecuteScalar(
+                "SELECT count(*) FROM lead WHERE vendor_id = @vendorId AND lead_status_id = @status", new { vendorId, status = (int)leadStatus }));
+        }
+
+        /// <summary>
+        /// The leads (newest first) from startIndex to endIndex (1-based) of the lead id, vendor (-1: any), lead type, product, days
+        /// (created from startDate, before the day after endDate) and statuses given (null: any), with the count of all in TotalCount.
+        /// contentTypeId tells that productId is given; the products' leads are found by productId.
+        /// </summary>
+        public LeadDeployInformationCollection GetFilteredLeadsWithPageList(int? leadId, int vendorId, int? actionId, int? contentTypeId, int? productId,
+            DateTime? startDate, DateTime? endDate, LeadStatus[] leadStatuses, int startIndex, int endIndex)
+        {
+            var args = new
+            {
+                leadId,
+                vendorId,
+                actionId,
+                productId,
+                startDate,
+                endDate = endDate.HasValue ? (DateTime?)endDate.Value.Date.AddDays(1) : null,
+                statuses = leadStatuses == null ? null : leadStatuses.Select(status => (int)status).ToArray(),
+                offset = Math.Max(startIndex - 1, 0),
+                count = Math.Max(endIndex - startIndex + 1, 0)
+            };
+            const string Where = " WHERE (@leadId::integer IS NULL OR l.lead_id = @leadId::integer) AND (@vendorId = -1 OR l.vendor_id = @vendorId) " +
+                "AND (@actionId::integer IS NULL OR l.action_id = @actionId::integer) AND (@productId::integer IS NULL OR l.product_id = @productId::integer) " +
+                "AND (@startDate::timestamp IS NULL OR l.created >= @startDate::timestamp) AND (@endDate::timestamp IS NULL OR l.created < @endDate::timestamp) " +
+                "AND (@statuses::integer[] IS NULL OR l.lead_status_id = ANY (@statuses::integer[]))";
+
+            LeadDeployInformationCollection leads = new LeadDeployInformationCollection();
+            leads.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM lead l" + Where, args));
+            leads.AddRange(DataAccess.Query(LeadSelect + Where + " ORDER BY l.created DESC, l.lead_id DESC OFFSET @offset LIMIT @count", args, ReadLeadDeployInformation));
+            return leads;
+        }
+
+        /// <summary>
+        /// The leads of the ids, by vendor.
+        /// </summary>
+        public LeadDeployInformationCollection GetLeadDeployInformation(IEnumerable<int> leadIds)
+        {
+            LeadDeployInformationCollection leads = new LeadDeployInformationCollection();
+            leads.AddRange(DataAccess.Query(LeadSelect + " WHERE l.lead_id = ANY (@ids) ORDER BY l.vendor_id, l.lead_id", new { ids = leadIds.ToArray() }, ReadLeadDeployInformation));
+            return leads;
+        }
+
+        private static LeadDeployInformation ReadLeadDeployInformation(IDataRecord r)
+        {
+            LeadDeployInformation information = new LeadDeployInformation
+            {
+                Lead = new Lead
                 {
-                    Action = ReadAction(r),
-                    ActionContent = r.Get<int?>("action_content_id") == null ? null : new ActionContent
-                    {
-                        Id = r.Get<int>("action_content_id"),
-                        ActionId = r.Get<int>("action_id"),
-                        ContentType = contentType,
-                        ContentId = contentId,
-                        Enabled = r.Get<bool>("content_enabled"),
-                        DefaultAction = r.Get<bool>("default_action"),
-                        SortOrder = r.Get<int>("sort_order")
-                    }
-                }));
-            return actions;
+                    Id = r.Get<int>("lead_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    ActionId = r.Get<int>("action_id"),
+                    VendorId = r.Get<int>("vendor_id"),
+                    ProductId = r.Get<int?>("product_id"),
+                    PublicUserId = r.Get<int?>("public_user_id"),
+                    LeadStatus = (LeadStatus)r.Get<int>("lead_status_id"),
+                    Created = r.Get<DateTime>("created")
+                }
+            };
+            if (information.Lead.ProductId.HasValue)
+            {
+                information.Product = new Product { Id = information.Lead.ProductId.Value, SiteId = information.Lead.SiteId, Name = r.Get<string>("product_name") };
+            }
+
+            if (r.Get<int?>("public_user_profile_id").HasValue)
+            {
+                information.Profile = new PublicUserProfile
+                {
+                    Id = r.Get<int>("public_user_profile_id"),
+                    PublicUserId = information.Lead.PublicUserId.Value,
+                    FirstName = r.Get<string>("first_name"),
+                    LastName = r.Get<string>("last_name"),
+                    Address = r.Get<string>("address"),
+                    City = r.Get<string>("city"),
+                    PhoneNumber = r.Get<string>("phone_number"),
+                    Enabled = true
+                };
+            }
+
+            if (r.Get<string>("email") != null)
+            {
+                information.User = new PublicUserLogin { PublicUserId = information.Lead.PublicUserId.Value, SiteId = information.Lead.SiteId, Email = r.Get<string>("email") };
+            }
+
+            return information;
         }
 
         #endregion
+
+        #region Lead deployment
+
+        /// <summary>
+        /// The site's deployment times, by weekday and time.
+        /// </summary>
+        public LeadDeployScheduleCollection GetLeadDeploySchedules(int siteId)
+        {
+            LeadDeployScheduleCollection schedules = new LeadDeployScheduleCollection();
+            schedules.AddRange(DataAccess.Query(
+                "SELECT lead_deploy_schedule_id, site_id, weekday, deploy_time, enabled FROM lead_deploy_schedule WHERE site_id = @siteId ORDER BY weekday, deploy_time",
+                new { siteId },
+                r => new LeadDeploySchedule
+                {
+                    Id = r.Get<int>("lead_deploy_schedule_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    Weekday = (DayOfWeek)r.Get<int>("weekday"),
+                    Time = r.Get<string>("deploy_time"),
+                    Enabled = r.Get<bool>("enabled")
+                }));
+            return schedules;
+        }
+
+        /// <summary>
+        /// Makes the site's deployment times those given.
+        /// </summary>
+        public void SaveLeadSchedules(LeadDeployScheduleCollection schedules, int siteId)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                DataAccess.Execute("DELETE FROM lead_deploy_schedule WHERE site_id = @siteId", new { siteId });
+                foreach (LeadDeploySchedule schedule in schedules)
+                {
+                    schedule.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO lead_deploy_schedule (site_id, weekday, deploy_time, enabled) VALUES (@siteId, @weekday, @Time, @Enabled) RETURNING lead_deploy_schedule_id",
+                        new { siteId, weekday = (int)schedule.Weekday, schedule.Time, schedule.Enabled });
+                }
+
+                scope.Complete();
+            }
+        }
+
+        /// <summary>
+        /// The site's deployment e-mail, or null.
+        /// </summary>
+        public LeadDeployData GetLeadDeployData(int siteId)
+        {
+            return DataAccess.QuerySingle(
+                "SELECT lead_deploy_data_id, site_id, from_name, from_email, subject, body, smtp_server FROM lead_deploy_data WHERE site_id = @siteId",
+                new { siteId },
+                r => new LeadDeployData
+                {
+                    Id = r.Get<int>("lead_deploy_data_id"),
+                    SiteId = r.Get<int>("site_id"),
+                    FromName = r.Get<string>("from_name"),
+                    FromEmail = r.Get<string>("from_email"),
+                    Subject = r.Get<string>("subject"),
+                    Body = r.Get<string>("body"),
+                    SmtpServer = r.Get<string>("smtp_server")
+                });
+        }
+
+        /// <summary>
+        /// Adds or updates the site's deployment e-mail (one a site).
+        /// </summary>
+        public void SaveLeadDeployData(LeadDeployData leadDeployData)
+        {
+            leadDeployData.Id = (int)DataAccess.ExecuteScalar(
+                "INSERT INTO lead_deploy_data (site_id, from_name, from_email, subject, body, smtp_server) VALUES (@SiteId, @FromName, @FromEmail, @Subject, @Body, @SmtpServer) " +
+                "ON CONFLICT (site_id) DO UPDATE SET from_name = EXCLUDED.from_name, from_email = EXCLUDED.from_email, subject = EXCLUDED.subject, body = EXCLUDED.body, " +
+                "smtp_server = EXCLUDED.smtp_server RETURNING lead_deploy_data_id",
+                leadDeployData);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The site's lead types, each with its settings on the content (ActionContent null where it has none).
+        /// </summary>
+        public ActionContentInformationCollection GetActionContentInformation(int siteId, ContentType contentType, int contentId)
+        {
+            ActionContentInformationCollection information = new ActionContentInformationCollection();
+            information.AddRange(DataAccess.Query(
+                "SELECT a.action_id, a.site_id, a.action_type_id, a.action_name, a.title, a.landing_page_id, a.alternate_link_text, a.enabled, " +
+                "ac.action_content_id, ac.content_type_id, ac.content_id, ac.default_action, ac.sort_order, ac.enabled AS content_enabled FROM action a " +
+                "LEFT JOIN action_content ac ON ac.action_id = a.action_id AND ac.content_type_id = @contentType AND ac.content_id = @contentId " +
+                "WHERE a.site_id = @siteId AND a.action_type_id = @lead ORDER BY coalesce(ac.sort_order, 0), a.title",
+                new { siteId, contentType = (int)contentType, contentId, lead = (int)ActionType.Lead },
+                r => new ActionContentInformation
+                {
+                    Action = ReadAction(r),
+                    ActionContent = r.Get<int?>("action_content_id").HasValue ? ReadActionContent(r) : null
+                }));
+            return information;
+        }
+
+        /// <summary>
+        /// Makes the content's lead type settings those of the list (a setting whose ActionContent is null is removed).
+        /// </summary>
+        public void SaveActionContents(ContentType contentType, int contentId, ActionContentInformationCollection information)
+        {
+            DataAccess.Execute("DELETE FROM action_content WHERE content_type_id = @contentType AND content_id = @contentId", new { contentType = (int)contentType, contentId });
+            foreach (ActionContent actionContent in information.Where(i => i.ActionContent != null).Select(i => i.ActionContent))
+            {
+                actionContent.ContentType = contentType;
+                actionContent.ContentId = contentId;
+                actionContent.Id = (int)DataAccess.ExecuteScalar(
+                    "INSERT INTO action_content (action_id, content_type_id, content_id, default_action, sort_order, enabled) " +
+                    "VALUES (@ActionId, @contentType, @contentId, @DefaultAction, @SortOrder, @Enabled) RETURNING action_content_id",
+                    new { actionContent.ActionId, contentType = (int)contentType, contentId, actionContent.DefaultAction, actionContent.SortOrder, actionContent.Enabled });
+            }
+        }
+
+        private static ActionContent ReadActionContent(IDataRecord record)
+        {
+            return new ActionContent
+            {
+                Id = record.Get<int>("action_content_id"),
+                ActionId = record.Get<int>("action_id"),
+                ContentType = (ContentType)record.Get<int>("content_type_id"),
+                ContentId = record.Get<int>("content_id"),
+                DefaultAction = record.Get<bool>("default_action"),
+                SortOrder = record.Get<int>("sort_order"),
+                Enabled = record.Get<bool>("content_enabled")
+            };
+        }
+
+        /// <summary>
+        /// The vendor's leads recorded between the two days (both included).
+        /// </summary>
+        public LeadCollection GetLeadListByVendorAndDateRange(int vendorId, DateTime fromDate, DateTime toDate)
+        {
+            LeadCollection leads = new LeadCollection();
+            leads.AddRange(DataAccess.Query(
+                LeadSelect + " WHERE l.vendor_id = @vendorId AND l.created >= @fromDate AND l.created < @toDate ORDER BY l.created",
+                new { vendorId, fromDate = fromDate.Date, toDate = toDate.Date.AddDays(1) },
+                r => ReadLeadDeployInformation(r).Lead));
+            return leads;
+        }
+
+        public void DeleteLeadForm(int leadFormId)
+        {
+            DataAccess.Execute("DELETE FROM lead_form WHERE lead_form_id = @leadFormId", new { leadFormId });
+        }
 
         /// <summary>
         /// The site's actions (lead and clickthrough types) by title.

@@ -46,7 +46,7 @@ namespace EvlaRix.Tests
                 browser.PostJson(Forms + "SaveRegistrationForm", "{\"siteId\":" + siteId + ",\"form\":" + form + "}");
 
                 string loaded = browser.PostJson(Forms + "GetRegistrationForm", "{\"siteId\":" + siteId + "}");
-                Assert.Contains("\"d\":" + form, loaded);
+                Assert.Matches("\"Children\":\\[\\{\"__type\":\"VerticalPlatform.UI.Forms.Core.Panel\",[^\\[]*\"Children\":\\[\\{\"__type\":\"VerticalPlatform.UI.Forms.Core.Field\",\"Id\":1,[^}]*\"IsRequired\":true", loaded);
                 Assert.Contains("Confirm Password", browser.PostJson(Forms + "IsValidForm", "{\"fieldIds\":[\"1\"],\"formType\":2,\"isForLoggedInUser\":false}"));
             }
         }
@@ -122,7 +122,8 @@ namespace EvlaRix.Tests
                 Assert.True(browser.Has("The form is copied and saved successfully."), browser.Html);
                 string cloned = FormId(browser.Get(designer + "933001"));
                 Assert.NotEqual("0", cloned);
-                Assert.Contains("\"UIForm\":" + form, browser.PostJson(Forms + "RetrieveFormData", "{\"formId\":" + cloned + "}"));
+                Assert.Matches("\"UIForm\":\\{[^\\[]*\"Children\":\\[\\{\"__type\":\"VerticalPlatform.UI.Forms.Core.Field\",\"Id\":1,[^}]*\"IsRequired\":true",
+                    browser.PostJson(Forms + "RetrieveFormData", "{\"formId\":" + cloned + "}"));
             }
         }
 

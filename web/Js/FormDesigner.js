@@ -2,7 +2,7 @@
 // application's registration form; ModuleAdmin/Article/ReviewFormDesigner.aspx: a review type's form), through FormService
 // (webServiceUrl, set by the page's startup script with the page's other variables). The form's parts are listed in #formDesigner
 // in their order (a page's or panel's parts under it); a field of the list that GetFieldsHtmlByFieldContentType gives is added at
-// the end, a part moves up or down among its siblings or goes, a field may be made required. Save checks the form's required
+// the end with its control (GetField), a part moves up or down among its siblings or goes, a field may be made required. Save checks the form's required
 // fields (IsValidForm; a review form: ValidateReviewFormData), saves it and goes back to redirectUrl.
 VP.FormDesigner = (function () {
     var FieldType = 'VerticalPlatform.UI.Forms.Core.Field', form, designer, parts, message;
@@ -125,9 +125,11 @@ VP.FormDesigner = (function () {
         designer.find('.addField').click(function () {
             var option = fields.find('select option:selected'), id = parseInt(option.val(), 10);
             if (id > 0) {
-                form.Children = collect(parts.children('ol'), []);
-                form.Children.push({ __type: FieldType, Id: id, FieldText: $.trim(option.text()), IsRequired: false });
-                show(form);
+                call('GetField', { fieldId: id }, function (field) {
+                    form.Children = collect(parts.children('ol'), []);
+                    form.Children.push({ __type: FieldType, Id: id, FieldText: field.FieldText, FieldType: field.FieldType, IsRequired: false });
+                    show(form);
+                });
             }
         });
         parts.on('click', 'a.up, a.down, a.remove', function (e) {

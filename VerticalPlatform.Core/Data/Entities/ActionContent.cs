@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// An action (lead or clickthrough type) set on a content (table action_content): enabled, the default or not, in its order.
+    /// A lead type (action) offered on a content, with its order and whether it is the default (table action_content).
     /// </summary>
     [Serializable]
     public class ActionContent

@@ -7,9 +7,15 @@ namespace VerticalPlatform.Core.Data.Entities
     {
         Lead = 1,
         LeadType = Lead,
+        Leads = Lead,
         Clickthrough = 2,
+        ClickThrough = Clickthrough,
         DirectClickthrough = 3,
         LeadResponse = 4,
-        CollectCustomerInformation = 5
+        CollectCustomerInformation = 5,
+
+        // The lead types that a vendor's office set-up and its settings templates' action locations list.
+        Submission = Lead,
+        Display = Lead
     }
 }

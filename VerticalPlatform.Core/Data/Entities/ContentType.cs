@@ -47,7 +47,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Asset = 31,
         Unknown = 0,
         ArticleType = 40,
-        Articles = 41,
+        Articles = Article,
         Authors = 42,
         Collection = 43,
         ForumThread = 44,
@@ -84,12 +84,35 @@ namespace VerticalPlatform.Core.Data.Entities
         Products = Product,
         ProductTabs = Specification,
         SearchGroups = SearchGroup,
+        Web = 80,
+        Campaign = 81,
+        Exhibition = 82,
+        ExhibitionCategory = 83,
+        ExhibitionVendorSpecial = 84,
+        SubSite = 85,
+        Author = Authors,
+        Password = 90,
+        GalleryPhoto = 91,
+        ContentSelectionsAllContentTypes = 92,
+        SelectedItem = 93,
+        Catalogues = Catalog,
+
+        // The vendors' area (J23): VendorInfoModel and VendorTopTenContent name the vendor, product, article and campaign types
+        // Vendors, Products, Articles and BulkEmails (the same values); a vendor contact's and a settings template's locations, a
+        // price group's.
+        Vendors = Vendor,
+        BulkEmails = Campaign,
+        Contact = 100,
+        VendorSettingsTemplate = 101,
+        VendorPage = VendorSettingsTemplate,
+        VendorCurrencyLocation = 102,
+        Solution = 103,
+
         // The pages' web services (J33): FormService names the user (registration) fields and the lead form's fields User and
         // Affiliate; the autocompletes name the tags, campaigns and compression groups ContentTag, CampaignFolder and ProductCompression.
         User = RegistrationPageFields,
         Affiliate = LeadType,
         ContentTag = Tag,
-        Campaign = 81,
         CampaignFolder = Campaign,
         ProductCompression = ProductCompressionGroup,
         BonusAddOn = 400

@@ -1,8 +1,9 @@
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// The lead form of a lead type for a content of a site (table lead_form), or the application's lead form (no site, lead type or
-    /// content); Definition is its form (VerticalPlatform.UI.Forms.Core) as XML.
+    /// A lead form (table lead_form): its definition (a VerticalPlatform.UI.Forms.Core.Form, XML), thank-you message, e-mails and
+    /// confirmation e-mail template, for a lead type (ActionId) and a content (ContentTypeId, ContentId; a site's own form: SubSite
+    /// and the site's id), for logged-in users or not. The application's forms have no site, lead type or content.
     /// </summary>
     public class LeadForm
     {
@@ -20,13 +21,15 @@ namespace VerticalPlatform.Core.Data.Entities
 
         public string Title { get; set; }
 
+        public string Definition { get; set; }
+
         public string ThankMsg { get; set; }
 
         public string EmailSubject { get; set; }
 
         public string EmailBody { get; set; }
 
-        public string Definition { get; set; }
+        public string ConfirmationEmailTemplate { get; set; }
 
         public bool Enabled { get; set; }
     }
