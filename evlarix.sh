@@ -194,6 +194,8 @@ EOF
         [ -f "$ROOT/$f" ] || die "$f is missing"
         psql_as "$EVLARIX_DB_USER" "$EVLARIX_DB" -f "$ROOT/$f" > /dev/null
     done
+    # The bulk e-mail provider's stand-in keeps lists and campaigns of this database's sites and campaigns: a new database, a new provider.
+    rm -rf "$WEB/App_Data/BulkEmailProvider"
 }
 
 # --- the scheduler service's stand-in (stubs/SchedulerService) ----------------------------------------
@@ -239,10 +241,21 @@ stop_pid() {
     rm -f "$file"
 }
 
+# Mono's time zones (TZDIR): the system's, and the Windows ids that the code names (AddCampaignSchedule's default).
+time_zones() {
+    local dir="$RUN/zoneinfo" entry
+    mkdir -p "$dir"
+    for entry in /usr/share/zoneinfo/*; do
+        ln -sfn "$entry" "$dir/$(basename "$entry")"
+    done
+    ln -sfn /usr/share/zoneinfo/America/Los_Angeles "$dir/Pacific Standard Time"
+}
+
 fastcgi_start() {
     say "starting fastcgi-mono-server4 on 127.0.0.1:$EVLARIX_FASTCGI_PORT for $WEB"
     : > "$RUN/fastcgi.log"
-    nohup fastcgi-mono-server4 --applications="/:$WEB" --socket="tcp:127.0.0.1:$EVLARIX_FASTCGI_PORT" \
+    time_zones
+    TZDIR="$RUN/zoneinfo" nohup fastcgi-mono-server4 --applications="/:$WEB" --socket="tcp:127.0.0.1:$EVLARIX_FASTCGI_PORT" \
         --logfile="$RUN/fastcgi.log" --loglevels=Standard < /dev/null > "$RUN/fastcgi.out" 2>&1 &
     echo $! > "$RUN/fastcgi.pid"
 }
@@ -283,6 +296,8 @@ http {
             fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
             fastcgi_param PATH_INFO "";
             fastcgi_read_timeout 300s;
+            # The campaign deployment streams its progress (CampaignDeployProgress.aspx).
+            fastcgi_buffering off;
             fastcgi_pass 127.0.0.1:$EVLARIX_FASTCGI_PORT;
         }
     }

@@ -73,6 +73,22 @@ namespace VerticalPlatform.Admin.Web.Configuration
             return int.Parse(GetSetting("DefaultPageSize"), CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// Recipients that a segment's recipient report downloads at once; a bigger report is made offline.
+        /// </summary>
+        public static int GetExcelReportRecipientLimit
+        {
+            get { return int.Parse(GetSetting("ExcelReportRecipientLimit"), CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
+        /// The secret that signs the public users' links to their subscription preferences.
+        /// </summary>
+        public static string SubscriptionPreferencesHMACSecretKey
+        {
+            get { return GetSetting("SubscriptionPreferencesHMACSecretKey"); }
+        }
+
         private static string GetSetting(string key)
         {
             return ConfigurationManager.AppSettings[key];

@@ -160,12 +160,92 @@ namespace VerticalPlatform.Core.Helpers
             return SplitWords(messageType.ToString());
         }
 
+        public static string GetEmailProviderName(EmailProvider emailProvider)
+        {
+            return emailProvider == EmailProvider.WiredMinds ? "Wired Minds" : SplitWords(emailProvider.ToString());
+        }
+
+        /// <summary>
+        /// The name of a segment type: the first of its names (Dynamic, Email List, File Upload, Merge Suppression).
+        /// </summary>
+        public static string GetSegmentTypeName(SegmentType segmentType)
+        {
+            switch (segmentType)
+            {
+                case SegmentType.Dynamic:
+                    return "Dynamic";
+                case SegmentType.EmailList:
+                    return "Email List";
+                case SegmentType.FileUpload:
+                    return "File Upload";
+                default:
+                    return SplitWords(segmentType.ToString());
+            }
+        }
+
+        public static string GetSegmentOperatorName(SegmentOperator segmentOperator)
+        {
+            return SplitWords(segmentOperator.ToString());
+        }
+
+        public static string GetSegmentFieldTypeName(SegmentFieldType segmentFieldType)
+        {
+            return SplitWords(segmentFieldType.ToString());
+        }
+
         /// <summary>
         /// The status's name in words; the one value of PaymentSent, Finalized and GiftVoucherAssigned is "Payment Sent".
         /// </summary>
         public static string GetReviewStatusDisplayText(ReviewStatus reviewStatus)
         {
             return reviewStatus == ReviewStatus.PaymentSent ? "Payment Sent" : SplitWords(reviewStatus.ToString());
+        }
+
+        /// <summary>
+        /// The name of a campaign status: the name that the add campaign dialog gives its value.
+        /// </summary>
+        public static string GetCampaignStatusName(CampaignStatus status)
+        {
+            switch (status)
+            {
+                case CampaignStatus.InProgress:
+                    return "In Progress";
+                case CampaignStatus.Submitted:
+                    return "Submitted";
+                case CampaignStatus.MaterialsReceived:
+                    return "Materials Received";
+                case CampaignStatus.Approved:
+                    return "Approved";
+                case CampaignStatus.PublishAndDeploy:
+                    return "Publish And Deploy";
+                case CampaignStatus.Scheduled:
+                    return "Scheduled";
+                case CampaignStatus.Sent:
+                    return "Sent";
+                default:
+                    return SplitWords(status.ToString());
+            }
+        }
+
+        /// <summary>
+        /// The status of a name that GetCampaignStatusName gives, or Unknown.
+        /// </summary>
+        public static int GetCampaignStatusByText(string text)
+        {
+            foreach (CampaignStatus status in Enum.GetValues(typeof(CampaignStatus)))
+            {
+                if (GetCampaignStatusName(status) == text)
+                {
+                    return (int)status;
+                }
+            }
+
+            return (int)CampaignStatus.Unknown;
+        }
+
+        public static string GetCampaignRecipientStatusName(CampaignRecipientStatus status)
+        {
+            return SplitWords(status.ToString());
         }
 
         public static string GetForumThreadDisplaySettingText(this ForumThreadDisplaySetting displaySetting)

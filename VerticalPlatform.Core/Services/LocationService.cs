@@ -328,6 +328,20 @@ namespace VerticalPlatform.Core.Services
             return regions;
         }
 
+        #region Segment rules (J31)
+
+        /// <summary>
+        /// The country's enabled states by name.
+        /// </summary>
+        public StateCollection GetStatesByCountryId(int countryId)
+        {
+            StateCollection states = new StateCollection();
+            states.AddRange(DataAccess.Query("SELECT state_id, country_id, state_name, flag1 FROM state WHERE enabled AND country_id = @countryId ORDER BY state_name", new { countryId }, ReadState));
+            return states;
+        }
+
+        #endregion
+
         /// <summary>
         /// The region, or null (GetRegionById under the name that the vendor pages call).
         /// </summary>

@@ -1,7 +1,8 @@
 using System.Web.Script.Serialization;
-using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data;
+using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Web.Dto.TemplatesDownload;
+using VerticalPlatform.Messaging;
 using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Web.Dto.Vendor;
 
@@ -9,6 +10,7 @@ namespace VerticalPlatform.Core.Services
 {
     /// <summary>
     /// Queues messages to the platform's background programs (table message_queue: the kind of message and its JSON).
+    /// A message that can't be queued is a MessagingException.
     /// </summary>
     public class MessagingService
     {
@@ -20,11 +22,26 @@ namespace VerticalPlatform.Core.Services
             Queue("SearchableDataModifiedContent", modifiedContent);
         }
 
+        /// <summary>
+        /// Asks for a segment's recipient report to be made offline and its path mailed.
+        /// </summary>
+        public void QueueSegmentRecipientRegenerateMessage(ExcelDownloadInformation downloadInformation)
+        {
+            Queue("SegmentRecipientRegenerate", downloadInformation);
+        }
+
         private static void Queue(string messageType, object message)
         {
-            DataAccess.Execute(
-                "INSERT INTO message_queue (message_type, body) VALUES (@messageType, @body)",
-                new { messageType, body = new JavaScriptSerializer().Serialize(message) });
+            try
+            {
+                DataAccess.Execute(
+                    "INSERT INTO message_queue (message_type, body) VALUES (@messageType, @body)",
+                    new { messageType, body = new JavaScriptSerializer().Serialize(message) });
+            }
+            catch (DataException ex)
+            {
+                throw new MessagingException("The message could not be queued as " + messageType + ".", ex);
+            }
         }
 
         /// <summary>

@@ -521,6 +521,22 @@ namespace VerticalPlatform.Core.Services
             return vendors;
         }
 
+        #region Vendors' products (J30)
+
+        /// <summary>
+        /// The vendor's products by name.
+        /// </summary>
+        public ProductCollection GetProductsByVendorId(int vendorId)
+        {
+            ProductCollection products = new ProductCollection();
+            products.AddRange(DataAccess.Query(
+                "SELECT p.product_id, p.site_id, p.product_name, p.enabled FROM product p JOIN product_vendor pv ON pv.product_id = p.product_id WHERE pv.vendor_id = @vendorId ORDER BY p.product_name",
+                new { vendorId },
+                ReadProduct));
+            return products;
+        }
+
+        #endregion
 
         private const string CompletenessColumns = "SELECT product_completeness_id, site_id, content_type_id, content_property_id, content_property_name, " +
             "completeness_score, incompleteness_score, enabled, count(*) OVER () AS total_count FROM product_completeness";

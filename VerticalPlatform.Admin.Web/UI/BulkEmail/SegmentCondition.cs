@@ -1,3 +1,5 @@
+using VerticalPlatform.Core.Data.Entities;
+
 namespace VerticalPlatform.Admin.Web.UI.BulkEmail
 {
     /// <summary>
@@ -10,5 +12,24 @@ namespace VerticalPlatform.Admin.Web.UI.BulkEmail
         public int OperatorId { get; set; }
 
         public string Value { get; set; }
+
+        /// <summary>
+        /// The condition as the rule's entity, or null when it has no value or no known operator.
+        /// </summary>
+        public VerticalPlatform.Core.Data.Entities.SegmentCondition PopulateSegmentCondition(int segmentFieldId)
+        {
+            if (string.IsNullOrEmpty(this.Value) || !System.Enum.IsDefined(typeof(SegmentOperator), this.OperatorId))
+            {
+                return null;
+            }
+
+            return new VerticalPlatform.Core.Data.Entities.SegmentCondition
+            {
+                Id = this.Id,
+                SegmentFieldId = segmentFieldId,
+                Operator = (SegmentOperator)this.OperatorId,
+                Value = this.Value.Trim()
+            };
+        }
     }
 }

@@ -23,6 +23,7 @@ namespace VerticalPlatform.Core.Data.Entities
         DatePicker = 30,
         CheckBox = 31,
         Optin = 32,
+        CheckListBox = CheckList,
 
         // The pages' web services (J33): FormService names the option controls SingleSelectList, MultipleSelectList and Radio;
         // the form designer's headings.

@@ -9,7 +9,6 @@ using Syncfusion.XlsIO;
 using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core;
-using VerticalPlatform.Core.Configurations;
 using VerticalPlatform.Core.Data.Collections;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Dao.Implementations;
@@ -755,7 +754,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     sheet.Range[rowIndex, emailCol].Value = publicUser.Email;
                     sheet.Range[rowIndex, statusCol].Value = EnumHelper.GetCampaignRecipientStatusName(recipient.Status);
 
-                    var publicUserProfile = _userService.GetUserProfile(publicUser.Id);
+                    var publicUserProfile = _userService.GetPublicUserProfileByUserId(publicUser.Id);
 
                     if (publicUserProfile != null)
                     {
@@ -818,7 +817,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     if (publicUser != null)
                     {
                         sheet.Range[rowIndex, emailCol].Value = publicUser.Email;
-                        var publicUserProfile = _userService.GetUserProfile(publicUser.Id);
+                        var publicUserProfile = _userService.GetPublicUserProfileByUserId(publicUser.Id);
                         if (publicUserProfile != null)
                         {
                             sheet.Range[rowIndex, fNameCol].Value = publicUserProfile.FirstName;
@@ -877,7 +876,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     if (publicUser != null)
                     {
                         sheet.Range[rowIndex, emailCol].Value = publicUser.Email;
-                        var publicUserProfile = _userService.GetUserProfile(publicUser.Id);
+                        var publicUserProfile = _userService.GetPublicUserProfileByUserId(publicUser.Id);
                         if (publicUserProfile != null)
                         {
                             sheet.Range[rowIndex, fNameCol].Value = publicUserProfile.FirstName;
@@ -951,7 +950,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 {
                     sheet.Range[rowIndex, emailCol].Value = publicUser.Email;
 
-                    var publicUserProfile = _userService.GetUserProfile(publicUser.Id);
+                    var publicUserProfile = _userService.GetPublicUserProfileByUserId(publicUser.Id);
 
                     if (publicUserProfile != null)
                     {
@@ -1032,7 +1031,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     if (publicUser != null)
                     {
                         sheet.Range[rowIndex, emailCol].Value = publicUser.Email;
-                        var publicUserProfile = _userService.GetUserProfile(publicUser.Id);
+                        var publicUserProfile = _userService.GetPublicUserProfileByUserId(publicUser.Id);
                         if (publicUserProfile != null)
                         {
                             sheet.Range[rowIndex, fNameCol].Value = publicUserProfile.FirstName;
