@@ -127,6 +127,20 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void IPGroupAddressesAreListedAndDeletedThroughAjaxService()
+        {
+            using (Browser browser = Content.Admin())
+            {
+                string list = "{\"groupId\":933001,\"pageSize\":10,\"pageIndex\":1}";
+                Assert.Contains("\"IPAddress\":\"10.33.0.1\"", browser.PostJson(Ajax + "GetIPAddressList", list));
+                Assert.Contains("pconid=", browser.PostJson(Ajax + "GetIPAddressEditLink", "{\"ipId\":933001}"));
+
+                browser.PostJson(Ajax + "DeleteIPAddress", "{\"ipId\":933001}");
+                Assert.DoesNotContain("10.33.0.1", browser.PostJson(Ajax + "GetIPAddressList", list));
+            }
+        }
+
         /// <summary>The id of the form that the review form designer's page opens (0: none yet).</summary>
         private static string FormId(Browser browser)
         {

@@ -114,3 +114,7 @@ SELECT a.user_id, 93301 FROM admin_user a JOIN membership_user m ON m.user_id = 
 -- J33: a second review type, which gets the review form of 930001 through the clone dialog.
 INSERT INTO review_type (review_type_id, site_id, article_type_id, article_type_template_id, review_type_name, title)
 SELECT 933001, site_id, 930001, 930001, 'J33 clone target reviews', 'Clone target reviews' FROM site WHERE site_name = 'EvlaRix Demo';
+
+-- J33: an IP group with one address, which the group list's script lists and deletes through AjaxService.
+INSERT INTO request_ip_group (request_ip_group_id, group_name) VALUES (933001, 'J33 crawlers');
+INSERT INTO request_ip_address (request_ip_address_id, ip_address, request_ip_group_id, description) VALUES (933001, '10.33.0.1', 933001, 'J33 crawler');
