@@ -7,7 +7,10 @@ namespace EvlaRix.Tests
     // J23: vendors, their tabs and dialogs, consolidation.
     public class J23Vendors
     {
-        private const int ContactTypePopup = 208;  // (int)EvlaRix.PopupControl.VendorContactType
+        private const int ContactTypePopup = 208;        // (int)EvlaRix.PopupControl.VendorContactType
+        private const int EnableDisablePopup = 126;      // EnableDisableVendor
+        private const int SettingsTemplatePopup = 22;    // AddEditVendorSettingsTemplate
+        private const int TemplateLocationsPopup = 216;  // VendorSettingsTemplateLocations
 
         [Fact]
         public void VendorWithParametersIsListedAndKeepsAContactAddedThroughTheContactDialogs()
@@ -15,7 +18,7 @@ namespace EvlaRix.Tests
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 int vendorId = AddVendor(browser, "Acme Optics");
-                Assert.True(browser.Get("/ModuleAdmin/Vendors/VendorList.aspx").Has("Acme Optics"), browser.Html);
+                Assert.True(browser.Get("/ModuleAdmin/Vendors/VendorList.aspx").Submit("btnSearchVendors", "txtSearchVendors", "Acme").Has("Acme Optics"), browser.Html);
 
                 browser.Get(InfoUrl(vendorId)).PostBack("lbtnContactDetail").InDialog(
                     "/DialogHost.aspx?pconid=" + ContactTypePopup,
@@ -31,6 +34,61 @@ namespace EvlaRix.Tests
                 browser.Get(InfoUrl(vendorId)).PostBack("lbtnContactDetail");
                 Assert.True(browser.Has("General Contact") && browser.Has("1 Lens Way, Rochester") && browser.Has("sales@acme.example")
                     && browser.Has("555-0100") && browser.Has("http://acme.example/") && browser.Has("All Countries"), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void DisabledVendorIsListedDisabled()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                int vendorId = AddVendor(browser, "Dim Lamps");
+                browser.Get(InfoUrl(vendorId)).InDialog("/DialogHost.aspx?pconid=" + EnableDisablePopup, "btnSave", "rblEnableDisableVendor", "0");
+                Assert.True(browser.DialogHtml.Contains("Disable vendor only"), browser.DialogHtml);
+                browser.Submit("btnSave");
+
+                Assert.Matches("<td>" + vendorId + "</td>(?:(?!</tr>).)*Disabled", browser.Get("/ModuleAdmin/Vendors/VendorList.aspx").Submit("btnSearchVendors", "txtSearchVendorId", vendorId.ToString()).Html.Replace("\n", " "));
+            }
+        }
+
+        [Fact]
+        public void ConsolidationAddsTheSourceAsAChildOfTheTarget()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                int parent = AddVendor(browser, "Parent Optics");
+                int child = AddVendor(browser, "Child Lenses");
+                browser.Get("/ModuleAdmin/Vendors/VendorConsolidation.aspx").PostBack("txtSourceVendor", "txtSourceVendor", child.ToString())
+                    .PostBack("txtTargetVendor", "txtTargetVendor", parent.ToString()).Submit("btnAddAsChild");
+                Assert.True(browser.Has("have been added to the Target Parent Vendor"), browser.Html);
+
+                browser.Get(InfoUrl(parent)).PostBack("lbtnChildVendors");
+                Assert.True(browser.Has("Child Lenses"), browser.Html);
+                browser.Get("/ModuleAdmin/Vendors/VendorList.aspx").PostBack("ddlFilterBy", "ddlFilterBy", "Child");
+                Assert.True(browser.Has("Child Lenses") && browser.Has("Parent Optics (" + parent + ")") && !browser.Has(">Parent Optics<"), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void SettingsTemplateIsSavedOnceItHasALocation()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                int vendorId = AddVendor(browser, "Template Optics");
+                browser.Get(InfoUrl(vendorId)).PostBack("lbtnSettingsTemplate")
+                    .InDialog("/DialogHost.aspx?pconid=" + SettingsTemplatePopup + "&cid=0", "btnSave", "txtSettingsTemplateName", "Europe", "txtSortOrder", "1");
+                browser.Submit("btnSave");
+                Assert.True(browser.Has("Please set locations in all vendor settings templates."), browser.Html);
+
+                browser.InDialog("/DialogHost.aspx?pconid=" + TemplateLocationsPopup + "&cid=-1", dialog => dialog
+                    .Submit("btnAddLocation", "locationType", "rdbCountry", "ddlCountry", "4").Submit("btnSave"));
+                browser.Submit("btnSave");
+                Assert.True(browser.At("/VendorInfo.aspx") && browser.Has("saved successfully"), browser.Html);
+
+                browser.Get(InfoUrl(vendorId)).PostBack("lbtnSettingsTemplate");
+                string templateId = Regex.Match(browser.Html, @"lblSettingsTemplateId_\d+"">(\d+)<").Groups[1].Value;
+                Assert.True(browser.Has("Europe") && templateId.Length > 0, browser.Html);
+                Assert.True(browser.Get("/DialogHost.aspx?pconid=" + TemplateLocationsPopup + "&cid=" + templateId).Has("Germany"), browser.Html);
             }
         }
 

@@ -194,7 +194,8 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 {
                     ContentType = ContentType.Vendors,
                     LocationId = locationService.GetDefaultRegion().Id,
-                    LocationType = LocationType.Region
+                    LocationType = LocationType.Region,
+                    Enabled = true
                 };
                 model.ModifiedLocations.Add(vendorCountryLocation);
 
@@ -204,6 +205,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 vendorCurrencyLocation.LocationId = usCountry.Id;
                 vendorCurrencyLocation.LocationType = LocationType.Country;
                 vendorCurrencyLocation.CurrencyId = dolalrCurrency.Id;
+                vendorCurrencyLocation.Enabled = true;
                 model.ModifiedCurrencyLocations.Add(vendorCurrencyLocation);
             }
 
