@@ -383,6 +383,18 @@ INSERT INTO role (role_name) VALUES ('Media Coordinator'), ('Sales Person');
 INSERT INTO page (site_id, page_name) SELECT site_id, 'VendorDetail' FROM site WHERE site_name = 'EvlaRix Demo';
 
 -- ---------------------------------------------------------------------------------------------------------------------
+-- The pages' web services (job J33): the predefined fields that a registration form must hold (PredefinedFieldType: the ids;
+-- a lead form's submit button is J24's Submit), and the application's fields (of no site) that stand on the predefined
+-- fields, with their controls (FieldType: Text 21, Select 22, Button 28), which the form designers offer.
+INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM VALUE VALUES
+    (9, 'Email Address'), (10, 'Password'), (11, 'Confirm Password'), (12, 'Username'), (13, 'Register');
+SELECT setval(pg_get_serial_sequence('predefined_field', 'predefined_field_id'), 13);
+INSERT INTO field (site_id, field_name, field_type_id, predefined_field_id, enabled)
+SELECT NULL, field_text, CASE WHEN predefined_field_id IN (1, 2) THEN 22 WHEN predefined_field_id IN (3, 4, 5, 6, 7, 8, 13) THEN 28 ELSE 21 END,
+    predefined_field_id, TRUE
+FROM predefined_field ORDER BY predefined_field_id;
+
+-- ---------------------------------------------------------------------------------------------------------------------
 -- Product uploads (J20): the super user's contact with the e-mail of its sign-in (as the user pages keep an admin user's
 -- e-mail), to which an uploaded product template's task reports.
 INSERT INTO contact (contact_entity_type_id, contact_entity_id) SELECT 1, user_id FROM admin_user WHERE aspnet_user_id = '49678f95-7b5a-45eb-8e3f-744a425626dd';

@@ -152,6 +152,14 @@ namespace VerticalPlatform.Admin.Web.Configuration
         }
 
         /// <summary>
+        /// Suggestions that an autocomplete of the pages (AjaxService) offers at most.
+        /// </summary>
+        public static int GetAutoCompletePageSize()
+        {
+            return int.Parse(GetSetting("AutoCompletePageSize"), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// What separates the values of a cell of an uploaded product template (its category ids, compression groups).
         /// </summary>
         public static string ExcelMultiValueDelimiter

@@ -463,6 +463,21 @@ namespace VerticalPlatform.Core.Services
             return leads;
         }
 
+        public void DeleteLeadForm(int leadFormId)
+        {
+            DataAccess.Execute("DELETE FROM lead_form WHERE lead_form_id = @leadFormId", new { leadFormId });
+        }
+
+        /// <summary>
+        /// The site's actions (lead and clickthrough types) by title.
+        /// </summary>
+        public ActionCollection GetActionsForSite(int siteId)
+        {
+            ActionCollection actions = new ActionCollection();
+            actions.AddRange(DataAccess.Query(ActionColumns + " WHERE site_id = @siteId ORDER BY title, action_id", new { siteId }, ReadAction));
+            return actions;
+        }
+
         #region Products (J19)
 
         private const string ActionUrlColumns = "SELECT action_url_id, action_id, content_type_id, content_id, url, new_window, enabled FROM action_url";

@@ -115,3 +115,17 @@ INSERT INTO article_type (article_type_id, site_id, article_type) SELECT 970001,
 INSERT INTO custom_property (custom_property_id, site_id, property_name, property_data_type)
 SELECT 970001, site_id, 'J07 speaker', 'System.String' FROM site WHERE site_name = 'EvlaRix Demo';
 INSERT INTO article_type_parameter (article_type_id, parameter_type_id, parameter_value) VALUES (970001, 215, '970001');
+
+-- J33: an admin application message for the seeded admin user, which the master page shows until its close button hides it.
+INSERT INTO application_message (application_message_id, application_type_id, message_type_id, message_text)
+VALUES (93301, 1, 3, 'J33 message to close');
+INSERT INTO user_application_message (user_id, application_message_id)
+SELECT a.user_id, 93301 FROM admin_user a JOIN membership_user m ON m.user_id = a.aspnet_user_id WHERE m.user_name = 'admin';
+
+-- J33: a second review type, which gets the review form of 930001 through the clone dialog.
+INSERT INTO review_type (review_type_id, site_id, article_type_id, article_type_template_id, review_type_name, title)
+SELECT 933001, site_id, 930001, 930001, 'J33 clone target reviews', 'Clone target reviews' FROM site WHERE site_name = 'EvlaRix Demo';
+
+-- J33: an IP group with one address, which the group list's script lists and deletes through AjaxService.
+INSERT INTO request_ip_group (request_ip_group_id, group_name) VALUES (933001, 'J33 crawlers');
+INSERT INTO request_ip_address (request_ip_address_id, ip_address, request_ip_group_id, description) VALUES (933001, '10.33.0.1', 933001, 'J33 crawler');

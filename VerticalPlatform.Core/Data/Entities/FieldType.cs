@@ -23,6 +23,14 @@ namespace VerticalPlatform.Core.Data.Entities
         DatePicker = 30,
         CheckBox = 31,
         Optin = 32,
-        CheckListBox = CheckList
+        CheckListBox = CheckList,
+
+        // The pages' web services (J33): FormService names the option controls SingleSelectList, MultipleSelectList and Radio;
+        // the form designer's headings.
+        SingleSelectList = Select,
+        MultipleSelectList = CheckList,
+        Radio = RadioList,
+        Section = 40,
+        Header = 41
     }
 }

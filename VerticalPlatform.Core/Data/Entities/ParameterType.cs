@@ -256,6 +256,9 @@ namespace VerticalPlatform.Core.Data.Entities
         Vendors_TopTenContentAssociation = VendorTopTen,
         VendorManualContentCategoryAssociation = VendorCategory,
 
+        // The pages' web services (J33): a site's own registration form (FormService).
+        RegistrationFormDefinition = 500,
+
         // Products (J19): a product's parameters (ProductParameterDetail keeps the dates under StartDate, EndDate and DisabledDate,
         // which the product's save reads as ProductStartDate and ProductEndDate), the names of the ranks of a site, and the site's
         // default clickthrough action (read as DefaultClickthrough and DefaultClickthroughActionId).

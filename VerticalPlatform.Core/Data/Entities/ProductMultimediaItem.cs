@@ -3,7 +3,7 @@ using System;
 namespace VerticalPlatform.Core.Data.Entities
 {
     /// <summary>
-    /// A multimedia item of a product (table product_multimedia_item); what it shows are its settings (ProductMultimediaItemSetting).
+    /// A multimedia item of a product (table product_multimedia_item) in the product's order; what it shows are its settings (ProductMultimediaItemSetting).
     /// </summary>
     [Serializable]
     public class ProductMultimediaItem

@@ -17,6 +17,8 @@ using EvlaRix.Helpers;
 
 namespace EvlaRix.ModuleAdmin.Vendors
 {
+    using Product = VerticalPlatform.Core.Data.Entities.Product;
+
     public class ProductSummaryControl : ControlBase
     {
         #region constants

@@ -29,4 +29,6 @@
     <asp:Panel ID="pnlDownload" runat="server"><asp:RadioButton ID="rdbXlsx" runat="server" GroupName="format" Text=".xlsx" Checked="true" />
         <asp:RadioButton ID="rdbXls" runat="server" GroupName="format" Text=".xls" />
         <asp:Button ID="btnDownload" runat="server" Text="Download" CausesValidation="false" OnClick="btnDownload_Click" /></asp:Panel>
+    <%-- The content id is chosen with the content picker that the page starts (AjaxService). --%>
+    <script src="<%= ResolveUrl("~/Js/JQuery/jquery.contentPicker.js") %>" type="text/javascript"></script>
 </asp:Content>

@@ -1,3 +1,5 @@
+using VerticalPlatform.Core.Data.Entities;
+
 namespace VerticalPlatform.Core.Data.Dao.Implementations
 {
     /// <summary>
@@ -24,5 +26,17 @@ namespace VerticalPlatform.Core.Data.Dao.Implementations
         public int StartIndex { get; set; }
 
         public int EndIndex { get; set; }
+
+        /// <summary>
+        /// The products' own filters of the content pickers (AjaxService): enabled or not, the status, and leaving out the parent
+        /// products (that have products related as SKUs) or the products related to a parent.
+        /// </summary>
+        public bool? Enabled { get; set; }
+
+        public Status? Status { get; set; }
+
+        public bool ExcludeParentProducts { get; set; }
+
+        public bool ExcludeParentChildProducts { get; set; }
     }
 }

@@ -12,6 +12,8 @@ using EvlaRix.Helpers;
 
 namespace EvlaRix.ModuleAdmin.Vendors
 {
+    using Product = VerticalPlatform.Core.Data.Entities.Product;
+
 	public class VendorAnalyticsLanding : PageBase
 	{
 		private readonly LeadService _leadService = ServiceFactory.CreateService<LeadService>();

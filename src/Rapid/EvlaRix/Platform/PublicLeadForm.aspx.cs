@@ -8,6 +8,7 @@ using VerticalPlatform.Core.Data.Entities;
 using VerticalPlatform.Core.Services;
 using VerticalPlatform.UI.Forms.Core;
 using Field = VerticalPlatform.UI.Forms.Core.Field;
+using Form = VerticalPlatform.UI.Forms.Core.Form;
 
 namespace EvlaRix.Rapid
 {
