@@ -2268,5 +2268,80 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        #region A vendor's campaigns (J23)
+
+        /// <summary>
+        /// The site's campaigns of the vendor (the campaign's vendor, content_to_content), one page, by scheduled date (newest first).
+        /// </summary>
+        public CampaignCollection GetCampaignsVendorSpecificByVendorId(int siteId, int vendorId, int pageSize, int pageIndex)
+        {
+            return this.VendorCampaigns(VendorSpecificCampaign, siteId, vendorId, null, null, pageSize, pageIndex);
+        }
+
+        /// <summary>
+        /// The site's campaigns that carry the vendor's products (product_vendor) or the solutions associated with the vendor, one page,
+        /// by scheduled date (newest first).
+        /// </summary>
+        public CampaignCollection GetCampaignWithVendorAssociatedContentsBySiteIdVendorId(int siteId, int vendorId, int pageSize, int pageIndex)
+        {
+            return this.VendorCampaigns(VendorContentCampaign, siteId, vendorId, null, null, pageSize, pageIndex);
+        }
+
+        /// <summary>
+        /// The site's campaigns related to the vendor (its own and those that carry its contents), one page, by scheduled date (newest first).
+        /// </summary>
+        public CampaignCollection GetCampaignsOrderedByScheduledDate(int siteId, int vendorId, int pageSize, int pageIndex)
+        {
+            return this.VendorCampaigns(VendorRelatedCampaign, siteId, vendorId, null, null, pageSize, pageIndex);
+        }
+
+        /// <summary>
+        /// The site's campaigns related to the vendor that are scheduled on a day from the start date to the end date, one page, by
+        /// scheduled date (newest first).
+        /// </summary>
+        public CampaignCollection GetFilteredVendorRelatedCampaigns(int siteId, int vendorId, DateTime? startDate, DateTime? endDate, int pageSize, int pageIndex)
+        {
+            return this.VendorCampaigns(VendorRelatedCampaign, siteId, vendorId, startDate, endDate, pageSize, pageIndex);
+        }
+
+        private const string VendorSpecificCampaign =
+            "EXISTS (SELECT 1 FROM content_to_content cc WHERE cc.content_type_id = @campaignType AND cc.content_id = c.campaign_id AND cc.associated_content_id = @vendorId)";
+
+        private const string VendorContentCampaign =
+            "EXISTS (SELECT 1 FROM campaign_content_data d WHERE d.campaign_id = c.campaign_id AND ((d.content_type_id = @productType " +
+            "AND d.content_id IN (SELECT product_id FROM product_vendor WHERE vendor_id = @vendorId)) OR (d.content_type_id = @solutionType " +
+            "AND d.content_id IN (SELECT content_id FROM content_to_content WHERE site_id = @siteId AND content_type_id = @solutionType " +
+            "AND associated_content_type_id = @vendorType AND associated_content_id = @vendorId))))";
+
+        private const string VendorRelatedCampaign = "(" + VendorSpecificCampaign + " OR " + VendorContentCampaign + ")";
+
+        private CampaignCollection VendorCampaigns(string condition, int siteId, int vendorId, DateTime? startDate, DateTime? endDate, int pageSize, int pageIndex)
+        {
+            var args = new
+            {
+                siteId,
+                vendorId,
+                startDate,
+                endDate,
+                campaignType = (int)ContentType.Campaign,
+                productType = (int)ContentType.Product,
+                solutionType = (int)ContentType.Solution,
+                vendorType = (int)ContentType.Vendor,
+                offset = Math.Max(pageIndex - 1, 0) * pageSize,
+                count = pageSize
+            };
+            string where = " WHERE NOT c.deleted AND c.site_id = @siteId AND " + condition +
+                " AND (@startDate::timestamp IS NULL OR coalesce(c.campaign_rescheduled_date, c.campaign_scheduled_date)::date >= @startDate::date)" +
+                " AND (@endDate::timestamp IS NULL OR coalesce(c.campaign_rescheduled_date, c.campaign_scheduled_date)::date <= @endDate::date)";
+            CampaignCollection campaigns = new CampaignCollection();
+            campaigns.AddRange(DataAccess.Query(
+                "SELECT c.* FROM campaign c" + where + " ORDER BY coalesce(c.campaign_rescheduled_date, c.campaign_scheduled_date) DESC NULLS LAST, c.campaign_id DESC OFFSET @offset LIMIT @count",
+                args, ReadCampaign));
+            campaigns.TotalCount = Convert.ToInt32(DataAccess.ExecuteScalar("SELECT count(*) FROM campaign c" + where, args));
+            return campaigns;
+        }
+
+        #endregion
     }
 }

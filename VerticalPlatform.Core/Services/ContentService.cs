@@ -526,5 +526,13 @@ namespace VerticalPlatform.Core.Services
                 Enabled = record.Get<bool>("enabled")
             };
         }
+
+        /// <summary>
+        /// The site's associations of items of the content type with the associated item.
+        /// </summary>
+        public ContentToContentCollection GetContentAssociations(ContentType contentType, ContentType associatedContentType, int associatedContentId, int siteId)
+        {
+            return this.GetContentToContentByContentTypesAssociatedContentId(contentType, associatedContentType, associatedContentId, siteId);
+        }
     }
 }

@@ -1827,5 +1827,18 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// The vendor's links to its products (product_vendor).
+        /// </summary>
+        public ProductVendorCollection GetProductVendorsByVendorId(int vendorId)
+        {
+            ProductVendorCollection productVendors = new ProductVendorCollection();
+            productVendors.AddRange(DataAccess.Query(
+                "SELECT * FROM product_vendor WHERE vendor_id = @vendorId ORDER BY product_id",
+                new { vendorId },
+                r => new ProductVendor { Id = r.Get<int>("product_vendor_id"), ProductId = r.Get<int>("product_id"), VendorId = r.Get<int>("vendor_id"), Enabled = r.Get<bool>("enabled") }));
+            return productVendors;
+        }
     }
 }

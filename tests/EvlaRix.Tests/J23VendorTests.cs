@@ -92,6 +92,36 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void ReportsTabListsTheVendorsOwnCampaignsAndThoseThatCarryItsProducts()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                int vendorId = AddVendor(browser, "Report Optics");
+                string template = Site.Sql("INSERT INTO email_template (site_id, template_name) VALUES (1, 'Vendor mail " + vendorId + "') RETURNING email_template_id");
+                string bulkType = Site.Sql("INSERT INTO bulk_email_type (site_id, bulk_email_type_name) VALUES (1, 'Vendors " + vendorId + "') RETURNING bulk_email_type_id");
+                string type = Site.Sql("INSERT INTO campaign_type (site_id, bulk_email_type_id, campaign_type_name, from_name, email_subject, vendor_specific) VALUES (1, " + bulkType + ", 'Spotlight " + vendorId + "', 'Editor', 'News', TRUE) RETURNING campaign_type_id");
+                Site.Sql("INSERT INTO campaign_type_email_template (campaign_type_id, email_template_id, default_html_template) VALUES (" + type + ", " + template + ", TRUE)");
+
+                // The tab's Add Campaign makes the vendor's own campaign; another campaign carries the vendor's product.
+                browser.Get(InfoUrl(vendorId)).PostBack("lbtnReports").InDialog("/DialogHost.aspx?pconid=4&dshvid=" + vendorId, dialog => dialog
+                    .PostBack("ddlCampaignTypes", "ddlCampaignTypes", type).Submit("btnSaveAndContinue", "txtName", "Own " + vendorId, "txtCampaignScheduledDate", "01/15/2030 10:00"));
+                string product = Site.Sql("INSERT INTO product (site_id, product_name) VALUES (1, 'Lens " + vendorId + "') RETURNING product_id");
+                Site.Sql("INSERT INTO product_vendor (product_id, vendor_id) VALUES (" + product + ", " + vendorId + ")");
+                string carrying = Site.Sql("INSERT INTO campaign (site_id, campaign_type_id, campaign_name, campaign_status_id, html_template_id) VALUES (1, " + type + ", 'Carrying " + vendorId + "', 1, " + template + ") RETURNING campaign_id");
+                Site.Sql("INSERT INTO campaign_content_data (campaign_id, content_type_id, content_id) VALUES (" + carrying + ", 1, " + product + ")");
+
+                browser.Get(InfoUrl(vendorId)).PostBack("lbtnReports");
+                Assert.True(browser.Has("All Vendor Related Campaigns : 2 of 2") && browser.Has("Own " + vendorId) && browser.Has("Lens " + vendorId), browser.Html);
+                browser.PostBack("lbtnVendorSpecificCampaigns");
+                Assert.True(browser.Has("Vendor Specific Campaigns : 1 of 1") && browser.Has("Own " + vendorId) && !browser.Has("Carrying " + vendorId), browser.Html);
+                browser.PostBack("lbtnContentAssociatedCampaigns");
+                Assert.True(browser.Has("Content Associated Campaigns : 1 of 1") && browser.Has("Carrying " + vendorId) && browser.Has("Lens " + vendorId), browser.Html);
+                browser.Submit("btnfilter", "txtStartDate", "01/01/2030", "txtEndDate", "01/15/2030");
+                Assert.True(browser.Has("All Vendor Related Campaigns : 1 of 1") && browser.Has("Own " + vendorId) && !browser.Has("Carrying " + vendorId), browser.Html);
+            }
+        }
+
         /// <summary>Adds a vendor through VendorInfo: its name on the vendor tab, the parameters tab opened, saved; returns its id.</summary>
         private static int AddVendor(Browser browser, string name)
         {
