@@ -198,6 +198,19 @@ namespace VerticalPlatform.Admin.Web.UI
             base.OnLoad(e);
         }
 
+        /// <summary>
+        /// A dialog in the modal iframe that redirects (to the next step of its workflow) keeps the page it leads to in the frame.
+        /// </summary>
+        protected override void OnUnload(EventArgs e)
+        {
+            if (this.Response.IsRequestBeingRedirected && this.Request.IsInDialogFrame() && !this.Response.RedirectLocation.Contains("inframe=1"))
+            {
+                this.Response.RedirectLocation += (this.Response.RedirectLocation.Contains("?") ? "&" : "?") + "inframe=1";
+            }
+
+            base.OnUnload(e);
+        }
+
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);

@@ -28,7 +28,7 @@ namespace EvlaRix.Tests
                         .Submit("btnAddEmail", "txtEmail", "sales@acme.example").Submit("btnSaveAndContinue")
                         .Submit("btnAddPhoneNumber", "txtPhoneNumber", "555-0100").Submit("btnSaveAndContinue")
                         .Submit("btnSave", "DdlWebsiteTypeList", "9", "txtWebsiteDisplayName", "Acme", "txtWebsite", "http://acme.example/"));
-                Assert.True(browser.Has("sales@acme.example"), browser.Html);
+                Assert.True(browser.DialogHtml.Contains("parentForm.submit()") && browser.Has("sales@acme.example"), browser.DialogHtml + browser.Html);
                 browser.Submit("btnSave");
 
                 browser.Get(InfoUrl(vendorId)).PostBack("lbtnContactDetail");
