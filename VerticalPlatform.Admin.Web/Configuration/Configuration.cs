@@ -150,5 +150,13 @@ namespace VerticalPlatform.Admin.Web.Configuration
         {
             get { return int.Parse(GetSetting("ToggleVendorAssociatedProductMaxCount"), CultureInfo.InvariantCulture); }
         }
+
+        /// <summary>
+        /// Suggestions that an autocomplete of the pages (AjaxService) offers at most.
+        /// </summary>
+        public static int GetAutoCompletePageSize()
+        {
+            return int.Parse(GetSetting("AutoCompletePageSize"), CultureInfo.InvariantCulture);
+        }
     }
 }

@@ -461,5 +461,20 @@ namespace VerticalPlatform.Core.Services
                 r => ReadLeadDeployInformation(r).Lead));
             return leads;
         }
+
+        public void DeleteLeadForm(int leadFormId)
+        {
+            DataAccess.Execute("DELETE FROM lead_form WHERE lead_form_id = @leadFormId", new { leadFormId });
+        }
+
+        /// <summary>
+        /// The site's actions (lead and clickthrough types) by title.
+        /// </summary>
+        public ActionCollection GetActionsForSite(int siteId)
+        {
+            ActionCollection actions = new ActionCollection();
+            actions.AddRange(DataAccess.Query(ActionColumns + " WHERE site_id = @siteId ORDER BY title, action_id", new { siteId }, ReadAction));
+            return actions;
+        }
     }
 }

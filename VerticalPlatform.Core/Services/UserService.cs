@@ -1071,5 +1071,18 @@ namespace VerticalPlatform.Core.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// The site's public user logins whose e-mail addresses start with the text (any case), by address.
+        /// </summary>
+        public PublicUserLoginCollection GetFilteredPublicUserLogins(int siteId, string email)
+        {
+            PublicUserLoginCollection logins = new PublicUserLoginCollection();
+            logins.AddRange(DataAccess.Query(
+                PublicUserLoginColumns + " WHERE site_id = @siteId AND email ILIKE @email || '%' ORDER BY email",
+                new { siteId, email = email ?? string.Empty },
+                ReadPublicUserLogin));
+            return logins;
+        }
     }
 }

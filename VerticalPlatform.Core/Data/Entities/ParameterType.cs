@@ -254,6 +254,9 @@ namespace VerticalPlatform.Core.Data.Entities
         ShowRequestInformationLinkInSearchResults = ShowRequestInformationLink,
         DisableAction = DisableAllAction,
         Vendors_TopTenContentAssociation = VendorTopTen,
-        VendorManualContentCategoryAssociation = VendorCategory
+        VendorManualContentCategoryAssociation = VendorCategory,
+
+        // The pages' web services (J33): a site's own registration form (FormService).
+        RegistrationFormDefinition = 500
     }
 }

@@ -34,4 +34,6 @@
             </asp:GridView>
         </ItemTemplate>
     </asp:Repeater>
+    <%-- The content id is chosen with the content picker that the page starts (AjaxService). --%>
+    <script src="<%= ResolveUrl("~/Js/JQuery/jquery.contentPicker.js") %>" type="text/javascript"></script>
 </asp:Content>

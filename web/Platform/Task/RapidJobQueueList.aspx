@@ -3,7 +3,7 @@
 <asp:Content ContentPlaceHolderID="cphContent" runat="server">
     <h1>Rapid Consumer Job Queue</h1>
     <table class="form">
-        <%-- The vendor's name is a look-up (AjaxService, J33); its id filters. --%>
+        <%-- The vendor's name is a look-up (the content picker, through AjaxService) that sets its id, which filters. --%>
         <tr><th>Vendor</th><td><asp:TextBox ID="vendorName" runat="server" /> id <asp:TextBox ID="vendorId" runat="server" /></td></tr>
         <tr><th>Action</th><td><asp:DropDownList ID="actionList" runat="server"><asp:ListItem Value="-1" Text="All" /></asp:DropDownList></td></tr>
     </table>
@@ -25,4 +25,10 @@
         </Columns>
     </asp:GridView>
     <vp:Pager ID="queueListPager" runat="server" OnPageIndexClickEvent="QueueListPager_PageIndexClick" />
+    <script src="<%= ResolveUrl("~/Js/JQuery/jquery.contentPicker.js") %>" type="text/javascript"></script>
+    <script type="text/javascript">
+        $(function () {
+            $('input[id$=vendorName]').contentPicker({ siteId: VP.SiteId, pageSize: 10, type: 'Vendor', showName: true, bindings: $('input[id$=vendorId]') });
+        });
+    </script>
 </asp:Content>

@@ -27,5 +27,10 @@ namespace VerticalPlatform.Core.Data.Dao.Implementations
         public string SortOrder { get; set; }
 
         public bool RetrieveLiveProductTotal { get; set; }
+
+        /// <summary>
+        /// Enabled vendors or not (null: either), as the content pickers (AjaxService) ask.
+        /// </summary>
+        public bool? Enabled { get; set; }
     }
 }
