@@ -534,6 +534,14 @@ namespace VerticalPlatform.Core.Services
             };
         }
 
+        /// <summary>
+        /// The site's associations of items of the content type with the associated item.
+        /// </summary>
+        public ContentToContentCollection GetContentAssociations(ContentType contentType, ContentType associatedContentType, int associatedContentId, int siteId)
+        {
+            return this.GetContentToContentByContentTypesAssociatedContentId(contentType, associatedContentType, associatedContentId, siteId);
+        }
+
         #region Content picker
 
         /// <summary>
