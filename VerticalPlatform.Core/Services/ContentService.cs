@@ -339,9 +339,10 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// The associations from the content items (ids separated by commas) to the items of the associated type, of every site.
+        /// The associations from the content items (ids separated by commas) to the items of the associated type, of every site:
+        /// the associated type comes first, as AddCampaign asks for a campaign's vendor (Product, Campaign, the campaign's id).
         /// </summary>
-        public ContentToContentCollection GetContentToContentCollection(ContentType contentType, ContentType associatedContentType, string contentId)
+        public ContentToContentCollection GetContentToContentCollection(ContentType associatedContentType, ContentType contentType, string contentId)
         {
             return QueryContentToContent(
                 "WHERE content_type_id = @contentType AND content_id = ANY (@contentIds) AND associated_content_type_id = @associatedType ORDER BY sort_order, content_to_content_id",

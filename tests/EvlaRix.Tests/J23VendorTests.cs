@@ -106,6 +106,8 @@ namespace EvlaRix.Tests
                 // The tab's Add Campaign makes the vendor's own campaign; another campaign carries the vendor's product.
                 browser.Get(InfoUrl(vendorId)).PostBack("lbtnReports").InDialog("/DialogHost.aspx?pconid=4&dshvid=" + vendorId, dialog => dialog
                     .PostBack("ddlCampaignTypes", "ddlCampaignTypes", type).Submit("btnSaveAndContinue", "txtName", "Own " + vendorId, "txtCampaignScheduledDate", "01/15/2030 10:00"));
+                string own = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'Own " + vendorId + "'");
+                Assert.True(browser.Get("/DialogHost.aspx?pconid=4&cmpid=" + own).Has("Report Optics"), browser.Html);
                 string product = Site.Sql("INSERT INTO product (site_id, product_name) VALUES (1, 'Lens " + vendorId + "') RETURNING product_id");
                 Site.Sql("INSERT INTO product_vendor (product_id, vendor_id) VALUES (" + product + ", " + vendorId + ")");
                 string carrying = Site.Sql("INSERT INTO campaign (site_id, campaign_type_id, campaign_name, campaign_status_id, html_template_id) VALUES (1, " + type + ", 'Carrying " + vendorId + "', 1, " + template + ") RETURNING campaign_id");
