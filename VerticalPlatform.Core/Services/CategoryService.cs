@@ -1008,7 +1008,7 @@ namespace VerticalPlatform.Core.Services
         {
             return CategoryPage(
                 PickerCategories,
-                new { siteId, categoryTypes = categoryType.HasValue ? new[] { categoryType.Value } : null, enabled, vendorId, offset = Math.Max(pageIndex - 1, 0) * pageSize, count = pageSize },
+                new { siteId, categoryTypes = ParseCategoryTypes(categoryType.HasValue ? categoryType.Value.ToString(CultureInfo.InvariantCulture) : null), enabled, vendorId, offset = Math.Max(pageIndex - 1, 0) * pageSize, count = pageSize },
                 "c.category_name, c.category_id");
         }
 
@@ -1076,7 +1076,7 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// The category types of a comma-separated list of CategoryType names or values, or null for none.
+        /// The category types of a comma-separated list of CategoryType names or values (Leaf: every leaf type), or null for none.
         /// </summary>
         private static int[] ParseCategoryTypes(string categoryTypes)
         {
@@ -1086,7 +1086,9 @@ namespace VerticalPlatform.Core.Services
             }
 
             return categoryTypes.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
-                .Select(type => (int)(CategoryType)Enum.Parse(typeof(CategoryType), type.Trim(), true))
+                .Select(type => (CategoryType)Enum.Parse(typeof(CategoryType), type.Trim(), true))
+                .SelectMany(type => type == CategoryType.Leaf ? Enum.GetValues(typeof(CategoryType)).Cast<CategoryType>().Where(leaf => new Category { Type = leaf }.IsLeaf()) : new[] { type })
+                .Select(type => (int)type)
                 .ToArray();
         }
 

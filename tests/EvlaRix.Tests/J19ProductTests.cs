@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -8,6 +9,9 @@ namespace EvlaRix.Tests
     {
         private const int AddVendorPopup = 50;            // (int)EvlaRix.PopupControl.AddVendorToProduct
         private const int ProductSpecificationPopup = 162; // ProductSpecification
+        private const int MultimediaPopup = 36;            // AddMultimediaItem
+        private const int LeadTypePopup = 32;              // AddLeadType
+        private const string Ajax = "/Services/AjaxService.asmx/";
 
         [Fact]
         public void ProductWithAVendorAndASpecificationIsListedAndOpensAgain()
@@ -60,6 +64,66 @@ namespace EvlaRix.Tests
                 Assert.Equal("t", Site.Sql("SELECT is_restore AND restore_hidden FROM archived_product WHERE product_id = 940001"));
                 Assert.True(browser.Has("Click to cancel the restoring process"), browser.Html);
             }
+        }
+
+        [Fact]
+        public void MultimediaItemsTakeEachOthersPlaceThroughAjaxService()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string dialog = "/DialogHost.aspx?pconid=" + MultimediaPopup + "&prid=" + TestProduct("Test Media Lens");
+                browser.Get(dialog).Submit("btnSave", "txtName", "front.jpg").Submit("btnSave", "txtName", "back.jpg");
+                Assert.Contains("UpdateMultimediaItemSort", browser.Html);
+                MatchCollection rows = Regex.Matches(browser.Html, @"class=""row_(\d+)""");
+
+                browser.PostJson(Ajax + "UpdateMultimediaItemSort", "{\"currentItemId\":" + rows[0].Groups[1].Value + ",\"swapItemId\":" + rows[1].Groups[1].Value + "}");
+                browser.Get(dialog);
+                Assert.True(browser.Html.IndexOf("back.jpg", StringComparison.Ordinal) < browser.Html.IndexOf("front.jpg", StringComparison.Ordinal), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void AModelsActionsAreSetFromItsActionsLinkAndShownAgain()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                foreach (string title in new[] { "Test Model Quote", "Test Model Brochure" })
+                {
+                    browser.Get("/DialogHost.aspx?pconid=" + LeadTypePopup + "&acttype=1").Submit("btnSave", "txtActionName", title.Replace(" ", string.Empty), "txtActionTypeTitle", title);
+                }
+
+                string productId = TestProduct("Test Model Lens");
+                string modelId = Site.Sql("INSERT INTO model (product_id, model_name) VALUES (" + productId + ", 'TML-50') RETURNING model_id");
+                browser.Get("/ModuleAdmin/Product/AddEditProduct.aspx?prid=" + productId + "&ctid=1&cid=" + productId).PostBack("lbtnModelDetail");
+                string actions = System.Net.WebUtility.HtmlDecode(Regex.Match(browser.Html, @"href=""([^""]*pconid=2&amp;ctid=300&amp;cid=" + modelId + ")").Groups[1].Value);
+
+                // Only the quote's row is ticked: the other rows' Default groups post nothing.
+                browser.Get(actions).PostBack("chkSpecify", "chkSpecify", "on");
+                string quote = Site.Sql("SELECT action_id FROM action WHERE title = 'Test Model Quote'");
+                string row = Regex.Match(browser.Html, @"name=""([^""]*\$)hdnActionId""[^>]*value=""" + quote + @"""").Groups[1].Value;
+                browser.Submit("btnSave", row + "chkEnabled", "on", row + "DefaultAction", "rdbDefault", row + "txtOrder", "3");
+                Assert.Equal("true|true|3", Site.Sql("SELECT enabled || '|' || default_action || '|' || sort_order FROM action_content WHERE content_type_id = 300 AND " +
+                    "content_id = " + modelId + " AND action_id = " + quote));
+                Assert.Contains("checked", Regex.Match(browser.Get(actions).Html, @"<input[^>]*chkSpecify[^>]*>").Value);
+            }
+        }
+
+        [Fact]
+        public void TheCategoriesTabsPickerOffersLeafCategoriesOnly()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string found = browser.PostJson(Ajax + "GetCategories", "{\"siteId\":" + Site.Sql("SELECT site_id FROM site WHERE site_name = 'EvlaRix Demo'") +
+                    ",\"categoryType\":\"Leaf\",\"pageIndex\":1,\"pageSize\":100,\"productType\":\"Unique\",\"enabled\":null,\"vendorId\":null}");
+                Assert.Contains("Product test lenses", found);
+                Assert.DoesNotContain("Sub-home test category", found);
+            }
+        }
+
+        /// <summary>A product of the seeded site, made in the database for the tests of a saved product's dialogs; its id.</summary>
+        private static string TestProduct(string name)
+        {
+            return Site.Sql("INSERT INTO product (site_id, product_name) SELECT site_id, '" + name + "' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING product_id");
         }
 
         /// <summary>Opens Add Product from the list, fills the details tab and gives the product the test category.</summary>

@@ -18,6 +18,11 @@ namespace VerticalPlatform.Core.Data.Entities
         Classification = 11,
         SubjectCategory = 12,
         Permutation = 13,
-        Generic = 14
+        Generic = 14,
+
+        /// <summary>
+        /// No category's own type: the pickers' name for the leaf types together (Category.IsLeaf), the categories that take products.
+        /// </summary>
+        Leaf = 15
     }
 }

@@ -26,4 +26,6 @@
         <asp:Button ID="btnSaveProduct" runat="server" Text="Save" OnClick="btnSaveProduct_Click" />
         <asp:Button ID="btnClose" runat="server" Text="Close" OnClick="btnClose_Click" CausesValidation="false" />
     </p>
+    <%-- The categories tab's category id is chosen with the content picker (CategoryDetail starts it). --%>
+    <script src="<%= ResolveUrl("~/Js/JQuery/jquery.contentPicker.js") %>" type="text/javascript"></script>
 </asp:Content>

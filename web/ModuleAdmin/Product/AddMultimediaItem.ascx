@@ -32,3 +32,23 @@
         </asp:TemplateField>
     </Columns>
 </asp:GridView>
+<%-- The items' order: Up and Down swap an item's sort order with the one of the row above or below it
+     (AjaxService.UpdateMultimediaItemSort), then the list is read again; not while an item is edited (hdnEnabledUpDown). --%>
+<script type="text/javascript">
+    $(function () {
+        var rows = $('tr[class^=row_]');
+        function itemId(row) { return parseInt(row.className.substring(4), 10); }
+        rows.each(function (i) {
+            var row = this, cell = $(row).children('td').last();
+            $.each([['Up', rows[i - 1]], ['Down', rows[i + 1]]], function (j, move) {
+                if (move[1] && $('input[id$=hdnEnabledUpDown]').val() === 'true') {
+                    cell.append(' ', $('<a href="#"></a>').text(move[0]).click(function (e) {
+                        e.preventDefault();
+                        VP.CallAjaxService('UpdateMultimediaItemSort', { currentItemId: itemId(row), swapItemId: itemId(move[1]) },
+                            function () { window.location.replace(window.location.href); });
+                    }));
+                }
+            });
+        });
+    });
+</script>

@@ -24,9 +24,11 @@
         <tr>
             <td>Optional columns</td>
             <td>
-                <%-- Each list shows the optional columns of its hidden field ("id,column,disabled" separated by '|'); the columns left
-                     selected are written back before the form is sent (the lists themselves are not sent), and the download adds them
-                     to the template. --%>
+                <%-- Each list shows the optional columns of its hidden field ("id,column,disabled" separated by '|'), selected, and
+                     beside them the site's search groups, prices and actions (AjaxService.GetProductUploadMetaDataInformation); a
+                     category id typed above selects the category's specifications, search groups and actions
+                     (GetProductUploadMetaDataInformationForCategory). The columns left selected are written back before the form is
+                     sent (the lists themselves are not sent), and the download adds them to the template. --%>
                 Specifications <select id="lstSpecifications" multiple="multiple" data-field="hdfSpecifications"></select>
                 Search Groups <select id="lstSearchGroups" multiple="multiple" data-field="hdfSearchGroups"></select>
                 Actions <select id="lstActions" multiple="multiple" data-field="hdfActions"></select>
@@ -40,21 +42,41 @@
     </table>
     <asp:Button ID="btnDownloadFile" runat="server" Text="Download Template" OnClick="btnDownloadFile_Click" />
     <script type="text/javascript">
-        (function () {
+        $(function () {
             var lists = document.querySelectorAll('select[data-field]');
+            var listOfPrefix = { Spec: 'lstSpecifications', SG: 'lstSearchGroups', 'Action-Product': 'lstActions', Price: 'lstCurrency' };
             function field(list) { return document.querySelector('input[id$="' + list.getAttribute('data-field') + '"]'); }
-            Array.prototype.forEach.call(lists, function (list) {
-                field(list).value.split('|').filter(function (v) { return v; }).forEach(function (entry) {
-                    var parts = entry.split(','), option = new Option(parts[1], entry, true, true);
+            function add(list, entry, selected) {
+                var parts = entry.split(','), option = Array.prototype.filter.call(list.options, function (o) { return o.text === parts[1]; })[0];
+                if (!option) {
+                    option = new Option(parts[1], entry);
                     option.disabled = parts[2] === 'true';
                     list.add(option);
+                }
+                option.selected = option.selected || selected;
+            }
+            function addColumns(columns, selected) {
+                columns.forEach(function (column) {
+                    add(document.getElementById(listOfPrefix[column.Prefix]), column.Id + ',' + column.Prefix + ':' + column.Name + ',false', selected);
                 });
+            }
+            Array.prototype.forEach.call(lists, function (list) {
+                field(list).value.split('|').filter(function (v) { return v; }).forEach(function (entry) { add(list, entry, true); });
+            });
+            VP.CallAjaxService('GetProductUploadMetaDataInformation', { siteId: VP.SiteId }, function (columns) { addColumns(columns, false); });
+            $('input[id$=txtCategoryId]').change(function () {
+                var categoryId = parseInt(this.value, 10);
+                if (categoryId > 0) {
+                    VP.CallAjaxService('GetProductUploadMetaDataInformationForCategory',
+                        { categoryId: categoryId, excludeSearchGroups: false, excludeActions: false, excludeSpecTypes: false },
+                        function (columns) { addColumns(columns, true); });
+                }
             });
             document.forms[0].addEventListener('submit', function () {
                 Array.prototype.forEach.call(lists, function (list) {
                     field(list).value = Array.prototype.filter.call(list.options, function (o) { return o.selected; }).map(function (o) { return o.value; }).join('|');
                 });
             });
-        })();
+        });
     </script>
 </asp:Content>
