@@ -363,9 +363,17 @@ namespace VerticalPlatform.Core.Services
         /// </summary>
         public string GetLocationsString(ContentLocationCollection contentLocations)
         {
-            return string.Join(", ", contentLocations.Select(l => l.LocationType == LocationType.Country
-                ? this.GetCountry(l.LocationId)?.Name
-                : l.LocationType == LocationType.Region ? this.GetRegion(l.LocationId)?.Name : this.GetState(l.LocationId)?.Name).Where(n => n != null));
+            return string.Join(", ", contentLocations.Select(l => this.GetLocationName(l.LocationType, l.LocationId)).Where(n => n != null));
+        }
+
+        /// <summary>
+        /// The name of the country, region or state, or null.
+        /// </summary>
+        public string GetLocationName(LocationType locationType, int locationId)
+        {
+            return locationType == LocationType.Country
+                ? this.GetCountry(locationId)?.Name
+                : locationType == LocationType.Region ? this.GetRegion(locationId)?.Name : this.GetState(locationId)?.Name;
         }
 
         /// <summary>

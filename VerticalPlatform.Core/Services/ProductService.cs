@@ -1425,6 +1425,7 @@ namespace VerticalPlatform.Core.Services
                 }
 
                 new LeadService().SaveActionContents(ContentType.VendorSettingsTemplate, template.Id, information.ModifiedActionContentInformationList);
+                SaveLeadActionLocations(ContentType.VendorSettingsTemplate, template.Id, siteId, information.VendorSettingsTemplateActionLocationInformation, locationService);
             }
         }
 
@@ -1644,6 +1645,7 @@ namespace VerticalPlatform.Core.Services
                 }
 
                 templateInformation.ModifiedActionContentInformationList.AddRange(leadService.GetActionContentInformation(siteId, ContentType.VendorSettingsTemplate, template.Id));
+                templateInformation.VendorSettingsTemplateActionLocationInformation.AddRange(this.GetLeadActionLocationInformation(ContentType.VendorSettingsTemplate, template.Id));
                 information.ModifiedVendorSettingsTemplateInformationList.Add(templateInformation);
             }
 
@@ -2454,7 +2456,7 @@ namespace VerticalPlatform.Core.Services
                 locationService.SaveContentLocations(ContentType.Product, productId, information.ModifiedLocations, information.DeletedLocations);
                 SaveActionContents(productId, information);
                 SaveActionUrls(productId, product.SiteId, information.ContentActionUrlInformationList, locationService);
-                SaveLeadActionLocations(productId, product.SiteId, information.LeadActionLocationInformation, locationService);
+                SaveLeadActionLocations(ContentType.Product, productId, product.SiteId, information.LeadActionLocationInformation, locationService);
                 scope.Complete();
             }
         }
@@ -2798,29 +2800,27 @@ namespace VerticalPlatform.Core.Services
             }
         }
 
-        private static void SaveLeadActionLocations(int productId, int siteId, ContentLeadActionLocationInformationCollection locations, LocationService locationService)
+        /// <summary>
+        /// Saves the content's lead action locations (those no longer in the list are deleted), each with its locations as they are listed.
+        /// </summary>
+        private static void SaveLeadActionLocations(ContentType contentType, int contentId, int siteId, ContentLeadActionLocationInformationCollection locations, LocationService locationService)
         {
             int[] keep = locations.Select(l => l.ContentLeadActionLocation.Id).Where(id => id > 0).ToArray();
             DataAccess.Execute(
                 "DELETE FROM content_location WHERE content_type_id = @locationType AND content_id IN (SELECT content_lead_action_location_id FROM " +
-                "content_lead_action_location WHERE content_type_id = ANY (@types) AND content_id = @productId AND NOT (content_lead_action_location_id = ANY (@keep)));" +
-                "DELETE FROM content_lead_action_location WHERE content_type_id = ANY (@types) AND content_id = @productId AND NOT (content_lead_action_location_id = ANY (@keep))",
-                new
-                {
-                    productId,
-                    keep,
-                    types = new[] { (int)ContentType.Product, (int)ContentType.ContentProductDetails },
-                    locationType = (int)ContentType.ContentLeadActionLocation
-                });
+                "content_lead_action_location WHERE content_type_id = @contentType AND content_id = @contentId);" +
+                "DELETE FROM content_lead_action_location WHERE content_type_id = @contentType AND content_id = @contentId AND NOT (content_lead_action_location_id = ANY (@keep))",
+                new { contentId, keep, contentType = (int)contentType, locationType = (int)ContentType.ContentLeadActionLocation });
             foreach (ContentLeadActionLocationInformation information in locations)
             {
                 ContentLeadActionLocation location = information.ContentLeadActionLocation;
-                location.ContentId = productId;
-                var args = new { location.Id, contentType = (int)location.ContentType, productId, location.ActionId, location.Flag1, location.Flag2, location.Flag3, location.Flag4 };
+                location.ContentType = contentType;
+                location.ContentId = contentId;
+                var args = new { location.Id, contentType = (int)contentType, contentId, location.ActionId, location.Flag1, location.Flag2, location.Flag3, location.Flag4 };
                 if (location.Id > 0)
                 {
                     DataAccess.Execute(
-                        "UPDATE content_lead_action_location SET content_type_id = @contentType, content_id = @productId, action_id = @ActionId, flag1 = @Flag1, " +
+                        "UPDATE content_lead_action_location SET action_id = @ActionId, flag1 = @Flag1, " +
                         "flag2 = @Flag2, flag3 = @Flag3, flag4 = @Flag4 WHERE content_lead_action_location_id = @Id",
                         args);
                 }
@@ -2828,11 +2828,11 @@ namespace VerticalPlatform.Core.Services
                 {
                     location.Id = (int)DataAccess.ExecuteScalar(
                         "INSERT INTO content_lead_action_location (content_type_id, content_id, action_id, flag1, flag2, flag3, flag4) " +
-                        "VALUES (@contentType, @productId, @ActionId, @Flag1, @Flag2, @Flag3, @Flag4) RETURNING content_lead_action_location_id",
+                        "VALUES (@contentType, @contentId, @ActionId, @Flag1, @Flag2, @Flag3, @Flag4) RETURNING content_lead_action_location_id",
                         args);
                 }
 
-                foreach (ContentLocation contentLocation in information.ContentLocations.Where(l => l.Id < 0))
+                foreach (ContentLocation contentLocation in information.ContentLocations)
                 {
                     contentLocation.Id = 0;
                 }
@@ -3000,17 +3000,26 @@ namespace VerticalPlatform.Core.Services
         /// </summary>
         public ContentLeadActionLocationInformationCollection GetVendorSettingTemplateActionLocationInformationCollection(int vendorSettingsTemplateId)
         {
+            ContentLeadActionLocationInformationCollection locations = this.GetLeadActionLocationInformation(ContentType.VendorSettingsTemplate, vendorSettingsTemplateId);
+            foreach (ContentLocation contentLocation in locations.SelectMany(l => l.ContentLocations))
+            {
+                contentLocation.Id = 0;
+            }
+
+            return locations;
+        }
+
+        /// <summary>
+        /// The content's lead action locations, each with its content locations.
+        /// </summary>
+        private ContentLeadActionLocationInformationCollection GetLeadActionLocationInformation(ContentType contentType, int contentId)
+        {
             ContentLeadActionLocationInformationCollection locations = new ContentLeadActionLocationInformationCollection();
             LocationService locationService = new LocationService();
-            foreach (ContentLeadActionLocation location in this.GetLeadActionLocationCollectionByContentTypeContentId(ContentType.VendorSettingsTemplate, vendorSettingsTemplateId))
+            foreach (ContentLeadActionLocation location in this.GetLeadActionLocationCollectionByContentTypeContentId(contentType, contentId))
             {
                 ContentLeadActionLocationInformation information = new ContentLeadActionLocationInformation { ContentLeadActionLocation = location };
                 information.ContentLocations.AddRange(locationService.GetContentLocations(ContentType.ContentLeadActionLocation, location.Id));
-                foreach (ContentLocation contentLocation in information.ContentLocations)
-                {
-                    contentLocation.Id = 0;
-                }
-
                 locations.Add(information);
             }
 

@@ -47,13 +47,13 @@ namespace EvlaRix.Tests
 
                 browser.Get("/ModuleAdmin/SubHome/SubHomeList.aspx");
                 Assert.True(Content.Lists(browser, name), browser.Html);
-                string subHomeId = Regex.Match(browser.Html, @"shid=(\d+)").Groups[1].Value;
+                string subHomeId = Id(browser, name);
 
                 browser.Get("/DialogHost.aspx?pconid=" + AddEditSubHomePopup + "&shid=" + subHomeId).Submit("btnSave", "txtSubHomeName", name + " changed");
                 browser.Get("/ModuleAdmin/SubHome/SubHomeList.aspx");
                 Assert.True(Content.Lists(browser, name + " changed"), browser.Html);
 
-                browser.PostBack("lbtnDelete");
+                browser.PostBack(Regex.Match(browser.Html, Regex.Escape(name) + @".*?__doPostBack\((?:'|&#39;)([^'&]*lbtnDelete)", RegexOptions.Singleline).Groups[1].Value);
                 Assert.False(Content.Lists(browser, name + " changed"), browser.Html);
             }
         }
@@ -70,6 +70,28 @@ namespace EvlaRix.Tests
                 browser.Get("/DialogHost.aspx?pconid=" + AddEditSubHomePopup).Submit("btnSave", set);
                 Assert.True(browser.Has("Category already associated to a subhome."), browser.Html);
             }
+        }
+
+        [Fact]
+        public void SubHomesSwapTheirOrder()
+        {
+            using (Browser browser = Content.Admin())
+            {
+                string first = Content.Unique("Ordered first"), second = Content.Unique("Ordered second");
+                browser.Get("/DialogHost.aspx?pconid=" + AddEditSubHomePopup).Submit("btnSave", "txtSubHomeTitle", "o1", "txtSubHomeName", first, "txtCategoryName", "c", "hdnCategoryId", "910003");
+                browser.Get("/DialogHost.aspx?pconid=" + AddEditSubHomePopup).Submit("btnSave", "txtSubHomeTitle", "o2", "txtSubHomeName", second, "txtCategoryName", "c", "hdnCategoryId", "910004");
+                browser.Get("/ModuleAdmin/SubHome/SubHomeList.aspx");
+                Assert.True(browser.Html.IndexOf(first) < browser.Html.IndexOf(second), browser.Html);
+
+                browser.PostJson("/Services/AjaxService.asmx/UpdateSubhomeOrderSort", "{\"currentSubhomeId\":" + Id(browser, first) + ",\"swapSubhomeId\":" + Id(browser, second) + "}");
+                browser.Get("/ModuleAdmin/SubHome/SubHomeList.aspx");
+                Assert.True(browser.Html.IndexOf(second) < browser.Html.IndexOf(first), browser.Html);
+            }
+        }
+
+        private static string Id(Browser browser, string name)
+        {
+            return Regex.Match(browser.Html, Regex.Escape(name) + @".*?shid=(\d+)", RegexOptions.Singleline).Groups[1].Value;
         }
 
         private static void Search(Browser browser, string tag)

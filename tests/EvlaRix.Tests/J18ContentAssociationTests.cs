@@ -12,6 +12,9 @@ namespace EvlaRix.Tests
         private const string Management = "/ModuleAdmin/Content/ContentToContentManagement.aspx";
         private const string Category = "5"; // ContentType.Category
         private const string TestCategory = "920001"; // data.sql
+        private const int AddLeadTypePopup = 32;
+        private const int AddVendorPopup = 50;
+        private const int LeadActionLocationPopup = 99; // (int)EvlaRix.PopupControl.ContentLeadActionLocation
 
         [Fact]
         public void ArticleIsAssociatedWithACategoryOnceAndTheAssociationChangedAndDeleted()
@@ -78,6 +81,35 @@ namespace EvlaRix.Tests
                 browser.Submit("btnSave", "txtKeywords", "alpha > beta");
                 Assert.True(browser.Has("dialogButtons"), browser.Html);
                 Assert.True(browser.Get(dialog).Has("alpha, beta"), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void ActionLocationsOfAProductAreSavedWithItAndShownAgain()
+        {
+            using (Browser browser = Content.Admin())
+            {
+                string title = Content.Unique("Locations lead");
+                browser.Get("/DialogHost.aspx?pconid=" + AddLeadTypePopup + "&acttype=1").Submit("btnSave", "txtActionName", title.Replace(" ", string.Empty), "txtActionTypeTitle", title);
+                browser.Get("/ModuleAdmin/Product/ProductList.aspx").Submit("btnAddProduct");
+                browser.PostBack("lbtnCategoryDetails", "txtProductName", title, "txtCatalogNumber", title).Submit("btnAssociateCategory", "txtCategoryId", "940001");
+                browser.PostBack("lbtnVendorDetails")
+                    .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "940001", "chklManufacSeller$0", "Manufacturer");
+
+                string dialog = Regex.Match(browser.PostBack("leadActionLocationsLink").Html,
+                    Regex.Escape(title) + @".*?href=""[^""]*(DialogHost\.aspx\?pconid=" + LeadActionLocationPopup + @"[^""]*)""", RegexOptions.Singleline).Groups[1].Value;
+                browser.InDialog("/" + System.Net.WebUtility.HtmlDecode(dialog), steps => steps
+                    .Submit("btnAddLocation", "locationType", "rdbCountry", "ddlCountry", "2")
+                    .Submit("btnAddLocation", "locationType", "rdbCountry", "ddlCountry", "3")
+                    .PostBack("lbtnDelete")
+                    .Submit("btnSave"));
+                Assert.Matches(Regex.Escape(title) + @"</td>\s*<td>\s*<span[^>]*>United Kingdom</span>", browser.Html);
+
+                browser.Submit("btnSaveProduct");
+                Assert.True(browser.Has("Product information saved successfully."), browser.Html);
+                string productId = Site.Sql("SELECT product_id FROM product WHERE product_name = '" + title + "'");
+                browser.Get("/ModuleAdmin/Product/AddEditProduct.aspx?prid=" + productId).PostBack("leadActionLocationsLink");
+                Assert.Matches(Regex.Escape(title) + @"</td>\s*<td>\s*<span[^>]*>United Kingdom</span>", browser.Html);
             }
         }
 

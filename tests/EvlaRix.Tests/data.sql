@@ -41,7 +41,8 @@ SELECT 900001, site_id, 0, 'Archived test article', 'Archive Author', now() AT T
 
 -- J17: categories for sub-homes (fixed ids that the tests name, above those that the site makes).
 INSERT INTO category (category_id, site_id, category_name)
-SELECT id, site_id, name FROM site, (VALUES (910001, 'Sub-home test category'), (910002, 'Second sub-home test category')) AS c (id, name)
+SELECT id, site_id, name FROM site, (VALUES (910001, 'Sub-home test category'), (910002, 'Second sub-home test category'),
+    (910003, 'Ordered sub-home category'), (910004, 'Second ordered sub-home category')) AS c (id, name)
 WHERE site_name = 'EvlaRix Demo';
 
 -- J18: a category to associate articles with; an article with two sections (the second without a title) and its association,

@@ -139,13 +139,18 @@ namespace VerticalPlatform.Core.Data.Entities
         ActionUrl = 303,
         ClickthroughUrl = 304,
         ContentLeadActionLocation = 305,
-        ContentProductDetails = 306,
+        ContentProductDetails = Product,
         FeaturedProduct = 307,
         PageToContent = 308,
         Coupon = 309,
         ProductLabel = 310,
         Attribute = 311,
         VendorSettings = VendorSettingsTemplate,
-        VendorSettingsTemplateCurrency = VendorCurrencyLocation
+        VendorSettingsTemplateCurrency = VendorCurrencyLocation,
+
+        // The content associations (J18): the lead action locations dialog names the type of an action location's locations
+        // ContentLocation, and the product tab opens it and saves the product's action locations as ContentProductDetails, which the
+        // product is loaded with as Product: each pair is one value.
+        ContentLocation = ContentLeadActionLocation
     }
 }

@@ -2,7 +2,6 @@ using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core.Data.CompositeEntities;
 using VerticalPlatform.Core.Data.Entities;
-using VerticalPlatform.Core.Localization;
 using VerticalPlatform.Core.Services;
 using EvlaRix.Helpers;
 using EvlaRix.ModuleAdmin.Product;
