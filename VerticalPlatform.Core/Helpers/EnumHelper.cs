@@ -325,5 +325,13 @@ namespace VerticalPlatform.Core.Helpers
         }
 
         #endregion
+
+        /// <summary>
+        /// The image size's name as the product list settings offer it: that of GetImageSizeExtensionName.
+        /// </summary>
+        public static string GetThumbImagesSize(ThumbImagesSize size)
+        {
+            return GetImageSizeExtensionName(size);
+        }
     }
 }

@@ -195,6 +195,30 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void ProductListNamesRanksAsTheSiteDoesAndKeepsFeaturedProductsWithTheirSortLimit()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string settingsUrl = AddSiteModule(browser, "ProductList");
+                browser.Get(settingsUrl).PostBack("ddlFilteringMode", "ddlFilteringMode", "Manual");
+                Assert.Matches(@"<input[^>]*value=""8""[^>]*/><label[^>]*>J07 rare finds</label>", browser.Html);
+                browser.PostBack("chkDisplayFeaturedProducts", "chkDisplayFeaturedProducts", "on");
+                browser.Submit("btnAddFeaturedProducts", "txtFeaturedProducts", "970001");
+                browser.Submit("btnSave", "ddlProductSorting", "3");
+                Assert.True(browser.Has("Max number of products"), browser.Html);
+
+                browser.Submit("btnSave", "ddlProductSorting", "3", "maxNumberOfProducts", "5");
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+
+                browser.Get(settingsUrl);
+                Assert.Equal("970001:J07 lens", browser.Options("lstFeaturedProducts").Select(o => o.Key + ":" + o.Value).Single());
+                Assert.True(IsTicked(browser, "chkDisplayFeaturedProducts"), browser.Html);
+                Assert.Equal("3", Selected(browser, "ddlProductSorting"));
+                Assert.Equal("Manual", Selected(browser, "ddlFilteringMode"));
+            }
+        }
+
         /// <summary>Adds an instance of the module to the site and returns the address of its Settings link on Site Modules.</summary>
         private static string AddSiteModule(Browser browser, string moduleName)
         {

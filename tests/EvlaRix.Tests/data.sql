@@ -115,6 +115,9 @@ INSERT INTO article_type (article_type_id, site_id, article_type) SELECT 970001,
 INSERT INTO custom_property (custom_property_id, site_id, property_name, property_data_type)
 SELECT 970001, site_id, 'J07 speaker', 'System.String' FROM site WHERE site_name = 'EvlaRix Demo';
 INSERT INTO article_type_parameter (article_type_id, parameter_type_id, parameter_value) VALUES (970001, 215, '970001');
+-- J07: a product for the product list's featured products, and the site's name of the AreaRareFind rank (ParameterType 313).
+INSERT INTO product (product_id, site_id, product_name) SELECT 970001, site_id, 'J07 lens' FROM site WHERE site_name = 'EvlaRix Demo';
+INSERT INTO site_parameter (site_id, parameter_type_id, parameter_value) SELECT site_id, 313, 'J07 rare finds' FROM site WHERE site_name = 'EvlaRix Demo';
 
 -- J33: an admin application message for the seeded admin user, which the master page shows until its close button hides it.
 INSERT INTO application_message (application_message_id, application_type_id, message_type_id, message_text)

@@ -146,6 +146,11 @@ namespace VerticalPlatform.Core.Data.Entities
         ProductLabel = 310,
         Attribute = 311,
         VendorSettings = VendorSettingsTemplate,
-        VendorSettingsTemplateCurrency = VendorCurrencyLocation
+        VendorSettingsTemplateCurrency = VendorCurrencyLocation,
+
+        // Module instance settings (J07): the media folders that a product list module filters its products by automatically
+        // (ProductListSettings).
+        VideoFolder = 109,
+        ImageFolder = 110
     }
 }

@@ -279,6 +279,10 @@ namespace VerticalPlatform.Core.Data.Entities
         DefaultClickthroughActionId = DefaultClickthrough,
 
         // Product uploads (J20): the ranks as a vendor's sponsored products are named (Rank.DisplayName: the site's featured names).
-        Vendor = 312
+        Vendor = 312,
+
+        // Module instance settings (J07): the site's names of the ranks that a product list filters by (ProductListSettings).
+        ProductListRankAreaRareFind = 313,
+        ProductListRankPriceOff = 314
     }
 }

@@ -19,6 +19,14 @@ namespace VerticalPlatform.Core.Data.Entities
         ProductSummary = 11,
         ProductDetails = 12,
         ProductTitle = 13,
-        ProductDescription = 14
+        ProductDescription = 14,
+
+        // The items of the product list module (ProductListSettings).
+        Image = 15,
+        SKUNumber = 16,
+        Description = 17,
+        Specification = 18,
+        Title = 19,
+        PricingAndAvailability = 20
     }
 }

@@ -14,6 +14,12 @@ namespace VerticalPlatform.Core.Data.Entities
         Good = 4,
         High = 5,
         FirstParty = 6,
-        SecondParty = 7
+        SecondParty = 7,
+
+        // The ranks that a product list module filters by (ProductListSettings): the first two under the site's names for them
+        // (ParameterType.ProductListRankAreaRareFind, ProductListRankPriceOff).
+        AreaRareFind = 8,
+        PriceOff = 9,
+        Popular = 10
     }
 }

@@ -9,6 +9,8 @@ using EvlaRix.Helpers;
 
 namespace EvlaRix.Platform.ModuleInstanceSettings
 {
+    using Site = VerticalPlatform.Core.Data.Entities.Site;
+
     /// <summary>
     /// CampaignArchivesListSettings webcontrol to handle Campaign archive settings.
     /// </summary>
