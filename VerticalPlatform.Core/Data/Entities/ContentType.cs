@@ -151,6 +151,11 @@ namespace VerticalPlatform.Core.Data.Entities
         // The content associations (J18): the lead action locations dialog names the type of an action location's locations
         // ContentLocation, and the product tab opens it and saves the product's action locations as ContentProductDetails, which the
         // product is loaded with as Product: each pair is one value.
-        ContentLocation = ContentLeadActionLocation
+        ContentLocation = ContentLeadActionLocation,
+
+        // Module instance settings (J07): the media folders that a product list module filters its products by automatically
+        // (ProductListSettings).
+        VideoFolder = 109,
+        ImageFolder = 110
     }
 }
