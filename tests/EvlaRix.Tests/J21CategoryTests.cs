@@ -12,6 +12,7 @@ namespace EvlaRix.Tests
         private const int AddSpecificationTypePopup = 46;  // AddSpecificationType
         private const int SortOrderPopup = 87;             // CategoryToCategorySortOrder
         private const int SelectSitePopup = 181;           // SelectSite
+        private const int LeadTypePopup = 32;              // AddLeadType
 
         [Fact]
         public void CategoryWithAChildThatHasASpecificationTypeIsListedAndOpensAgain()
@@ -100,6 +101,25 @@ namespace EvlaRix.Tests
 
                 Assert.True(browser.Has("is a parent category in associated category hierarchy"), browser.Html);
                 Assert.False(browser.Get("/ModuleAdmin/Category/CategoryList.aspx?catid=" + leaf).Has("Vacuum Pumps"), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void ActionsSetFromTheCategoryListAreColumnsOfTheCategorysProductTemplate()
+        {
+            using (Browser browser = SignInToSite())
+            {
+                int department = AddCategory(browser, 0, "Microscopes", null);
+                int leaf = AddCategory(browser, department, "Stereo Microscopes", "Facet");
+                browser.Get("/DialogHost.aspx?pconid=" + LeadTypePopup + "&acttype=1").Submit("btnSave", "txtActionName", "MicroscopeDemo", "txtActionTypeTitle", "Microscope Demo");
+                string actions = WebUtilityDecode(Regex.Match(browser.Get("/ModuleAdmin/Category/CategoryList.aspx?catid=" + department).Html,
+                    @"href=""([^""]*pconid=2&amp;ctid=\d+&amp;cid=" + leaf + ")").Groups[1].Value);
+
+                browser.Get(actions).PostBack("chkSpecify", "chkSpecify", "on");
+                string row = Regex.Match(browser.Html, @"name=""([^""]*\$)hdnActionId""[^>]*value=""" + Site.Sql("SELECT action_id FROM action WHERE title = 'Microscope Demo'") + @"""").Groups[1].Value;
+                browser.Submit("btnSave", row + "chkEnabled", "on", row + "DefaultAction", "rdbDefault", row + "txtOrder", "1");
+                Assert.Contains("MicroscopeDemo", browser.PostJson("/Services/AjaxService.asmx/GetProductUploadMetaDataInformationForCategory",
+                    "{\"categoryId\":" + leaf + ",\"excludeSearchGroups\":true,\"excludeActions\":false,\"excludeSpecTypes\":true}"));
             }
         }
 

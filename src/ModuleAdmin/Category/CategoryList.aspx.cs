@@ -1563,7 +1563,7 @@ namespace EvlaRix.ModuleAdmin.Category
 		private void SetActionListPopupUrl(HyperLink lnkActionList, int categoryId)
 		{
 			Dictionary<string, string> parameters = new Dictionary<string, string>();
-			parameters.Add("ctid", ((int)ContentType.Catalog).ToString(CultureInfo.InvariantCulture));
+			parameters.Add("ctid", ((int)ContentType.Category).ToString(CultureInfo.InvariantCulture));
 			parameters.Add("cid", categoryId.ToString(CultureInfo.InvariantCulture));
 
 			lnkActionList.NavigateUrl = Navigation.GetPopupNavigationUrl(PopupControl.ActionList, parameters);
