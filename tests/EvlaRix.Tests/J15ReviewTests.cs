@@ -18,6 +18,10 @@ namespace EvlaRix.Tests
             using (Browser browser = Content.Admin())
             {
                 string name = Content.Unique("Reviews");
+                string bare = Site.Sql("INSERT INTO article_type (site_id, article_type) SELECT site_id, '" + name + "' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING article_type_id");
+                browser.Get("/DialogHost.aspx?pconid=" + AddEditReviewTypePopup).PostBack("articleTypes", "articleTypes", bare)
+                    .Submit("btnSave", "reviewTypeName", name, "reviewTitle", "Reviews of products", "sortOrder", "3");
+                Assert.True(browser.Has("Please select an article template."), browser.Html); // an article type without templates
                 browser.Get("/DialogHost.aspx?pconid=" + AddEditReviewTypePopup).PostBack("articleTypes", "articleTypes", "930001")
                     .Submit("btnSave", "reviewTypeName", name, "reviewTitle", "Reviews of products", "sortOrder", "3", "articleTemplateList", "930001");
                 browser.Get("/ModuleAdmin/Reviews/ReviewTypeList.aspx");

@@ -250,6 +250,7 @@ namespace EvlaRix.ModuleAdmin.Reviews
             articleTemplateList.DataTextField = "Title";
             articleTemplateList.DataValueField = "Id";
             articleTemplateList.DataBind();
+            articleTemplateList.Items.Insert(0, new ListItem("- Select Article Template -", "-1"));
         }
 
         public override bool Validate()
