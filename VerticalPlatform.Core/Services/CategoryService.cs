@@ -604,6 +604,7 @@ namespace VerticalPlatform.Core.Services
                 Metadata = contentService.GetContentMetadata((int)ContentType.Category, categoryId),
                 CategoryUrl = category.UrlId.HasValue ? new UrlService().GetUrlByUrlId(category.UrlId.Value) : null
             };
+            information.FixedUrlInformation.FixedUrl = information.FixedUrlInformation.FixedUrl ?? new FixedUrl();
             information.Parameters.AddRange(this.GetCategoryParametersByCategoryId(categoryId));
             information.Specifications.AddRange(new ProductService().GetSpecificationInformation(new[] { categoryId }));
             information.SearchGroups.AddRange(searchCategoryService.GetCategorySearchGroupInformation(categoryId));

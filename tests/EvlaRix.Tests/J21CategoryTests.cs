@@ -36,6 +36,17 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void CategoryWithoutAFixedUrlIsSavedWithOne()
+        {
+            using (Browser browser = SignInToSite())
+            {
+                string category = Site.Sql("INSERT INTO category (site_id, category_name) SELECT site_id, 'Unlinked Lenses' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING category_id");
+                browser.Get(InfoUrl(int.Parse(category), 0)).PostBack("lbtnFixedUrl").Submit("btnSave");
+                Assert.Equal("1", Site.Sql("SELECT count(*) FROM fixed_url WHERE content_type_id = 5 AND content_id = " + category));
+            }
+        }
+
+        [Fact]
         public void SpecificationTypeNameThatTheSiteHasIsRefused()
         {
             using (Browser browser = SignInToSite())
