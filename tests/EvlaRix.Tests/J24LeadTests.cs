@@ -12,22 +12,33 @@ namespace EvlaRix.Tests
     {
         private const int AddLeadType = 32;   // (int)EvlaRix.PopupControl.AddLeadType
         private const int VendorEmail = 210;  // (int)EvlaRix.PopupControl.VendorEmail
+        private const string Forms = "/Services/FormService.asmx/";
 
         private static readonly string Run = DateTime.UtcNow.Ticks.ToString("x");
 
         [Fact]
-        public void AdminImportsALeadFormSeesItRenderedAndVerifiesALead()
+        public void AdminDesignsTheLeadFormSeesItRenderedAndVerifiesALead()
         {
             using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string actionId = LeadType(admin, "Quote " + Run);
 
-                // The application's lead form and its field are made by the form designers through FormService (J33).
-                string fieldId = Site.Sql("INSERT INTO field (site_id, field_name, field_type_id, field_content_type_id) SELECT site_id, 'Company', 21, 11 FROM site WHERE site_name = 'EvlaRix Demo' RETURNING field_id");
-                Site.Sql("DELETE FROM lead_form WHERE site_id IS NULL");
-                Site.Sql("INSERT INTO lead_form (for_logged_in_user, title, thank_msg, enabled, definition) VALUES (FALSE, 'Quote', 'Thanks', TRUE, " +
-                    "$$<Form Title='Request a quote " + Run + "'><Children><Panel Columns='1'><Children><Field Id='" + fieldId + "' FieldType='Label' FieldText='Your company' />" +
-                    "<Field Id='" + fieldId + "' FieldType='Text' IsRequired='true' /></Children></Panel></Children></Form>$$)");
+                // The application's lead form, designed on its page as its script does through FormService: of the application's fields
+                // offered, each added with its control; once the form holds the fields that a lead form needs, saved with the texts as
+                // the user left it (the e-mail address, made required, before the submit button).
+                admin.Get("/Application/LeadFormDesigner.aspx");
+                string fields = Regex.Unescape(admin.PostJson(Forms + "GetFieldsHtmlByFieldContentType", "{\"siteId\":0,\"fieldContentTypeId\":" +
+                    Regex.Match(admin.Html, @"fieldContentTypeId = (\d+);").Groups[1].Value + ",\"fieldTypeId\":0}"));
+                string email = Regex.Match(fields, @"value='(\d+)'>[^<]*Email Address<").Groups[1].Value;
+                string submit = Regex.Match(fields, @"value='(\d+)'>[^<]*Submit<").Groups[1].Value;
+                Assert.Contains("Lead Submit", admin.PostJson(Forms + "IsValidForm", "{\"fieldIds\":[\"" + email + "\"],\"formType\":1,\"isForLoggedInUser\":false}"));
+                Assert.Contains("\"d\":\"\"", admin.PostJson(Forms + "IsValidForm", "{\"fieldIds\":[\"" + email + "\",\"" + submit + "\"],\"formType\":1,\"isForLoggedInUser\":false}"));
+                admin.PostJson(Forms + "SaveApplicationLeadForm", "{\"form\":{\"Children\":[" + DesignedField(admin, email, true) + "," + DesignedField(admin, submit, false) +
+                    "]},\"isForLoggedInUser\":false,\"thankYouMessage\":\"Thanks " + Run + "\",\"emailSubject\":\"Quote\",\"emailBody\":\"Soon\"}");
+
+                Assert.Matches("\"Id\":" + email + ",[^}]*\"IsRequired\":true.*\"Id\":" + submit + ",[^}]*\"IsRequired\":false",
+                    admin.PostJson(Forms + "GetApplicationLeadForm", "{\"isForLoggedInUser\":false}"));
+                Assert.True(admin.Get("/Application/LeadFormDesigner.aspx").Has("Thanks " + Run + "</textarea>"), admin.Html);
 
                 admin.Get("/Platform/Site/LeadTypeList.aspx");
                 admin.PostBack(Target(admin, "Quote " + Run, "lnkImport"));
@@ -35,7 +46,7 @@ namespace EvlaRix.Tests
                 string view = Regex.Match(admin.Html, "Quote " + Run + @"<.*?href=""([^""]*PublicLeadForm\.aspx\?lfid=\d+)", RegexOptions.Singleline).Groups[1].Value;
 
                 admin.Get(WebUtility.HtmlDecode(view));
-                Assert.True(admin.Has("<h1>Request a quote " + Run + "</h1>") && admin.Has("Your company <strong>*</strong>") && admin.Has("ctl_" + fieldId), admin.Html);
+                Assert.Matches(@"id=""ctl_" + email + @""".*value=""Submit""", admin.Html.Replace("\n", " "));
 
                 // A lead that a public site made for a vendor is confirmed on the vendor's lead management.
                 string vendorId = Site.Sql("INSERT INTO vendor (site_id, vendor_name) SELECT site_id, 'Acme " + Run + "' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING vendor_id");
@@ -112,6 +123,14 @@ namespace EvlaRix.Tests
                 Assert.Contains("leads-" + Run + "@robo.example", mail);
                 Assert.Contains("Leads_", mail);
             }
+        }
+
+        /// <summary>A field of the form designer, as its script adds it: the field's text and control from FormService.GetField.</summary>
+        private static string DesignedField(Browser admin, string fieldId, bool required)
+        {
+            string field = admin.PostJson(Forms + "GetField", "{\"fieldId\":" + fieldId + "}");
+            return "{\"__type\":\"VerticalPlatform.UI.Forms.Core.Field\",\"Id\":" + fieldId + ",\"FieldText\":\"" + Regex.Match(field, "\"FieldText\":\"([^\"]*)").Groups[1].Value +
+                "\",\"FieldType\":" + Regex.Match(field, "\"FieldType\":(\\d+)").Groups[1].Value + ",\"IsRequired\":" + (required ? "true" : "false") + "}";
         }
 
         /// <summary>A lead type of the seeded site, made with the lead type dialog; its id.</summary>

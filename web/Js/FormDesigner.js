@@ -1,5 +1,6 @@
-// EvlaRix: the form designers (Platform/Designer.aspx: a lead form; Platform/Site/RegistrationForm.aspx: the site's or the
-// application's registration form; ModuleAdmin/Article/ReviewFormDesigner.aspx: a review type's form), through FormService
+// EvlaRix: the form designers (Platform/Designer.aspx: a lead form; Application/LeadFormDesigner.aspx: the application's lead form;
+// Platform/Site/RegistrationForm.aspx: the site's or the application's registration form; ModuleAdmin/Article/ReviewFormDesigner.aspx:
+// a review type's form), through FormService
 // (webServiceUrl, set by the page's startup script with the page's other variables). The form's parts are listed in #formDesigner
 // in their order (a page's or panel's parts under it); a field of the list that GetFieldsHtmlByFieldContentType gives is added at
 // the end with its control (GetField), a part moves up or down among its siblings or goes, a field may be made required. Save checks the form's required
@@ -17,7 +18,10 @@ VP.FormDesigner = (function () {
         if (typeof (leadTypeId) !== 'undefined') {
             return 'lead';
         }
-        return typeof (applicationForm) !== 'undefined' ? 'registration' : 'review';
+        if (typeof (applicationForm) !== 'undefined') {
+            return 'registration';
+        }
+        return typeof (isForLoggedInUser) !== 'undefined' ? 'applicationLead' : 'review';
     }
 
     function render(elements) {
@@ -58,21 +62,23 @@ VP.FormDesigner = (function () {
     }
 
     function load() {
-        var type = kind(), created = function () { call('CreateForm', {}, show); };
+        var type = kind(), created = function () { call('CreateForm', {}, show); }, found = function (loaded) {
+            if (loaded) {
+                show(loaded);
+            } else {
+                created();
+            }
+        };
         if (type === 'lead') {
             if (formId > 0) {
                 call('GetForm', { formId: formId }, show);
             } else {
                 created();
             }
+        } else if (type === 'applicationLead') {
+            call('GetApplicationLeadForm', { isForLoggedInUser: isForLoggedInUser }, found);
         } else if (type === 'registration') {
-            call(applicationForm ? 'GetApplicationRegistrationForm' : 'GetRegistrationForm', applicationForm ? {} : { siteId: siteId }, function (loaded) {
-                if (loaded) {
-                    show(loaded);
-                } else {
-                    created();
-                }
-            });
+            call(applicationForm ? 'GetApplicationRegistrationForm' : 'GetRegistrationForm', applicationForm ? {} : { siteId: siteId }, found);
         } else if (VP.FormDesigner.formId > 0) {
             call('RetrieveFormData', { formId: VP.FormDesigner.formId }, function (data) { show(data.UIForm); });
         } else {
@@ -98,7 +104,8 @@ VP.FormDesigner = (function () {
             });
             return;
         }
-        call('IsValidForm', { fieldIds: $.map(fieldIds, String), formType: type === 'lead' ? 1 : 2, isForLoggedInUser: type === 'lead' && isForLoggedInUser },
+        var isLead = type === 'lead' || type === 'applicationLead';
+        call('IsValidForm', { fieldIds: $.map(fieldIds, String), formType: isLead ? 1 : 2, isForLoggedInUser: isLead && isForLoggedInUser },
             function (missing) {
                 if (missing) {
                     message.text('The form needs these fields: ' + missing + '.');
@@ -106,6 +113,9 @@ VP.FormDesigner = (function () {
                     call('SaveForm', { siteId: siteId, contentTypeId: contentTypeId, contentId: contentId, leadTypeId: leadTypeId, formId: formId, form: form,
                         thankMsg: $('[id$=txtThanksMsg]').val(), emailBody: $('[id$=txtBody]').val(), emailSubject: $('[id$=txtSubject]').val(),
                         enable: $('[id$=chkEnabled]').is(':checked'), isForLoggedInUser: isForLoggedInUser, title: $('[id$=txtTitle]').val() }, saved);
+                } else if (type === 'applicationLead') {
+                    call('SaveApplicationLeadForm', { form: form, isForLoggedInUser: isForLoggedInUser, thankYouMessage: $('[id$=txtThanksMsg]').val(),
+                        emailSubject: $('[id$=txtSubject]').val(), emailBody: $('[id$=txtBody]').val() }, saved);
                 } else if (applicationForm) {
                     call('SaveApplicationRegistrationForm', { form: form }, saved);
                 } else {
