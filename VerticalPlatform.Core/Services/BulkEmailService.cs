@@ -1529,7 +1529,7 @@ namespace VerticalPlatform.Core.Services
                     column = "coalesce(c.campaign_rescheduled_date, c.campaign_scheduled_date)";
                     break;
                 default:
-                    column = "c." + SortColumn(sortExpression, "campaign_id", "lower(campaign_name)").Replace("lower(", "lower(c.");
+                    column = SortColumn(sortExpression, "c.campaign_id", "lower(c.campaign_name)");
                     break;
             }
 

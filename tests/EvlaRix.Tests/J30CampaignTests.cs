@@ -71,6 +71,7 @@ namespace EvlaRix.Tests
                 // A new campaign is in progress: the list's default filter (the active campaigns) shows it, the inactive ones don't.
                 admin.Get("/ModuleAdmin/BulkEmail/CampaignList.aspx");
                 Assert.True(admin.Has("Issue " + Run) && admin.Has(">In Progress<"), admin.Html);
+                Assert.True(admin.PostBack("lbtnCampaign").Has("Issue " + Run), admin.Html); // sorted by name
                 admin.Submit("btnApply", "ddlStatus", "Inactive");
                 Assert.False(admin.Has("Issue " + Run), admin.Html);
 
