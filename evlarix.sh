@@ -103,6 +103,7 @@ EOF
   <add key="VerticalPlatform.SchedulerService.WcfService.BaseUrl" value="http://127.0.0.1:$EVLARIX_SCHEDULER_PORT" />
   <add key="VerticalPlatform.SpiderService.DBIP.BaseUrl" value="http://127.0.0.1:$EVLARIX_DBIP_PORT/" />
   <add key="VerticalPlatform.SpiderService.WcfService.BaseUrl" value="http://127.0.0.1:$EVLARIX_SCHEDULER_PORT" />
+  <add key="ProductUploadFolder" value="$WEB/App_Data/uploads/" />
 </appSettings>
 EOF
     [ -f "$config" ] || return 0
