@@ -401,3 +401,6 @@ INSERT INTO contact (contact_entity_type_id, contact_entity_id) SELECT 1, user_i
 INSERT INTO email (contact_type_id, email_address) VALUES (3, 'admin@evlarix.example');
 INSERT INTO contact_email (contact_id, email_id, is_primary)
 SELECT c.contact_id, e.email_id, TRUE FROM contact c, email e WHERE c.contact_entity_type_id = 1 AND e.email_address = 'admin@evlarix.example';
+
+-- The seeded pages' template, which the page editor reads (Page.aspx) and every page made through the site has.
+UPDATE page SET template = '~/Templates/OneColumn.aspx' WHERE template IS NULL;

@@ -38,6 +38,16 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void SeededPageOpensInTheEditorWithItsDesignerLink()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                browser.Get("/Platform/Page.aspx?pid=" + Site.Sql("SELECT page_id FROM page WHERE page_name = 'VendorDetail'"));
+                Assert.True(browser.Has("Edit - 'VendorDetail' page") && browser.Has("PageDesigner.aspx"), browser.Html);
+            }
+        }
+
         /// <summary>Adds a site page under the parent (empty: none) and returns its id, found in the parent page list.</summary>
         private static string AddPage(Browser browser, string name, string parentId)
         {
