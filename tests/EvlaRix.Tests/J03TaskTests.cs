@@ -78,9 +78,11 @@ namespace EvlaRix.Tests
             {
                 ListTasks(browser, "J03 ");
 
-                // CreateSiteMapTask opens CreateSitemapTaskSetting.ascx, ClearLogTask ClearLogEntriesTaskSetting.ascx; RebuildSite has none.
+                // CreateSiteMapTask opens CreateSitemapTaskSetting.ascx, ClearLogTask ClearLogEntriesTaskSetting.ascx, GenerateProductReportForScrazzel
+                // GenarateProductReportForRalnerenTaskSetting.ascx; RebuildSite has none.
                 Assert.Contains("rel=\"9001\"", Row(browser, "9001"));
                 Assert.Contains("rel=\"9002\"", Row(browser, "9002"));
+                Assert.Contains("rel=\"9004\"", Row(browser, "9004"));
                 Assert.DoesNotContain("taskSettings", Row(browser, "9003"));
             }
         }

@@ -640,6 +640,7 @@ namespace EvlaRix
                 case PopupControl.IPAddressLookup:
                     controlPath = "~/ModuleAdmin/SpiderManagement/IPAddressLookup.ascx";
                     break;
+                case PopupControl.GenerateProductReportForScrazzelTaskSetting:
                 case PopupControl.GenerateProductReportForTalmelorTaskSetting:
                     controlPath = "~/Platform/Task/GenarateProductReportForRalnerenTaskSetting.ascx";
                     break;
