@@ -38,14 +38,15 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// The site's enabled fields of the type.
+        /// The site's enabled fields of the type; of FieldType.User, its user (registration form) fields, whatever their control.
         /// </summary>
         public FieldCollection GetFieldsBySiteAndType(int siteId, FieldType fieldType)
         {
             FieldCollection fields = new FieldCollection();
             fields.AddRange(DataAccess.Query(
-                FieldColumns + " WHERE site_id = @siteId AND field_type_id = @fieldType AND enabled ORDER BY field_name",
-                new { siteId, fieldType = (int)fieldType },
+                FieldColumns + " WHERE site_id = @siteId AND " + (fieldType == FieldType.User ? "field_content_type_id = @user" : "field_type_id = @fieldType") +
+                " AND enabled ORDER BY field_name",
+                new { siteId, fieldType = (int)fieldType, user = (int)ContentType.User },
                 ReadField));
             return fields;
         }

@@ -42,6 +42,19 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void FieldMappingIsAddedBetweenTheSitesUserFieldsAndListed()
+        {
+            using (Browser admin = SignInWithSite())
+            {
+                // data.sql's user fields J07 company (970002, a text box) and J07 newsletter (970001, a check box)
+                admin.Get("/DialogHost.aspx?pconid=23").Submit("btnSave", "ddlSourceFields", "970002", "ddlDestinationFields", "970001");
+                Assert.True(admin.Has("Mapping added successfully."), admin.Html);
+                admin.Get("/Platform/PublicUser/UserFieldsMapping.aspx");
+                Assert.True(admin.Has("J07 company") && admin.Has("J07 newsletter"), admin.Html);
+            }
+        }
+
         private static Browser SignInWithSite()
         {
             Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword);
