@@ -6,6 +6,8 @@
     <link href="css/site.css" rel="stylesheet" type="text/css" />
     <script src="Js/Utility.js" type="text/javascript"></script>
     <script src="Js/JQuery/jquery-1.4.2.min.js" type="text/javascript"></script>
+    <%-- jQuery UI, which the dialogs' jQuery UI add-ons need (the one-time trigger's jquery-ui-timepicker-addon.js). --%>
+    <script src="Js/JQuery/jquery-ui-1.8.13.custom.min.js" type="text/javascript"></script>
     <script src="Js/PopupDialog.js" type="text/javascript"></script>
     <script src="Js/JQuery/jquery.contentPicker.js" type="text/javascript"></script>
     <script src="Js/Notify.js" type="text/javascript"></script>
