@@ -11,6 +11,7 @@ namespace EvlaRix.Tests
         private const int ProductSpecificationPopup = 162; // ProductSpecification
         private const int MultimediaPopup = 36;            // AddMultimediaItem
         private const int LeadTypePopup = 32;              // AddLeadType
+        private const int ModelSpecificationPopup = 149;   // ModelSpecification
         private const string Ajax = "/Services/AjaxService.asmx/";
 
         [Fact]
@@ -96,6 +97,9 @@ namespace EvlaRix.Tests
                 string modelId = Site.Sql("INSERT INTO model (product_id, model_name) VALUES (" + productId + ", 'TML-50') RETURNING model_id");
                 browser.Get("/ModuleAdmin/Product/AddEditProduct.aspx?prid=" + productId + "&ctid=1&cid=" + productId).PostBack("lbtnModelDetail");
                 string actions = System.Net.WebUtility.HtmlDecode(Regex.Match(browser.Html, @"href=""([^""]*pconid=2&amp;ctid=300&amp;cid=" + modelId + ")").Groups[1].Value);
+
+                // OK closes the model's specifications without the add row's validators (they belong to Add Specification).
+                Assert.False(browser.Get("/DialogHost.aspx?pconid=" + ModelSpecificationPopup + "&prid=" + productId + "&colIndx=0").Submit("btnOk").Has("Please enter the value."), browser.Html);
 
                 // Only the quote's row is ticked: the other rows' Default groups post nothing.
                 browser.Get(actions).PostBack("chkSpecify", "chkSpecify", "on");

@@ -15,10 +15,10 @@
 </asp:GridView>
 <table class="form">
     <tr><td><asp:Literal ID="ltlSpecificationTypeLabel" runat="server" Text="Specification Type" /></td><td><asp:DropDownList ID="ddlSpecificationType" runat="server" />
-        <asp:RequiredFieldValidator ID="rfvSpecificationType" runat="server" ControlToValidate="ddlSpecificationType" InitialValue="-100" ErrorMessage="Please select the specification type." Display="Dynamic" /></td></tr>
+        <asp:RequiredFieldValidator ID="rfvSpecificationType" runat="server" ControlToValidate="ddlSpecificationType" InitialValue="-100" ErrorMessage="Please select the specification type." Display="Dynamic" ValidationGroup="AddSpecification" /></td></tr>
     <tr><td><asp:Literal ID="ltlSpecificationLabel" runat="server" Text="Value" /></td><td><asp:TextBox ID="txtSpecification" runat="server" />
-        <asp:RequiredFieldValidator ID="rfvSpecificationValue" runat="server" ControlToValidate="txtSpecification" ErrorMessage="Please enter the value." Display="Dynamic" /></td></tr>
+        <asp:RequiredFieldValidator ID="rfvSpecificationValue" runat="server" ControlToValidate="txtSpecification" ErrorMessage="Please enter the value." Display="Dynamic" ValidationGroup="AddSpecification" /></td></tr>
     <tr><td><asp:Literal ID="ltlEnableSpecLable" runat="server" Text="Enabled" /></td><td><asp:CheckBox ID="chkSpecEnable" runat="server" Checked="true" /></td></tr>
 </table>
-<asp:Button ID="btnAddSpecification" runat="server" Text="Add Specification" OnClick="btnAddSpecification_Click" />
+<asp:Button ID="btnAddSpecification" runat="server" Text="Add Specification" OnClick="btnAddSpecification_Click" ValidationGroup="AddSpecification" />
 <asp:HiddenField ID="hdnSelectedSpecification" runat="server" />
