@@ -14,7 +14,7 @@ namespace VerticalPlatform.Core.Services
             "FROM application_message";
 
         /// <summary>
-        /// The enabled messages given to the user, shown and within their dates.
+        /// The enabled admin site (ADMINWEB) messages given to the user, shown (not closed) and within their dates.
         /// </summary>
         public ApplicationMessageCollection GetApplicationMessagesForUser(int userId)
         {
@@ -22,10 +22,10 @@ namespace VerticalPlatform.Core.Services
             messages.AddRange(DataAccess.Query(
                 "SELECT m.application_message_id, m.application_type_id, m.message_type_id, m.message_text FROM application_message m " +
                 "JOIN user_application_message um ON um.application_message_id = m.application_message_id " +
-                "WHERE um.user_id = @userId AND um.enabled AND um.show AND m.enabled " +
+                "WHERE um.user_id = @userId AND um.enabled AND um.show AND m.enabled AND m.application_type_id = @adminWeb " +
                 "AND current_date BETWEEN COALESCE(m.start_date, current_date) AND COALESCE(m.end_date, current_date) " +
                 "ORDER BY m.application_message_id",
-                new { userId },
+                new { userId, adminWeb = (int)ApplicationType.ADMINWEB },
                 r => new ApplicationMessage
                 {
                     Id = r.Get<int>("application_message_id"),
