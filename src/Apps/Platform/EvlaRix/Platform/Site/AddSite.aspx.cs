@@ -422,7 +422,7 @@ namespace EvlaRix.Platform.Site
                 //remove alias from collection
                 foreach (HttpAlias tempAlias in HttpAliasCollection)
                 {
-                    if (tempAlias.Id == aliasId)
+                    if (tempAlias == HttpAliasCollection[index])
                     {
                         HttpAliasCollection.Remove(tempAlias);
                         break;
