@@ -93,7 +93,7 @@ site_folders() {
 <!-- Written by evlarix.sh start from settings.env. -->
 <connectionStrings>
   <add name="VerticalPlatform" providerName="Npgsql"
-       connectionString="Host=127.0.0.1;Port=$EVLARIX_PG_PORT;Database=$EVLARIX_DB;Username=$EVLARIX_DB_USER;Password=$EVLARIX_DB_PASSWORD;Pooling=true" />
+       connectionString="Host=127.0.0.1;Port=$EVLARIX_PG_PORT;Initial Catalog=$EVLARIX_DB;Username=$EVLARIX_DB_USER;Password=$EVLARIX_DB_PASSWORD;Pooling=true" />
 </connectionStrings>
 EOF
     cat > "$WEB/appSettings.config" <<EOF

@@ -8,7 +8,8 @@ using Npgsql;
 namespace VerticalPlatform.Core.Data
 {
     /// <summary>
-    /// Runs SQL on the platform's PostgreSQL database (connection string "VerticalPlatform").
+    /// Runs SQL on the platform's PostgreSQL database (connection string "VerticalPlatform"; it names the database "Initial Catalog",
+    /// as Site Configuration reads it, which Npgsql calls "Database").
     /// The properties of <c>args</c> (an anonymous object), or its entries when it is a dictionary, are the @parameters of the
     /// SQL; a null value is sent as NULL.
     /// Database failures are thrown as <see cref="DataException"/>, a refused foreign or unique key as <see cref="ConstraintException"/>.
@@ -92,7 +93,7 @@ namespace VerticalPlatform.Core.Data
         {
             try
             {
-                using (NpgsqlConnection connection = new NpgsqlConnection(ConfigurationManager.ConnectionStrings[ConnectionStringName].ConnectionString))
+                using (NpgsqlConnection connection = new NpgsqlConnection(ConfigurationManager.ConnectionStrings[ConnectionStringName].ConnectionString.Replace("Initial Catalog=", "Database=")))
                 using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
                 {
                     if (args is IDictionary<string, object>)

@@ -52,7 +52,7 @@ namespace EvlaRix.Tests
         {
             string config = File.ReadAllText(Path.Combine(Root, "web", "connectionStrings.config"));
             Func<string, string> part = key => Regex.Match(config, key + @"=([^;""]*)").Groups[1].Value;
-            ProcessStartInfo start = new ProcessStartInfo("psql", "-X -A -t -h " + part("Host") + " -p " + part("Port") + " -U " + part("Username") + " -d " + part("Database") + " -c \"" + query + "\"")
+            ProcessStartInfo start = new ProcessStartInfo("psql", "-X -A -t -h " + part("Host") + " -p " + part("Port") + " -U " + part("Username") + " -d " + part("Initial Catalog") + " -c \"" + query + "\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true

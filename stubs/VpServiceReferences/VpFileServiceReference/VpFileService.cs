@@ -47,7 +47,7 @@ namespace EvlaRix.VpFileServiceReference
                 LastModified = File.GetLastWriteTime(Assembly.GetExecutingAssembly().Location).ToString(CultureInfo.InvariantCulture),
                 InterceptionEnabled = ConfigurationManager.AppSettings["InterceptionEnabled"],
                 ElasticSearchServerUrl = ConfigurationManager.AppSettings["VerticalPlatform.ElasticSearch.SearchProvider.ServerAddress"] + ":" + ConfigurationManager.AppSettings["VerticalPlatform.ElasticSearch.SearchProvider.ServerPort"],
-                Database = SecurityManager.Encrypt(Regex.Match(connectionString, @"Database=([^;]*)", RegexOptions.IgnoreCase).Groups[1].Value)
+                Database = SecurityManager.Encrypt(Regex.Match(connectionString, @"Initial Catalog=([^;]*)", RegexOptions.IgnoreCase).Groups[1].Value)
             };
         }
 
