@@ -273,6 +273,14 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
+        /// Deletes the field with its options; one that users filled in or a mapping uses is refused (ConstraintException).
+        /// </summary>
+        public void DeleteField(int fieldId)
+        {
+            DataAccess.Execute("DELETE FROM field_option WHERE field_id = @fieldId; DELETE FROM field WHERE field_id = @fieldId", new { fieldId });
+        }
+
+        /// <summary>
         /// The user fields of the site: those of its registration form.
         /// </summary>
         public FieldCollection GetUserFields(int siteId, FieldType fieldType)

@@ -334,6 +334,19 @@ namespace EvlaRix.Platform
 
                 LoadFields();
             }
+            else if (e.CommandName == "DeleteField")
+            {
+                try
+                {
+                    this._fieldService.DeleteField(int.Parse(e.CommandArgument.ToString(), CultureInfo.InvariantCulture));
+                }
+                catch (System.Data.ConstraintException)
+                {
+                    EvlaRix.Helpers.NotifyHelper.SetMessage("The field is in use (filled in by users or mapped) and can not be deleted.", "error");
+                }
+
+                LoadFields();
+            }
         }
         protected void ddlLeadType_SelectedIndexChanged(object sender, EventArgs e)
         {
