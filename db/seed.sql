@@ -393,6 +393,8 @@ INSERT INTO field (site_id, field_name, field_type_id, predefined_field_id, enab
 SELECT NULL, field_text, CASE WHEN predefined_field_id IN (1, 2) THEN 22 WHEN predefined_field_id IN (3, 4, 5, 6, 7, 8, 13) THEN 28 ELSE 21 END,
     predefined_field_id, TRUE
 FROM predefined_field ORDER BY predefined_field_id;
+-- A predefined field is of its application field's type (Platform/Field.aspx offers those of the new field's type).
+UPDATE predefined_field p SET field_type_id = f.field_type_id FROM field f WHERE f.site_id IS NULL AND f.predefined_field_id = p.predefined_field_id;
 
 -- ---------------------------------------------------------------------------------------------------------------------
 -- Product uploads (J20): the super user's contact with the e-mail of its sign-in (as the user pages keep an admin user's

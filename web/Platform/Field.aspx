@@ -1,7 +1,7 @@
 <%@ Page Language="C#" Inherits="EvlaRix.Platform.Field" MasterPageFile="~/MasterPage.master" %>
 <asp:Content ContentPlaceHolderID="cphContent" runat="server">
     <asp:ScriptManagerProxy ID="ScriptManagerProxy1" runat="server" />
-    <%-- A field is edited through FormService.asmx (Js/Field.js); btnHidden reloads the list after a save. --%>
+    <%-- A field is added or edited through FormService.asmx (Js/Field.js), a list field's options after its save; btnHidden reloads the list. --%>
     <h1><asp:Label ID="lblTitle" runat="server" /></h1>
     <p>
         <asp:Literal ID="ltlLeadType" runat="server" Text="Lead type: " />
@@ -29,14 +29,26 @@
             </asp:TemplateField>
         </Columns>
     </asp:GridView>
+    <p><button type="button" id="fieldAdd">Add New Field</button> <span id="fieldMessage"></span></p>
     <div id="fieldEditor" style="display: none">
         <table class="form">
+            <tr class="fieldAddOnly"><th>Type</th><td><select id="fieldType"><option value="21">Text</option><option value="24">Text area</option>
+                <option value="22">Select list</option><option value="25">Check list</option><option value="26">Radio list</option>
+                <option value="31">Check box</option><option value="30">Date picker</option></select></td></tr>
+            <tr class="fieldAddOnly"><th>Predefined field</th><td id="fieldPredefined"></td></tr>
             <tr><th>Text</th><td><input type="text" id="fieldText" /></td></tr>
             <tr><th>Abbreviation</th><td><input type="text" id="fieldTextAbbreviation" /></td></tr>
             <tr><th>Description</th><td><input type="text" id="fieldDescription" /></td></tr>
             <tr><th>Enabled</th><td><input type="checkbox" id="fieldEnabled" /></td></tr>
         </table>
         <button type="button" id="fieldSave">Save</button> <button type="button" id="fieldCancel">Cancel</button>
+    </div>
+    <div id="fieldOptions" style="display: none">
+        <h2>Options of <span id="fieldOptionsOf"></span></h2>
+        <ul id="fieldOptionList"></ul>
+        <input type="text" id="fieldOptionValue" /> <button type="button" id="fieldOptionAdd">Add Option</button>
+        <p>Preview: <span id="fieldOptionsPreview"></span></p>
+        <button type="button" id="fieldOptionsDone">Done</button>
     </div>
     <asp:Button ID="btnHidden" runat="server" OnClick="btnHidden_Click" Style="display: none" />
     <script src="<%= ResolveUrl("~/Js/Field.js") %>" type="text/javascript"></script>
