@@ -55,6 +55,36 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void DeletedUnsavedAliasIsTheOneOfItsRow()
+        {
+            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            {
+                string code = NewCode();
+                browser.Get("/DialogHost.aspx?pconid=" + SelectSitePopup).Submit("btnOk", "ddlSite", "-1");
+                foreach (string alias in new[] { "one", "two", "three" })
+                {
+                    browser.Get("/DialogHost.aspx?pconid=" + AddHttpAliasPopup).Submit("btnSave", "txtHttpAliasName", alias + "." + code + ".example");
+                }
+
+                browser.Get("/Platform/Site/AddSite.aspx?sid=0");
+                browser.PostBack(Regex.Match(browser.Html, @"three\." + code + @"(?:(?!</tr>).)*?__doPostBack\((?:'|&#39;)([^'&]*lbtnDeleteHttpAlias)", RegexOptions.Singleline).Groups[1].Value);
+                string html = Regex.Replace(browser.Html, @"\s+", string.Empty);
+                Assert.Matches(@"<td[^>]*>one\." + code + @"\.example</td>(?:(?!</table>).)*<td[^>]*>two\." + code + @"\.example</td>", html);
+                Assert.DoesNotMatch(@"<td[^>]*>three\." + code, html);
+            }
+        }
+
+        [Fact]
+        public void SiteConfigurationShowsTheAdminDatabase()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                browser.Get("/Platform/SiteConfiguration.aspx");
+                Assert.Contains("<th>Database</th><td>" + Site.Sql("SELECT current_database()") + "</td>", Regex.Replace(browser.Html, @"\s+", string.Empty));
+            }
+        }
+
         internal static void CreateSite(Browser browser, string name, string code)
         {
             StartNewSite(browser, code);

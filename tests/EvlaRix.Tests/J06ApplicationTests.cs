@@ -57,6 +57,41 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void UserFieldIsDeletedFromTheList()
+        {
+            string text = "Field " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                // Added as the page's script adds a user field (fctid 12) of the site.
+                browser.PostJson("/Services/FormService.asmx/SaveField", "{\"field\":{\"Id\":0,\"SiteId\":" + Site.Sql("SELECT site_id FROM site WHERE site_name = 'EvlaRix Demo'") +
+                    ",\"FieldText\":\"" + text + "\",\"FieldTextAbbreviation\":\"\",\"FieldType\":21,\"FieldContentType\":12,\"Enabled\":true}}");
+                browser.Get("/Platform/Field.aspx?fctid=12&ctid=14&cid=0&ltid=0");
+                Assert.True(browser.Has(text), browser.Html);
+
+                browser.PostBack(Regex.Match(browser.Html, Regex.Escape(text) + @"(?:(?!</tr>).)*?__doPostBack\(&#39;([^&]*lbtnDelete)", RegexOptions.Singleline).Groups[1].Value);
+                Assert.True(browser.Has("Nickname"), browser.Html);
+                Assert.False(browser.Has(text), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void MessagesOfTheOtherApplicationsLeaveTheShellWorking()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                // The dialog makes Patient and Physician messages; the shell shows only the admin site's (four others broke every page).
+                for (int i = 0; i < 4; i++)
+                {
+                    browser.Get("/DialogHost.aspx?pconid=3").Submit("btnSave", "txtMessage", "Patient notice " + i);
+                }
+
+                browser.Get("/Default.aspx");
+                Assert.True(browser.Has("EvlaRix administration"), browser.Html);
+                Assert.False(browser.Has("Patient notice"), browser.Html);
+            }
+        }
+
         /// <summary>The image (Enabled or Disabled) of the enable toggle in the field's row.</summary>
         private static string EnableImage(Browser browser, string fieldText)
         {
