@@ -33,7 +33,8 @@ namespace VerticalPlatform.Core.Services
         private const string CompletenessFactorColumns = "SELECT product_completeness_factor_id, content_type_id, content_id, factor_content_type_id, factor_content_id, " +
             "factor_content_name, completeness_score, incompleteness_score, enabled FROM product_completeness_factor";
 
-        private const string SpecificationTypeColumns = "SELECT specification_type_id, site_id, spec_type, enabled FROM specification_type";
+        private const string SpecificationTypeColumns = "SELECT specification_type_id, site_id, spec_type, enabled, validation_expression, search_enabled, is_visible, " +
+            "is_expanded_view, display_empty, auto_truncate_elastic_search FROM specification_type";
 
         #region Products and vendors
 
@@ -263,7 +264,13 @@ namespace VerticalPlatform.Core.Services
                 Id = record.Get<int>("specification_type_id"),
                 SiteId = record.Get<int>("site_id"),
                 SpecType = record.Get<string>("spec_type"),
-                Enabled = record.Get<bool>("enabled")
+                Enabled = record.Get<bool>("enabled"),
+                ValidationExpression = record.Get<string>("validation_expression"),
+                SearchEnabled = record.Get<bool>("search_enabled"),
+                IsVisible = record.Get<bool>("is_visible"),
+                IsExpandedView = record.Get<bool>("is_expanded_view"),
+                DisplayEmpty = record.Get<bool>("display_empty"),
+                AutoTruncateElasticSearch = record.Get<bool>("auto_truncate_elastic_search")
             };
         }
 
@@ -1894,7 +1901,7 @@ namespace VerticalPlatform.Core.Services
         public SpecificationTypeCollection GetSpecificationTypesByCategoryId(int categoryId, bool? enabled)
         {
             return SpecificationTypes(
-                "SELECT s.specification_type_id, s.site_id, s.spec_type, s.enabled FROM specification_type s " +
+                "SELECT s.* FROM specification_type s " +
                 "JOIN category_specification_type c ON c.specification_type_id = s.specification_type_id WHERE c.category_id = @categoryId " +
                 "AND (@enabled::boolean IS NULL OR c.enabled = @enabled) ORDER BY c.sort_order, s.spec_type",
                 new { categoryId, enabled });

@@ -59,6 +59,20 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void SpecificationTypeKeepsItsExpressionAndSettingsThroughEdit()
+        {
+            using (Browser browser = SignInToSite())
+            {
+                browser.Get("/DialogHost.aspx?pconid=" + SpecificationTypePopup + "&spectypeid=0")
+                    .Submit("btnSave", "txtSpecType", "Lens Elements", "txtExpression", "[^0-9]", "chkDisplayEmpty", "on");
+                string id = Site.Sql("SELECT specification_type_id FROM specification_type WHERE spec_type = 'Lens Elements'");
+                browser.Get("/DialogHost.aspx?pconid=" + SpecificationTypePopup + "&spectypeid=" + id).Submit("btnSave");
+                Assert.Equal("[^0-9] true", Site.Sql("SELECT validation_expression || ' ' || display_empty FROM specification_type WHERE specification_type_id = " + id));
+                Assert.True(Content.Lists(browser.Get("/ModuleAdmin/Category/SpecificationTypeList.aspx"), "[^0-9]"), browser.Html);
+            }
+        }
+
+        [Fact]
         public void CloneGivesANewCategoryTheSpecificationTypesOfTheClonedOne()
         {
             using (Browser browser = SignInToSite())
