@@ -315,7 +315,7 @@ namespace VerticalPlatform.Core.Services
         {
             DataAccess.Execute(
                 "UPDATE article SET article_type_id = @newArticleTypeId, article_template_id = @newTemplateId, modified = now() AT TIME ZONE 'utc' " +
-                "WHERE article_id = ANY(@articleIds) AND article_type_id = @oldArticleTypeId AND (@oldTemplateId IS NULL OR article_template_id = @oldTemplateId)",
+                "WHERE article_id = ANY(@articleIds) AND article_type_id = @oldArticleTypeId AND (@oldTemplateId::integer IS NULL OR article_template_id = @oldTemplateId)",
                 new
                 {
                     newArticleTypeId,

@@ -139,5 +139,22 @@ namespace EvlaRix.Tests
                 Assert.True(browser.Has("title=\"Disable Restore Article\""), browser.Html);
             }
         }
+
+        [Fact]
+        public void ArticlesOfATypeWithoutTemplatesChangeToTheNewType()
+        {
+            using (Browser browser = Content.Admin())
+            {
+                string oldType = Content.AddArticleType(browser, Content.Unique("Notes"));
+                string newType = Content.AddArticleType(browser, Content.Unique("Memos"));
+                string articleId = Site.Sql("INSERT INTO article (site_id, article_type_id, article_title) SELECT site_id, " + oldType +
+                    ", 'Typed note' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING article_id");
+
+                browser.Get("/DialogHost.aspx?pconid=88").PostBack("ddlOldArticleType", "ddlOldArticleType", oldType).Submit("btnAdd", "txtArticle", articleId)
+                    .PostBack("ddlNewArticleType", "ddlNewArticleType", newType).Submit("btnSave");
+                Assert.True(browser.Has("Article type changed."), browser.Html);
+                Assert.Equal(newType, Site.Sql("SELECT article_type_id FROM article WHERE article_id = " + articleId));
+            }
+        }
     }
 }
