@@ -35,11 +35,12 @@ namespace EvlaRix.VpMediaServiceReference
         public Authentication AuthenticationValue { get; set; }
 
         /// <summary>
-        /// Keeps a content's image as &lt;fileName&gt;&lt;extension&gt; in the folder of the site and content type.
+        /// Keeps a content's image as &lt;fileName&gt;&lt;extension&gt; in the folder of the site and content type, a thumbnail under the
+        /// extension of the images that the media server makes (MediaService.DefaultImageExtension), which the pages show.
         /// </summary>
         public void UploadContentImageWithFileNameAndExtension(string siteCode, int contentType, byte[] bytes, string fileName, string extension, bool isThumbnail)
         {
-            this.Write(siteCode, contentType, fileName + extension, bytes);
+            this.Write(siteCode, contentType, fileName + (isThumbnail ? ServiceFactory.CreateService<MediaService>().DefaultImageExtension : extension), bytes);
         }
 
         /// <summary>
