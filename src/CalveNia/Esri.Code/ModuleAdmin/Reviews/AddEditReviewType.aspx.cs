@@ -246,6 +246,7 @@ namespace EvlaRix.ModuleAdmin.Reviews
         private void PopulateTemplateList(int articleTypeId)
         {
             ArticleCollection articles = _articleService.GetArticles(AdminContext.Current.Site.Id, articleTypeId, true);
+            articles.RemoveAll(a => _articleService.GetArticleTypeTemplate(articleTypeId, a.Id) == null);
             articleTemplateList.DataSource = articles;
             articleTemplateList.DataTextField = "Title";
             articleTemplateList.DataValueField = "Id";
