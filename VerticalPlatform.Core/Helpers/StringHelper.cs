@@ -67,10 +67,15 @@ namespace VerticalPlatform.Core.Helpers
         }
 
         /// <summary>
-        /// Checks a Ruby rule (e.g. the guided browse module title naming rule) as far as can be without a Ruby engine:
-        /// its strings are closed and its brackets pair up. An empty rule is valid.
+        /// Checks a Ruby (ERB) template (an e-mail template, the guided browse module title naming rule) as far as can be without a
+        /// Ruby engine: in the script of each &lt;% %&gt; its strings are closed and its brackets pair up; the text around is literal.
         /// </summary>
         public static bool ValidateRubyScript(string script)
+        {
+            return Regex.Matches(script ?? string.Empty, "<%(.*?)%>", RegexOptions.Singleline).Cast<Match>().All(m => ValidateRuby(m.Groups[1].Value));
+        }
+
+        private static bool ValidateRuby(string script)
         {
             Stack<char> brackets = new Stack<char>();
             char quote = '\0';

@@ -19,16 +19,19 @@ namespace EvlaRix.Tests
             {
                 string name = Content.Unique("Reviews");
                 string bare = Site.Sql("INSERT INTO article_type (site_id, article_type) SELECT site_id, '" + name + "' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING article_type_id");
-                browser.Get("/DialogHost.aspx?pconid=" + AddEditReviewTypePopup).PostBack("articleTypes", "articleTypes", bare)
-                    .Submit("btnSave", "reviewTypeName", name, "reviewTitle", "Reviews of products", "sortOrder", "3");
-                Assert.True(browser.Has("Please select an article template."), browser.Html); // an article type without templates
+                string loose = Site.Sql("INSERT INTO article (site_id, article_type_id, article_title, is_article_template) SELECT site_id, " + bare + ", '" + name +
+                    "', TRUE FROM site WHERE site_name = 'EvlaRix Demo' RETURNING article_id");
+                browser.Get("/DialogHost.aspx?pconid=" + AddEditReviewTypePopup).PostBack("articleTypes", "articleTypes", bare);
+                Assert.DoesNotContain(browser.Options("articleTemplateList"), o => o.Key == loose); // a template without an article type template
+                browser.Submit("btnSave", "reviewTypeName", name, "reviewTitle", "Reviews of products", "sortOrder", "3");
+                Assert.True(browser.Has("Please select an article template."), browser.Html);
                 browser.Get("/DialogHost.aspx?pconid=" + AddEditReviewTypePopup).PostBack("articleTypes", "articleTypes", "930001")
                     .Submit("btnSave", "reviewTypeName", name, "reviewTitle", "Reviews of products", "sortOrder", "3", "articleTemplateList", "930001");
                 browser.Get("/ModuleAdmin/Reviews/ReviewTypeList.aspx");
                 Assert.True(browser.Has(name) && browser.Has("Review test template"), browser.Html);
 
                 string designer = "/ModuleAdmin/Reviews/ReviewEmailDesigner.aspx?rtid=" + ReviewTypeId + "&rtet=1"; // ReviewEmailType.Confirmation
-                string template = "<p>Thanks, <%= author.first_name %>: " + name + "</p>";
+                string template = "<p>Thanks, <%= author.first_name %>: we've got " + name + "</p>";
                 browser.Get(designer).Submit("saveButton", "emailTemplate", template);
                 Assert.True(browser.At("/ReviewTypeList.aspx"), browser.Html);
                 Assert.True(browser.Get(designer).Has(System.Net.WebUtility.HtmlEncode(template)), browser.Html);
