@@ -1,7 +1,7 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Product.ModelDetail" %>
 <div id="divModel" runat="server">
 <p><asp:HyperLink ID="lnkAddModel" runat="server" Text="Add Model" CssClass="aDialog" /></p>
-<asp:GridView ID="gvModels" runat="server" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No models."
+<asp:GridView ID="gvModels" runat="server" EnableViewState="false" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No models."
     OnRowDataBound="gvModels_RowDataBound" OnRowDeleting="gvModels_RowDeleting" OnPageIndexChanging="gvModels_PageIndexChanging"
     OnPageIndexChanged="gvModels_PageIndexChanged" OnRowCommand="gvModels_RowCommand">
     <Columns>

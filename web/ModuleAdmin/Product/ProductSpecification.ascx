@@ -1,6 +1,6 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Product.ProductSpecification" %>
 <p><asp:HyperLink ID="lnkAddSpecification" runat="server" Text="Add Specification" CssClass="aDialog" /></p>
-<asp:GridView ID="gvProductRelatedSpecification" runat="server" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No specifications."
+<asp:GridView ID="gvProductRelatedSpecification" runat="server" EnableViewState="false" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No specifications."
     OnRowDataBound="gvProductRelatedSpecification_RowDataBound" OnRowCommand="gvProductRelatedSpecification_RowCommand">
     <Columns>
         <asp:TemplateField HeaderText="Type Id"><ItemTemplate><asp:Literal ID="ltlSpecificationTypeId" runat="server" /></ItemTemplate></asp:TemplateField>

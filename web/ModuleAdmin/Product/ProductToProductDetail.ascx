@@ -1,7 +1,7 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Product.ProductToProductDetail" %>
 <div id="divOuterProduct" runat="server">
 <p><asp:HyperLink ID="lnkAddProduct" runat="server" Text="Add Related Product" CssClass="aDialog" /></p>
-<asp:GridView ID="gvRelatedProducts" runat="server" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No related products."
+<asp:GridView ID="gvRelatedProducts" runat="server" EnableViewState="false" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No related products."
     OnRowDataBound="gvRelatedProducts_RowDataBound" OnRowDeleting="gvRelatedProducts_RowDeleting">
     <Columns>
         <asp:TemplateField HeaderText="Id"><ItemTemplate><%# Eval("Product.Id") %></ItemTemplate></asp:TemplateField>

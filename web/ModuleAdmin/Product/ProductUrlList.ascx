@@ -1,6 +1,6 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Product.ProductUrlList" %>
 <p><asp:HyperLink ID="lnkAddUrl" runat="server" Text="Add URL" CssClass="aDialog" /></p>
-<asp:GridView ID="gvProductUrl" runat="server" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No URLs."
+<asp:GridView ID="gvProductUrl" runat="server" EnableViewState="false" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No URLs."
     OnRowCommand="gvProductUrl_RowCommand" OnRowDataBound="gvProductUrl_RowDataBound">
     <Columns>
         <asp:TemplateField HeaderText="Display Text"><ItemTemplate><asp:Label ID="lblUrlDisplayText" runat="server" /></ItemTemplate></asp:TemplateField>

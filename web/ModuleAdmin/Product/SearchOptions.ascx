@@ -1,6 +1,6 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Product.SearchOptions" %>
 <p><asp:HyperLink ID="lnkAddSearchOption" runat="server" Text="Add Search Options" CssClass="aDialog" /></p>
-<asp:GridView ID="gvSearchOption" runat="server" AutoGenerateColumns="false" AllowSorting="true" CssClass="grid" EmptyDataText="No search options."
+<asp:GridView ID="gvSearchOption" runat="server" EnableViewState="false" AutoGenerateColumns="false" AllowSorting="true" CssClass="grid" EmptyDataText="No search options."
     OnRowDataBound="gvSearchOption_RowDataBound" OnRowDeleting="gvSearchOption_RowDeleting" OnSorting="gvSearchOption_Sorting">
     <Columns>
         <asp:BoundField DataField="SearchOptionId" HeaderText="Id" />

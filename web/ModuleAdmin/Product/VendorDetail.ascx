@@ -1,6 +1,6 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Product.VendorDetail" %>
 <p><asp:HyperLink ID="lnkAddVendor" runat="server" Text="Add Vendor" CssClass="aDialog" /></p>
-<asp:GridView ID="gvVendors" runat="server" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No vendors associated."
+<asp:GridView ID="gvVendors" runat="server" EnableViewState="false" AutoGenerateColumns="false" CssClass="grid" EmptyDataText="No vendors associated."
     OnRowDataBound="gvVendors_RowDataBound" OnRowCommand="gvVendors_RowCommand">
     <Columns>
         <asp:TemplateField HeaderText="Id"><ItemTemplate><%# Eval("Vendor.Id") %></ItemTemplate></asp:TemplateField>
