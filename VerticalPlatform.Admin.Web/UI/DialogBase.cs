@@ -274,7 +274,12 @@ namespace VerticalPlatform.Admin.Web.UI
             _causedValidation = ((Button)sender).CausesValidation;
             if (this.ValidatorsPassed && this.Validate())
             {
-                if (sender == _btnOk)
+                if (sender == _btnOk && this.GetType().GetMethod("OnOk").DeclaringType == typeof(DialogBase))
+                {
+                    // A dialog without an OnOk of its own (it keeps its changes as they are made, or only shows) closes on OK.
+                    this.Close(string.Empty, string.Empty, false);
+                }
+                else if (sender == _btnOk)
                 {
                     this.OnOk();
                 }

@@ -98,8 +98,8 @@ namespace EvlaRix.Tests
                 browser.Get("/ModuleAdmin/Product/AddEditProduct.aspx?prid=" + productId + "&ctid=1&cid=" + productId).PostBack("lbtnModelDetail");
                 string actions = System.Net.WebUtility.HtmlDecode(Regex.Match(browser.Html, @"href=""([^""]*pconid=2&amp;ctid=300&amp;cid=" + modelId + ")").Groups[1].Value);
 
-                // OK closes the model's specifications without the add row's validators (they belong to Add Specification).
-                Assert.False(browser.Get("/DialogHost.aspx?pconid=" + ModelSpecificationPopup + "&prid=" + productId + "&colIndx=0").Submit("btnOk").Has("Please enter the value."), browser.Html);
+                // OK closes the model's specifications (it has no OnOk of its own), without the add row's validators.
+                Assert.False(browser.Get("/DialogHost.aspx?pconid=" + ModelSpecificationPopup + "&prid=" + productId + "&colIndx=0").Submit("btnOk").At("/DialogHost.aspx"), browser.Html);
 
                 // Only the quote's row is ticked: the other rows' Default groups post nothing.
                 browser.Get(actions).PostBack("chkSpecify", "chkSpecify", "on");
