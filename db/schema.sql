@@ -792,7 +792,8 @@ CREATE TABLE rapid_task (
     created timestamp NOT NULL,
     site_id integer NOT NULL REFERENCES site (site_id),
     user_id integer NOT NULL,
-    email varchar(256)
+    email varchar(256),
+    is_manufacturer boolean NOT NULL DEFAULT TRUE -- the role of the rows' vendors (the upload pages' Vendors as): else seller
 );
 
 -- Categories of a site; the departments (category_type_id 1) are the trunk, category_branch links parents to sub-categories.

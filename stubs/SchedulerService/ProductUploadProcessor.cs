@@ -286,7 +286,7 @@ namespace VerticalPlatform.SchedulerService
         /// </summary>
         private void Save(NpgsqlConnection connection, int taskId)
         {
-            object[] task = Row(connection, "SELECT site_id FROM rapid_task WHERE rapid_task_id = @p0 AND status = @p1", taskId, (int)TaskStatus.ReadyToExecute);
+            object[] task = Row(connection, "SELECT site_id, is_manufacturer FROM rapid_task WHERE rapid_task_id = @p0 AND status = @p1", taskId, (int)TaskStatus.ReadyToExecute);
             if (task == null)
             {
                 return;
@@ -312,8 +312,9 @@ namespace VerticalPlatform.SchedulerService
                                 "modified = now() AT TIME ZONE 'utc' WHERE product_id = @p0 RETURNING product_id", p[1], p[3], p[4], p[5], p[6], productType)[0];
                         if ((int)p[7] > 0)
                         {
-                            int productVendorId = (int)Row(connection, "INSERT INTO product_vendor (product_id, vendor_id) VALUES (@p0, @p1) ON CONFLICT (product_id, vendor_id) " +
-                                "DO UPDATE SET enabled = TRUE RETURNING product_vendor_id", productId, p[7])[0];
+                            int productVendorId = (int)Row(connection, "INSERT INTO product_vendor (product_id, vendor_id, is_manufacturer, is_seller) VALUES (@p0, @p1, @p2, NOT @p2) " +
+                                "ON CONFLICT (product_id, vendor_id) DO UPDATE SET enabled = TRUE, is_manufacturer = @p2, is_seller = NOT @p2 RETURNING product_vendor_id; " +
+                                "UPDATE product SET manufacturer_id = @p1 WHERE product_id = @p0 AND @p2", productId, p[7], task[1])[0];
                             Row(connection, "DELETE FROM product_vendor_price WHERE product_vendor_id = @p0 AND currency_id IN (SELECT currency_id FROM rapid_product_price " +
                                 "WHERE rapid_product_id = @p1) RETURNING 1; INSERT INTO product_vendor_price (product_vendor_id, price, currency_id) SELECT @p0, price, currency_id " +
                                 "FROM rapid_product_price WHERE rapid_product_id = @p1 RETURNING 1", productVendorId, p[0]);

@@ -48,8 +48,9 @@ namespace EvlaRix.Tests
                 admin.Submit("btnSaveBatch");
                 Assert.True(admin.Has("Products will be saved."), admin.Html);
                 WaitForStatus(task, 3);
-                Assert.Equal("940001|19.90|50 mm|Upload lens model " + Run, Site.Sql(
-                    "SELECT pc.category_id || '|' || pvp.price || '|' || ps.specification_value || '|' || m.model_name FROM product p JOIN product_to_category pc ON " +
+                Assert.Equal("940001|19.90|50 mm|Upload lens model " + Run + "|true|940001", Site.Sql(
+                    "SELECT pc.category_id || '|' || pvp.price || '|' || ps.specification_value || '|' || m.model_name || '|' || pv.is_manufacturer || '|' || p.manufacturer_id " +
+                    "FROM product p JOIN product_to_category pc ON " +
                     "pc.product_id = p.product_id JOIN product_vendor pv ON pv.product_id = p.product_id AND pv.vendor_id = 940001 JOIN product_vendor_price pvp ON " +
                     "pvp.product_vendor_id = pv.product_vendor_id JOIN product_specification ps ON ps.product_id = p.product_id JOIN model m ON m.product_id = p.product_id " +
                     "WHERE p.product_name = 'Upload lens " + Run + "'"));

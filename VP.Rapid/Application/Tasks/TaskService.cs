@@ -14,7 +14,7 @@ namespace VP.Rapid.Application.Tasks
     {
         protected override string Select
         {
-            get { return "SELECT rapid_task_id, task_name, status, vendor_id, created, site_id, user_id, email FROM rapid_task"; }
+            get { return "SELECT rapid_task_id, task_name, status, vendor_id, created, site_id, user_id, email, is_manufacturer FROM rapid_task"; }
         }
 
         protected override IDictionary<string, string> Columns { get; } = new Dictionary<string, string>
@@ -33,18 +33,19 @@ namespace VP.Rapid.Application.Tasks
         /// </summary>
         public void Save(Task task)
         {
-            var args = new { task.Id, task.Name, task.Status, task.VendorId, task.Created, task.SiteId, task.UserId, task.Email };
+            var args = new { task.Id, task.Name, task.Status, task.VendorId, task.Created, task.SiteId, task.UserId, task.Email, task.IsManufacturer };
             if (task.Id == 0)
             {
                 task.Id = (int)DataAccess.ExecuteScalar(
-                    "INSERT INTO rapid_task (task_name, status, vendor_id, created, site_id, user_id, email) " +
-                    "VALUES (@Name, @Status, @VendorId, @Created, @SiteId, @UserId, @Email) RETURNING rapid_task_id",
+                    "INSERT INTO rapid_task (task_name, status, vendor_id, created, site_id, user_id, email, is_manufacturer) " +
+                    "VALUES (@Name, @Status, @VendorId, @Created, @SiteId, @UserId, @Email, @IsManufacturer) RETURNING rapid_task_id",
                     args);
             }
             else
             {
                 DataAccess.Execute(
-                    "UPDATE rapid_task SET task_name = @Name, status = @Status, vendor_id = @VendorId, site_id = @SiteId, user_id = @UserId, email = @Email " +
+                    "UPDATE rapid_task SET task_name = @Name, status = @Status, vendor_id = @VendorId, site_id = @SiteId, user_id = @UserId, email = @Email, " +
+                    "is_manufacturer = @IsManufacturer " +
                     "WHERE rapid_task_id = @Id",
                     args);
             }
@@ -69,7 +70,8 @@ namespace VP.Rapid.Application.Tasks
                 Created = record.Get<DateTime>("created"),
                 SiteId = record.Get<int>("site_id"),
                 UserId = record.Get<int?>("user_id"),
-                Email = record.Get<string>("email")
+                Email = record.Get<string>("email"),
+                IsManufacturer = record.Get<bool>("is_manufacturer")
             };
         }
     }

@@ -22,5 +22,10 @@ namespace VP.Rapid.Domain.Tasks
         public int? UserId { get; set; }
 
         public string Email { get; set; }
+
+        /// <summary>
+        /// Gets or sets whether the rows' vendors are saved as the products' manufacturers (else as their sellers).
+        /// </summary>
+        public bool IsManufacturer { get; set; } = true;
     }
 }

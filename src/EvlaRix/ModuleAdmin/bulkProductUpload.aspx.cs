@@ -300,6 +300,7 @@ namespace EvlaRix.ModuleAdmin
                 ITaskService taskPresenter = ObjectFactory.GetInstance<ITaskService>();
                 Task task = taskPresenter.RetrieveById(UploadedBatchId);
                 task.Status = (int)TaskType.ReadyToExecute;
+                task.IsManufacturer = ddlManuSeller.SelectedValue == "Manufacturer";
                 taskPresenter.Save(task);
 
                 MessagingService mesagingService = ServiceFactory.CreateService<MessagingService>();
@@ -588,6 +589,7 @@ namespace EvlaRix.ModuleAdmin
                 PageIndex = 1;
                 ModelListPageIndex = 1;
                 UploadedBatchId = Convert.ToInt32(e.CommandArgument, CultureInfo.InvariantCulture);
+                ddlManuSeller.SelectedValue = ObjectFactory.GetInstance<ITaskService>().RetrieveById(UploadedBatchId).IsManufacturer ? "Manufacturer" : "Seller";
 
                 int exceptionCountInProduct = productService.Count(p => p.RowStatus == (int)RowStatus.Exception && p.TaskId == UploadedBatchId);
                 int exceptionCountInModel = modelService.Count(m => m.RowStatus == (int)RowStatus.Exception && m.TaskId == UploadedBatchId);

@@ -264,6 +264,7 @@ namespace EvlaRix.ModuleAdmin.Product
                     task.Name = newFileName;
                     task.Status = (int)TaskStatus.Inprocess;
                     task.VendorId = null;
+                    task.IsManufacturer = ddlManuSeller.SelectedValue == "Manufacturer";
                     task.Created = DateTime.Now;
                     task.SiteId = AdminContext.Current.Site.Id;
                     task.UserId = AdminContext.Current.LoggedUser.Id;
