@@ -22,15 +22,6 @@ namespace EvlaRix.ModuleAdmin
                 if (control != null)
                 {
                     this.SetModuleInstance(control as EvlaRix.Platform.ModuleInstanceSettings.DialogSettingBase);
-                    if (!(control is EvlaRix.Platform.ModuleInstanceSettings.DialogSettingBase) && !(control is EvlaRix.ModuleAdmin.BulkEmail.AddEmailTemplate)
-                        && !(control is EvlaRix.ModuleAdmin.Forum.AddEditPost))
-                    {
-                        // Module settings (StaticHtml, VerticalMatrix), e-mail templates and forum posts post HTML; every other dialog's post is
-                        // validated as the form is read.
-                        Request.ValidateInput();
-                        var validatedForm = Request.Form;
-                    }
-
                     control.ID = "PopupControl";
                     this.phPopupContainer.Controls.Clear();
                     this.phPopupContainer.Controls.Add(control);
