@@ -100,6 +100,10 @@ namespace EvlaRix.Tests
                 Assert.True(browser.Has("value=\"J03 daily at six\""), browser.Html);
                 Assert.Matches("<option selected=\"selected\" value=\"4\">", browser.Html);
 
+                // The task list's Settings link of the trigger that the site made opens its Daily settings.
+                Assert.Contains("\"SettingPopupDialogUrl\":\"DialogHost.aspx?pconid=" + DailyTriggerSettingsPopup + "&trgid=9001&tid=9001\"",
+                    browser.PostJson("/Services/AjaxService.asmx/GetTriggerSettings", "{\"triggerId\":9001}"));
+
                 string settings = "/DialogHost.aspx?pconid=" + DailyTriggerSettingsPopup + "&tid=9001&trgid=9001";
                 browser.Get(settings).Submit("btnSave", "txtStartTimeHour", "6", "txtStartTimeMinutes", "30", "txtDailyTriggerStartDate", "2026-03-01",
                     "ddlDailyTriggerPerformTask", "2");

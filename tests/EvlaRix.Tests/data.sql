@@ -71,7 +71,7 @@ INSERT INTO task_history (task_id, start_time, end_time, status_code) VALUES
     (9001, now() - interval '2 days', now() - interval '2 days', 3),
     (9001, now() - interval '1 day', now() - interval '1 day', 2),
     (9002, now() - interval '1 day', now() - interval '1 day', 3);
-INSERT INTO task_trigger (trigger_id, task_id, trigger_name, trigger_type_id) VALUES (9001, 9001, 'J03 daily', 6);
+INSERT INTO task_trigger (trigger_id, task_id, trigger_name, trigger_type_id) VALUES (9001, 9001, 'J03 daily', 4);
 
 -- J15: a review article type with its template article (article type template 930001) and a review type of it; two authors
 -- with e-mail addresses and a review of each: 930002 by Rita, who has not verified it, 930003 by Victor, who has.
