@@ -16,7 +16,8 @@ namespace EvlaRix
             if (onclick != null)
             {
                 Attributes.Remove("onclick");
-                OnClientClick = string.IsNullOrEmpty(OnClientClick) || OnClientClick.EndsWith(";") ? OnClientClick + onclick : OnClientClick + ";" + onclick;
+                string clientClick = OnClientClick;
+                OnClientClick = clientClick.Length == 0 || clientClick.EndsWith(";") ? clientClick + onclick : clientClick + ";" + onclick;
             }
 
             base.AddAttributesToRender(writer);

@@ -90,7 +90,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void TriggerIsSavedWithItsSettings()
         {
-            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string trigger = "?pconid=" + AddEditTriggerPopup + "&tid=9001&trgid=9001";
                 browser.Get("/DialogHost.aspx" + trigger);

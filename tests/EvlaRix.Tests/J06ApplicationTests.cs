@@ -35,6 +35,10 @@ namespace EvlaRix.Tests
                 browser.Get("/DialogHost.aspx?pconid=3&amid=" + messageId);
                 Assert.True(browser.Has("value=\"12/31/2030\""), browser.Html);
                 browser.Submit("btnSave", "txtMessage", text + " changed");
+
+                // Saved again as it stands, the message keeps its text (a multi-line box posts back exactly what it was given).
+                browser.Get("/DialogHost.aspx?pconid=3&amid=" + messageId).Submit("btnSave");
+                Assert.Contains("\n" + text + " changed</textarea>", browser.Get("/DialogHost.aspx?pconid=3&amid=" + messageId).Html);
                 Assert.True(browser.Get("/Platform/ApplicationMessages.aspx").Has(text + " changed"), browser.Html);
 
                 browser.PostBack(Regex.Match(browser.Html, Regex.Escape(text) + @"(?:(?!</tr>).)*?__doPostBack\(&#39;([^&]*lbtnDelete)", RegexOptions.Singleline).Groups[1].Value);

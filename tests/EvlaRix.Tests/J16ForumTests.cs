@@ -50,7 +50,7 @@ namespace EvlaRix.Tests
         /// <summary>Adds a topic through its dialog and gives its id from the topic list.</summary>
         private static string AddTopic(Browser browser, string title)
         {
-            browser.Get("/DialogHost.aspx?pconid=" + AddEditTopicPopup).Submit("btnSave", "txtTitle", title, "txtDescription", "About " + title);
+            browser.Get("/DialogHost.aspx?pconid=" + AddEditTopicPopup).Submit("btnSave", "txtTitle", title, "txtDescription", "<p>About " + title + "</p>");
             browser.Get("/ModuleAdmin/Forum/ForumTopic.aspx");
             Match link = Regex.Match(browser.Html, @"ForumThread\.aspx\?ftid=(\d+)"">" + Regex.Escape(title) + "<");
             Assert.True(link.Success, browser.Html);
