@@ -90,7 +90,7 @@ namespace EvlaRix.Tests
         [Fact]
         public void TriggerIsSavedWithItsSettings()
         {
-            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string trigger = "?pconid=" + AddEditTriggerPopup + "&tid=9001&trgid=9001";
                 browser.Get("/DialogHost.aspx" + trigger);
@@ -99,6 +99,10 @@ namespace EvlaRix.Tests
                 browser.Get("/DialogHost.aspx" + trigger);
                 Assert.True(browser.Has("value=\"J03 daily at six\""), browser.Html);
                 Assert.Matches("<option selected=\"selected\" value=\"4\">", browser.Html);
+
+                // The task list's Settings link of the trigger that the site made opens its Daily settings.
+                Assert.Contains("\"SettingPopupDialogUrl\":\"DialogHost.aspx?pconid=" + DailyTriggerSettingsPopup + "&trgid=9001&tid=9001\"",
+                    browser.PostJson("/Services/AjaxService.asmx/GetTriggerSettings", "{\"triggerId\":9001}"));
 
                 string settings = "/DialogHost.aspx?pconid=" + DailyTriggerSettingsPopup + "&tid=9001&trgid=9001";
                 browser.Get(settings).Submit("btnSave", "txtStartTimeHour", "6", "txtStartTimeMinutes", "30", "txtDailyTriggerStartDate", "2026-03-01",
