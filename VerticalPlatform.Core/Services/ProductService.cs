@@ -1666,7 +1666,7 @@ namespace VerticalPlatform.Core.Services
                 vendor.ParentVendorId = original == null ? null : original.ParentVendorId;
                 vendor.InternalName = original == null ? null : original.InternalName;
                 vendor.Description = original == null ? null : original.Description;
-                vendor.Enabled = original == null || enableVendor;
+                vendor.Enabled = enableVendor;
                 this.SaveVendor(vendor);
                 this.SaveVendorParameters(vendor, parameters);
                 if (contactInformation.Websites.Count > 0)

@@ -101,28 +101,11 @@ namespace EvlaRix.ModuleAdmin.Vendors
 		{
 			get
 			{
-				if (Session["AddVendor.EnableVendor"] != null)
-				{
-					bool enableVendor = (bool)Session["AddVendor.EnableVendor"];
-					return enableVendor;
-				}
-				else
-				{
-					bool enableVendor = false;
-					Vendor vendor = _productService.GetVendor(_vendorId);
-
-					if (vendor != null)
-					{
-						enableVendor = vendor.Enabled;
-						Session["AddVendor.EnableVendor"] = enableVendor;
-					}
-
-					return enableVendor;
-				}
+				return VendorInfoModel.Vendor.Enabled;
 			}
 			set
 			{
-				Session["AddVendor.EnableVendor"] = value;
+				VendorInfoModel.Vendor.Enabled = value;
 			}
 		}
 
@@ -134,19 +117,11 @@ namespace EvlaRix.ModuleAdmin.Vendors
 		{
 			get
 			{
-				if (Session["AddVendor.ChangeVendorAssociatedProducts"] != null)
-				{
-					return (bool)Session["AddVendor.ChangeVendorAssociatedProducts"];
-				}
-				else
-				{
-					Session["AddVendor.ChangeVendorAssociatedProducts"] = false;
-					return false;
-				}
+				return VendorInfoModel.ModifyVendorProductStatuses;
 			}
 			set
 			{
-				Session["AddVendor.ChangeVendorAssociatedProducts"] = value;
+				VendorInfoModel.ModifyVendorProductStatuses = value;
 			}
 		}
 
@@ -176,6 +151,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
 				// remove references to existing session data.
 				RemoveSessionData();
+				VendorInfoModel.VendorTabInfo = new VendorTabInformation { Vendor = _productService.GetVendor(_vendorId) ?? new Vendor() };
 
 				// Load the control dropdown lists
 				LoadRanks();
