@@ -23,6 +23,7 @@ namespace VerticalPlatform.Admin.Util
         private readonly int _siteId;
         private readonly LeadService _leadService = ServiceFactory.CreateService<LeadService>();
         private readonly ContactService _contactService = ServiceFactory.CreateService<ContactService>();
+        private readonly EmailService _emailService = ServiceFactory.CreateService<EmailService>();
 
         public LeadDeploymentManager(int siteId)
         {
@@ -59,8 +60,9 @@ namespace VerticalPlatform.Admin.Util
                 .Where(l => l.Lead.SiteId == _siteId && l.Lead.LeadStatus == LeadStatus.Verified && (!vendorId.HasValue || vendorId == -1 || l.Lead.VendorId == vendorId.Value));
             foreach (IGrouping<int, LeadDeployInformation> vendorLeads in leads.GroupBy(l => l.Lead.VendorId))
             {
-                EmailCollection emails = _contactService.GetEmailCollection(ContactEntityType.Vendor, vendorLeads.Key);
-                if (!emails.Any(e => e.Enabled))
+                List<Email> emails = _contactService.GetEmailCollection(ContactEntityType.Vendor, vendorLeads.Key)
+                    .Where(e => e.Enabled && !string.IsNullOrWhiteSpace(e.EmailAddress) && _emailService.ValidateEmails(e.EmailAddress)).ToList();
+                if (emails.Count == 0)
                 {
                     Log.Error("the vendor " + vendorLeads.Key.ToString(CultureInfo.InvariantCulture) + " has no e-mail address.", "Lead deployment");
                     deployed = false;
@@ -74,7 +76,7 @@ namespace VerticalPlatform.Admin.Util
                 using (MailMessage message = new MailMessage())
                 {
                     message.From = new MailAddress(deployData.FromEmail, deployData.FromName);
-                    foreach (Email email in emails.Where(e => e.Enabled))
+                    foreach (Email email in emails)
                     {
                         message.To.Add(email.EmailAddress);
                     }

@@ -101,7 +101,8 @@ namespace EvlaRix.Tests
                 string actionId = LeadType(admin, "Demo " + Run);
                 string vendorId = Site.Sql("INSERT INTO vendor (site_id, vendor_name) SELECT site_id, 'Robo " + Run + "' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING vendor_id");
 
-                // The vendor's e-mail, added on its lead management, is the one that the deployment uses.
+                // The vendor's e-mail, added on its lead management, is the one that the deployment uses; a malformed one is passed over.
+                admin.Get("/DialogHost.aspx?pconid=" + VendorEmail + "&vid=" + vendorId).Submit("btnSave", "txtEmail", "not an address");
                 admin.Get("/DialogHost.aspx?pconid=" + VendorEmail + "&vid=" + vendorId).Submit("btnSave", "txtEmail", "leads-" + Run + "@robo.example");
                 admin.Get("/ModuleAdmin/Lead/LeadManagement.aspx?vid=" + vendorId);
                 Assert.True(admin.Has("leads-" + Run + "@robo.example"), admin.Html);
