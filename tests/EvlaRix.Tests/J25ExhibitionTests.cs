@@ -57,6 +57,8 @@ namespace EvlaRix.Tests
                 Assert.Equal("1", Site.Sql("SELECT sort_order FROM exhibition_category_to_exhibition_vendor WHERE exhibition_category_to_exhibition_vendor_id = " + places[1]));
 
                 string exhibitionVendorId = Site.Sql("SELECT exhibition_vendor_id FROM exhibition_category_to_exhibition_vendor WHERE exhibition_category_to_exhibition_vendor_id = " + places[0]);
+                admin.Get("/DialogHost.aspx?pconid=" + ExhibitionVendor + "&exid=" + exhibitionId + "&exvid=" + exhibitionVendorId).Submit("btnSave", "txtFixedUrl", "/booth-" + Run);
+                Assert.Equal("/booth-" + Run, Site.Sql("SELECT url FROM fixed_url WHERE content_type_id = 6 AND content_id = " + exhibitionVendorId)); // beside the vendors' own
                 admin.Get("/DialogHost.aspx?pconid=" + ExhibitionVendorSpecial + "&exvid=" + exhibitionVendorId).Submit("btnSave", "txtTitle", "Half price " + Run, "txtDescription", "Two for one");
                 admin.Get("/ModuleAdmin/Exhibition/ExhibitionVendorSpecialList.aspx?exvid=" + exhibitionVendorId);
                 Assert.True(admin.Has("Half price " + Run) && admin.Has("Specials - Acme"), admin.Html);
