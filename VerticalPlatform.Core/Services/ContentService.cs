@@ -330,12 +330,18 @@ namespace VerticalPlatform.Core.Services
         }
 
         /// <summary>
-        /// True when the content item is of the type (a type that has a table).
+        /// True when the content item is of the type (a type that has a table); the content of a campaign content group's types
+        /// (Text, Date, HyperLink, Number) is its id itself.
         /// </summary>
         public bool ValidateContentTypeAndContent(ContentType contentType, int contentId)
         {
             string[] table = ContentTable(contentType);
-            return table != null && DataAccess.ExecuteScalar("SELECT 1 FROM " + table[0] + " WHERE " + table[1] + " = @contentId", new { contentId }) != null;
+            if (table == null)
+            {
+                return contentType == ContentType.Text || contentType == ContentType.Date || contentType == ContentType.HyperLink || contentType == ContentType.Number;
+            }
+
+            return DataAccess.ExecuteScalar("SELECT 1 FROM " + table[0] + " WHERE " + table[1] + " = @contentId", new { contentId }) != null;
         }
 
         /// <summary>

@@ -49,6 +49,12 @@ namespace EvlaRix.Tests
                 admin.PostJson(Service + "SaveCampaignPaneContent", "{\"content\":{\"Id\":0,\"ContentId\":" + typeId + ",\"ContentTypeId\":95,\"EmailTemplateId\":" + templateId + ",\"Pane\":\"Body\",\"Content\":\"<p>Hello [[Articles]]</p>\"}}");
                 admin.PostJson(Service + "GetTemplatePaneContent", "{\"contentTypeId\":95,\"contentId\":" + typeId + ",\"emailTemplateId\":" + templateId + ",\"pane\":\"Body\"}");
                 Assert.True(admin.Has("Hello [[Articles]]"), admin.Html);
+
+                // A campaign of the type keeps a content item of the group (a Text group's content is its id).
+                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", typeId, "txtName", "Monday issue " + Run);
+                admin.Submit("btnAddOwner").Submit("btnSaveAndContinue").Submit("btnSaveCampaignContentData", "ddlContentGroups",
+                    Site.Sql("SELECT campaign_type_content_group_id FROM campaign_type_content_group WHERE campaign_type_id = " + typeId), "txtContentId", "7", "txtSortOrder", "1");
+                Assert.True(admin.Has("Campaign content data saved."), admin.Html);
             }
         }
 
