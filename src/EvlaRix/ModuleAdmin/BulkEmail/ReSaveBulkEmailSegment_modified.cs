@@ -94,11 +94,11 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
         private void DisplaySegmentTypes()
         {
             segmentTypeDropDownList.Items.Add(new ListItem(EnumHelper.GetSegmentTypeName(SegmentType.Inclusion), ((int)SegmentType.Inclusion).ToString(CultureInfo.InvariantCulture)));
-            segmentTypeDropDownList.Items.Add(new ListItem(EnumHelper.GetSegmentTypeName(SegmentType.MergeSuppression), ((int)SegmentType.MergeSuppression).ToString(CultureInfo.InvariantCulture)));
+            segmentTypeDropDownList.Items.Add(new ListItem(EnumHelper.GetSegmentTypeName(SegmentType.Exclusion), ((int)SegmentType.Exclusion).ToString(CultureInfo.InvariantCulture)));
             segmentTypeDropDownList.Items.Add(new ListItem(EnumHelper.GetSegmentTypeName(SegmentType.Expression), ((int)SegmentType.Expression).ToString(CultureInfo.InvariantCulture)));
 
-            newSegmentTypeDropDownList.Items.Add(new ListItem(EnumHelper.GetSegmentTypeName(SegmentType.MergeSuppression), ((int)SegmentType.MergeSuppression).ToString(CultureInfo.InvariantCulture)));
-            newSegmentTypeDropDownList.Items.Add(new ListItem(EnumHelper.GetSegmentTypeName(SegmentType.Expression), ((int)SegmentType.Expression).ToString(CultureInfo.InvariantCulture)));
+            newSegmentTypeDropDownList.Items.Add(new ListItem(EnumHelper.GetSegmentTypeName(SegmentType.Exclusion), ((int)SegmentType.Exclusion).ToString(CultureInfo.InvariantCulture)));
+            newSegmentTypeDropDownList.Items.Add(new ListItem(EnumHelper.GetSegmentTypeName(SegmentType.Inclusion), ((int)SegmentType.Inclusion).ToString(CultureInfo.InvariantCulture)));
         }
 
         private void LoadCampaignStatusTypes()
@@ -222,7 +222,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 {
                     var sourceSegment = _bulkEmailService.GetSegment(segmentId);
                     var message = string.Empty;
-                    if (sourceSegment.Type == SegmentType.Inclusion)
+                    if (sourceSegment.Type == SegmentType.Expression)
                     {
                         var segmentRules = _bulkEmailService.GetSegmentFields(sourceSegment.Id);
                         if (segmentRules.Count == 0)
@@ -230,7 +230,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                             message = "Cannot assign the segment since no rules are defined in it.";
                         }
                     }
-                    else if (sourceSegment.Type == SegmentType.MergeSuppression || sourceSegment.Type == SegmentType.Expression)
+                    else if (sourceSegment.Type == SegmentType.Exclusion || sourceSegment.Type == SegmentType.Inclusion)
                     {
                         var segmentEmails = _bulkEmailService.GetSegmentAdditionalEmailsBySegment(sourceSegment.Id);
                         if (segmentEmails.Count == 0)
@@ -296,7 +296,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
         public override void OnSave()
         {
             if (CurrentSegmentCollection.Count > 0
-                && CurrentSegmentCollection.Count(cs => _bulkEmailService.GetSegment(cs.Id).Type != SegmentType.Expression) == 0)
+                && CurrentSegmentCollection.Count(cs => _bulkEmailService.GetSegment(cs.Id).Type != SegmentType.Exclusion) == 0)
             {
                 NotifyHelper.SetMessage("Please select at least one inclusion or expression type segment.", "error");
                 return;
@@ -328,7 +328,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             var selectedType = 0;
             if (int.TryParse(newSegmentTypeDropDownList.SelectedValue, out selectedType))
             {
-                if (selectedType == (int)SegmentType.MergeSuppression)
+                if (selectedType == (int)SegmentType.Exclusion)
                 {
                     cappedApplicableCheckBox.Enabled = true;
                     cappedApplicableCheckBox.Checked = true;
