@@ -9,6 +9,7 @@ namespace EvlaRix.Tests
     {
         private const int AddSegment = 43;                          // (int)EvlaRix.PopupControl.AddSegment
         private const int AddSegmentAdditionalEmailAddresses = 44;  // (int)EvlaRix.PopupControl.AddSegmentAdditionalEmailAddresses
+        private const int MergeSegments = 167;                      // (int)EvlaRix.PopupControl.ReSaveBulkEmailSegment
         private const string Service = "/Services/BulkEmailWebService.asmx/";
 
         private static readonly string Run = DateTime.UtcNow.Ticks.ToString("x");
@@ -53,6 +54,28 @@ namespace EvlaRix.Tests
                 admin.Get("/ModuleAdmin/BulkEmail/SegmentList.aspx").Submit("btnApply", "txtSegmentName", "Pasted " + Run);
                 admin.Get(Regex.Match(admin.Html, "href=\"([^\"]*SegmentAdditionalEmailList.aspx\\?segid=" + listId + "[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&"));
                 Assert.True(admin.Has("dan" + Run + "@example.com") && admin.Has("eve" + Run + "@example.com") && admin.Has("(2)"), admin.Html);
+            }
+        }
+
+        [Fact]
+        public void MergeSegmentsSavesADynamicSegmentsRecipientsAndAListsAddressesAsANewList()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                // A dynamic segment whose rule (the field Tier filled in) selects Fay, and an e-mail list with Gus.
+                string fieldId = Site.Sql("INSERT INTO field (site_id, field_name, field_type_id, field_content_type_id) VALUES (1, 'Tier " + Run + "', 1, 12) RETURNING field_id");
+                Site.Sql("WITH u AS (INSERT INTO public_user (site_id, email) VALUES (1, 'fay" + Run + "@example.com') RETURNING public_user_id) " +
+                    "INSERT INTO public_user_field (public_user_id, field_id, field_value) SELECT public_user_id, " + fieldId + ", 'top' FROM u");
+                string dynamicId = Site.Sql("INSERT INTO segment (site_id, segment_name, segment_type_id) VALUES (1, 'Tier " + Run + "', 1) RETURNING segment_id");
+                Site.Sql("INSERT INTO segment_field (segment_id, field_id, segment_field_type_id) VALUES (" + dynamicId + ", " + fieldId + ", 2)");
+                string listId = Site.Sql("INSERT INTO segment (site_id, segment_name, segment_type_id) VALUES (1, 'Mix " + Run + "', 2) RETURNING segment_id");
+                Site.Sql("INSERT INTO segment_additional_email (segment_id, email) VALUES (" + listId + ", 'gus" + Run + "@example.com')");
+
+                admin.Get("/DialogHost.aspx?pconid=" + MergeSegments).PostBack("segmentTypeDropDownList", "segmentTypeDropDownList", "1").Submit("addSegmentButton", "segmentDropDownList", dynamicId);
+                admin.PostBack("segmentTypeDropDownList", "segmentTypeDropDownList", "2").Submit("addSegmentButton", "segmentDropDownList", listId);
+                admin.Submit("btnSave", "segmentName", "Merged " + Run, "newSegmentTypeDropDownList", "2");
+                Assert.Equal("fay" + Run + "@example.com|gus" + Run + "@example.com", Site.Sql("SELECT string_agg(e.email, '|' ORDER BY e.email) FROM segment s " +
+                    "JOIN segment_additional_email e USING (segment_id) WHERE s.segment_name = 'Merged " + Run + "' AND s.segment_type_id = 2"));
             }
         }
     }
