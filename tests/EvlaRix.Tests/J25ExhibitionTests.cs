@@ -58,7 +58,8 @@ namespace EvlaRix.Tests
 
                 string exhibitionVendorId = Site.Sql("SELECT exhibition_vendor_id FROM exhibition_category_to_exhibition_vendor WHERE exhibition_category_to_exhibition_vendor_id = " + places[0]);
                 admin.Get("/DialogHost.aspx?pconid=" + ExhibitionVendor + "&exid=" + exhibitionId + "&exvid=" + exhibitionVendorId).Submit("btnSave", "txtFixedUrl", "/booth-" + Run);
-                Assert.Equal("/booth-" + Run, Site.Sql("SELECT url FROM fixed_url WHERE content_type_id = 6 AND content_id = " + exhibitionVendorId)); // beside the vendors' own
+                Assert.Equal("/booth-" + Run + "|0", Site.Sql("SELECT url || '|' || (SELECT count(*) FROM vendor WHERE vendor_id = f.content_id) FROM fixed_url f " +
+                    "WHERE content_type_id = 6 AND content_id = " + exhibitionVendorId)); // under the vendor type, beside the vendors' own: no vendor has its id
                 admin.Get("/DialogHost.aspx?pconid=" + ExhibitionVendorSpecial + "&exvid=" + exhibitionVendorId).Submit("btnSave", "txtTitle", "Half price " + Run, "txtDescription", "Two for one");
                 admin.Get("/ModuleAdmin/Exhibition/ExhibitionVendorSpecialList.aspx?exvid=" + exhibitionVendorId);
                 Assert.True(admin.Has("Half price " + Run) && admin.Has("Specials - Acme"), admin.Html);
