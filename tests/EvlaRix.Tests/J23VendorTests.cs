@@ -52,6 +52,18 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void AddVendorsStatusLinkSetsTheNewVendorsStatus()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                browser.Get("/ModuleAdmin/Vendors/AddVendor.aspx?vid=0").InDialog("/DialogHost.aspx?pconid=" + EnableDisablePopup + "&vid=0&vendored=False", "btnSave", "rblEnableDisableVendor", "0");
+                Assert.True(browser.DialogHtml.Contains("Enable vendor only") && browser.Has(">Disable</a>"), browser.DialogHtml + browser.Html);
+                browser.Submit("btnSave", "txtName", "Lit Lamps");
+                Assert.Equal("t", Site.Sql("SELECT enabled FROM vendor WHERE vendor_name = 'Lit Lamps'"));
+            }
+        }
+
+        [Fact]
         public void ConsolidationAddsTheSourceAsAChildOfTheTarget()
         {
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
