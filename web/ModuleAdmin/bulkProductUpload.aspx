@@ -55,14 +55,14 @@
                 <asp:CheckBoxField DataField="Enabled" HeaderText="Enabled" />
                 <asp:TemplateField HeaderText="Specifications">
                     <ItemTemplate>
-                        <asp:HyperLink ID="lnkSpecification" runat="server" Text="View" CssClass="popup" />
+                        <asp:HyperLink ID="lnkSpecification" runat="server" Text="View" CssClass="aDialog" />
                         <asp:Label ID="lblErrorSpecs" runat="server" Text="None" />
                     </ItemTemplate>
                 </asp:TemplateField>
                 <asp:TemplateField HeaderText="Status">
                     <ItemTemplate>
                         <asp:Label ID="ltlItemStatus" runat="server" />
-                        <asp:HyperLink ID="lnkException" runat="server" Text="Exception" CssClass="popup" />
+                        <asp:HyperLink ID="lnkException" runat="server" Text="Exception" CssClass="aDialog" />
                     </ItemTemplate>
                 </asp:TemplateField>
             </Columns>
@@ -77,7 +77,7 @@
                 <asp:TemplateField HeaderText="Enabled"><ItemTemplate><asp:CheckBox ID="chkModelEnabled" runat="server" Enabled="false" /></ItemTemplate></asp:TemplateField>
                 <asp:TemplateField HeaderText="Specifications">
                     <ItemTemplate>
-                        <asp:HyperLink ID="lnkModelSpecification" runat="server" Text="View" CssClass="popup" />
+                        <asp:HyperLink ID="lnkModelSpecification" runat="server" Text="View" CssClass="aDialog" />
                         <asp:Label ID="lblModelErrorSpecs" runat="server" Text="None" />
                     </ItemTemplate>
                 </asp:TemplateField>

@@ -47,7 +47,7 @@
         <td>Search Category</td>
         <td>
             <asp:CheckBox ID="chkIsSearchCategory" runat="server" />
-            <asp:HyperLink ID="lnkCloneCategory" runat="server" Text="Clone a category" Visible="false" CssClass="popup" />
+            <asp:HyperLink ID="lnkCloneCategory" runat="server" Text="Clone a category" Visible="false" CssClass="aDialog" />
         </td>
     </tr>
     <tr id="isGenerated" runat="server" visible="false">

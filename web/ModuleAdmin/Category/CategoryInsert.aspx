@@ -36,7 +36,7 @@
         <tr><td>Metadata</td><td><uc:ContentMetadata ID="cmcCategoryMetadata" runat="server" /></td></tr>
         <tr id="cloneRow" runat="server">
             <td>Clone</td>
-            <td><asp:HyperLink ID="lnkClone" runat="server" Text="Clone a category" CssClass="popup" /><asp:HiddenField ID="hdnCloneCategoryId" runat="server" /></td>
+            <td><asp:HyperLink ID="lnkClone" runat="server" Text="Clone a category" CssClass="aDialog" /><asp:HiddenField ID="hdnCloneCategoryId" runat="server" /></td>
         </tr>
         <tr id="SpecificationHeaderRow" runat="server"><td colspan="2"><h3>Specifications</h3></td></tr>
         <tr id="SpecificationRow" runat="server">
@@ -49,14 +49,14 @@
                             <asp:TemplateField HeaderText="Length"><ItemTemplate><asp:Label ID="lblSpecificationLength" runat="server" /></ItemTemplate></asp:TemplateField>
                             <asp:TemplateField>
                                 <ItemTemplate>
-                                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="popup" />
+                                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="aDialog" />
                                     <asp:LinkButton ID="lbtnDelete" runat="server" Text="Delete" CommandName="Delete" CausesValidation="false" />
                                 </ItemTemplate>
                             </asp:TemplateField>
                         </Columns>
                     </asp:GridView>
-                    <asp:HyperLink ID="lnkAddSpecType" runat="server" Text="Add Specification Type" CssClass="popup" />
-                    <asp:HyperLink ID="lnkAddNewSpecType" runat="server" Text="New Specification Type" CssClass="popup" />
+                    <asp:HyperLink ID="lnkAddSpecType" runat="server" Text="Add Specification Type" CssClass="aDialog" />
+                    <asp:HyperLink ID="lnkAddNewSpecType" runat="server" Text="New Specification Type" CssClass="aDialog" />
                 </div>
             </td>
         </tr>
@@ -94,7 +94,7 @@
     <p>
         <asp:Button ID="btnInsertCategory" runat="server" Text="Save" OnClick="btnInsertCategory_Click" />
         <asp:Button ID="btnMakeSearchCategory" runat="server" Text="Make Search Category" OnClick="btnMakeSearchCategory_Click" />
-        <asp:HyperLink ID="lnkAssociate" runat="server" Text="Associate Content" CssClass="popup" />
+        <asp:HyperLink ID="lnkAssociate" runat="server" Text="Associate Content" CssClass="aDialog" />
         <asp:Button ID="btnCancelCategory" runat="server" Text="Cancel" OnClick="btnCancel_Click" CausesValidation="false" />
     </p>
 </asp:Content>

@@ -33,7 +33,7 @@
                 <asp:TemplateField HeaderText="Sort Order">
                     <ItemTemplate>
                         <asp:Label ID="lblSortOrder" runat="server" />
-                        <asp:HyperLink ID="lnkEditSortOrder" runat="server" Text="Edit" CssClass="popup" />
+                        <asp:HyperLink ID="lnkEditSortOrder" runat="server" Text="Edit" CssClass="aDialog" />
                     </ItemTemplate>
                 </asp:TemplateField>
                 <asp:TemplateField HeaderText="Id" SortExpression="id">
@@ -47,7 +47,7 @@
                         <asp:LinkButton ID="lbtnLinkEnabled" runat="server" CommandName="ToggleLinkEnabled" CommandArgument='<%# Eval("Id") %>'>
                             <asp:Image ID="imgLinkEnabledState" runat="server" AlternateText="Link" />
                         </asp:LinkButton>
-                        <asp:HyperLink ID="lnkLinkState" runat="server" Text="Linked" Visible="false" CssClass="popup" />
+                        <asp:HyperLink ID="lnkLinkState" runat="server" Text="Linked" Visible="false" CssClass="aDialog" />
                     </ItemTemplate>
                 </asp:TemplateField>
                 <asp:TemplateField HeaderText="Created" SortExpression="created">
@@ -60,9 +60,9 @@
                     <ItemTemplate>
                         <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" />
                         <asp:HyperLink ID="lnkProducts" runat="server" Text="Products" />
-                        <asp:HyperLink ID="lnkAssociateVendor" runat="server" Text="Vendors" CssClass="popup" />
+                        <asp:HyperLink ID="lnkAssociateVendor" runat="server" Text="Vendors" CssClass="aDialog" />
                         <asp:HyperLink ID="lnkLeadForm" runat="server" Text="Lead Form" />
-                        <asp:HyperLink ID="lnkActionList" runat="server" Text="Actions" CssClass="popup" />
+                        <asp:HyperLink ID="lnkActionList" runat="server" Text="Actions" CssClass="aDialog" />
                         <asp:LinkButton ID="lbtnDownload" runat="server" CommandName="Download" CommandArgument='<%# Eval("Id") %>'>
                             <asp:Image ID="imgUploadDownload" runat="server" AlternateText="Excel" />
                         </asp:LinkButton>

@@ -27,7 +27,7 @@
         <asp:TemplateField HeaderText="Jump Page Name"><ItemTemplate><asp:Literal ID="jumpPageDisplayName" runat="server" /></ItemTemplate></asp:TemplateField>
         <asp:TemplateField>
             <ItemTemplate>
-                <asp:HyperLink ID="editLink" runat="server" Text="Edit" CssClass="popup" />
+                <asp:HyperLink ID="editLink" runat="server" Text="Edit" CssClass="aDialog" />
                 <asp:LinkButton ID="lbtnDelete" runat="server" Text="Delete Link" CommandName="DeleteLink" CommandArgument='<%# Eval("Id") %>'
                     OnClientClick="return confirm('Delete the link to this category?');" />
             </ItemTemplate>

@@ -1,5 +1,5 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Category.FixedGuidedBrowseControl" %>
-<p><asp:HyperLink ID="addFixedGuidedBrowse" runat="server" Text="Add Fixed Guided Browse" CssClass="popup" /></p>
+<p><asp:HyperLink ID="addFixedGuidedBrowse" runat="server" Text="Add Fixed Guided Browse" CssClass="aDialog" /></p>
 <asp:Repeater ID="guidedBrowse" runat="server" OnItemDataBound="rptGuidedBrowse_ItemDataBound" OnItemCommand="rptGuidedBrowse_ItemCommand">
     <ItemTemplate>
         <div class="guidedbrowse">
@@ -11,9 +11,9 @@
                 <asp:CheckBox ID="includeInSitemap" runat="server" Text="In sitemap" Enabled="false" />
                 <asp:CheckBox ID="excludePrimaryOptions" runat="server" Text="Exclude primary options" Enabled="false" /></p>
             <p>Embedded categories: <asp:PlaceHolder ID="embeddedCategories" runat="server" /></p>
-            <p><asp:HyperLink ID="edit" runat="server" Text="Edit" CssClass="popup" />
-                <asp:HyperLink ID="guidedBrowseSetting" runat="server" Text="Settings" CssClass="popup" />
-                <asp:HyperLink ID="lnkAddSearchGroup" runat="server" Text="Add Search Group" CssClass="popup" />
+            <p><asp:HyperLink ID="edit" runat="server" Text="Edit" CssClass="aDialog" />
+                <asp:HyperLink ID="guidedBrowseSetting" runat="server" Text="Settings" CssClass="aDialog" />
+                <asp:HyperLink ID="lnkAddSearchGroup" runat="server" Text="Add Search Group" CssClass="aDialog" />
                 <asp:LinkButton ID="rebuild" runat="server" Text="Rebuild" CommandName="RebuildFixedGuidedBrowse" />
                 <asp:LinkButton ID="delete" runat="server" Text="Delete" CommandName="DeleteFixedGuidedBrowse" /></p>
             <asp:GridView ID="searchGroup" runat="server" AutoGenerateColumns="false" CssClass="grid" OnRowDataBound="gvSearchGroup_RowDataBound" OnRowCommand="gvSearchGroup_RowCommand">
@@ -28,8 +28,8 @@
                     <asp:TemplateField HeaderText="List Type"><ItemTemplate><asp:Label ID="listType" runat="server" /></ItemTemplate></asp:TemplateField>
                     <asp:TemplateField HeaderText="Navigation"><ItemTemplate><asp:Label ID="navigationType" runat="server" /></ItemTemplate></asp:TemplateField>
                     <asp:TemplateField><ItemTemplate>
-                        <asp:HyperLink ID="edit" runat="server" Text="Edit" CssClass="popup" />
-                        <asp:HyperLink ID="searchOptions" runat="server" Text="Options" CssClass="popup" />
+                        <asp:HyperLink ID="edit" runat="server" Text="Edit" CssClass="aDialog" />
+                        <asp:HyperLink ID="searchOptions" runat="server" Text="Options" CssClass="aDialog" />
                         <asp:LinkButton ID="remove" runat="server" Text="Remove" CommandName="DeleteSearchGroup" />
                     </ItemTemplate></asp:TemplateField>
                 </Columns>

@@ -1,12 +1,12 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Category.ParameterControl" %>
-<p><asp:HyperLink ID="quickLinksButton" runat="server" Text="Quick Links" CssClass="popup" /></p>
+<p><asp:HyperLink ID="quickLinksButton" runat="server" Text="Quick Links" CssClass="aDialog" /></p>
 <table id="tableShowSearchPanel" runat="server" class="form">
         <tr><td>Search panel category</td><td><asp:DropDownList ID="ddlSearchPanelCategory" runat="server" /></td></tr>
         <tr><td>Override category page title</td><td><asp:RadioButtonList ID="rblOverrideCategoryPageTitle" runat="server" RepeatDirection="Horizontal"><asp:ListItem Value="True" Text="Yes" /><asp:ListItem Value="False" Text="No" Selected="True" /></asp:RadioButtonList></td></tr>
 </table>
 <div id="fixedGuidedBrowses" runat="server">
     <h3>Fixed Guided Browses</h3>
-    <asp:HyperLink ID="addFixedGuidedBrowse" runat="server" Text="Add Fixed Guided Browse" CssClass="popup" />
+    <asp:HyperLink ID="addFixedGuidedBrowse" runat="server" Text="Add Fixed Guided Browse" CssClass="aDialog" />
     <asp:GridView ID="fixedGuidedBrowseList" runat="server" AutoGenerateColumns="false" CssClass="grid"
         OnRowCommand="fixedGuidedBrowseList_RowCommand" OnRowDataBound="fixedGuidedBrowseList_RowDataBound">
         <Columns>
@@ -15,7 +15,7 @@
             <asp:TemplateField HeaderText="Category"><ItemTemplate><asp:Label ID="category" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField>
                 <ItemTemplate>
-                    <asp:HyperLink ID="editButton" runat="server" Text="Edit" CssClass="popup" />
+                    <asp:HyperLink ID="editButton" runat="server" Text="Edit" CssClass="aDialog" />
                     <asp:LinkButton ID="removeButton" runat="server" Text="Remove" CommandName="RemoveFixedGuidedBrowseSetting" CausesValidation="false" />
                 </ItemTemplate>
             </asp:TemplateField>

@@ -1,5 +1,5 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Category.SearchGroupControl" %>
-<p><asp:HyperLink ID="lnkAddSearchGroup" runat="server" Text="Add Search Group to Category" CssClass="popup" /></p>
+<p><asp:HyperLink ID="lnkAddSearchGroup" runat="server" Text="Add Search Group to Category" CssClass="aDialog" /></p>
     <asp:GridView ID="gvSearchGroup" runat="server" AutoGenerateColumns="false" CssClass="grid" OnRowDataBound="gvSearchGroup_RowDataBound" OnRowCommand="gvSearchGroup_RowCommand">
         <Columns>
             <asp:TemplateField HeaderText="Id"><ItemTemplate><asp:Label ID="lblId" runat="server" /></ItemTemplate></asp:TemplateField>
@@ -18,8 +18,8 @@
             <asp:TemplateField HeaderText="Show in Matrix"><ItemTemplate><asp:CheckBox ID="showInMatrix" runat="server" Enabled="false" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="Show in Compare"><ItemTemplate><asp:CheckBox ID="showInComparePage" runat="server" Enabled="false" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField><ItemTemplate>
-                <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="popup" />
-                <asp:HyperLink ID="lnkSearchOptions" runat="server" Text="Options" CssClass="popup" />
+                <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="aDialog" />
+                <asp:HyperLink ID="lnkSearchOptions" runat="server" Text="Options" CssClass="aDialog" />
                 <asp:LinkButton ID="lbtnRemove" runat="server" Text="Remove" CommandName="RemoveSearchGroup" />
             </ItemTemplate></asp:TemplateField>
         </Columns>

@@ -1,7 +1,7 @@
 <%@ Control Language="C#" Inherits="EvlaRix.ModuleAdmin.Category.SpecificationControl" %>
 <p>
-    <asp:HyperLink ID="lnkAddSpecType" runat="server" Text="Add Specification Type to Category" CssClass="popup" />
-    <asp:HyperLink ID="lnkAddNewSpecType" runat="server" Text="New Specification Type" CssClass="popup" />
+    <asp:HyperLink ID="lnkAddSpecType" runat="server" Text="Add Specification Type to Category" CssClass="aDialog" />
+    <asp:HyperLink ID="lnkAddNewSpecType" runat="server" Text="New Specification Type" CssClass="aDialog" />
 </p>
 <asp:GridView ID="gvSpecTypeList" runat="server" AutoGenerateColumns="false" CssClass="grid"
     OnRowDataBound="gvSpecTypeList_RowDataBound" OnRowCommand="gvSpecTypeList_RowCommand">
@@ -17,7 +17,7 @@
         <asp:TemplateField HeaderText="Show in Compare"><ItemTemplate><asp:CheckBox ID="chkShowInComparePage" runat="server" Enabled="false" /></ItemTemplate></asp:TemplateField>
         <asp:TemplateField>
             <ItemTemplate>
-                <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="popup" />
+                <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="aDialog" />
                 <asp:LinkButton ID="lbtnRemove" runat="server" Text="Remove" CommandName="DeleteSpecType" />
             </ItemTemplate>
         </asp:TemplateField>

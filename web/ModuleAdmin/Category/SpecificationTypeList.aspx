@@ -7,7 +7,7 @@
         <asp:TextBox ID="txtSpecificationType" runat="server" />
         <asp:Button ID="btnFilterSpecificationType" runat="server" Text="Filter" OnClick="btnFilterSpecificationType_Click" />
         <asp:Button ID="btnReset" runat="server" Text="Reset" OnClick="btnReset_Click" />
-        <asp:HyperLink ID="lnkAddSpecificationType" runat="server" Text="Add Specification Type" CssClass="popup" />
+        <asp:HyperLink ID="lnkAddSpecificationType" runat="server" Text="Add Specification Type" CssClass="aDialog" />
     </p>
     <asp:GridView ID="gvListItems" runat="server" AutoGenerateColumns="false" CssClass="grid" OnRowDataBound="gvListItems_RowDataBound">
         <Columns>
@@ -18,8 +18,8 @@
             <asp:CheckBoxField HeaderText="Search Enabled" DataField="SearchEnabled" />
             <asp:TemplateField>
                 <ItemTemplate>
-                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="popup" />
-                    <asp:HyperLink ID="lnkSettings" runat="server" Text="Settings" CssClass="popup" />
+                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="aDialog" />
+                    <asp:HyperLink ID="lnkSettings" runat="server" Text="Settings" CssClass="aDialog" />
                 </ItemTemplate>
             </asp:TemplateField>
         </Columns>

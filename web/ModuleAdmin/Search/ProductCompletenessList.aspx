@@ -7,7 +7,7 @@
         Property: <asp:TextBox ID="txtSearchText" runat="server" />
         <asp:Button ID="btnFilter" runat="server" Text="Filter" OnClick="btnFilter_Click" />
         <asp:Button ID="btnReset" runat="server" Text="Reset" OnClick="btnReset_Click" />
-        <asp:HyperLink ID="lnkAddNewProperty" runat="server" Text="Add Property" CssClass="popup" />
+        <asp:HyperLink ID="lnkAddNewProperty" runat="server" Text="Add Property" CssClass="aDialog" />
     </p>
     <asp:GridView ID="gvProductCompletenessList" runat="server" AutoGenerateColumns="false" CssClass="grid" OnRowDataBound="gvProductCompletenessList_RowDataBound" OnRowCommand="gvProductCompletenessList_RowCommand">
         <Columns>
@@ -17,7 +17,7 @@
             <asp:TemplateField HeaderText="Incompleteness Weight"><ItemTemplate><asp:Literal ID="ltlIncompletenessWeight" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField>
                 <ItemTemplate>
-                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="popup" />
+                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="aDialog" />
                     <asp:LinkButton ID="lbtnDelete" runat="server" Text="Delete" CommandName="DeleteCompleteness" />
                 </ItemTemplate>
             </asp:TemplateField>

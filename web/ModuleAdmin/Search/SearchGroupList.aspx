@@ -7,7 +7,7 @@
         Name: <asp:TextBox ID="txtGroupName" runat="server" />
         <asp:Button ID="btnApplyFilter" runat="server" Text="Filter" OnClick="btnApplyFilter_Click" />
         <asp:Button ID="btnRestFilter" runat="server" Text="Reset" OnClick="btnRestFilter_Click" />
-        <asp:HyperLink ID="lnkAddSearchGroup" runat="server" Text="Add Search Group" CssClass="popup" />
+        <asp:HyperLink ID="lnkAddSearchGroup" runat="server" Text="Add Search Group" CssClass="aDialog" />
     </p>
     <asp:GridView ID="gvSearchGroupList" runat="server" AutoGenerateColumns="false" CssClass="grid" OnRowDataBound="gvSearchGroupList_RowDataBound" OnRowCommand="gvSearchGroupList_RowCommand">
         <Columns>
@@ -22,7 +22,7 @@
             <asp:TemplateField HeaderText="Locked"><ItemTemplate><asp:CheckBox ID="lockedCheckBox" runat="server" Enabled="false" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField>
                 <ItemTemplate>
-                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="popup" />
+                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="aDialog" />
                     <asp:HyperLink ID="lnkOptions" runat="server" Text="Options" />
                     <asp:LinkButton ID="lbtnDelete" runat="server" Text="Delete" CommandName="DeleteGroup" />
                 </ItemTemplate>

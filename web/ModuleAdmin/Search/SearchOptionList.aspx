@@ -8,7 +8,7 @@
         Name: <asp:TextBox ID="txtOptionName" runat="server" />
         <asp:Button ID="btnApply" runat="server" Text="Filter" OnClick="btnApplyFilter_Click" />
         <asp:Button ID="btnRestFilter" runat="server" Text="Reset" OnClick="btnRestFilter_Click" />
-        <asp:HyperLink ID="lnkAddSearchOption" runat="server" Text="Add Search Option" CssClass="popup" />
+        <asp:HyperLink ID="lnkAddSearchOption" runat="server" Text="Add Search Option" CssClass="aDialog" />
         <asp:Button ID="exportToExcel" runat="server" Text="Export to Excel" OnClick="exportToExcel_OnClick" />
     </p>
     <asp:GridView ID="gvSearchOptionList" runat="server" AutoGenerateColumns="false" CssClass="grid" OnRowDataBound="gvSearchOptionList_RowDataBound" OnRowCommand="gvSearchOptionList_RowCommand">
@@ -21,8 +21,8 @@
             <asp:TemplateField HeaderText="Parent Options"><ItemTemplate><asp:Label ID="lblParentOptions" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField>
                 <ItemTemplate>
-                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="popup" />
-                    <asp:HyperLink ID="settingsLink" runat="server" Text="Settings" CssClass="popup" />
+                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="aDialog" />
+                    <asp:HyperLink ID="settingsLink" runat="server" Text="Settings" CssClass="aDialog" />
                     <asp:LinkButton ID="lbtnDelete" runat="server" Text="Delete" CommandName="DeleteOption" />
                 </ItemTemplate>
             </asp:TemplateField>

@@ -7,7 +7,7 @@
         Property: <asp:TextBox ID="txtSearchProperty" runat="server" />
         <asp:Button ID="btnSearch" runat="server" Text="Filter" OnClick="btnSearchClick" />
         <asp:Button ID="btnReset" runat="server" Text="Reset" OnClick="btnResetClick" />
-        <asp:HyperLink ID="lnkAddNewProperty" runat="server" Text="Add Property" CssClass="popup" />
+        <asp:HyperLink ID="lnkAddNewProperty" runat="server" Text="Add Property" CssClass="aDialog" />
     </p>
     <asp:GridView ID="gvRelevancyList" runat="server" AutoGenerateColumns="false" CssClass="grid" OnRowDataBound="gvRelevancyList_RowDataBound" OnRowCommand="gvRelevancyList_RowCommand">
         <Columns>
@@ -16,7 +16,7 @@
             <asp:TemplateField HeaderText="Relevance Weight"><ItemTemplate><asp:Literal ID="ltlRelevanceWeight" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField>
                 <ItemTemplate>
-                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="popup" />
+                    <asp:HyperLink ID="lnkEdit" runat="server" Text="Edit" CssClass="aDialog" />
                     <asp:LinkButton ID="lbtnDelete" runat="server" Text="Delete" CommandName="DeleteRelevancy" />
                 </ItemTemplate>
             </asp:TemplateField>
