@@ -87,7 +87,8 @@ namespace VerticalPlatform.Core.Helpers
 
         public static string GetTriggerTypeDisplayName(TriggerType triggerType)
         {
-            return SplitWords(triggerType.ToString());
+            // A value with two names (RunDaily and Daily) shows the first, Add Trigger's.
+            return SplitWords(typeof(TriggerType).GetFields().First(f => f.IsStatic && (TriggerType)f.GetValue(null) == triggerType).Name);
         }
 
         public static string GetDailyTriggerPerformTaskName(DailyTriggerPerformTask performTask)
