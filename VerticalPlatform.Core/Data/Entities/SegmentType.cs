@@ -19,7 +19,6 @@ namespace VerticalPlatform.Core.Data.Entities
         StaticTemplate = FileUpload,
         ICONTACT = FileUpload,
         CVS = FileUpload,
-        Exclusion = FileUpload,
-        MergeSuppression = 4
+        Exclusion = FileUpload
     }
 }
