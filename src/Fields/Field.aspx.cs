@@ -340,7 +340,7 @@ namespace EvlaRix.Platform
                 {
                     this._fieldService.DeleteField(int.Parse(e.CommandArgument.ToString(), CultureInfo.InvariantCulture));
                 }
-                catch (System.Data.ConstraintException)
+                catch (ConstraintException)
                 {
                     EvlaRix.Helpers.NotifyHelper.SetMessage("The field is in use (filled in by users or mapped) and can not be deleted.", "error");
                 }

@@ -76,6 +76,15 @@ namespace EvlaRix.Tests
                 browser.PostBack(Regex.Match(browser.Html, Regex.Escape(text) + @"(?:(?!</tr>).)*?__doPostBack\(&#39;([^&]*lbtnDelete)", RegexOptions.Singleline).Groups[1].Value);
                 Assert.True(browser.Has("Nickname"), browser.Html);
                 Assert.False(browser.Has(text), browser.Html);
+
+                // A field in use (mapped to data.sql's J07 newsletter, 970001) stays, with the page's message.
+                browser.PostJson("/Services/FormService.asmx/SaveField", "{\"field\":{\"Id\":0,\"SiteId\":" + Site.Sql("SELECT site_id FROM site WHERE site_name = 'EvlaRix Demo'") +
+                    ",\"FieldText\":\"" + text + " mapped\",\"FieldTextAbbreviation\":\"\",\"FieldType\":21,\"FieldContentType\":12,\"Enabled\":true}}");
+                browser.Get("/DialogHost.aspx?pconid=23").Submit("btnSave", "ddlSourceFields", Site.Sql("SELECT field_id FROM field WHERE field_name = '" + text + " mapped'"), "ddlDestinationFields", "970001");
+                browser.Get("/Platform/Field.aspx?fctid=12&ctid=14&cid=0&ltid=0");
+                browser.PostBack(Regex.Match(browser.Html, Regex.Escape(text) + @" mapped(?:(?!</tr>).)*?__doPostBack\(&#39;([^&]*lbtnDelete)", RegexOptions.Singleline).Groups[1].Value);
+                Assert.True(browser.Has("The field is in use (filled in by users or mapped) and can not be deleted."), browser.Html);
+                Assert.True(browser.Has(text + " mapped"), browser.Html);
             }
         }
 
