@@ -31,7 +31,7 @@ install_missing() {
     command -v npm >/dev/null || need+=(npm)
     command -v curl >/dev/null || need+=(curl)
     # System.Drawing on Mono (the image manager's resize and crop, the media stand-in's image sizes)
-    ls /usr/lib/libgdiplus.so* /usr/lib/*/libgdiplus.so* >/dev/null 2>&1 || need+=(libgdiplus)
+    ls /usr/lib/libgdiplus.so* /usr/lib/*/libgdiplus.so* 2>/dev/null | grep -q . || need+=(libgdiplus)
     if [ ${#need[@]} -gt 0 ]; then
         say "installing ${need[*]}"
         # Keep the packages' own services (PostgreSQL's main cluster, nginx on port 80) from starting.
