@@ -120,6 +120,11 @@ namespace VP.Rapid.Application
                 return "'" + ((string)value).Replace("'", "''") + "'";
             }
 
+            if (value is DateTime)
+            {
+                return "'" + ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "'";
+            }
+
             return Convert.ToString(value is Enum ? Convert.ToInt32(value, CultureInfo.InvariantCulture) : value, CultureInfo.InvariantCulture);
         }
     }
