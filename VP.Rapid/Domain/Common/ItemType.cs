@@ -6,7 +6,7 @@ namespace VP.Rapid.Domain.Common
     /// </summary>
     public enum ItemType
     {
-        GeneralProduct = RapidSchemaItemType.Product,
-        Model = RapidSchemaItemType.Model
+        GeneralProduct = (int)RapidSchemaItemType.Product,
+        Model = (int)RapidSchemaItemType.Model
     }
 }
