@@ -6,7 +6,7 @@ namespace VerticalPlatform.Core.Data.Entities
     /// </summary>
     public enum PredefinedFieldType
     {
-        LeadSubmit = PredefinedFields.ButtonSubmit,
+        LeadSubmit = (int)PredefinedFields.ButtonSubmit,
         EmailAddress = 9,
         Password = 10,
         ConfirmPassword = 11,
