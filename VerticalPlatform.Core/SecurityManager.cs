@@ -45,10 +45,16 @@ namespace VerticalPlatform.Core
 
         private static Aes CreateAes()
         {
+            string key = ConfigurationManager.AppSettings["EncryptionKey"];
+            if (string.IsNullOrEmpty(key))
+            {
+                throw new ConfigurationErrorsException("The appSetting EncryptionKey is not set.");
+            }
+
             Aes aes = Aes.Create();
             using (SHA256 sha = SHA256.Create())
             {
-                aes.Key = sha.ComputeHash(Encoding.UTF8.GetBytes(ConfigurationManager.AppSettings["EncryptionKey"] ?? string.Empty));
+                aes.Key = sha.ComputeHash(Encoding.UTF8.GetBytes(key));
             }
 
             return aes;
