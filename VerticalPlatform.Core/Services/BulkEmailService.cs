@@ -2020,7 +2020,8 @@ namespace VerticalPlatform.Core.Services
             args["status"] = (int)CampaignRecipientStatus.PendingToSend;
             args["cap"] = campaign.CappedRecipients > 0 ? (int?)campaign.CappedRecipients : null;
             DataAccess.Execute(
-                "INSERT INTO campaign_recipient (campaign_id, site_id, email, status_id) SELECT @campaignId, coalesce((SELECT min(pu.site_id) FROM public_user pu WHERE lower(pu.email) = lower(r.email)), @siteId), " +
+                "INSERT INTO campaign_recipient (campaign_id, site_id, email, status_id) SELECT @campaignId, coalesce((SELECT min(pu.site_id) FROM public_user pu WHERE lower(pu.email) = lower(r.email) " +
+                "AND pu.site_id IN (SELECT sg.site_id FROM campaign_segment cs JOIN segment sg ON sg.segment_id = cs.segment_id WHERE cs.campaign_id = @campaignId AND cs.enabled)), @siteId), " +
                 "r.email, @status FROM (" + recipients + ") r ORDER BY lower(r.email) LIMIT @cap",
                 args);
         }
