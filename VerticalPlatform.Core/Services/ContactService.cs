@@ -208,7 +208,7 @@ namespace VerticalPlatform.Core.Services
             EmailCollection emails = new EmailCollection();
             emails.AddRange(DataAccess.Query(
                 EmailColumns + " JOIN contact_email ce ON ce.email_id = e.email_id JOIN contact c ON c.contact_id = ce.contact_id " +
-                "WHERE c.contact_entity_type_id = @type AND c.contact_entity_id = @id ORDER BY ce.is_primary DESC, e.email_id",
+                "WHERE c.contact_entity_type_id = @type AND c.contact_entity_id = @id AND c.contact_type_id IS NULL ORDER BY ce.is_primary DESC, e.email_id",
                 new { type = (int)contactEntityType, id = contactEntityId },
                 ReadEmail));
             return emails;
