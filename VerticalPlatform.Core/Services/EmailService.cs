@@ -131,10 +131,16 @@ namespace VerticalPlatform.Core.Services
 
                     foreach (Attachment attachment in attachments ?? Enumerable.Empty<Attachment>())
                     {
+                        if (attachment.ContentStream.CanSeek)
+                        {
+                            attachment.ContentStream.Position = 0;
+                        }
+
                         message.Attachments.Add(attachment);
                     }
 
                     Send(message);
+                    message.Attachments.Clear();
                 }
             }
         }
