@@ -46,7 +46,7 @@ namespace VerticalPlatform.Core.Services
             fields.AddRange(DataAccess.Query(
                 FieldColumns + " WHERE site_id = @siteId AND " + (fieldType == FieldType.User ? "field_content_type_id = @user" : "field_type_id = @fieldType") +
                 " AND enabled ORDER BY field_name",
-                new { siteId, fieldType = (int)fieldType, user = (int)ContentType.User },
+                new { siteId, fieldType = (int)fieldType, user = (int)ContentType.RegistrationPageFields },
                 ReadField));
             return fields;
         }
