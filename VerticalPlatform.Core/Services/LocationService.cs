@@ -130,28 +130,33 @@ namespace VerticalPlatform.Core.Services
                 flag3 = region.Flag3,
                 flag4 = region.Flag4
             };
-            if (region.Id > 0)
+            using (TransactionScope scope = new TransactionScope())
             {
-                DataAccess.Execute(
-                    "UPDATE region SET region_name = @name, description = @description, enabled = @enabled, flag1 = @flag1, flag2 = @flag2, " +
-                    "flag3 = @flag3, flag4 = @flag4 WHERE region_id = @id",
-                    args);
-            }
-            else
-            {
-                region.Id = (int)DataAccess.ExecuteScalar(
-                    "INSERT INTO region (site_id, region_name, description, region_type_id, enabled, flag1, flag2, flag3, flag4) " +
-                    "VALUES (@siteId, @name, @description, @type, @enabled, @flag1, @flag2, @flag3, @flag4) RETURNING region_id",
-                    args);
-            }
+                if (region.Id > 0)
+                {
+                    DataAccess.Execute(
+                        "UPDATE region SET region_name = @name, description = @description, enabled = @enabled, flag1 = @flag1, flag2 = @flag2, " +
+                        "flag3 = @flag3, flag4 = @flag4 WHERE region_id = @id",
+                        args);
+                }
+                else
+                {
+                    region.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO region (site_id, region_name, description, region_type_id, enabled, flag1, flag2, flag3, flag4) " +
+                        "VALUES (@siteId, @name, @description, @type, @enabled, @flag1, @flag2, @flag3, @flag4) RETURNING region_id",
+                        args);
+                }
 
-            DataAccess.Execute("DELETE FROM region_location WHERE region_id = @regionId", new { regionId = region.Id });
-            foreach (RegionLocation location in locations)
-            {
-                location.RegionId = region.Id;
-                location.Id = (int)DataAccess.ExecuteScalar(
-                    "INSERT INTO region_location (region_id, location_id, enabled) VALUES (@regionId, @locationId, @enabled) RETURNING region_location_id",
-                    new { regionId = region.Id, locationId = location.LocationId, enabled = location.Enabled });
+                DataAccess.Execute("DELETE FROM region_location WHERE region_id = @regionId", new { regionId = region.Id });
+                foreach (RegionLocation location in locations)
+                {
+                    location.RegionId = region.Id;
+                    location.Id = (int)DataAccess.ExecuteScalar(
+                        "INSERT INTO region_location (region_id, location_id, enabled) VALUES (@regionId, @locationId, @enabled) RETURNING region_location_id",
+                        new { regionId = region.Id, locationId = location.LocationId, enabled = location.Enabled });
+                }
+
+                scope.Complete();
             }
         }
 
