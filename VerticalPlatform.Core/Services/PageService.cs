@@ -94,6 +94,11 @@ namespace VerticalPlatform.Core.Services
                 SaveModuleInformation(pageInformation.ModuleInformationCollection, pageInformation.Page, null);
                 foreach (PageCommonModuleInstance common in pageInformation.PageCommonModuleInstanceCollection)
                 {
+                    if (common.Id > 0)
+                    {
+                        continue;
+                    }
+
                     common.PageId = pageInformation.Page.Id;
                     common.Id = (int)DataAccess.ExecuteScalar(
                         "INSERT INTO page_common_module_instance (page_id, module_instance_id) VALUES (@PageId, @ModuleInstanceId) RETURNING page_common_module_instance_id",
@@ -371,6 +376,11 @@ namespace VerticalPlatform.Core.Services
                 moduleService.SaveModuleInstance(module.Instance);
                 foreach (ModuleInstanceSetting setting in module.ModuleInstanceSettings)
                 {
+                    if (setting.Id > 0)
+                    {
+                        continue;
+                    }
+
                     setting.ModuleInstanceId = module.Instance.Id;
                     setting.Id = (int)DataAccess.ExecuteScalar(
                         "INSERT INTO module_instance_setting (module_instance_id, setting_name, setting_value) VALUES (@ModuleInstanceId, @Name, @Value) RETURNING module_instance_setting_id",
