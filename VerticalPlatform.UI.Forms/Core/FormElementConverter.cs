@@ -19,7 +19,7 @@ namespace VerticalPlatform.UI.Forms.Core
 
         public override IEnumerable<Type> SupportedTypes
         {
-            get { return new[] { typeof(FormElement) }; }
+            get { return new[] { typeof(FormElement) }.Concat(PartTypes).ToArray(); }
         }
 
         public override object Deserialize(IDictionary<string, object> dictionary, Type type, JavaScriptSerializer serializer)
