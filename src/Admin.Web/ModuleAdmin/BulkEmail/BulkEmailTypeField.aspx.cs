@@ -136,8 +136,16 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
         /// </summary>
         protected void btnAddField_Click(object sender, EventArgs e)
         {
+            if (!AdminContext.IsAuthorized(AdminSubsystem.BulkEmail, AdminOperation.Create))
+            {
+                return;
+            }
+
             int selectedFieldId = 0;
-            selectedFieldId = int.Parse(ddlFields.SelectedValue, CultureInfo.InvariantCulture);
+            if (!int.TryParse(ddlFields.SelectedValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out selectedFieldId))
+            {
+                return;
+            }
             VerticalPlatform.Core.Data.Entities.BulkEmailTypeField bulkEmailTypeField = null;
             bulkEmailTypeField = _bulkEmailService.GetBulkEmailTypeField(this.BulkEmailTypeId, selectedFieldId);
             VerticalPlatform.Core.Data.Collections.BulkEmailTypeFieldCollection bulkEmailTypeFields = _bulkEmailService.GetBulkEmailTypeFieldsForTheSite(AdminContext.Current.Site.Id);
@@ -304,6 +312,11 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
         {
             if (e.CommandName == "DeleteField")
             {
+                if (!AdminContext.IsAuthorized(AdminSubsystem.BulkEmail, AdminOperation.Delete))
+                {
+                    return;
+                }
+
                 VerticalPlatform.Core.Data.Entities.BulkEmailTypeField bletField = _bulkEmailService.GetBulkEmailTypeField(Convert.ToInt32(e.CommandArgument, CultureInfo.InvariantCulture));
                 VerticalPlatform.Core.Data.Entities.Field field = _fieldService.GetFieldById(bletField.FieldId);
 
