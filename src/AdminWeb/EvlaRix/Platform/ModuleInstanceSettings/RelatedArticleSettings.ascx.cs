@@ -212,8 +212,10 @@ namespace EvlaRix.Platform.ModuleInstanceSettings {
 					int siteId = AdminContext.Current.Site.Id;
 					ArticleType selectedArticleType =
 						this._articleTypes.Where(at => at.SiteId == siteId && at.Id == id).FirstOrDefault();
-					this.lstArticleType.Items.Add(new ListItem(selectedArticleType.ArticleTypeName,
-						selectedArticleType.Id.ToString(CultureInfo.InvariantCulture)));
+					if (selectedArticleType != null) {
+						this.lstArticleType.Items.Add(new ListItem(selectedArticleType.ArticleTypeName,
+							selectedArticleType.Id.ToString(CultureInfo.InvariantCulture)));
+					}
 				}
 			}
 		}
@@ -261,8 +263,10 @@ namespace EvlaRix.Platform.ModuleInstanceSettings {
 					foreach (string value in values) {
 						int id = Int32.Parse(value);
 						SearchOption selectedSearchOption = this._searchCategoryService.GetSearchOption(id);
-						this.lstSearchOption.Items.Add(new ListItem(selectedSearchOption.Name,
-							selectedSearchOption.Id.ToString(CultureInfo.InvariantCulture)));
+						if (selectedSearchOption != null) {
+							this.lstSearchOption.Items.Add(new ListItem(selectedSearchOption.Name,
+								selectedSearchOption.Id.ToString(CultureInfo.InvariantCulture)));
+						}
 					}
 				}
 			}
