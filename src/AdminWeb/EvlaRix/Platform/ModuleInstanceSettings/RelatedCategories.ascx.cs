@@ -87,8 +87,8 @@ namespace EvlaRix.Platform.ModuleInstanceSettings {
 
 		protected void addCategory_Click(object sender, System.EventArgs e) {
 
-			if (!String.IsNullOrEmpty(categoryText.Text.Trim()))  {
-				int categoryId = Int32.Parse(categoryText.Text.Trim(), CultureInfo.InvariantCulture);
+			int categoryId;
+			if (!String.IsNullOrEmpty(categoryText.Text.Trim()) && Int32.TryParse(categoryText.Text.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out categoryId))  {
 				Category category = this._categoryService.GetById(categoryId);
 				
 				if (!IsContainListItem(categoryList, category.Name))
