@@ -263,7 +263,7 @@ namespace EvlaRix.Platform.Tools
 
         protected void refresh_Click(object sender, EventArgs e)
         {
-            LoadIPAddresses(true);
+            LoadIPAddresses(false);
         }
 
         protected void ipAddressLink_Click(object sender, EventArgs e)
