@@ -26,7 +26,7 @@ namespace EvlaRix.Platform.Site
     {
         private SiteService _siteService = ServiceFactory.CreateService<SiteService>();
         private MediaService _mediaService = ServiceFactory.CreateService<MediaService>();
-        private static int _siteId;
+        private int _siteId;
 
 
         protected override AdminSubsystem Subsystem
