@@ -30,7 +30,7 @@ namespace EvlaRix.Platform.User
 
             if (!IsPostBack)
             {
-                string secretKey = GenerateUserSecretKey(10);
+                string secretKey = GenerateUserSecretKey(32);
                 TwoFactorAuthenticator tfa = new TwoFactorAuthenticator();
                 SetupCode setupInfo = tfa.GenerateSetupCode("Vertical Platform", username, secretKey, false, 3);
 
