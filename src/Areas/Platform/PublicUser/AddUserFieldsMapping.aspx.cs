@@ -140,7 +140,8 @@ namespace EvlaRix.Platform.PublicUser
               CultureInfo.InvariantCulture);
             int prerequisiteFieldId = int.Parse(ddlPrerequisiteFields.SelectedItem.Value,
               CultureInfo.InvariantCulture);
-            int prerequisiteFieldOptionId = int.Parse(ddlPrerequisiteFieldOptions.SelectedItem.Value,
+            int prerequisiteFieldOptionId = ddlPrerequisiteFieldOptions.SelectedItem == null ? -1 :
+              int.Parse(ddlPrerequisiteFieldOptions.SelectedItem.Value,
               CultureInfo.InvariantCulture);
 
             FieldToField existingMapping1 = _fieldService.GetFieldToField(
