@@ -328,6 +328,7 @@ namespace EvlaRix.Platform.Region
         {
             SortExpression = e.SortExpression;
             pagerRegion.ResetCurrentPage();
+            PageIndex = 1;
             SortOrder = SortOrder == AscendingSortOrderKey
                             ? DescendingSortOrderKey
                             : AscendingSortOrderKey;
