@@ -53,7 +53,7 @@ namespace EvlaRix.ModuleAdmin.Product
 
 
             //set vendor location setting to locations in case of a new product 
-            if (ProductTabInformationModel.Product.Id == 0)
+            if (ProductTabInformationModel.Product.Id == 0 && !ProductTabInformationModel.ProductTabInformation.VisitedLocationsTab)
             {
                 HasVendorSettingsTemplate();
             }
@@ -315,9 +315,10 @@ namespace EvlaRix.ModuleAdmin.Product
                         vendorSettingsLocation = _locationService.GetContentLocations(ContentType.VendorSettingsTemplate, vendorSettingsTemplate.Id);
                         if (vendorSettingsLocation.Count > 0)
                         {
+                            int newTemplateLocationId = 0;
                             foreach (ContentLocation item in vendorSettingsLocation)
                             {
-                                item.Id = 0;
+                                item.Id = --newTemplateLocationId;
                                 item.ContentId = 0;
                                 item.ContentType = ContentType.FeaturedProduct;
                             }
@@ -330,9 +331,10 @@ namespace EvlaRix.ModuleAdmin.Product
                         locationList = _locationService.GetContentLocations(ContentType.Vendor, vendor.Id);
                         if (locationList.Count > 0)
                         {
+                            int newVendorLocationId = 0;
                             foreach (ContentLocation item in locationList)
                             {
-                                item.Id = 0;
+                                item.Id = --newVendorLocationId;
                                 item.ContentId = 0;
                                 item.ContentType = ContentType.FeaturedProduct;
                             }
