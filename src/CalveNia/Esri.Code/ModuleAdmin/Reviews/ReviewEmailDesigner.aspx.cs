@@ -26,7 +26,7 @@ namespace EvlaRix.ModuleAdmin.Reviews
 
         protected override AdminSubsystem Subsystem
         {
-            get { return default(AdminSubsystem); }
+            get { return AdminSubsystem.Reviews; }
         }
 
         protected override AdminOperation Operation
