@@ -150,6 +150,11 @@ namespace EvlaRix.ModuleAdmin.Product
                         }
                     }
 
+                    if (!isVendorAdded)
+                    {
+                        return;
+                    }
+
                     if (chklManufacSeller.Items[0].Selected)
                     {
                         _errorMessage = "Manufacturer '" + txtVendorName.Text + "' associated.";
