@@ -450,7 +450,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 {
                     if (contactinfo.Contact.ContactTypeId == selectedContact.Contact.ContactTypeId)
                     {
-                        if(counter!=contactInformationList.Count)
+                        if(contactinfo != selectedContact)
                         {
                             contentLocation = contactinfo.ModifiedLocations.FirstOrDefault(l => l.LocationType == locationType && l.LocationId == locationId);
                             if (contentLocation != null)
