@@ -30,10 +30,11 @@ namespace EvlaRix.ModuleAdmin.Product
         {
             base.OnLoad(e);
 
-            if (CurrentSpecificationInformation.Count == 0)
+            if (ViewState["CommonSpecificationsPopulated"] == null && CurrentSpecificationInformation.Count == 0)
             {
                 PopulateSpecificationsFromCommonSKUSpecifications();                    
             }
+            ViewState["CommonSpecificationsPopulated"] = true;
             gvProductRelatedSpecification.DataSource = CurrentSpecificationInformation;
             gvProductRelatedSpecification.DataBind();
             lnkAddSKUSpecification.NavigateUrl = Navigation.GetPopupNavigationUrl(PopupControl.AddParentProductSpecification, null);
