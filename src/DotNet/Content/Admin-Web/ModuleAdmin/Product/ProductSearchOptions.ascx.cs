@@ -168,6 +168,11 @@ namespace EvlaRix.ModuleAdmin.Product
                 foreach (KeyValuePair<int, string> option in vendorSort)
                     _sortedSearchOptions.Add(ProductSearchOptions.FirstOrDefault(x => x.Id == option.Key));
 
+                // keep the product's collection in the displayed order so row indexes match
+                ProductSearchOptions.Clear();
+                foreach (ProductSearchOption sortedOption in _sortedSearchOptions)
+                    ProductSearchOptions.Add(sortedOption);
+
                 gvSearchOption.DataSource = _sortedSearchOptions;
                 gvSearchOption.DataBind();
             }
