@@ -387,7 +387,7 @@ namespace EvlaRix.ModuleAdmin.Product
             {
                 foreach (ProductUrlInformation url in urls)
                 {
-                    if (url.ProductUrl.Id != ProductUrlIndex)
+                    if (!ReferenceEquals(url, GetCurrentProductUrlInfomation()))
                     {
                         contentLocation = url.ModifiedLocations.FirstOrDefault(l => l.LocationType == locationType && l.LocationId == locationId);
                         if (contentLocation != null)
