@@ -171,10 +171,11 @@ namespace EvlaRix
                 messages.Add(msg);
             }
 
+            var adminMessages = messages.Where(x => x.ApplicationType.Equals(ApplicationType.ADMINWEB)).ToList();
             StringBuilder info = new StringBuilder();
             
             int currentCount = 0;
-            int extraMessageCount = messages.Count - 3;
+            int extraMessageCount = adminMessages.Count - 3;
             ApplicationMessage item = messages.FirstOrDefault(x => x.ApplicationType.Equals(ApplicationType.ADMINWEB));
             string MessageHeader = string.Empty;
 
@@ -185,9 +186,9 @@ namespace EvlaRix
             else
                 MessageHeader = @"";
 
-            if (messages.Count > 3)
+            if (adminMessages.Count > 3)
             {
-                if (item.ApplicationType == ApplicationType.ADMINWEB)
+                if (item != null && item.ApplicationType == ApplicationType.ADMINWEB)
                 {
                     info.AppendLine("<div id=applicationMessages class=\"alert alert-info\">");
                     info.AppendLine("<div id=firstThreeMessages>");
@@ -196,7 +197,7 @@ namespace EvlaRix
                         if(currentCount != 3)
                         {
                             info.AppendLine("<div id='"+ i + "' class=firstMessages>");
-                            GenerateMessage(info, messages[i]);
+                            GenerateMessage(info, adminMessages[i]);
                             info.AppendLine(@"</br>");
                             currentCount++;
                         }
@@ -209,10 +210,10 @@ namespace EvlaRix
                 info.AppendLine("<a id=messageCount href=#>" + MessageHeader  + "</a>");
                 info.AppendLine("</u>");
                 info.AppendLine("<div id=toggleDisplayMessages style=display:none>");
-                for (int i = 3; i<messages.Count;i++)
+                for (int i = 3; i<adminMessages.Count;i++)
                 {
                     info.AppendLine("<div id='" + i + "' class=moreMessages>");
-                    GenerateMessage(info, messages[i]);
+                    GenerateMessage(info, adminMessages[i]);
                     info.AppendLine(@"</br>");
                     currentCount++;
                 }
