@@ -386,7 +386,7 @@ namespace EvlaRix.ModuleAdmin.Articles
             subTitleText.Text = article.SubTitle;
             txtShortTitle.Text = article.ShortTitle;
             txtSummary.Text = article.Summary;
-            txtThumbnailImageCode.Text = article.ThumbnailImageCode.ToLower();
+            txtThumbnailImageCode.Text = article.ThumbnailImageCode != null ? article.ThumbnailImageCode.ToLower() : string.Empty;
             IsPublished = article.Published;
             chkIsDefaultArticle.Checked = IsDefaultArticle(article);
             chkExcludeFromSearch.Checked = article.ExcludeFromSearch;
@@ -742,6 +742,18 @@ namespace EvlaRix.ModuleAdmin.Articles
             }
 
             return isValid;
+        }
+
+        private bool IsTemplateAlreadyDefined()
+        {
+            var articleTypeId = Convert.ToInt32(ddlArticleType.SelectedValue, CultureInfo.InvariantCulture);
+            if (!EditedArticleId.HasValue && _articleService.GetArticles(AdminContext.Current.Site.Id, articleTypeId, true).Count > 0)
+            {
+                NotifyHelper.SetMessage("A template already defined for this article type.", "error");
+                return true;
+            }
+
+            return false;
         }
 
         protected void btnSave_Click(object sender, EventArgs e)
@@ -1378,7 +1390,7 @@ namespace EvlaRix.ModuleAdmin.Articles
 
             if (!isError)
             {
-                if (ValidateData() || (IsArticleTemplate && IsArticleTypeAndTitleAvailable()))
+                if (ValidateData() || (IsArticleTemplate && IsArticleTypeAndTitleAvailable() && !IsTemplateAlreadyDefined()))
                 {
                     Article article = new Article();
                     if (EditedArticleId.HasValue)
