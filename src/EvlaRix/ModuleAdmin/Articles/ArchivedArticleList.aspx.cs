@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Globalization;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Admin.Web;
@@ -32,7 +33,11 @@ namespace EvlaRix.ModuleAdmin.Articles
         protected Button btnReset;
         protected Pager pagerArticleList;
 
-        public static bool HasSearched = false;
+        public static bool HasSearched
+        {
+            get { return HttpContext.Current.Session["ArchivedArticleListHasSearched"] is bool && (bool)HttpContext.Current.Session["ArchivedArticleListHasSearched"]; }
+            set { HttpContext.Current.Session["ArchivedArticleListHasSearched"] = value; }
+        }
         private const string InactiveButton = @"~/Images/disable.png";
         private const string ActiveButton = @"~/Images/enable.png";
         private const int ArticleTypeColumn = 1;
@@ -47,7 +52,7 @@ namespace EvlaRix.ModuleAdmin.Articles
                 {
                     return pageSize;
                 }
-                return pageSize;
+                return 20;
             }
         }
 
