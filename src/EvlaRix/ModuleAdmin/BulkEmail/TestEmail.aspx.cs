@@ -197,9 +197,26 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             }
             else
             {
-                AddSelectedCampaignOwnerEmails(mailAddressList);
+                try
+                {
+                    AddSelectedCampaignOwnerEmails(mailAddressList);
+                }
+                catch (ArgumentException ex)
+                {
+                    hasInvalidEmails = true;
+                    Log.Error(ex);
+                }
+                catch (FormatException ex)
+                {
+                    hasInvalidEmails = true;
+                    Log.Error(ex);
+                }
 
-                if (mailAddressList.Count > 0)
+                if (hasInvalidEmails)
+                {
+                    NotifyHelper.SetMessage("Invalid email addresses found.", "error");
+                }
+                else if (mailAddressList.Count > 0)
                 {
                     if (ddlSendingOptions.SelectedValue == EmailProviderOption)
                     {
