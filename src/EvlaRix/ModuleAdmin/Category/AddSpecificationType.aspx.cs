@@ -166,6 +166,11 @@ namespace EvlaRix.ModuleAdmin.Category
                     }
                 }
             }
+            else
+            {
+                OnDialogEvent(this, DialogEventResult.Exception, "Please select a specification type.");
+                return;
+            }
 
             AddSpecificationTypeToCollection(specificationInformation);
 
