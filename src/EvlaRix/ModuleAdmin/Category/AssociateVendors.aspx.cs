@@ -106,11 +106,11 @@ namespace EvlaRix.ModuleAdmin.Category
                     {
                         if (!string.IsNullOrEmpty(vendor.InternalName))
                         {
-                            ltlVendorName.Text = vendor.Name + " (" + vendor.InternalName + ")";
+                            ltlVendorName.Text = HttpUtility.HtmlEncode(vendor.Name) + " (" + HttpUtility.HtmlEncode(vendor.InternalName) + ")";
                         }
                         else
                         {
-                            ltlVendorName.Text = vendor.Name;
+                            ltlVendorName.Text = HttpUtility.HtmlEncode(vendor.Name);
                         }
                     }
 
