@@ -1317,9 +1317,12 @@ namespace EvlaRix.ModuleAdmin.Category
         protected void btnMakeSearchCategory_Click(object sender, EventArgs e)
         {
             _categoryId = SaveCategory();
-            string searchCategoryUrl = Navigation.GetSearchCategoryPageUrl(_categoryId,0);
+            if (_categoryId > 0)
+            {
+                string searchCategoryUrl = Navigation.GetSearchCategoryPageUrl(_categoryId,0);
 
-            Response.Redirect(searchCategoryUrl);
+                Response.Redirect(searchCategoryUrl);
+            }
         }
 
         private void RemoveSessionData()
