@@ -217,9 +217,13 @@ namespace EvlaRix.ModuleAdmin.Category
                                                 }
 
                                             }
+                                            if (_categories.Count > 0)
+                                                break;
                                         }
 
                                     }
+                                    if (_categories.Count > 0)
+                                        break;
                                 }
 
                             }
