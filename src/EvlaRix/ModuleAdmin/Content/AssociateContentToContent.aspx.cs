@@ -323,7 +323,7 @@ namespace EvlaRix.ModuleAdmin.Content
 
                             if (chkTwoWayAssociation.Checked && _contentType == ContentType.Library && _associatedContentTypeId == ContentType.Library)
                             {
-                                var contentToContentTwoWay = _contentService.GetContentToContentCollection(_contentType, _contentId, _associatedContentTypeId, txtAssociatedContentId.Text.Trim(), AdminContext.Current.Site.Id).FirstOrDefault();
+                                var contentToContentTwoWay = _contentService.GetContentToContentCollection(_contentType, associatedContentId, _associatedContentTypeId, _contentId.ToString(CultureInfo.InvariantCulture), AdminContext.Current.Site.Id).FirstOrDefault();
                                 contentToContentTwoWay = contentToContentTwoWay ?? new ContentToContent();
                                 contentToContentTwoWay.ContentType = this._contentType;
                                 contentToContentTwoWay.ContentId = associatedContentId;
