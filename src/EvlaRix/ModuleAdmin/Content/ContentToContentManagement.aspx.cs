@@ -221,7 +221,16 @@ namespace EvlaRix.ModuleAdmin.Content
 			{
 				var contentToContentCollection = _contentService.GetContentToContentCollection(ContentType.ArticleType, ContentType.ArticleType, txtContentId.Text.Trim(), SiteId);
 
-				if (contentToContentCollection.Count > 0)
+				var otherAssociationCount = 0;
+				foreach (var existingContentToContent in contentToContentCollection)
+				{
+					if (existingContentToContent.Id != ContentToContentId)
+					{
+						otherAssociationCount++;
+					}
+				}
+
+				if (otherAssociationCount > 0)
 				{
 					isValidAssociation = false;
 					NotifyHelper.SetMessage("Article Type already associated with another Article Type.", "error");
