@@ -107,8 +107,8 @@ namespace EvlaRix.ModuleAdmin.Exhibition
                     txtName.Text = exhibition.Name;
                     txtTitle.Text = exhibition.Title;
                     txtDescription.Text = exhibition.Description;
-                    txtStartDate.Text = exhibition.StartDate.ToString(CalendarDateFormat, CultureInfo.CurrentCulture);
-                    txtEndDate.Text = exhibition.EndDate.ToString(CalendarDateFormat, CultureInfo.CurrentCulture);
+                    txtStartDate.Text = exhibition.StartDate.ToString(CalendarDateFormat, CultureInfo.InvariantCulture);
+                    txtEndDate.Text = exhibition.EndDate.ToString(CalendarDateFormat, CultureInfo.InvariantCulture);
                     
                     imgLogo.ImageUrl = PathHelper.CacheBust(_mediaService.GetContentImage(AdminContext.Current.Site, ContentType.Exhibition, exhibition.LogoName));
                     rfvLogo.Enabled = false;
@@ -171,6 +171,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
             catch (DataException)
             {
                 OnDialogEvent(this, VerticalPlatform.Admin.Web.UI.DialogEventResult.Error, "Exhibition page is not added to the site. Please add the exhibition page to the site and continue.");
+                return null;
             }
             return exhibitionUrl;
         }
@@ -282,8 +283,8 @@ namespace EvlaRix.ModuleAdmin.Exhibition
         private bool CompareDates(string startDate, string endDate)
         {
             bool isDateWithinRange = false;
-            DateTime startDateTime = DateTime.ParseExact(startDate, CalendarDateFormat, null);
-            DateTime endDateTime = DateTime.ParseExact(endDate, CalendarDateFormat, null);
+            DateTime startDateTime = DateTime.ParseExact(startDate, CalendarDateFormat, CultureInfo.InvariantCulture);
+            DateTime endDateTime = DateTime.ParseExact(endDate, CalendarDateFormat, CultureInfo.InvariantCulture);
             if (endDateTime.Date >= startDateTime.Date)
             {
                 isDateWithinRange = true;
@@ -371,8 +372,8 @@ namespace EvlaRix.ModuleAdmin.Exhibition
                         exhibition.Name = txtName.Text;
                         exhibition.Title = txtTitle.Text;
                         exhibition.Description = txtDescription.Text;
-                        exhibition.StartDate = DateTime.ParseExact(txtStartDate.Text, CalendarDateFormat, null);
-                        exhibition.EndDate = DateTime.ParseExact(txtEndDate.Text, CalendarDateFormat, null);
+                        exhibition.StartDate = DateTime.ParseExact(txtStartDate.Text, CalendarDateFormat, CultureInfo.InvariantCulture);
+                        exhibition.EndDate = DateTime.ParseExact(txtEndDate.Text, CalendarDateFormat, CultureInfo.InvariantCulture);
                         if (!string.IsNullOrEmpty(fileName))
                         {
                             exhibition.LogoName = fileName;
@@ -380,6 +381,10 @@ namespace EvlaRix.ModuleAdmin.Exhibition
                         exhibition.ArticleId = _articleId;
                         exhibition.Enabled = chkEnabled.Checked;
                         FixedUrl exhibitionUrl = GetExhibitionFixedUrl();
+                        if (exhibitionUrl == null)
+                        {
+                            return;
+                        }
                         _exhibitionService.SaveExhibitionInformation(exhibition, exhibitionUrl);
                         ExhibitionId = exhibition.Id;
                         OnDialogEvent(this, VerticalPlatform.Admin.Web.UI.DialogEventResult.Ok, "Exhibition '" + txtName.Text + "' saved.", true);
