@@ -184,6 +184,10 @@ namespace EvlaRix.ModuleAdmin.Exhibition
                 try
                 {
                     var fixedUrl = GetExhibitionVendorFixedUrl();
+                    if (fixedUrl == null)
+                    {
+                        return;
+                    }
                     _exhibitionService.SaveExhibitionVendorInformation(exhibitionVendorInformation, fixedUrl);
                     ExhibitionVendorId = exhibitionVendor.Id;
                     LoadExhibitionVendor();
@@ -275,6 +279,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
             catch (DataException)
             {
                 OnDialogEvent(this, DialogEventResult.Failed, "Exhibition page is not added to the site. Please add the exhibition page to the site and continue.");
+                return null;
             }
 
             return fixedUrl;
