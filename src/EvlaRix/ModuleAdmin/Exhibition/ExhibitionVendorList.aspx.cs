@@ -107,6 +107,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
                 if (ltrVendorName != null)
                 {
                     Vendor vendorObj = _productService.GetVendor(vendor.VendorId);
+                    ltrVendorName.Mode = LiteralMode.Encode;
                     if (!string.IsNullOrEmpty(vendorObj.InternalName))
                     {
                         ltrVendorName.Text = vendorObj.Name + " (" + vendorObj.InternalName + ")";
