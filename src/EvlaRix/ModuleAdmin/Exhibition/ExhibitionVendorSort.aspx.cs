@@ -107,7 +107,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
 
                     writer.AddAttribute(HtmlTextWriterAttribute.Class, "name_div");
                     writer.RenderBeginTag(HtmlTextWriterTag.Div);
-                    writer.Write(vendor.Name);
+                    writer.WriteEncodedText(vendor.Name);
                     writer.RenderEndTag();
                     
                     writer.RenderEndTag();
