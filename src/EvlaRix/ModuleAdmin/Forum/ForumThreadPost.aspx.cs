@@ -206,7 +206,7 @@ namespace EvlaRix.ModuleAdmin.Forum
                             }
                             else if (rdbPost.Checked)
                             {
-                                lblThreadName.Text = "Thread : " + objThread.Title;
+                                lblThreadName.Text = "Thread : " + HttpUtility.HtmlEncode(objThread.Title);
                                 posts = _forumService.GetThreadPosts(2, topicId, threadId, null, null, null, startIndex, endIndex, AdminContext.Current.Site.Id);
                             }
                         }
@@ -514,7 +514,7 @@ namespace EvlaRix.ModuleAdmin.Forum
                 HyperLink lnkTitle = e.Row.FindControl("lnkTitle") as HyperLink;
                 if (lnkTitle != null)
                 {
-                    lnkTitle.Text = objThread.Title;
+                    lnkTitle.Text = HttpUtility.HtmlEncode(objThread.Title);
                     lnkTitle.NavigateUrl = @"ForumThreadPost.aspx?fthid=" + objThread.Id.ToString() + @"&detail=yes";
                 }
 
