@@ -147,7 +147,18 @@ namespace EvlaRix.ModuleAdmin.Product
             {
                 _product = _productService.GetProduct(_productId);
 
-                _msg = ValidateAddedItem(_productId);
+                if (_product == null)
+                {
+                    _msg = "Please enter an existing product id.";
+                }
+                else
+                {
+                    _msg = ValidateAddedItem(_productId);
+                }
+            }
+            else
+            {
+                _msg = "Please enter a valid product id.";
             }
 
             if (string.IsNullOrWhiteSpace(_msg))
@@ -208,6 +219,10 @@ namespace EvlaRix.ModuleAdmin.Product
             }
             if (!string.IsNullOrWhiteSpace(_msg))
             {
+                if (CompressionGroupToProductCollection.Count == 0)
+                {
+                    ViewState[ProductCompressionVendorIdViewStateKey] = null;
+                }
                 NotifyHelper.SetMessage(_msg, "info");
                 return;
             }
@@ -305,7 +320,11 @@ namespace EvlaRix.ModuleAdmin.Product
 
             if (int.TryParse(txtParentProductId.Text.Trim(), out _parentProductId))
             {
-               if (Validate(_parentProductId))
+               if (_productService.GetProduct(_parentProductId) == null)
+                {
+                    _msg = "Please enter an existing product id.";
+                }
+               else if (Validate(_parentProductId))
                 {
                     if (string.IsNullOrEmpty((_msg = ValidVendor(_parentProductId))))
                     {
@@ -380,7 +399,11 @@ namespace EvlaRix.ModuleAdmin.Product
                 Label lblGroup = e.Row.FindControl("lblProductCompressionGroup") as Label;
                 if (lblGroup != null)
                 {
-                    lblGroup.Text = _productService.GetProductCompressionGroupById(_item.ProductCompressionGroupId).GroupTitle;
+                    ProductCompressionGroup _group = _productService.GetProductCompressionGroupById(_item.ProductCompressionGroupId);
+                    if (_group != null)
+                    {
+                        lblGroup.Text = _group.GroupTitle;
+                    }
                 }
                 Label lblProduct = e.Row.FindControl("lblProduct") as Label;
                 VerticalPlatform.Core.Data.Entities.Product _product = _productService.GetProduct(_item.ProductId);
