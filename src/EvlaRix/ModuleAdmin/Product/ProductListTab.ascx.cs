@@ -625,7 +625,7 @@ namespace EvlaRix.ModuleAdmin.Product
             this._productId = 0;
             if (!string.IsNullOrEmpty(this.txtProductId.Text.Trim()))
             {
-                this._productId = Convert.ToInt32(this.txtProductId.Text.Trim(), CultureInfo.InvariantCulture);
+                int.TryParse(this.txtProductId.Text.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out this._productId);
             }
 
             this._productName = string.Empty;
