@@ -60,8 +60,10 @@ namespace EvlaRix.ModuleAdmin.Product
                     SetControlData();
                     break;
                 case "EditAssociation":
-                    ddlAssociatedContentType.SelectedValue = ((int)ContentToContentList[rowIndex].ContentType).ToString(CultureInfo.InvariantCulture);
-                    txtAssociatedContentId.Text = ContentToContentList[rowIndex].ContentId.ToString(CultureInfo.InvariantCulture);
+                    ContentToContent editedAssociation = ContentToContentList[rowIndex];
+                    bool usesAssociatedContent = editedAssociation.AssociatedContentType == ContentType.File || editedAssociation.AssociatedContentType == ContentType.ProductCompressionGroup;
+                    ddlAssociatedContentType.SelectedValue = ((int)(usesAssociatedContent ? editedAssociation.AssociatedContentType : editedAssociation.ContentType)).ToString(CultureInfo.InvariantCulture);
+                    txtAssociatedContentId.Text = (usesAssociatedContent ? editedAssociation.AssociatedContentId : editedAssociation.ContentId).ToString(CultureInfo.InvariantCulture);
                     sortOrderInput.Text = ContentToContentList[rowIndex].SortOrder.ToString(CultureInfo.InvariantCulture);
                     break;
             }
@@ -187,7 +189,7 @@ namespace EvlaRix.ModuleAdmin.Product
             {
                 ContentType selectedContentType = (ContentType)int.Parse(ddlAssociatedContentType.SelectedValue, CultureInfo.InvariantCulture);
                 int contentId = int.Parse(txtAssociatedContentId.Text.Trim(), CultureInfo.InvariantCulture);
-                ContentToContent association = ContentToContentList.FirstOrDefault(a => a.ContentType == selectedContentType && a.ContentId == contentId);
+                ContentToContent association = ContentToContentList.FirstOrDefault(a => (a.ContentType == selectedContentType && a.ContentId == contentId) || (a.AssociatedContentType == selectedContentType && a.AssociatedContentId == contentId));
                 if (null == association)
                 {
                     association = new ContentToContent();
