@@ -223,7 +223,7 @@ namespace EvlaRix.ModuleAdmin.Product
                                     contentLocation.ContentType = ContentType.Product;
                                     contentLocation.LocationId = productLocation.LocationId;
                                     contentLocation.LocationType = productLocation.LocationType;
-                                    ProductTabInformation.ModifiedLocations.Add(productLocation);
+                                    ProductTabInformation.ModifiedLocations.Add(contentLocation);
                                 }
                             }
                             sbProductIds.AppendFormat("{0},", childProduct.Id);
