@@ -286,7 +286,8 @@ namespace EvlaRix.ModuleAdmin.Product
             //// Checking for sheet not containing mandatory fields.
             if (string.IsNullOrEmpty(sheet.Range[1, 1].Value))
             {
-                this.CreateProductUploadTemplate();
+                this.PostedFile = null;
+                throw new VerticalPlatformException("Mandatory Field(s) missing from the excel");
             }
 
             //// while loop to gather sheet headers until hitting a blank cell value 
