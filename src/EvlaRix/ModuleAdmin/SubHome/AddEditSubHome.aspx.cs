@@ -53,7 +53,8 @@ namespace EvlaRix.ModuleAdmin.SubHome
                 if (!string.IsNullOrEmpty(Request.QueryString["shid"]))
                 {
                     LoadSubHome();
-                    _title = string.Format(CultureInfo.CurrentCulture, "{0} {1} {2}", "Edit", _subHome.DisplayName, "Subhome");
+                    if (_subHome != null)
+                        _title = string.Format(CultureInfo.CurrentCulture, "{0} {1} {2}", "Edit", _subHome.DisplayName, "Subhome");
                 }
             }
             else
