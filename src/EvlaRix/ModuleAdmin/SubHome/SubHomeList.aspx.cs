@@ -195,7 +195,7 @@ namespace EvlaRix.ModuleAdmin.SubHome
 
                 e.Row.Attributes.Add("sort_order", subHome.SubHomeOrder.ToString(CultureInfo.InvariantCulture));
                 e.Row.CssClass = "row_" + subHome.Id.ToString(CultureInfo.InvariantCulture);
-                e.Row.ID = subHome.SubHomeOrder.ToString(CultureInfo.InvariantCulture);
+                e.Row.ID = subHome.Id.ToString(CultureInfo.InvariantCulture);
             }
         }
 
