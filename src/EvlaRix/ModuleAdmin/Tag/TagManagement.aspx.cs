@@ -81,6 +81,22 @@ namespace EvlaRix.ModuleAdmin.Tag
                 {
                     NotifyHelper.SetMessage("No results found for the search.", "info");
                 }
+                catch (IndexOutOfRangeException)
+                {
+                    NotifyHelper.SetMessage("Please enter a valid search criteria.", "error");
+                }
+                catch (ArgumentException)
+                {
+                    NotifyHelper.SetMessage("Please enter a valid search criteria.", "error");
+                }
+                catch (FormatException)
+                {
+                    NotifyHelper.SetMessage("Please enter a valid search criteria.", "error");
+                }
+                catch (OverflowException)
+                {
+                    NotifyHelper.SetMessage("Please enter a valid search criteria.", "error");
+                }
             }
             else
             {
