@@ -81,7 +81,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
                 if (vendorSettingsTemplate != null)
                 {
-                    txtSettingsTemplateName.Text = vendorSettingsTemplate.Name;
+                    txtSettingsTemplateName.Text = System.Web.HttpUtility.HtmlDecode(vendorSettingsTemplate.Name);
                     txtSortOrder.Text = vendorSettingsTemplate.SortOrder.ToString(CultureInfo.InvariantCulture);
                     chkEnabled.Checked = vendorSettingsTemplate.Enabled;
                 }
