@@ -378,7 +378,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
             foreach (ContactInformation contactInfo in VendorInfoModel.ContactInformationList)
             {
-                if (contactInfo.ModifiedLocations.Count == 0 && contactInfo.Addresses.Count == 0)
+                if (contactInfo.ModifiedLocations.Count == 0 || contactInfo.Addresses.Count == 0)
                 {
                     isValid = false;
                 }
