@@ -127,7 +127,10 @@ namespace EvlaRix.ModuleAdmin.Vendors
 						else
 						{
 							ArchivedProduct archivedProduct = _archivedProductService.GetArchivedProductByProductId(currentContentId);
-							lblProductName.Text = archivedProduct.ProductName;
+							if (archivedProduct != null)
+							{
+								lblProductName.Text = archivedProduct.ProductName;
+							}
 						}
 					}
 				}
@@ -156,7 +159,10 @@ namespace EvlaRix.ModuleAdmin.Vendors
 						else
 						{
 							ArchivedProduct archivedProduct = _archivedProductService.GetArchivedProductByProductId(currentContentId);
-							lblProductName.Text = archivedProduct.ProductName;
+							if (archivedProduct != null)
+							{
+								lblProductName.Text = archivedProduct.ProductName;
+							}
 						}
 					}
 				}
@@ -178,7 +184,10 @@ namespace EvlaRix.ModuleAdmin.Vendors
 					if (int.TryParse(gvClickthroughs.DataKeys[i].Value.ToString(), out currentUrlId))
 					{
 						Url currentUrl = _urlService.GetUrlByUrlId(currentUrlId);
-						lblUrlName.Text = currentUrl.UrlText;
+						if (currentUrl != null)
+						{
+							lblUrlName.Text = currentUrl.UrlText;
+						}
 					}
 				}
 			}
