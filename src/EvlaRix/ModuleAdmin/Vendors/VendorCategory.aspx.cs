@@ -123,7 +123,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
 		protected void btnAssociateCategory_Click(object sender, EventArgs e)
 		{
 			int categoryId = 0;
-			if (!string.IsNullOrEmpty(txtCategory.Text) && int.TryParse(txtCategory.Text, out categoryId))
+			if (AdminContext.IsAuthorized(AdminSubsystem.Services, AdminOperation.Write) && !string.IsNullOrEmpty(txtCategory.Text) && int.TryParse(txtCategory.Text, out categoryId))
 			{
 				CategoryVendor categoryVendor = _categoryService.GetCategoryVendor(categoryId, VendorId);
 				if (categoryVendor is null)
