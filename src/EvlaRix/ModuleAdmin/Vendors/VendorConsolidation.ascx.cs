@@ -84,6 +84,10 @@ namespace EvlaRix.ModuleAdmin.Vendors
                     {
                         Helpers.NotifyHelper.SetMessage("Please select a different vendor.", "error");
                         txtSourceVendor.Text = string.Empty;
+                        hdnSourceVendor.Value = string.Empty;
+                        ltlSourceVendor.Text = string.Empty;
+                        ltlSourceVendorType.Text = string.Empty;
+                        SetButtonControls();
                     }
                 }
                 else
@@ -145,6 +149,10 @@ namespace EvlaRix.ModuleAdmin.Vendors
                     {
                         Helpers.NotifyHelper.SetMessage("Please select a different vendor.", "error");
                         txtTargetVendor.Text = string.Empty;
+                        hdnTargetVendor.Value = string.Empty;
+                        ltlTargetVendor.Text = string.Empty;
+                        ltlTargetVendorType.Text = string.Empty;
+                        SetButtonControls();
                     }
                 }
                 else
