@@ -226,6 +226,11 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
                 locationType = LocationType.Country;
             }
+            else
+            {
+                validationMessage.Append("Please select a region or a country. ");
+                valid = false;
+            }
 
             int currencyId = 0;
 
