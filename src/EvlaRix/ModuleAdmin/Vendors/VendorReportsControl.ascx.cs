@@ -442,6 +442,8 @@ namespace EvlaRix.ModuleAdmin.Vendors
             {
                 SetActiveLinkButton(lbtnScheduledCampaigns);
                 hdnCurrentCommand.Value = CommandNameForAllCampaigns;
+                PageIndex = 1;
+                pagerReport.ResetCurrentPage();
                 LoadCampaigns(CommandNameForAllCampaigns);
             }
         }
@@ -521,6 +523,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
         protected void pagerReport_PageIndexClick()
         {
             PageIndex = pagerReport.CurrentPageNumber;
+            ValidateDateRange();
             LoadCampaigns(hdnCurrentCommand.Value);
         }
 
