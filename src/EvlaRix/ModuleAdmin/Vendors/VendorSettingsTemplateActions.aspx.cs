@@ -198,7 +198,14 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
                     if (!string.IsNullOrEmpty(txtOrder.Text.Trim()))
                     {
-                        actionContent.SortOrder = int.Parse(txtOrder.Text.Trim(), CultureInfo.InvariantCulture);
+                        int sortOrder;
+                        if (!int.TryParse(txtOrder.Text.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out sortOrder))
+                        {
+                            NotifyHelper.SetMessage("Order must be a whole number", "error");
+                            actionContents = null;
+                            break;
+                        }
+                        actionContent.SortOrder = sortOrder;
                     }
 
                     if (actionContent.DefaultAction && !actionContent.Enabled)
