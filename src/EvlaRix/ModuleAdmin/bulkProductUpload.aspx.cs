@@ -398,7 +398,7 @@ namespace EvlaRix.ModuleAdmin
                         User user1 = _userService.GetUser(task.UserId.Value);
                         if (contInfo.Emails.Count > 0 && user1 != null)
                         {
-                            user.Text = user1.FirstName + " " + user1.LastName + " <br/> " + " (" + contInfo.Emails[0].Email.EmailAddress + ")";
+                            user.Text = HttpUtility.HtmlEncode(user1.FirstName + " " + user1.LastName) + " <br/> " + " (" + HttpUtility.HtmlEncode(contInfo.Emails[0].Email.EmailAddress) + ")";
                         }
                     }
 
@@ -647,6 +647,10 @@ namespace EvlaRix.ModuleAdmin
                 if ((pgProductList.TotalRecords > 0) && (exceptionCountInProduct == pgProductList.TotalRecords))
                 {
                     btnSaveBatch.Enabled = false;
+                }
+                else
+                {
+                    btnSaveBatch.Enabled = true;
                 }
             }
             else
