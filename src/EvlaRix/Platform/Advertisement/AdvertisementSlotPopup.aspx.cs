@@ -223,7 +223,7 @@ namespace EvlaRix.Platform.Advertisement
         public override bool Validate()
         {
             var str = new StringBuilder();
-            var regexUrl = new Regex(@"http://[A-Za-z0-9.-]{3,}.[A-Za-z]{3}");
+            var regexUrl = new Regex(@"^https?://[A-Za-z0-9.-]{3,}.[A-Za-z]{3}");
 
             //Perform Null and Empty Validation.
             if (String.IsNullOrEmpty(txtDescription.Text))
