@@ -138,6 +138,16 @@ namespace EvlaRix.Platform.ModuleInstanceSettings
                 {
                     var searchCategoryInfo = searchCategoryIdWithDisplayName.Split(':');
 
+                    if (searchCategoryInfo.Length < 2)
+                    {
+                        if (lstSearchCategories.Items.Count > 0)
+                        {
+                            var lastItem = lstSearchCategories.Items[lstSearchCategories.Items.Count - 1];
+                            lastItem.Text = lastItem.Text + Delimiter + searchCategoryIdWithDisplayName;
+                        }
+                        continue;
+                    }
+
                     lstSearchCategories.Items.Add(new ListItem(searchCategoryInfo[1], searchCategoryInfo[0]));
                 }
             }
