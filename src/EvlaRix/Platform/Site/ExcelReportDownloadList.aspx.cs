@@ -72,7 +72,7 @@ namespace EvlaRix.Platform.Site
         /// <param name="excelFileName">The excel file name.</param>
         private void DownloadExcelReport(string excelFileName)
         {
-            string folderPath = Path.Combine(_folderPath, excelFileName);
+            string folderPath = Path.Combine(_folderPath, Path.GetFileName(excelFileName));
 
             string filePath = folderPath;
 
