@@ -46,7 +46,10 @@ namespace EvlaRix.Platform.Task
 			if (!IsPostBack)
 			{
 				PopulateTaskSetting();
-				this.rdbXls.Checked = true;
+				if (!this.rdbXlsx.Checked)
+				{
+					this.rdbXls.Checked = true;
+				}
 			}
 		}
 
