@@ -312,7 +312,7 @@ namespace EvlaRix.ModuleAdmin.Search
         /// <param name="e">The <see cref="CommandEventArgs"/> instance containing the event data.</param>
         protected void gvSearchGroupList_RowCommand(object sender, CommandEventArgs e)
         {
-            if (e.CommandName == "DeleteGroup")
+            if (e.CommandName == "DeleteGroup" && AdminContext.IsAuthorized(AdminSubsystem.SearchGroups, AdminOperation.Delete))
             {
                 string value = e.CommandArgument.ToString();
                 int id = 0;
