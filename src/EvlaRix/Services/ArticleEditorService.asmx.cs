@@ -128,7 +128,7 @@ namespace EvlaRix.Services
             _headerNode.InnerXml = _stringBuilder + _headerNode.InnerXml;
             var _previewHtml = _previewHtmlDocument.InnerXml;
             _previewHtmlDocument = null;
-            _previewHtml = File.ReadAllText(Server.MapPath("~/") + "/ModuleAdmin/Article/ArticlePreview.html").Replace("[Preview]", RenderingEngine.GetArticlePreviewHtml(article, siteId, string.Empty, string.Empty));
+            _previewHtml = _previewHtml.Replace("[Preview]", RenderingEngine.GetArticlePreviewHtml(article, siteId, string.Empty, string.Empty));
             return _previewHtml;
         }
 
@@ -204,7 +204,7 @@ namespace EvlaRix.Services
             catch (DataException _dataException)
             {
                 Log.Error(_dataException);
-                return 1;
+                throw new VerticalPlatformException();
             }
         }
 
