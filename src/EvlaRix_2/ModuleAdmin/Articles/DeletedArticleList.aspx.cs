@@ -555,7 +555,12 @@ namespace EvlaRix.ModuleAdmin.Articles
         private void DisplayArticle()
         {
             //Get and display the given article
-            int articleId = int.Parse( txtDeletedArticleId.Text.Trim(), CultureInfo.InvariantCulture );
+            int articleId;
+            if ( !int.TryParse( txtDeletedArticleId.Text.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out articleId ) )
+            {
+                NotifyHelper.SetMessage( "Invalid article id.", "error" );
+                return;
+            }
 
             Article deletedArticle = _articleService.GetArticle( articleId );
             ArticleCollection deletedArticleCollection = new ArticleCollection();
