@@ -96,6 +96,7 @@ namespace EvlaRix.Platform
                     this.ddlLeadType.Visible = false;
                     break;
 
+                case ContentType.Site:
                 case ContentType.LeadType:
                     ActionCollection leadTypes = this._leadService.GetActionsBySiteIdActionType(AdminContext.Current.Site.Id, ActionType.LeadType);
                     if (leadTypes.Count > 0)
