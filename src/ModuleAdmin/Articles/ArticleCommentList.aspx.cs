@@ -130,7 +130,7 @@ namespace EvlaRix.ModuleAdmin.Articles
                     DateTime validEnDate = default(DateTime);
                     if (ValidateDateRange(this.txtStartDate.Text, this.txtEndDate.Text, ref validStDate, ref validEnDate))
                     {
-                        comments = _articleService.GetArticleComments(articleId, startRowIndex, endRowIndex, Convert.ToDateTime(this.txtStartDate.Text, CultureInfo.InvariantCulture), Convert.ToDateTime(this.txtEndDate.Text, CultureInfo.InvariantCulture));
+                        comments = _articleService.GetArticleComments(articleId, startRowIndex, endRowIndex, validStDate, validEnDate);
                     }
                     else
                     {
