@@ -448,7 +448,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             bool isValid = true;
             if (CampaignId != 0)
             {
-                if (statusPanel.Visible && ((int)campaign.NotifiedStatus != int.Parse(ddlStatus.SelectedValue, CultureInfo.InvariantCulture)))
+                if (statusPanel.Visible && !string.IsNullOrEmpty(ddlStatus.SelectedValue) && ((int)campaign.NotifiedStatus != int.Parse(ddlStatus.SelectedValue, CultureInfo.InvariantCulture)))
                 {
                     CampaignUserCollection coll = _bulkEmailService.GetCampaignUsers(CampaignId);
                     if (coll.Count == 0)
@@ -474,7 +474,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
             isValid = CheckCampaignOwner(campaign);
 
-            if (statusPanel.Visible && (int.Parse(ddlStatus.SelectedValue, CultureInfo.InvariantCulture) == (int)CampaignStatus.Submitted || int.Parse(ddlStatus.SelectedValue, CultureInfo.InvariantCulture) == (int)CampaignStatus.Approved))
+            if (statusPanel.Visible && !string.IsNullOrEmpty(ddlStatus.SelectedValue) && (int.Parse(ddlStatus.SelectedValue, CultureInfo.InvariantCulture) == (int)CampaignStatus.Submitted || int.Parse(ddlStatus.SelectedValue, CultureInfo.InvariantCulture) == (int)CampaignStatus.Approved))
             {
                 if (string.IsNullOrEmpty(txtSubjectLine.Text.Trim()))
                 {
@@ -612,7 +612,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
         /// <returns></returns>
         private bool CheckForProviderAndBulkEmailList(Campaign campaign, bool isValid)
         {
-            if (statusPanel.Visible && int.Parse(ddlStatus.SelectedValue, CultureInfo.InvariantCulture) == (int)CampaignStatus.Approved)
+            if (statusPanel.Visible && !string.IsNullOrEmpty(ddlStatus.SelectedValue) && int.Parse(ddlStatus.SelectedValue, CultureInfo.InvariantCulture) == (int)CampaignStatus.Approved)
             {
                 if (string.IsNullOrEmpty(txtProviderCampaignId.Text.Trim()))
                 {
@@ -788,7 +788,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             if (!string.IsNullOrEmpty(value))
             {
                 DateTime preScheduledCampaign;
-                if (DateTime.TryParseExact(value.Trim(), DateTimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out preScheduledCampaign))
+                if (DateTime.TryParseExact(value.Trim(), DateTimeFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out preScheduledCampaign))
                     validatedCampaignSchedule = preScheduledCampaign;
             }
 
@@ -896,7 +896,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             else
             {
                 campaign = _bulkEmailService.GetCampaign(CampaignId);
-                if (ddlStatus.Visible)
+                if (ddlStatus.Visible && !string.IsNullOrEmpty(ddlStatus.SelectedValue))
                 {
                     campaign.Status = (CampaignStatus)int.Parse(ddlStatus.SelectedValue, CultureInfo.InvariantCulture);
                 }
