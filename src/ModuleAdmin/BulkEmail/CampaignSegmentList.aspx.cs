@@ -36,20 +36,25 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             }
         }
 
+        private string CurrentCampaignSegmentsKey
+        {
+            get { return "CampaignSegmentList.CurrentCampaignSegments." + Request.QueryString["cmpid"]; }
+        }
+
         public CampaignSegmentCollection CurrentCampaignSegments
         {
             get
             {
-                if (this.Session["CampaignSegmentList.CurrentCampaignSegments"] != null)
+                if (this.Session[CurrentCampaignSegmentsKey] != null)
                 {
-                    return (CampaignSegmentCollection)this.Session["CampaignSegmentList.CurrentCampaignSegments"];
+                    return (CampaignSegmentCollection)this.Session[CurrentCampaignSegmentsKey];
                 }
                 else
                 {
                     if (this.Campaign != null)
                     {
                         CampaignSegmentCollection lst = _bulkEmailService.GetCampaignSegments(Campaign.Id);
-                        this.Session["CampaignSegmentList.CurrentCampaignSegments"] = lst;
+                        this.Session[CurrentCampaignSegmentsKey] = lst;
                         return lst;
                     }
                     else
@@ -70,7 +75,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     btnAddSegment.Enabled = false;
                 }
 
-                this.Session.Remove("CampaignSegmentList.CurrentCampaignSegments");
+                this.Session.Remove(CurrentCampaignSegmentsKey);
 
                 DisplaySites();
 
@@ -199,7 +204,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             }
             else
             {
-                btnAddSegment.Enabled = true;
+                btnAddSegment.Enabled = AdminContext.IsAuthorized(AdminSubsystem.Campaign, AdminOperation.Add);
             }
         }
 
@@ -288,7 +293,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     _bulkEmailService.SaveCampaignSegment(campaignSegment);
                 }
             }
-            this.Session.Remove("CampaignSegmentList.CurrentCampaignSegments");
+            this.Session.Remove(CurrentCampaignSegmentsKey);
             OnDialogEvent(this, DialogEventResult.Info, "Segments saved successfully.", true);
         }
 
