@@ -734,13 +734,16 @@ namespace EvlaRix.ModuleAdmin.Category
 					Label lblSortOrder = (Label)e.Row.FindControl("lblSortOrder");
 
 					// Populate Sort Order links
-					lblSortOrder.Text = categoryBranch.SortOrder.ToString(CultureInfo.InvariantCulture);
-					Dictionary<string, string> sortOrderParameters = new Dictionary<string, string>();
-					sortOrderParameters.Add("catid", this.CategoryId.ToString(CultureInfo.InvariantCulture));
-					sortOrderParameters.Add("sci", category.Id.ToString(CultureInfo.InvariantCulture));
-					sortOrderParameters.Add("so", categoryBranch.SortOrder.ToString(CultureInfo.InvariantCulture));
-					HyperLink sortOrderLinkQueryString = (HyperLink)e.Row.FindControl("lnkEditSortOrder");
-					sortOrderLinkQueryString.NavigateUrl = Navigation.GetPopupNavigationUrl(PopupControl.CategoryToCategorySortOrder, sortOrderParameters);
+					if (categoryBranch != null)
+					{
+						lblSortOrder.Text = categoryBranch.SortOrder.ToString(CultureInfo.InvariantCulture);
+						Dictionary<string, string> sortOrderParameters = new Dictionary<string, string>();
+						sortOrderParameters.Add("catid", this.CategoryId.ToString(CultureInfo.InvariantCulture));
+						sortOrderParameters.Add("sci", category.Id.ToString(CultureInfo.InvariantCulture));
+						sortOrderParameters.Add("so", categoryBranch.SortOrder.ToString(CultureInfo.InvariantCulture));
+						HyperLink sortOrderLinkQueryString = (HyperLink)e.Row.FindControl("lnkEditSortOrder");
+						sortOrderLinkQueryString.NavigateUrl = Navigation.GetPopupNavigationUrl(PopupControl.CategoryToCategorySortOrder, sortOrderParameters);
+					}
 
 					if (categoryBranch != null && categoryBranch.Enabled)
 					{
@@ -805,12 +808,12 @@ namespace EvlaRix.ModuleAdmin.Category
 				Literal ltlCategoryName = (Literal)e.Row.FindControl("ltlCategoryName");
 				if (category.IsLeaf())
 				{
-					ltlCategoryName.Text = category.Name;
+					ltlCategoryName.Text = this.Server.HtmlEncode(category.Name);
 				}
 				else
 				{
 					string categoryListUrl = this.ResolveUrl(Navigation.GetCategoryListUrl(category.Id));
-					ltlCategoryName.Text = string.Format(CultureInfo.InvariantCulture, "<a href=\"{0}\">{1}</a>", categoryListUrl, category.Name);
+					ltlCategoryName.Text = string.Format(CultureInfo.InvariantCulture, "<a href=\"{0}\">{1}</a>", categoryListUrl, this.Server.HtmlEncode(category.Name));
 				}
 
 				// SortOrder label
@@ -975,8 +978,7 @@ namespace EvlaRix.ModuleAdmin.Category
 			{
 				this.SortOrder = DescendingSortOrderKey;
 			}
-
-			if (this.SortOrder == DescendingSortOrderKey)
+			else if (this.SortOrder == DescendingSortOrderKey)
 			{
 				this.SortOrder = AscendingSortOrderKey;
 			}
