@@ -48,7 +48,20 @@ namespace EvlaRix.ModuleAdmin.Category
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
-            this.BindSearchCategories();
+        }
+
+        /// <summary>
+        /// Handles the Load event of the control.
+        /// </summary>
+        /// <param name="e">The <see cref="T:System.EventArgs"/> instance containing the event data.</param>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+
+            if (!this.IsPostBack)
+            {
+                this.BindSearchCategories();
+            }
         }
 
         /// <summary>
