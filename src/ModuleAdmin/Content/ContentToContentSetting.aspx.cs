@@ -201,7 +201,7 @@ namespace EvlaRix.ModuleAdmin.Content
 					}
 
 					// setting the selectedvalue from the existing value 
-					if (setting != null)
+					if (setting != null && ddl.Items.FindByValue(setting.SettingValue) != null)
 					{
 						ddl.SelectedValue = setting.SettingValue;
 					}
