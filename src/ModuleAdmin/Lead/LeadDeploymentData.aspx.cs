@@ -51,6 +51,11 @@ namespace EvlaRix.ModuleAdmin.Lead
 
         protected void btnSave_Click(object sender, EventArgs e)
         {
+            if (!IsValid)
+            {
+                return;
+            }
+
             try
             {
                 LeadDeployData leadDeployData = _leadService.GetLeadDeployData(AdminContext.Current.Site.Id);
