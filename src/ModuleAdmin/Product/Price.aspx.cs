@@ -364,7 +364,7 @@ namespace EvlaRix.ModuleAdmin.Product
                 productVendorInfo.PriceInformations.Add(priceInformation);
 
             }
-            priceInformation.Price.Price = decimal.Parse(txtPrice.Text.Trim(), CultureInfo.CurrentCulture);
+            priceInformation.Price.Price = decimal.Parse(txtPrice.Text.Trim(), CultureInfo.InvariantCulture);
 
             if (CurrencyTemplateId > 0)
             {
@@ -420,7 +420,7 @@ namespace EvlaRix.ModuleAdmin.Product
             else
             {
                 decimal price;
-                if (!decimal.TryParse(txtPrice.Text.Trim(), out price))
+                if (!decimal.TryParse(txtPrice.Text.Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out price))
                 {
                     result = false;
                     message.Append("Please set a valid price");
