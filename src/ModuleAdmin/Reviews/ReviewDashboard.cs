@@ -83,7 +83,8 @@ namespace EvlaRix.ModuleAdmin.Reviews
             int? ouathorID = null;
 
             string title = string.IsNullOrEmpty(reviewTitle.Text.Trim()) ? null : reviewTitle.Text.Trim();
-            int? articleID = article_Id.Text == "" ? (int?)null : int.Parse(article_Id.Text);
+            int parsedArticleId;
+            int? articleID = int.TryParse(article_Id.Text.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out parsedArticleId) ? parsedArticleId : (int?)null;
 
             if (int.Parse(authorList.SelectedValue, CultureInfo.InvariantCulture) != -1)
             {
