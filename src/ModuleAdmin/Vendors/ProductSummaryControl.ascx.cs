@@ -113,7 +113,14 @@ namespace EvlaRix.ModuleAdmin.Vendors
         protected override void OnLoad(EventArgs e)
         {
             LoadProductSummary();
-            LoadProducts(AllProductStatus);
+            if (IsPostBack && !string.IsNullOrEmpty(hdnSelectedStatus.Value))
+            {
+                LoadProducts(Convert.ToInt32(hdnSelectedStatus.Value, CultureInfo.InvariantCulture));
+            }
+            else
+            {
+                LoadProducts(AllProductStatus);
+            }
 
             
         }
