@@ -99,7 +99,11 @@ namespace EvlaRix.ModuleAdmin.Vendors
                     string line;
                     while ((line = strReader.ReadLine()) != null)
                     {
-                        ruleFileEntries.Add(line.Split(',').ToList<string>());
+                        List<string> fields = line.Split(',').ToList<string>();
+                        if (fields.Count >= 6)
+                        {
+                            ruleFileEntries.Add(fields);
+                        }
                     }
                 }
 
