@@ -148,7 +148,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
             else
             {
                 this.Title = "Edit Vendor";
-                this.lblHeader.Text = "Edit Vendor - " + VendorInfoModel.Vendor.Name;
+                this.lblHeader.Text = "Edit Vendor - " + HttpUtility.HtmlEncode(VendorInfoModel.Vendor.Name);
             }
         }
 
