@@ -122,9 +122,12 @@ namespace EvlaRix.ModuleAdmin.Vendors
               else
               {
                 var archivedArticle = this._archivedArticleService.GetArchivedArticleByArticleId(id);
-                this.vendorArticleId.Text = archivedArticle.ArticleId.ToString(CultureInfo.InvariantCulture);
-                this.vendorArticleName.Text = archivedArticle.Title;
-                this.articleIsArchivedLabel.Text = string.Format("Article : {0} is archived", id);
+                if (archivedArticle != null)
+                {
+                  this.vendorArticleId.Text = archivedArticle.ArticleId.ToString(CultureInfo.InvariantCulture);
+                  this.vendorArticleName.Text = archivedArticle.Title;
+                  this.articleIsArchivedLabel.Text = string.Format("Article : {0} is archived", id);
+                }
               }
 
             }
@@ -439,11 +442,14 @@ namespace EvlaRix.ModuleAdmin.Vendors
           {
             var archivedArticle = this._archivedArticleService.GetArchivedArticleByArticleId(content.AssociatedContentId);
 
-            var vendorTopTenArticleType = e.Row.FindControl("vendorTopTenArticleType") as Label;
-            var articleType = this._articleService.GetArticleType(archivedArticle.ArticleTypeId);
-            vendorTopTenArticleType.Text = articleType.ArticleTypeName;
-            vendorTopTenContenName.Text = archivedArticle.Title;
-            vendorTopTenContentId.Text += "<span style='color:red;font-size: small;'>* Article is archived</span>";
+            if (archivedArticle != null)
+            {
+              var vendorTopTenArticleType = e.Row.FindControl("vendorTopTenArticleType") as Label;
+              var articleType = this._articleService.GetArticleType(archivedArticle.ArticleTypeId);
+              vendorTopTenArticleType.Text = articleType.ArticleTypeName;
+              vendorTopTenContenName.Text = archivedArticle.Title;
+              vendorTopTenContentId.Text += "<span style='color:red;font-size: small;'>* Article is archived</span>";
+            }
           }
 
         }
