@@ -92,17 +92,20 @@ namespace EvlaRix.ModuleAdmin.Vendors
         public override void OnSave()
         {
             base.OnSave();
-            this.VendorSettingsTemplateInfo.VendorSettingsTemplateActionLocationInformation.ToList().ForEach((lali) =>
+            if (this.VendorSettingsTemplateInfo != null)
             {
-                GeoLocation geoLoc = _locationService.GetGeoLocation(lali.ContentLocations);
-                lali.ContentLeadActionLocation.Flag1 = geoLoc.CountryFlag1;
-                lali.ContentLeadActionLocation.Flag2 = geoLoc.CountryFlag2;
-                lali.ContentLeadActionLocation.Flag3 = geoLoc.CountryFlag3;
-                lali.ContentLeadActionLocation.Flag4 = geoLoc.CountryFlag4;
+                this.VendorSettingsTemplateInfo.VendorSettingsTemplateActionLocationInformation.ToList().ForEach((lali) =>
+                {
+                    GeoLocation geoLoc = _locationService.GetGeoLocation(lali.ContentLocations);
+                    lali.ContentLeadActionLocation.Flag1 = geoLoc.CountryFlag1;
+                    lali.ContentLeadActionLocation.Flag2 = geoLoc.CountryFlag2;
+                    lali.ContentLeadActionLocation.Flag3 = geoLoc.CountryFlag3;
+                    lali.ContentLeadActionLocation.Flag4 = geoLoc.CountryFlag4;
 
-                lali.ContentLeadActionLocation.ContentType = ContentType.VendorSettingsTemplate;
-                lali.ContentLeadActionLocation.ContentId = this.ContentId;
-            });
+                    lali.ContentLeadActionLocation.ContentType = ContentType.VendorSettingsTemplate;
+                    lali.ContentLeadActionLocation.ContentId = this.ContentId;
+                });
+            }
 
             OnDialogEvent(this, DialogEventResult.Success, "Vendor Settings Template Action Locations Saved.");
         }
