@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Web.Security;
+using System.Web;
 
 
 
@@ -109,7 +110,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     {
                         string deleteConfirm = "return confirm('Are you sure to delete {0}?');";
 
-                        lbtnDelete.Attributes.Add("onclick", string.Format(CultureInfo.InvariantCulture, deleteConfirm, aspNetUser.UserName));
+                        lbtnDelete.Attributes.Add("onclick", string.Format(CultureInfo.InvariantCulture, deleteConfirm, HttpUtility.JavaScriptStringEncode(aspNetUser != null ? aspNetUser.UserName : string.Empty)));
                         lbtnDelete.CommandArgument = entity.Id.ToString(CultureInfo.InvariantCulture) + "+" + ltlName.Text;
                     }
                     else
@@ -170,7 +171,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             }
             else
             {
-                btnAddOwner.Enabled = true;
+                btnAddOwner.Enabled = AdminContext.IsAuthorized(AdminSubsystem.CommunicationCampaigns, AdminOperation.Edit);
             }
         }
 
