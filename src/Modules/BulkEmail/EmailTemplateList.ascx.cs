@@ -347,7 +347,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
         /// <param name="e">Event arguments.</param>
         protected void gvEmailTemplate_RowCommand(object sender, CommandEventArgs e)
         {
-            if (e.CommandName == "DeleteTemplate")
+            if (e.CommandName == "DeleteTemplate" && AdminContext.IsAuthorized(AdminSubsystem.BulkEmail, AdminOperation.Delete))
             {
                 int templateId = 0;
 
@@ -368,7 +368,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     }
                 }
             }
-            else if (e.CommandName == "CloneTemplate")
+            else if (e.CommandName == "CloneTemplate" && AdminContext.IsAuthorized(AdminSubsystem.BulkEmail, AdminOperation.Create))
             {
                 int templateId = 0;
 
