@@ -381,7 +381,7 @@ namespace EvlaRix.ModuleAdmin.Product
                     }
 
                     ai = new ActionUrlInformation();
-                    ai.ActionUrl = _productService.GetActionUrlForTabInfoModel(caui, ContentType.Category);
+                    ai.ActionUrl = _productService.GetActionUrlForTabInfoModel(caui, ContentType.Product);
 
                     ai.UpdatedLocations.Clear();
                     ai.UpdatedLocations.AddRange(modifiedCountryAndRegionLocations);
