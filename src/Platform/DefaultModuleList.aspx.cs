@@ -138,13 +138,14 @@ namespace EvlaRix.Platform
                 pgModule.PredefinedPageId = _predefinedPageId;
                 pgModule.ModuleId = int.Parse(Request[ddlModule.UniqueID], CultureInfo.InvariantCulture);
                 pgModule.Enabled = true;
+                string moduleName = ddlModule.SelectedItem.Text;
 
                 _pageService.SavePredefinedPageModule(pgModule);
 
                 PopulateModuleListWhichCanBeAddedToThePredefinedPage();
                 DisplayDefaultModules();
 
-                NotifyHelper.SetMessage("Predefined page module '" + ddlModule.SelectedItem.Text + "' added.", "ok");
+                NotifyHelper.SetMessage("Predefined page module '" + moduleName + "' added.", "ok");
             }
             catch (DataException exception)
             {
