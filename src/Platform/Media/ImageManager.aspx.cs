@@ -105,6 +105,33 @@ namespace EvlaRix.Platform.Media
             }
         }
 
+        /// <summary>
+        ///     The address of the content's image that the chosen image's address names (the path the browser resolved), or null.
+        /// </summary>
+        private string GetContentImageUrl(string imageUrl)
+        {
+            Uri requestedUrl;
+            if (string.IsNullOrEmpty(imageUrl) || !Uri.TryCreate(Request.Url, imageUrl, out requestedUrl))
+            {
+                return null;
+            }
+
+            var images = _verticalPlatformMediaService.GetContentImageList(
+                AdminContext.Current.Site.Code, _contentTypeId, _contentId, AdminContext.Current.Site.MediaUrl);
+
+            foreach (string image in images)
+            {
+                Uri imageUri;
+                if (Uri.TryCreate(Request.Url, image, out imageUri) &&
+                    string.Equals(imageUri.AbsolutePath, requestedUrl.AbsolutePath, StringComparison.OrdinalIgnoreCase))
+                {
+                    return imageUri.AbsoluteUri;
+                }
+            }
+
+            return null;
+        }
+
         private void RenderImage(string imageUrl)
         {
             var r = new Random();
@@ -154,9 +181,10 @@ namespace EvlaRix.Platform.Media
 
             var webClient = new WebClient();
 
-            if (!string.IsNullOrEmpty(editingImgUrl.Value))
+            string contentImageUrl = GetContentImageUrl(editingImgUrl.Value);
+            if (contentImageUrl != null)
             {
-                var data = webClient.DownloadData(editingImgUrl.Value);
+                var data = webClient.DownloadData(contentImageUrl);
                 var memoryStream = new MemoryStream(data);
 
                 if (!int.TryParse(resizeWidth.Text.Trim(), out width))
@@ -225,10 +253,18 @@ namespace EvlaRix.Platform.Media
                 int realX = (int)(x * widthRatio);
                 int realY = (int)(y * heightRatio);
 
-                using (MemoryStream memoryStream = Crop(editingImgUrl.Value, realCroppedWidth, realCroppedHeight, realX, realY))
+                string contentImageUrl = GetContentImageUrl(editingImgUrl.Value);
+                if (contentImageUrl == null)
+                {
+                    NotifyHelper.SetMessage("Couldn't crop the image.", "error");
+                    return;
+                }
+
+                using (MemoryStream memoryStream = Crop(contentImageUrl, realCroppedWidth, realCroppedHeight, realX, realY))
                 {
                     if (memoryStream != null)
                     {
+                        memoryStream.Position = 0;
                         using (System.Drawing.Image croppedImage = System.Drawing.Image.FromStream(memoryStream, true))
                         {
                             var base64Image = Convert.ToBase64String(memoryStream.ToArray());
