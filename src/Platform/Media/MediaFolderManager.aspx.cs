@@ -123,6 +123,12 @@ namespace EvlaRix.Platform.Media
         private void LoadMediaFiles()
         {
             // Get the path
+            if (tvMediaFolder.SelectedNode == null)
+            {
+                NotifyHelper.SetMessage("Please select a folder.", "error");
+                return;
+            }
+
             string path = tvMediaFolder.SelectedNode.Value;
 
             MediaPathInfo pathInfo = _mediaFolderService.GetFilteredFiles(
