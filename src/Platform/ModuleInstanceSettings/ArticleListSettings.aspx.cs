@@ -675,9 +675,17 @@ namespace EvlaRix.Platform.ModuleInstanceSettings
         {
             if (!string.IsNullOrEmpty(this.txtProductCategory.Text.Trim()))
             {
-                int categoryId = int.Parse(this.txtProductCategory.Text.Trim(), CultureInfo.InvariantCulture);
-                Category category = this._categoryService.GetById(categoryId);
-                if (!this.IsContainListItem(lstCategory, category.Name))
+                int categoryId;
+                Category category = null;
+                if (int.TryParse(this.txtProductCategory.Text.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out categoryId))
+                {
+                    category = this._categoryService.GetById(categoryId);
+                }
+                if (category == null)
+                {
+                    NotifyHelper.SetMessage("Please Select Valid Category ID", "error");
+                }
+                else if (!this.IsContainListItem(lstCategory, category.Name))
                 {
                     this.lstCategory.Items.Add(new ListItem(category.Name, category.Id.ToString(CultureInfo.InvariantCulture)));
                 }
@@ -1413,10 +1421,18 @@ namespace EvlaRix.Platform.ModuleInstanceSettings
         {
             if (!string.IsNullOrEmpty(this.txtManualSearchOptions.Text.Trim()))
             {
-                int searchOptionId = int.Parse(this.txtManualSearchOptions.Text.Trim(), CultureInfo.InvariantCulture);
-                SearchOption searchOption = this._searchCategoryService.GetSearchOption(searchOptionId);
+                int searchOptionId;
+                SearchOption searchOption = null;
+                if (int.TryParse(this.txtManualSearchOptions.Text.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out searchOptionId))
+                {
+                    searchOption = this._searchCategoryService.GetSearchOption(searchOptionId);
+                }
                     
-                if (!this.IsContainListItem(lstManualSearchOptions, searchOption.Name))
+                if (searchOption == null)
+                {
+                    NotifyHelper.SetMessage("Please Select Valid Search Option ID", "error");
+                }
+                else if (!this.IsContainListItem(lstManualSearchOptions, searchOption.Name))
                 {
                     this.lstManualSearchOptions.Items.Add(new ListItem(Server.HtmlDecode(searchOption.Name), searchOption.Id.ToString(CultureInfo.InvariantCulture)));
                 }
