@@ -39,7 +39,7 @@ namespace EvlaRix.Platform.PublicUser
         /// </summary>
         protected override AdminOperation Operation
         {
-            get { return AdminOperation.View; }
+            get { return AdminOperation.Edit; }
         }
 
         #endregion
