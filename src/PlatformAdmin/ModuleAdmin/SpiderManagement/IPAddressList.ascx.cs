@@ -274,7 +274,7 @@ namespace EvlaRix.ModuleAdmin.SpiderManagement
                 case TimePeriod.Last12Hours:
                     return DateTime.Now.AddHours(-12);
                 case TimePeriod.Last24Hours:
-                    return DateTime.Now.AddDays(-1).Date;
+                    return DateTime.Now.AddHours(-24);
                 case TimePeriod.Last7Days:
                     return DateTime.Now.AddDays(-6).Date;
                 case TimePeriod.Last21Days:
