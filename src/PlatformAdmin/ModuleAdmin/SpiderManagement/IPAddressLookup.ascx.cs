@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Web.UI.WebControls;
 using VerticalPlatform.Core;
@@ -33,7 +34,7 @@ namespace EvlaRix.ModuleAdmin.SpiderManagement
         {
             var ipLookupDto = GetIPInformation();
 
-            if (ipLookupDto != null)
+            if (ipLookupDto != null && ipLookupDto.Data != null && ipLookupDto.Data.Any())
             {
                 PopulateIPInformation(ipLookupDto);
             }
