@@ -306,6 +306,10 @@ namespace EvlaRix.ModuleAdmin.Product
             {
                 _controlBase.Save();
             }
+            else
+            {
+                return;
+            }
             ProductTabInformationModel.ProductTabInformation.DisableCategories = DisableCategories;
 
             if (ProductTabInformationModel.Validate())
