@@ -224,6 +224,11 @@ namespace EvlaRix.ModuleAdmin.Category
 
         protected void btnSetPage_Click(object sender, EventArgs e)
         {
+            if (ddlPage.SelectedItem == null)
+            {
+                return;
+            }
+
             // Change selected page
             lblSelectedPage.Text = ddlPage.SelectedItem.Text;
 
