@@ -71,7 +71,7 @@ namespace EvlaRix.ModuleAdmin.Product
 
         public override void OnSave()
         {
-            if (ddlSpecificationType.SelectedValue != "-1")
+            if (ddlSpecificationType.SelectedValue != "-1" && ((chkNewSpecification.Checked && !string.IsNullOrEmpty(txtSpecification.Text)) || ddlSpecification.SelectedItem != null))
             {
                 SpecificationInformation specificationInfo = new SpecificationInformation();
                 int typeId = int.Parse(ddlSpecificationType.SelectedValue, System.Globalization.CultureInfo.InvariantCulture);
