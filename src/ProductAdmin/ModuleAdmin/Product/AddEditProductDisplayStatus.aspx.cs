@@ -120,7 +120,7 @@ namespace EvlaRix.ModuleAdmin.Product
             {
                 if (displayStatus.StartDate.HasValue)
                 {
-                    this.txtStartDate.Text = displayStatus.StartDate.Value.ToString(DateFormat, CultureInfo.CurrentCulture);
+                    this.txtStartDate.Text = displayStatus.StartDate.Value.ToString(DateFormat, CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -129,7 +129,7 @@ namespace EvlaRix.ModuleAdmin.Product
                 
                 if(displayStatus.EndDate.HasValue)
                 {
-                    this.txtEndDate.Text = displayStatus.EndDate.Value.ToString(DateFormat, CultureInfo.CurrentCulture);
+                    this.txtEndDate.Text = displayStatus.EndDate.Value.ToString(DateFormat, CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -166,13 +166,13 @@ namespace EvlaRix.ModuleAdmin.Product
                 }
 
                 DateTime newStartDate;
-                if (DateTime.TryParse(this.txtStartDate.Text, out newStartDate))
+                if (DateTime.TryParse(this.txtStartDate.Text, CultureInfo.InvariantCulture, DateTimeStyles.None, out newStartDate))
                 {
                     displayStatus.StartDate = newStartDate;
                 }
 
                 DateTime newEndDate;
-                if (DateTime.TryParse(this.txtEndDate.Text, out newEndDate))
+                if (DateTime.TryParse(this.txtEndDate.Text, CultureInfo.InvariantCulture, DateTimeStyles.None, out newEndDate))
                 {
                     displayStatus.EndDate = newEndDate;
                 }
@@ -232,8 +232,8 @@ namespace EvlaRix.ModuleAdmin.Product
             {
                 DateTime newStartDate = new DateTime();
                 DateTime newEndDate = new DateTime();
-                if (DateTime.TryParse(txtStartDate.Text, out newStartDate) &&
-                    DateTime.TryParse(txtEndDate.Text, out newEndDate))
+                if (DateTime.TryParse(txtStartDate.Text, CultureInfo.InvariantCulture, DateTimeStyles.None, out newStartDate) &&
+                    DateTime.TryParse(txtEndDate.Text, CultureInfo.InvariantCulture, DateTimeStyles.None, out newEndDate))
                 {
                     isValid = ValidateDateRange(errors, newStartDate, newEndDate);
                 }
