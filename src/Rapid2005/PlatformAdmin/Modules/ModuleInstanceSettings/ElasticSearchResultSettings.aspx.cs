@@ -314,7 +314,7 @@ namespace EvlaRix.Platform.ModuleInstanceSettings
             {
                 if (IsInArticleTypes(articleTypeName))
                 {
-                    ArticleType articleType = _articleTypes.Single(at => at.ArticleTypeName == articleTypeName);
+                    ArticleType articleType = _articleTypes.First(at => at.ArticleTypeName.Trim() == articleTypeName);
 
                     lstArticleType.Items.Add(new ListItem(articleTypeName, articleType.Id.ToString(CultureInfo.InvariantCulture)));
                 }
@@ -403,7 +403,7 @@ namespace EvlaRix.Platform.ModuleInstanceSettings
             {
                 if (IsInArticleTypes(articleTypeName))
                 {
-                    ArticleType articleType = _articleTypes.Single(at => at.ArticleTypeName == articleTypeName);
+                    ArticleType articleType = _articleTypes.First(at => at.ArticleTypeName.Trim() == articleTypeName);
 
                     lstDisplayArticleTypeNames.Items.Add(new ListItem(articleTypeName, articleType.Id.ToString(CultureInfo.InvariantCulture)));
                 }
