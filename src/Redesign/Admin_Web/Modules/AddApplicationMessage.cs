@@ -201,7 +201,7 @@ namespace EvlaRix.Platform
             message.Enabled = true;
 
             DateTime tempDate;
-            if (DateTime.TryParse(txtStartDate.Text, out tempDate))
+            if (DateTime.TryParseExact(txtStartDate.Text, DateFormat, System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out tempDate) || DateTime.TryParse(txtStartDate.Text, out tempDate))
             {
                 message.StartDate = tempDate;
             }
@@ -211,7 +211,7 @@ namespace EvlaRix.Platform
             }
 
             DateTime tempEndDate;
-            if (DateTime.TryParse(txtEndDate.Text, out tempEndDate))
+            if (DateTime.TryParseExact(txtEndDate.Text, DateFormat, System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out tempEndDate) || DateTime.TryParse(txtEndDate.Text, out tempEndDate))
             {
                 message.EndDate = tempEndDate;
             }
@@ -240,7 +240,7 @@ namespace EvlaRix.Platform
 
             int test2 = DateTime.Compare(DateTime.Today, (DateTime)message.EndDate);
 
-            if (MessageId > 0)
+            if (MessageId > 0 && test < 0)
             {
                 if (test2 < 0)
                 {
