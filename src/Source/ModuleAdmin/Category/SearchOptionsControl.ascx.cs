@@ -82,7 +82,7 @@ namespace EvlaRix.ModuleAdmin.Category
 
                 //Initialize categorysearchoptions name.
                 var optionName = e.Row.FindControl("optionName") as Literal;
-                if (optionName != null)
+                if (optionName != null && searchOption != null)
                 {
                     if (searchOption.Name.Length > 100)
                     {
