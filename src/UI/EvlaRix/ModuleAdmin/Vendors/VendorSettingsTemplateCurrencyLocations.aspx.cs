@@ -364,6 +364,9 @@ namespace EvlaRix.ModuleAdmin.Vendors {
                     locationId = int.Parse(ddlCountry.SelectedValue, CultureInfo.InvariantCulture);
                     locationType = LocationType.Country;
                 }
+            } else {
+                validationMessage.Append("Please select a region or a country. ");
+                valid = false;
             }
 
             if (!valid) {
