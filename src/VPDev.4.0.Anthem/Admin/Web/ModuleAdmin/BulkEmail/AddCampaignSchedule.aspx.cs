@@ -66,7 +66,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             }
             else
             {
-                _title = "Schedule for Campaign Type - " + campaignType.Name;
+                _title = "Schedule for Campaign Type - " + (campaignType != null ? campaignType.Name : string.Empty);
             }
             PopulateDropdownDayofMonth();
             if (!IsPostBack)
@@ -386,9 +386,9 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             string checkDate;
             DateTime temp;
             bool validDayOfMonth = true;
-            for (int i = startDate.Month; i < endDate.Month; i++)
+            for (int month = startDate.Year * 12 + startDate.Month - 1; month <= endDate.Year * 12 + endDate.Month - 1; month++)
             {
-                checkDate = string.Format(CultureInfo.InvariantCulture, "{0}/{1}/{2}", startDate.Year, i, ddlDayOfMonth.SelectedValue.Trim());
+                checkDate = string.Format(CultureInfo.InvariantCulture, "{0}/{1}/{2}", month / 12, month % 12 + 1, ddlDayOfMonth.SelectedValue.Trim());
                 if (!DateTime.TryParse(checkDate, out temp))
                 {
                     validDayOfMonth = false;
