@@ -180,6 +180,7 @@ namespace EvlaRix.Services
             catch(DataException wex)
             {
                 Log.Error(wex);
+                throw;
             }
         }
 
@@ -516,16 +517,16 @@ namespace EvlaRix.Services
                 switch( field.FieldType)
                 {
                     case FieldType.SingleSelectList:
-                        builder.Append( "<option>" + field.FieldText + "</option>");
+                        builder.Append( "<option>" + Server.HtmlEncode( field.FieldText) + "</option>");
                         break;
                     case FieldType.MultipleSelectList:
                         builder.Append( "<div>");
-                        builder.Append( "<input type='checkbox'/>" + field.FieldText);
+                        builder.Append( "<input type='checkbox'/>" + Server.HtmlEncode( field.FieldText));
                         builder.Append( "</div>");
                         break;
                     case FieldType.Radio:
                         builder.Append("<div>");
-                        builder.Append("<input type='radio'/>" + field.FieldText);
+                        builder.Append("<input type='radio'/>" + Server.HtmlEncode( field.FieldText));
                         builder.Append("</div>");
                         break;
                 }
@@ -537,18 +538,18 @@ namespace EvlaRix.Services
                 {
                     if( field.FieldType == FieldType.SingleSelectList)
                     {
-                        builder.Append( "<option value='" + option.Id.ToString() + "'>" + option.FieldOptionValue + "</option>");
+                        builder.Append( "<option value='" + option.Id.ToString() + "'>" + Server.HtmlEncode( option.FieldOptionValue) + "</option>");
                     }
                     else if (field.FieldType == FieldType.MultipleSelectList)
                     {
                         builder.Append( "<div>");
-                        builder.Append( "<input type='checkbox'/>" + option.FieldOptionValue);
+                        builder.Append( "<input type='checkbox'/>" + Server.HtmlEncode( option.FieldOptionValue));
                         builder.Append( "</div>");
                     }
                     else if (field.FieldType == FieldType.Radio)
                     {
                         builder.Append("<div>");
-                        builder.Append("<input type='radio'/>" + option.FieldOptionValue);
+                        builder.Append("<input type='radio'/>" + Server.HtmlEncode( option.FieldOptionValue));
                         builder.Append("</div>");
                     }
                    
