@@ -109,7 +109,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 WebsiteInformation newWebsite = new WebsiteInformation();
                 newWebsite.Website = new Website()
                 {
-                    ContactType = ContactType.WebSite
+                    ContactType = (ContactType)int.Parse(DdlWebsiteTypeList.SelectedValue, CultureInfo.InvariantCulture)
                 };
                 newWebsite.Website.Enabled = true;
                 newWebsite.ContactWebsite = new ContactWebsite()
