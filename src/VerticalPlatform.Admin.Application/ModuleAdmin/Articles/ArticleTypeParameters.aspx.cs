@@ -221,7 +221,8 @@ namespace EvlaRix.ModuleAdmin.Articles
                         enableNoFollowInTextResource.Checked = GetCheckBoxState(articleTypeParameter.Value);
                         break;
                     case ParameterType.ClickThroughType:
-                        clickthroughTypesDropDown.SelectedValue = articleTypeParameter.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                        if (clickthroughTypesDropDown.Items.FindByValue(articleTypeParameter.Value) != null)
+                            clickthroughTypesDropDown.SelectedValue = articleTypeParameter.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         break;
                 }
             }
