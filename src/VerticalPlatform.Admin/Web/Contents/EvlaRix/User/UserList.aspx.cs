@@ -317,7 +317,11 @@ namespace EvlaRix.Platform.User
                 int userId = Convert.ToInt32(e.CommandArgument, CultureInfo.InvariantCulture);
                 this._userService.UpdateUserTwoFactorAuthStatus(userId, false);
                 this._userService.DeleteUserAuthToken(userId);
-                AdminContext.Current.LoggedUser.TwoFactorAuthEnabled = false;
+                if (AdminContext.Current.LoggedUser.Id == userId)
+                {
+                    AdminContext.Current.LoggedUser.TwoFactorAuthEnabled = false;
+                }
+
                 this.DisplayUserList("Id");
             }
         }
@@ -444,7 +448,11 @@ namespace EvlaRix.Platform.User
                 int userId = Convert.ToInt32(e.CommandArgument, CultureInfo.InvariantCulture);
                 this._userService.UpdateUserTwoFactorAuthStatus(userId, false);
                 this._userService.DeleteUserAuthToken(userId);
-                AdminContext.Current.LoggedUser.TwoFactorAuthEnabled = false;
+                if (AdminContext.Current.LoggedUser.Id == userId)
+                {
+                    AdminContext.Current.LoggedUser.TwoFactorAuthEnabled = false;
+                }
+
                 this.DisplaySuperUserList();
             }
         }
