@@ -100,7 +100,7 @@ namespace EvlaRix.Controls
                 {
                     // get all the page names
                     var pageCollection = _pageService.GetPagesBySiteIdPageCategoryId(AdminContext.Current.Site.Id, System.Convert.ToInt32(PageCategory.Site, CultureInfo.InvariantCulture));
-                    var contentMetadataPageCollection = _pageService.GetPageContentMetadataList(ContentMetadata.ContentId, System.Convert.ToInt32(ContentMetadata.ContentType, CultureInfo.InvariantCulture));
+                    var contentMetadataPageCollection = ContentMetadata == null ? null : _pageService.GetPageContentMetadataList(ContentMetadata.ContentId, System.Convert.ToInt32(ContentMetadata.ContentType, CultureInfo.InvariantCulture));
 
                     foreach (Page page in pageCollection)
                     {
