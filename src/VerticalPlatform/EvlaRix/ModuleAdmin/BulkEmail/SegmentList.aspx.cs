@@ -327,7 +327,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 Label lblSegmentName = e.Row.FindControl("lblSegmentName") as Label;
                 if (lblSegmentName != null)
                 {
-                    lblSegmentName.Text = dataItem.Name;
+                    lblSegmentName.Text = HttpUtility.HtmlEncode(dataItem.Name);
                 }
 
                 Label lblSegmentType = e.Row.FindControl("lblSegmentType") as Label;
