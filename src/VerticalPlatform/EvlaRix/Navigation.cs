@@ -114,7 +114,7 @@ namespace EvlaRix
             else
             {
                 productListUrl =
-                                        string.Format(CultureInfo.InvariantCulture, "~/ModuleAdmin/Product/ProductList.aspx?{0}={1}&{2}={3}&{4}={5}&{6}={7}&{8}={9}&{10}={11}&{12}={13}&{14}={15}&{16}={17}", CategoryIdParam, categoryId, VendorIdParam, vendorId, "schpid", searchProductId, "scatid", searchCategoryId, "schvenid", searchVendorId, "schpname", searchProductName, "catnum", searchCatalogNumber, "pageInd", currentPageNumber, "sortby", sortBy, "sortorder", sortOrder);
+                                        string.Format(CultureInfo.InvariantCulture, "~/ModuleAdmin/Product/ProductList.aspx?{0}={1}&{2}={3}&{4}={5}&{6}={7}&{8}={9}&{10}={11}&{12}={13}&{14}={15}&{16}={17}&{18}={19}", CategoryIdParam, categoryId, VendorIdParam, vendorId, "schpid", searchProductId, "scatid", searchCategoryId, "schvenid", searchVendorId, "schpname", searchProductName, "catnum", searchCatalogNumber, "pageInd", currentPageNumber, "sortby", sortBy, "sortorder", sortOrder);
             }
             string tabControladdParam = string.Format("&{0}={1}", "pltab", tabControlvalue);
             productListUrl += tabControladdParam;
