@@ -97,13 +97,15 @@ namespace EvlaRix.Platform.Site
         public override void OnSave()
         {
             HttpAlias httpalias = null;
+            HttpAlias existingAlias = null;
             if (HttpAliasCollectionIndex == null)
             {
                 httpalias = new HttpAlias();
             }
             else
             {
-                httpalias = HttpAliasCollection[HttpAliasCollectionIndex.Value];
+                existingAlias = HttpAliasCollection[HttpAliasCollectionIndex.Value];
+                httpalias = new HttpAlias();
             }
             httpalias.HttpAliasName = txtHttpAliasName.Text;
             httpalias.Enabled = chkEnableHttpAlias.Checked;
@@ -146,6 +148,14 @@ namespace EvlaRix.Platform.Site
             if (HttpAliasCollectionIndex == null)
             {
                 HttpAliasCollection.Add(httpalias);
+            }
+            else
+            {
+                existingAlias.HttpAliasName = httpalias.HttpAliasName;
+                existingAlias.Enabled = httpalias.Enabled;
+                existingAlias.IsPrimary = httpalias.IsPrimary;
+                if (AdminContext.Current.Site != null)
+                    existingAlias.SiteId = httpalias.SiteId;
             }
             OnDialogEvent(sender: this,
                 result: DialogEventResult.OK,
