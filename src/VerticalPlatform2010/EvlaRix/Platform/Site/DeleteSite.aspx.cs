@@ -138,7 +138,7 @@ namespace EvlaRix.Platform.Site
         private void RedirectPage(int selectedSiteId)
         {
             string url = string.Empty;
-            if (selectedSiteId == AdminContext.Current.Site.Id)
+            if (AdminContext.Current.Site != null && selectedSiteId == AdminContext.Current.Site.Id)
             {
                 AdminContext.Current.Site = null;
                 url = Navigation.GetAddSitePageUrl(0);
