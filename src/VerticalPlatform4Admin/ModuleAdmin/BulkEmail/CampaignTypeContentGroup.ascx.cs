@@ -190,7 +190,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     if (AdminContext.IsAuthorized(AdminSubsystem.BulkEmail, AdminOperation.Delete))
                     {
                         string confirmMsg = "return confirm('Are you sure to delete {0}?');";
-                        lbtnDelete.Attributes.Add("onclick", string.Format(CultureInfo.InvariantCulture, confirmMsg, campaignTypeContentGroup.Name));
+                        lbtnDelete.Attributes.Add("onclick", string.Format(CultureInfo.InvariantCulture, confirmMsg, System.Web.HttpUtility.JavaScriptStringEncode(campaignTypeContentGroup.Name)));
                         lbtnDelete.CommandArgument = campaignTypeContentGroup.Id.ToString(CultureInfo.InvariantCulture);
 
                     }
