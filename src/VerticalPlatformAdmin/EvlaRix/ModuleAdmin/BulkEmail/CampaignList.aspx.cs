@@ -344,9 +344,17 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 GetFilterValues(out filterCampaignStatus, out filterCampaignTypeId, out filterVisibilityStatus,
                     out filterCampaignName, out filterCampaignYear, out filterCampaignId, out filterAssociatedArticle, out scheduledDate, out filterVendorId);
 
+                if (filterCampaignYear > 0)
+                {
+                    _campaignYear = filterCampaignYear;
+                }
+
                 if (!IsPostBack)
                 {
-                    ddlCampaignType.SelectedValue = filterCampaignTypeId.ToString(CultureInfo.InvariantCulture);
+                    if (ddlCampaignType.Items.FindByValue(filterCampaignTypeId.ToString(CultureInfo.InvariantCulture)) != null)
+                    {
+                        ddlCampaignType.SelectedValue = filterCampaignTypeId.ToString(CultureInfo.InvariantCulture);
+                    }
 
                     if (!CampaignTypeId.HasValue && filterCampaignTypeId > 0)
                     {
@@ -356,11 +364,17 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     if (filterCampaignYear > 0)
                     {
                         this.ddlCampaignYear.CssClass += " active";
-                        this.ddlCampaignYear.SelectedValue = filterCampaignYear.ToString(CultureInfo.InvariantCulture);
+                        if (ddlCampaignYear.Items.FindByValue(filterCampaignYear.ToString(CultureInfo.InvariantCulture)) != null)
+                        {
+                            this.ddlCampaignYear.SelectedValue = filterCampaignYear.ToString(CultureInfo.InvariantCulture);
+                        }
                         _campaignYear = filterCampaignYear;
                     }
 
-                    ddlStatus.SelectedValue = filterCampaignStatus;
+                    if (ddlStatus.Items.FindByValue(filterCampaignStatus) != null)
+                    {
+                        ddlStatus.SelectedValue = filterCampaignStatus;
+                    }
 
 
                     if (!string.IsNullOrEmpty(filterCampaignStatus))
