@@ -429,6 +429,7 @@ namespace EvlaRix.ModuleAdmin.Category
         protected void btnApplyFilter_Click(object sender, EventArgs e)
         {
             pagerOption.ResetCurrentPage();
+            PageIndex = 1;
             LoadSearchOptions();
         }
 
@@ -438,6 +439,7 @@ namespace EvlaRix.ModuleAdmin.Category
             searchOptionId.Text = string.Empty;
 
             pagerOption.ResetCurrentPage();
+            PageIndex = 1;
             LoadSearchOptions();
         }
 
