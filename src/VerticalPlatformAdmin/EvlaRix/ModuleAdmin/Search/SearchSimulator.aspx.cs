@@ -141,7 +141,7 @@ namespace EvlaRix.ModuleAdmin.Search
                 int fromPage, toPage;
                 if (int.TryParse(fromPageParameter.ParameterValue, out fromPage) && int.TryParse(pagesParameter.ParameterValue, out toPage))
                 {
-                    productsPerVendorTextBox.Text = (fromPage + toPage).ToString(CultureInfo.InvariantCulture);
+                    numberOfVendorPages.Text = (fromPage + toPage).ToString(CultureInfo.InvariantCulture);
                 }
             }
 
@@ -438,7 +438,10 @@ namespace EvlaRix.ModuleAdmin.Search
 
             var result = new AdminCategorySearchInformation();
             result = _elasticSearchService.GetAdminCategorySearchInfo(basicInfo, result);
-            _maxScore = result.AllProductResults.Hits.Hits[0].Score;
+            if (result.AllProductResults.Hits.Hits.Any())
+            {
+                _maxScore = result.AllProductResults.Hits.Hits[0].Score;
+            }
             featuredInfo.MinScore = GetFeaturedItemRelevanceyScoreLimit();
             result = _elasticSearchService.GetAdminCategorySearchFeaturedInfo(featuredInfo, result);
             return result;
