@@ -162,8 +162,7 @@ namespace EvlaRix.ModuleAdmin.Category
 
         private void DisplayChildCategories()
         {
-            string sortBy = "name";
-            SortOrder = AscendingSortOrderKey;
+            string sortBy = ViewState["SortBy"] as string ?? "name";
             CategoryCollection childCategories = _categoryService.GetAllChildCategoriesByParentCategoryID(CategoryId, PageSize, PageIndex, sortBy, SortOrder);
 
             BindChildCategories(childCategories);
@@ -179,6 +178,10 @@ namespace EvlaRix.ModuleAdmin.Category
 
         protected void gvRelatedChildCategories_RowCommand(object sender, CommandEventArgs e)
         {
+            if (e.CommandName != "ToggleLinkEnabled" && e.CommandName != "DeleteLink")
+            {
+                return;
+            }
             int childCategoryId = int.Parse(e.CommandArgument.ToString(), CultureInfo.InvariantCulture);
             CategoryBranch link = _categoryService.GetCategoryBranch(CategoryId, childCategoryId);
             if (e.CommandName == "ToggleLinkEnabled")
@@ -289,6 +292,7 @@ namespace EvlaRix.ModuleAdmin.Category
             {
                 SortOrder = AscendingSortOrderKey;
             }
+            ViewState["SortBy"] = e.SortExpression;
             CategoryCollection childCategories = _categoryService.GetAllChildCategoriesByParentCategoryID(CategoryId, PageSize, PageIndex, e.SortExpression, SortOrder);
             BindChildCategories(childCategories);
         }
