@@ -16,8 +16,8 @@ namespace EvlaRix.ModuleAdmin.Category
 {
     public class CategoryToCategorySortOrder : DialogBase
     {
-        private static int categoryId;
-        private static int subCategoryId;
+        private int categoryId;
+        private int subCategoryId;
 
         private int _sortOrder = 0;
         private CategoryBranch link;
@@ -45,10 +45,10 @@ namespace EvlaRix.ModuleAdmin.Category
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
+            categoryId = Convert.ToInt32(Request.QueryString["catid"], CultureInfo.InvariantCulture);
+            subCategoryId = Convert.ToInt32(Request.QueryString["sci"], CultureInfo.InvariantCulture);
             if (!IsPostBack)
             {
-                categoryId = Convert.ToInt32(Request.QueryString["catid"], CultureInfo.InvariantCulture);
-                subCategoryId = Convert.ToInt32(Request.QueryString["sci"], CultureInfo.InvariantCulture);
                 this.sortOrder.Text = Request.QueryString["so"];
             }
         }
