@@ -481,7 +481,7 @@ namespace EvlaRix.Services
             queryparam.StartIndex = pageSize * (pageIndex - 1) + 1;
             queryparam.EndIndex = pageSize * pageIndex;
             queryparam.Enabled = enabled;
-            if (parentVendorOnly != null)
+            if (parentVendorOnly == true)
             {
                 queryparam.VendorType = VendorType.Parent;
             }
