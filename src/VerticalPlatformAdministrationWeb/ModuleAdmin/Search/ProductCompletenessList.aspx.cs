@@ -205,7 +205,7 @@ namespace EvlaRix.ModuleAdmin.Search
                     if (AdminContext.IsAuthorized(this.Subsystem, AdminOperation.Delete))
                     {
                         string confirmMessage = "return confirm(\"Are you sure you want to remove product property '{0}' ?\");";
-                        string clientScript = string.Format(CultureInfo.InvariantCulture, confirmMessage, pcItem.ContentPropertyName);
+                        string clientScript = string.Format(CultureInfo.InvariantCulture, confirmMessage, System.Web.HttpUtility.JavaScriptStringEncode(pcItem.ContentPropertyName));
                         deleteLinkButton.Attributes.Add("onclick", clientScript);
                         deleteLinkButton.CommandArgument = pcItem.Id.ToString(CultureInfo.InvariantCulture);
                     }
@@ -248,7 +248,7 @@ namespace EvlaRix.ModuleAdmin.Search
         protected void gvProductCompletenessList_RowCommand(object sender, System.Web.UI.WebControls.GridViewCommandEventArgs e)
         {
             //Check the command name.
-            if (e.CommandName == "DeleteCompleteness")
+            if (e.CommandName == "DeleteCompleteness" && AdminContext.IsAuthorized(this.Subsystem, AdminOperation.Delete))
             {
                 //Get the Command ARgument.
                 int productCompletenessId = int.Parse(e.CommandArgument.ToString(), CultureInfo.InvariantCulture);
