@@ -748,7 +748,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
                         NotifyHelper.SetMessage("Error occurred. Please Contact the Administrator.", "error");
                         Log.Error("Logged in User is null in Product Template Upload.");
                     }
-                    else if (string.IsNullOrEmpty(contactInfo.Emails.First().Email.EmailAddress))
+                    else if (contactInfo.Emails.Count == 0 || string.IsNullOrEmpty(contactInfo.Emails.First().Email.EmailAddress))
                     {
                         NotifyHelper.SetMessage("Error occurred. Please Contact the Administrator.", "error");
                         Log.Error("Email is Empty for Logged in User.");
