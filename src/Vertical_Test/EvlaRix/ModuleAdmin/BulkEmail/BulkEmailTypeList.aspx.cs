@@ -212,7 +212,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     if (AdminContext.IsAuthorized(AdminSubsystem.BulkEmail, AdminOperation.Delete))
                     {
                         const string eventAction = "return confirm('Are you sure to delete {0}?');";
-                        lbtnDelete.Attributes.Add("onclick", String.Format(CultureInfo.InvariantCulture, eventAction, row.Name));
+                        lbtnDelete.Attributes.Add("onclick", String.Format(CultureInfo.InvariantCulture, eventAction, HttpUtility.JavaScriptStringEncode(row.Name)));
                         lbtnDelete.CommandArgument = row.Id.ToString(CultureInfo.InvariantCulture);
                     }
                     else
