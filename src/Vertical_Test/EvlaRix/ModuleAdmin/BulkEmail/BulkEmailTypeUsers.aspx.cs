@@ -118,7 +118,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 this.PageIndex = this.PageIndex - 1;
                 users = _userService.GetPublicUserByBulkEmailTypeIdSiteId(this.BulkEmailType.Id, AdminContext.Current.Site.Id, this.PageSize, this.PageIndex);
             }
-            if (users.TotalCount.HasValue)
+            if (users != null && users.TotalCount.HasValue)
             {
                 pagerUsers.TotalRecords = users.TotalCount.Value;
                 if (onLoad)
