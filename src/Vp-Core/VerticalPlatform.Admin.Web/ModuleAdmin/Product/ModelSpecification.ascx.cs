@@ -288,6 +288,7 @@ namespace EvlaRix.ModuleAdmin.Product
                         _selectedSpecification.Specification.SpecificationValue = txtSpecification.Text.Trim();
 
                         _selectedSpecification.SpecificationType.Id = Convert.ToInt32(ddlSpecificationType.SelectedValue, CultureInfo.InvariantCulture);
+                        _selectedSpecification.Specification.SpecificationTypeId = _selectedSpecification.SpecificationType.Id;
                         _selectedSpecification.SpecificationType.SpecType = ddlSpecificationType.SelectedItem.Text;
                         _selectedSpecification.Specification.Enabled = chkSpecEnable.Checked ;
                     }
