@@ -329,6 +329,7 @@ namespace EvlaRix.Platform.User
             if (AdminContext.IsSuperUser)
             {
                 allSiteRoles = new UserRoleCollection();
+                _rolesForAllSite.Clear();
 
                 //Get all-site role seleted
                 foreach (GridViewRow row in gvAllSiteRole.Rows)
