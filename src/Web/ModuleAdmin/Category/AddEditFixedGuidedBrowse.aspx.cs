@@ -118,7 +118,7 @@ namespace EvlaRix.ModuleAdmin.Category
 			{
 				fgbInfo.FixedGuidedBrowse.SegmentSize = null;
 			}
-			if (fgbInfo.FixedGuidedBrowse.Id == 0 && !fgbInfo.FixedGuidedBrowse.IsDynamic)
+			if (fgbInfo.FixedGuidedBrowse.Id <= 0 && !fgbInfo.FixedGuidedBrowse.IsDynamic)
 			{
 				fgbInfo.FixedGuidedBrowse.BuildOptionList = true;
 			}
