@@ -266,7 +266,7 @@ namespace EvlaRix.ModuleAdmin.Forum
                             publicUserProfile = _userService.GetPublicUserProfileByUserId(forumThread.UserId.Value);
                             if (publicUserProfile != null)
                             {
-                                lblUser.Text = publicUserProfile.FirstName;
+                                lblUser.Text = HttpUtility.HtmlEncode(publicUserProfile.FirstName);
                             }
                         }
                         else
@@ -298,7 +298,7 @@ namespace EvlaRix.ModuleAdmin.Forum
                                 PublicUserNickname publicUserNickname = _userService.GetPublicUserNicknameByPublicUserId(publicUserProfile.PublicUserId);
                                 if (publicUserNickname != null)
                                 {
-                                    lblNickname.Text = publicUserNickname.Nickname;
+                                    lblNickname.Text = HttpUtility.HtmlEncode(publicUserNickname.Nickname);
                                 }
                                 else
                                 {
@@ -329,6 +329,8 @@ namespace EvlaRix.ModuleAdmin.Forum
         /// <param name="e">Event argument</param>
         protected void ddlTopicList_SelectedIndexChanged(object sender, EventArgs e)
         {
+            PageIndex = 1;
+            pgForum.CurrentPageNumber = 1;
             AssignUrlForNewThread();
             DisplayForumThreads(int.Parse(ddlTopicList.SelectedValue, CultureInfo.InvariantCulture));
         }
