@@ -89,6 +89,11 @@ namespace EvlaRix.Platform.Task
                                 {
                                     ts.SettingValue = txtDailyTriggerStartDateTime.Text;
                                 }
+                                else
+                                {
+                                    OnDialogEvent(this, DialogEventResult.Faild, "Onetime Trigger '" + trigger.TriggerName + "' settings save failed. Start date-time is not in the expected format.");
+                                    return;
+                                }
                             } 
 
                             break;
