@@ -348,7 +348,7 @@ namespace EvlaRix.Platform.ModuleInstanceSettings
 
         protected void AddReviewTypeFilter_Click(object sender, EventArgs e)
         {
-            if (!IsItemAdded(reviewTypeDropDownList.SelectedItem.Text, reviewTypeFilterList))
+            if (reviewTypeDropDownList.SelectedItem != null && !IsItemAdded(reviewTypeDropDownList.SelectedItem.Text, reviewTypeFilterList))
             {
                 string id = reviewTypeDropDownList.SelectedItem.Value;
                 string name = reviewTypeDropDownList.SelectedItem.Text;
