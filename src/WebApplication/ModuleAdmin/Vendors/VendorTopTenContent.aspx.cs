@@ -55,7 +55,8 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 contentIdText.Enabled = false;
                 contentIdText.Text = _contentId.ToString();
 
-                var contentToContentItem = VendorInfoModel.GetContentToContentByAssociatedId(VendorInfoModel.VendorTopTenContent, _contentId);
+                var contentToContentItem = VendorInfoModel.VendorTopTenContent.FirstOrDefault(c => c.AssociatedContentId == _contentId && ((int)c.AssociatedContentType).ToString(CultureInfo.InvariantCulture) == Request.QueryString["ctid"])
+                    ?? VendorInfoModel.GetContentToContentByAssociatedId(VendorInfoModel.VendorTopTenContent, _contentId);
                 contentTypeddl.SelectedValue = ((int)contentToContentItem.AssociatedContentType).ToString(CultureInfo.InvariantCulture);
                 contentTypeddl.Enabled = false;
                 this.sortOrderText.Text = contentToContentItem.SortOrder.ToString(CultureInfo.InvariantCulture);
@@ -104,7 +105,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 int contentId = 0;
                 if (int.TryParse(this.contentIdText.Text.Trim(), out contentId))
                 {
-                    var item = VendorInfoModel.GetContentToContentByAssociatedId(VendorInfoModel.VendorTopTenContent, contentId);
+                    var item = VendorInfoModel.VendorTopTenContent.FirstOrDefault(c => c.AssociatedContentId == contentId && (int)c.AssociatedContentType == contentType);
                     if (item == null)
                     {
                         item = new ContentToContent();
