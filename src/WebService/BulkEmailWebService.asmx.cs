@@ -347,6 +347,11 @@ namespace EvlaRix.Services
                 SegmentInformation segmentInformation = new SegmentInformation();
                 VerticalPlatform.Core.Data.Entities.Segment segmentEntity = bulkEmailService.GetSegment(segment.Id);
 
+                if (segmentEntity == null)
+                {
+                    return returnEmailList;
+                }
+
                 if (segmentEntity != null)
                 {
                     segmentInformation.Segment = segmentEntity;
@@ -697,7 +702,7 @@ namespace EvlaRix.Services
 
                 htmlWriter.RenderBeginTag(HtmlTextWriterTag.Span);
 
-                htmlWriter.Write(campaign.SpecialComments);
+                htmlWriter.WriteEncodedText(campaign.SpecialComments);
 
                 htmlWriter.RenderEndTag();
 
