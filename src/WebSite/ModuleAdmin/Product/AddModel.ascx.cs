@@ -73,6 +73,13 @@ namespace EvlaRix.ModuleAdmin.Product
         {
             lblMessage.ForeColor = System.Drawing.Color.Red;
 
+            int displayOrder;
+            if (!int.TryParse(txtDisplayOrder.Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out displayOrder))
+            {
+                lblMessage.Text = "Display order must be a whole number.";
+                return;
+            }
+
             AddProductModel();
 
             OnDialogEvent(this, DialogEventResult.Ok, "Model '" + Server.HtmlEncode(txtModelName.Text) + "' added.", true);
