@@ -180,9 +180,9 @@ namespace EvlaRix.ModuleAdmin.Search
                 }
             }
             string optionIds = StringHelper.RemoveEndingComma(builderOptionIds.ToString());
-            if (!string.IsNullOrEmpty(optionIds))
+            ContentParameter childOptionsParameter = _contentService.GetContentParameterByContentIdParameterType(ContentType.SearchOption, SearchOption.Id, "SearchOption.Children");
+            if (!string.IsNullOrEmpty(optionIds) || childOptionsParameter != null)
             {
-                ContentParameter childOptionsParameter = _contentService.GetContentParameterByContentIdParameterType(ContentType.SearchOption, SearchOption.Id, "SearchOption.Children");
                 if (childOptionsParameter == null)
                 {
                     childOptionsParameter = new ContentParameter
