@@ -260,6 +260,8 @@ namespace EvlaRix.ModuleAdmin.Content
                 gvContentToContent.Columns[FeaturedLevelColumn].Visible = false;
             }
 
+            PageIndex = 1;
+            pgrContentToContent.CurrentPageNumber = 1;
             GridViewDataBind();
         }
 
