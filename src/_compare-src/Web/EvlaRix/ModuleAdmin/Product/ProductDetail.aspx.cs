@@ -393,7 +393,7 @@ namespace EvlaRix.ModuleAdmin.Product
                         button.Click += this.EnableProductArticle;
                         pnlProductArticles.Controls.Add(button);
                     }
-                    pnlProductArticles.Controls.Add(new LiteralControl(string.Format(CultureInfo.InvariantCulture, "<a href=\"{0}\" class=\"productArticleEdit\">{1}</a><div class=\"clear\"></div>", this.ResolveUrl(Navigation.GetArticlePageUrl(associatedArticle.Id)), associatedArticle.Title)));
+                    pnlProductArticles.Controls.Add(new LiteralControl(string.Format(CultureInfo.InvariantCulture, "<a href=\"{0}\" class=\"productArticleEdit\">{1}</a><div class=\"clear\"></div>", this.ResolveUrl(Navigation.GetArticlePageUrl(associatedArticle.Id)), System.Web.HttpUtility.HtmlEncode(associatedArticle.Title))));
                 }
                 pnlProductArticles.Controls.Add(new LiteralControl("</div>"));
             }
