@@ -234,6 +234,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
         /// </summary>
         protected void pageIndex_Click()
         {
+            PopulateSearchParameters();
             LoadCampaignStatisticInformationList(false);
         }
 
@@ -484,7 +485,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             {
                 fileName = "Statistics_Report_of_" + ReplaceInvalidCharactors(campaign.Name, "_") + excelFileExtension;
 
-                string relativeFilePath = temporaryFilesPath + "/" + fileName;
+                string relativeFilePath = temporaryFilesPath + "/" + Guid.NewGuid().ToString("N") + excelFileExtension;
                 using (ExcelEngine excelEngine = new ExcelEngine())
                 {
                     IWorkbook book = null;
@@ -1259,7 +1260,10 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
             {
                 Response.ContentType = "application/octet-stream";
                 Response.AppendHeader("Content-Disposition", "attachment; filename=" + fileName);
-                Response.WriteFile(Server.MapPath(relativeFilePath));
+                string physicalFilePath = Server.MapPath(relativeFilePath);
+                byte[] fileContent = System.IO.File.ReadAllBytes(physicalFilePath);
+                System.IO.File.Delete(physicalFilePath);
+                Response.BinaryWrite(fileContent);
                 Response.End();
             }
         }
