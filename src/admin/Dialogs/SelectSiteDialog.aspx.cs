@@ -96,7 +96,7 @@ namespace EvlaRix
 				{
 					this.ddlSite.SelectedValue = AdminContext.Current.Site.Id.ToString(CultureInfo.InvariantCulture);
 				}
-				else
+				else if (AdminContext.IsSuperUser)
 				{
 					this.ddlSite.SelectedValue = "-1";
 				}
