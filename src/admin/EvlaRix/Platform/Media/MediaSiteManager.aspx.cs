@@ -239,7 +239,11 @@ namespace EvlaRix.Platform.Media
         private void LoadLevelTwoFileTree(TreeNode parentNode)
         {
             parentNode.ChildNodes.Clear();
-            if (parentNode.Parent.Depth == 0)
+            if (parentNode.Parent == null)
+            {
+                tvMediaSite_TreeNodePopulate(tvMediaSite, new TreeNodeEventArgs(parentNode));
+            }
+            else if (parentNode.Parent.Depth == 0)
             {
                 var directories = _mediaSiteService.GetDirectories(parentNode.Value);
                 foreach (var directory in directories)
@@ -560,6 +564,7 @@ namespace EvlaRix.Platform.Media
                     Enum.TryParse(selectedValue, true, out contentType);
                 }
 
+                bool uploadFailed = false;
                 for (int i = 0; i < uploadImgFile.Count; i++)
                 {
                     var uploadedFile = uploadImgFile[i];
@@ -583,6 +588,7 @@ namespace EvlaRix.Platform.Media
                             catch (ArgumentOutOfRangeException argumentOutOfRangeException)
                             {
                                 NotifyHelper.SetMessage(argumentOutOfRangeException.Message, "error");
+                                uploadFailed = true;
                             }
                         }
                         else
@@ -598,7 +604,11 @@ namespace EvlaRix.Platform.Media
                         }
                     }
                 }
-                NotifyHelper.SetMessage("Files uploaded successfully.", "ok");
+                if (!uploadFailed)
+                {
+                    NotifyHelper.SetMessage("Files uploaded successfully.", "ok");
+                }
+
                 InValidateFiles();
                 LoadMediaFiles();
             }
