@@ -286,7 +286,7 @@ namespace EvlaRix.ModuleAdmin.Search
                     if (AdminContext.IsAuthorized(Subsystem, AdminOperation.Delete))
                     {
                         string deleteMsg = "return confirm(\"Are you sure to remove content property '{0}' ?\");";
-                        string confirmationMessage = string.Format(System.Globalization.CultureInfo.InvariantCulture, deleteMsg, contentRelevancy.ContentPropertyName);
+                        string confirmationMessage = string.Format(System.Globalization.CultureInfo.InvariantCulture, deleteMsg, HttpUtility.JavaScriptStringEncode(contentRelevancy.ContentPropertyName));
                         deleteLink.Attributes.Add("onclick", confirmationMessage);
 
                         deleteLink.CommandArgument = contentRelevancy.Id.ToString(System.Globalization.CultureInfo.InvariantCulture);
