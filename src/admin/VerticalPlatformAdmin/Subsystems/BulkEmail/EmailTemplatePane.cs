@@ -275,7 +275,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     }
                 }
             }
-            else if (e.CommandName == "paneDelete")
+            else if (e.CommandName == "paneDelete" && AdminContext.IsAuthorized(AdminSubsystem.BulkEmail, AdminOperation.Delete))
             {
                 int paneId = Convert.ToInt32(e.CommandArgument, CultureInfo.InvariantCulture);
                 _bulkEmailService.DeleteEmailTemplatePane(paneId);
