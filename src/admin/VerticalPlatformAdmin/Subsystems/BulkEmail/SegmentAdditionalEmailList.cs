@@ -233,7 +233,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     sortExpression,
                     sortDirection);               
 
-                lblPageTitle.Text = "Segment Additional Email List - '" + Session["CurrentSegmentName"].ToString() + "'" + " (" + emails.TotalCount.Value + ")";
+                lblPageTitle.Text = "Segment Additional Email List - '" + Convert.ToString(Session["CurrentSegmentName"], CultureInfo.InvariantCulture) + "'" + " (" + emails.TotalCount.Value + ")";
                 gvEmails.DataSource = emails;
                 gvEmails.DataBind();
 
@@ -269,7 +269,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     Literal lit = e.Row.FindControl("ltlEmail") as Literal;
                     if (lit != null)
                     {
-                        lit.Text = segmentAdditionalEmail.Email;
+                        lit.Text = Server.HtmlEncode(segmentAdditionalEmail.Email);
                     }
 
                     LinkButton lbtnDelete = e.Row.FindControl("lbtnDelete") as LinkButton;
@@ -278,7 +278,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                         if (AdminContext.IsAuthorized(AdminSubsystem.BulkEmail, AdminOperation.Delete))
                         {
                             string confirmScript = "return confirm('Are you sure to remove {0}?');";
-                            string script = string.Format(CultureInfo.InvariantCulture, confirmScript, segmentAdditionalEmail.Email);
+                            string script = string.Format(CultureInfo.InvariantCulture, confirmScript, System.Web.HttpUtility.JavaScriptStringEncode(segmentAdditionalEmail.Email));
                             lbtnDelete.Attributes.Add("onclick", script);
 
                             lbtnDelete.CommandArgument = segmentAdditionalEmail.Id.ToString(CultureInfo.InvariantCulture);
