@@ -172,9 +172,21 @@ namespace EvlaRix.Platform.Task
                                 break;
                             case "ArticleToArticleSourceArticleTypeId":
                                 taskSetting.SettingValue = GetArticleTypeId(txtSourceArticleType.Text.Trim());
+                                if (string.IsNullOrEmpty(taskSetting.SettingValue) && !string.IsNullOrEmpty(txtSourceArticleType.Text.Trim()))
+                                {
+                                    OnDialogEvent(this, DialogEventResult.Error, "Article type '" + Server.HtmlEncode(txtSourceArticleType.Text.Trim()) + "' does not exist.");
+                                    return;
+                                }
+
                                 break;
                             case "ArticleToArticleTargetedArticleTypeId":
                                 taskSetting.SettingValue = GetArticleTypeId(txtTargetedArticleType.Text.Trim());
+                                if (string.IsNullOrEmpty(taskSetting.SettingValue) && !string.IsNullOrEmpty(txtTargetedArticleType.Text.Trim()))
+                                {
+                                    OnDialogEvent(this, DialogEventResult.Error, "Article type '" + Server.HtmlEncode(txtTargetedArticleType.Text.Trim()) + "' does not exist.");
+                                    return;
+                                }
+
                                 break;
                             case "AssociateArticleToArticleTaskBatchSize":
                                 taskSetting.SettingValue = txtBatchSize.Text.Trim();
