@@ -984,7 +984,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
 				{
 					string fileName;
 					string fileNameExtension = Path.GetExtension(fuVendorImage.FileName);
-					if (!IsTemporaryFileName(hdnImageName.Value))
+					if (!IsTemporaryFileName(hdnImageName.Value) || !VerticalPlatform.Core.Helpers.PathHelper.IsAllowedImageType(hdnImageName.Value))
 					{
 						fileName = FileUploadHelper.GetTemporaryFileName(fileNameExtension);
 					}
