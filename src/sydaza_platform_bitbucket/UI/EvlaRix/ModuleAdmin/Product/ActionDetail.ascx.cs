@@ -295,14 +295,18 @@ namespace EvlaRix.ModuleAdmin.Product
                 {
                     foreach (ActionContent actionContent in actionContents)
                     {
-                        var info = ProductActionContentInformationCollection.FirstOrDefault(p => p.Action.Id == actionContent.ActionId);
+                        var info = ProductActionContentInformationCollection.FirstOrDefault(p => p.Action != null && p.Action.Id == actionContent.ActionId);
+                        if (info == null)
+                        {
+                            continue;
+                        }
                         info.ActionContent = actionContent;
                         actionContentInformationCollection.Add(info);
 
                     }
+                    ProductActionContentInformationCollection.Clear();
+                    ProductActionContentInformationCollection.AddRange(actionContentInformationCollection);
                 }
-                ProductActionContentInformationCollection.Clear();
-                ProductActionContentInformationCollection.AddRange(actionContentInformationCollection);
             }
             else
             {
@@ -330,10 +334,11 @@ namespace EvlaRix.ModuleAdmin.Product
                         vendorSettingsTemplate.Id);
                             if (actionContentsInformation != null)
                             {
-                                foreach (var info in this.ProductActionContentInformationCollection)
+                                foreach (var info in actionContentsInformation)
                                 {
                                     if (info.ActionContent != null)
                                     {
+                                        info.ActionContent.Id = 0;
                                         info.ActionContent.ContentId = 0;
                                         info.ActionContent.ContentType = VerticalPlatform.Core.Data.Entities.ContentType.Product;
                                     }
