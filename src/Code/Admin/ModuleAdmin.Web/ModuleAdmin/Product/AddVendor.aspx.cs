@@ -234,7 +234,7 @@ namespace EvlaRix.ModuleAdmin.Product
                 {
                     currentLocation.ContentId = 0;
                     currentLocation.ContentType = ContentType.Product;
-                    currentLocation.Id = 0;
+                    currentLocation.Id = -(ProductLocations.Count + 1);
                     ProductLocations.Add(currentLocation);
                 }
             }
