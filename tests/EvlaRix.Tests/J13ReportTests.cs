@@ -44,6 +44,10 @@ namespace EvlaRix.Tests
                 admin.PostBack("countLink");
                 Assert.Equal(Site.Sql(string.Format(ByViews, "DESC")), Regex.Match(admin.Html, @"ipAddressLabel[^>]*>([^<]+)<").Groups[1].Value);
 
+                // Refresh keeps the order chosen.
+                admin.Submit("refresh");
+                Assert.Equal(Site.Sql(string.Format(ByViews, "DESC")), Regex.Match(admin.Html, @"ipAddressLabel[^>]*>([^<]+)<").Groups[1].Value);
+
                 admin.Submit("downloadSpiderDetails");
                 Assert.StartsWith("PK", admin.Html);
             }

@@ -43,7 +43,14 @@ namespace EvlaRix.Tests
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 NewProduct(browser, "Test Seller Only Lens", "TSL-1");
+
+                // A mistyped vendor id is refused, and not announced as associated.
                 browser.PostBack("lbtnVendorDetails")
+                    .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "999999", "chklManufacSeller$0", "Manufacturer");
+                Assert.True(browser.DialogHtml.Contains("Vendor does not exist for this site."), browser.DialogHtml);
+                Assert.False(Regex.IsMatch(browser.Html, @"999999(&#39;|'|\\u0027)? associated"), browser.Html);
+
+                browser
                     .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "940002");
                 browser.Submit("btnSaveProduct");
 
