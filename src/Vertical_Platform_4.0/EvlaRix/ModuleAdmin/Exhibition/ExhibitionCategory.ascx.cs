@@ -275,6 +275,7 @@ namespace EvlaRix.ModuleAdmin.Exhibition
             {
                 var message = @"Exhibition page is not added to the site. Please add the exhibition page to the site and continue.";
                 OnDialogEvent(this, DialogEventResult.Error, message);
+                return null;
             }
             return fixedUrl;
         }
@@ -367,6 +368,10 @@ namespace EvlaRix.ModuleAdmin.Exhibition
                     try
                     {
                         var fixedUrl = GetExhibitionCategoryFixedUrl();
+                        if (fixedUrl == null)
+                        {
+                            return;
+                        }
 
                         _exhibitionService.SaveExhibitionCategoryInformation(exhibitionCategory, fixedUrl);
 
