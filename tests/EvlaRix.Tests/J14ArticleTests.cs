@@ -141,6 +141,23 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void ArchivedArticlesAskForSearchCriteriaWhileAnotherAdminSearches()
+        {
+            using (Browser other = Content.Admin())
+            using (Browser browser = Content.Admin())
+            {
+                browser.Get("/ModuleAdmin/Article/ArticleList.aspx").PostBack("lbtnArchivedArticles");
+                Assert.True(browser.Has("Please Enter Search Criteria"), browser.Html);
+
+                other.Get("/ModuleAdmin/Article/ArticleList.aspx").PostBack("lbtnArchivedArticles").Submit("btnArchivedfilter", "txtArticleTitle", "Archived test article");
+                Assert.True(Content.Lists(other, "Archived test article"), other.Html);
+
+                browser.PostBack("lbtnArchivedArticles");
+                Assert.True(browser.Has("Please Enter Search Criteria"), browser.Html);
+            }
+        }
+
+        [Fact]
         public void ArticlesOfATypeWithoutTemplatesChangeToTheNewType()
         {
             using (Browser browser = Content.Admin())

@@ -88,6 +88,28 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void ExhibitionWithAFixedUrlIsNotSavedWhileTheSiteHasNoExhibitionPage()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string articleId = Article();
+                Site.Sql("UPDATE page SET page_name = 'Exhibition " + Run + "' WHERE page_name = 'Exhibition'");
+                try
+                {
+                    admin.Get("/DialogHost.aspx?pconid=" + ExhibitionManagement).Upload("btnSave", "fuLogo", "expo.gif", Logo, "txtName", "Unpaged " + Run,
+                        "txtTitle", "Unpaged", "txtArticleId", articleId, "txtStartDate", "04/01/2027", "txtEndDate", "04/02/2027", "txtFixedUrl", "/unpaged-" + Run);
+                }
+                finally
+                {
+                    Site.Sql("UPDATE page SET page_name = 'Exhibition' WHERE page_name = 'Exhibition " + Run + "'");
+                }
+
+                Assert.True(admin.Has("Exhibition page is not added to the site."), admin.Html);
+                Assert.Equal("0", Site.Sql("SELECT count(*) FROM exhibition WHERE exhibition_name = 'Unpaged " + Run + "'"));
+            }
+        }
+
         /// <summary>An article of the seeded site, as the articles' pages make it.</summary>
         private static string Article()
         {
