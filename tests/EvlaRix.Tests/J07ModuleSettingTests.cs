@@ -219,6 +219,21 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void SpecializedSearchesKeepsADisplayNameWithAComma()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string settingsUrl = AddSiteModule(browser, "SpecializedSearches");
+                browser.Get(settingsUrl).Submit("btnAddSearchCategory", "txtSearchCategoryId", "910001", "txtDisplayName", "Lenses, filters");
+                browser.Submit("btnSave");
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+
+                browser.Get(settingsUrl);
+                Assert.Equal("910001:Lenses, filters", browser.Options("lstSearchCategories").Select(o => o.Key + ":" + o.Value).Single());
+            }
+        }
+
         /// <summary>Adds an instance of the module to the site and returns the address of its Settings link on Site Modules.</summary>
         private static string AddSiteModule(Browser browser, string moduleName)
         {

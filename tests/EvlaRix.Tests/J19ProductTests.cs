@@ -131,6 +131,16 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void ProductCompressionSaysSoWhenTheProductIdIsNoProduct()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                browser.Get("/ModuleAdmin/Product/ProductCompression.aspx").Submit("btnAddProduct", "textProductId", "999999");
+                Assert.True(browser.Has("Please enter an existing product id."), browser.Html);
+            }
+        }
+
         /// <summary>A product of the seeded site, made in the database for the tests of a saved product's dialogs; its id.</summary>
         private static string TestProduct(string name)
         {

@@ -73,6 +73,18 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void ATemplateWhoseHeadersDoNotStartInTheFirstCellIsRefused()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                byte[] template = Workbook(new[] { null, "Item Type", "Product Name" }, new[] { null, "Unique", "Shifted " + Run });
+                admin.Get("/ModuleAdmin/Product/ProductTemplateCreation.aspx").Upload("btnUploadFile", "fuLoadPreExcel", "shifted.xlsx", template);
+
+                Assert.True(admin.Has("Mandatory Field(s) missing from the excel"), admin.Html);
+            }
+        }
+
+        [Fact]
         public void ASponsoredProductsFileGivesTheVendorsProductsTheirRankAndRefusesABadSearchRank()
         {
             using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
