@@ -17,6 +17,11 @@ namespace EvlaRix.ModuleAdmin.Product
             if (ValidateForNumbers())
             {
                 ProductCompressionGroup group = _productService.GetProductCompressionGroupById(int.Parse(this.txtGroupId.Text, CultureInfo.InvariantCulture));
+                if (group == null || this._productService.GetProduct(int.Parse(this.txtProductId.Text, CultureInfo.InvariantCulture)) == null)
+                {
+                    this.OnDialogEvent(this, DialogEventResult.Failed, "Please select one of the existing group and product.");
+                    return;
+                }
                 if (!group.IsDefault)
                 {
                     int productId = int.Parse(this.txtProductId.Text, CultureInfo.InvariantCulture);
