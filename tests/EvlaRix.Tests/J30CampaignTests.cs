@@ -128,6 +128,23 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void SentCampaignsDialogSavesItsComments()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string typeId = NewCampaignType(admin, "Thursday " + Run);
+                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", typeId, "txtName", "Sent " + Run);
+                admin.Submit("btnAddOwner").Submit("btnSaveAndContinue").Submit("btnOk");
+                string campaignId = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'Sent " + Run + "'");
+
+                // Sent, as the background programs record it: the dialog has no status to choose, and saves.
+                Site.Sql("UPDATE campaign SET campaign_status_id = 12 WHERE campaign_id = " + campaignId);
+                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign + "&cmpid=" + campaignId).Submit("btnSave", "txtSpecialComments", "Went out " + Run);
+                Assert.Equal("Went out " + Run, Site.Sql("SELECT special_comments FROM campaign WHERE campaign_id = " + campaignId));
+            }
+        }
+
         // A campaign type of a new bulk e-mail type through its steps (Weekly's template, a schedule, no content groups); its id.
         private static string NewCampaignType(Browser admin, string name)
         {
