@@ -145,6 +145,33 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void CampaignKeepsItsSegmentsWhenAnotherCampaignsSegmentsAreOpenedMeanwhile()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string typeId = NewCampaignType(admin, "Friday " + Run);
+                foreach (string name in new[] { "First " + Run, "Second " + Run })
+                {
+                    admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", typeId, "txtName", name);
+                    admin.Submit("btnAddOwner").Submit("btnSaveAndContinue").Submit("btnOk");
+                }
+
+                string first = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'First " + Run + "'");
+                string second = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'Second " + Run + "'");
+                string listId = Site.Sql("INSERT INTO segment (site_id, segment_name, segment_type_id) VALUES (1, 'Friday readers " + Run + "', 2) RETURNING segment_id");
+                Site.Sql("INSERT INTO segment_additional_email (segment_id, email) VALUES (" + listId + ", 'fri" + Run + "@example.com')");
+                admin.Get("/DialogHost.aspx?pconid=" + CampaignSegments + "&cmpid=" + first).PostBack("ddlSegmentTypes", "ddlSegmentTypes", "2");
+                admin.Submit("btnAddSegment", "ddlSegments", listId).Submit("btnSave");
+                Assert.Equal("1", Site.Sql("SELECT count(*) FROM campaign_segment WHERE campaign_id = " + first));
+
+                // The first campaign's segments open, then the second's in another window; the first's are saved as they are.
+                admin.Get("/DialogHost.aspx?pconid=" + CampaignSegments + "&cmpid=" + first).InDialog("/DialogHost.aspx?pconid=" + CampaignSegments + "&cmpid=" + second, dialog => { });
+                admin.Submit("btnSave");
+                Assert.Equal("1", Site.Sql("SELECT count(*) FROM campaign_segment WHERE campaign_id = " + first));
+            }
+        }
+
         // A campaign type of a new bulk e-mail type through its steps (Weekly's template, a schedule, no content groups); its id.
         private static string NewCampaignType(Browser admin, string name)
         {
