@@ -250,6 +250,11 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
 				locationType = LocationType.Country;
 			}
+			else
+			{
+				msgError.Append("Please select a region or a country. ");
+				validate = false;
+			}
 
 			if (!validate)
 			{
