@@ -170,6 +170,11 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
                 locationType = LocationType.Country;
             }
+            else
+            {
+                sb.Append("Please select a region or a country. ");
+                isValid = false;
+            }
             if (!isValid)
             {
                 NotifyHelper.SetMessage(sb.ToString(), "error");
