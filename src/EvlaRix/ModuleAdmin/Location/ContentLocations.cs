@@ -174,6 +174,9 @@ namespace EvlaRix.ModuleAdmin.Location {
                     message = "Please select a country.";
                     isValidated = false;
                 }
+            } else {
+                message = "Please select a region or a country.";
+                isValidated = false;
             }
 
             if (!isValidated) {
