@@ -333,6 +333,11 @@ namespace EvlaRix.Controls
 
 				locationType = LocationType.Country;
 			}
+			else
+			{
+				msg.Append("Please select a region or a country. ");
+				valid = false;
+			}
 
 
 			if (!valid)
