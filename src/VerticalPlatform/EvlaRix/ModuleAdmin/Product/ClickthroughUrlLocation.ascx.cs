@@ -391,6 +391,11 @@ namespace EvlaRix.ModuleAdmin.Product
 
                 locationType = LocationType.Country;
             }
+            else
+            {
+                errorMessage.Append("Please select a region or a country. ");
+                bValid = false;
+            }
 
             if (!bValid)
             {
