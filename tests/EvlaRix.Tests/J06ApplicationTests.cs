@@ -48,6 +48,20 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void ChangedMessageWhoseStartFollowsItsEndIsNotReportedSaved()
+        {
+            string text = "Outage " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                browser.Get("/DialogHost.aspx?pconid=3").Submit("btnSave", "txtMessage", text, "txtEndDate", "12/31/2030");
+                string messageId = Site.Sql("SELECT application_message_id FROM application_message WHERE message_text = '" + text + "'");
+
+                browser.Get("/DialogHost.aspx?pconid=3&amid=" + messageId).Submit("btnSave", "txtStartDate", "01/31/2031");
+                Assert.True(browser.Has("Start and End dates are not correct") && !browser.Has("Message saved successfully"), browser.Html);
+            }
+        }
+
+        [Fact]
         public void DisabledUserFieldIsEnabledByItsToggle()
         {
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))

@@ -147,6 +147,21 @@ namespace EvlaRix.Tests
             return Site.Sql("INSERT INTO product (site_id, product_name) SELECT site_id, '" + name + "' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING product_id");
         }
 
+        [Fact]
+        public void ProductIsNotSavedWhileItsOpenTabIsInvalid()
+        {
+            string vendorDialog = "/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0";
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                // With its manufacturer the product is valid; the details tab is not (a business value is a whole number).
+                NewProduct(browser, "Test Half Value Lens", "THV-50");
+                browser.PostBack("lbtnVendorDetails").InDialog(vendorDialog, "btnSave", "txtVendorName", "940001", "chklManufacSeller$0", "Manufacturer");
+                browser.PostBack("lbtnProductDetails").Submit("btnSaveProduct", "txtBusinessValue", "2.5");
+                Assert.True(browser.Has("Enter a whole number.") && !browser.Has("Product information saved successfully."), browser.Html);
+                Assert.Equal("0", Site.Sql("SELECT count(*) FROM product WHERE product_name = 'Test Half Value Lens'"));
+            }
+        }
+
         /// <summary>Opens Add Product from the list, fills the details tab and gives the product the test category.</summary>
         private static void NewProduct(Browser browser, string name, string catalogNumber)
         {
