@@ -184,7 +184,7 @@ namespace EvlaRix.Platform.PublicUser
         /// <param name="e">Event data.</param>
         protected void gvFieldOptionMapping_RowCommand(object sender, System.Web.UI.WebControls.CommandEventArgs e)
         {
-            if (e.CommandName == "DeleteMapping")
+            if (e.CommandName == "DeleteMapping" && AdminContext.IsAuthorized(AdminSubsystem.Platform, AdminOperation.Delete))
             {
                 String argument = Convert.ToString(e.CommandArgument, CultureInfo.InvariantCulture);
                 try
