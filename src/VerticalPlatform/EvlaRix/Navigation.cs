@@ -287,7 +287,7 @@ namespace EvlaRix
             else
             {
                                 productEditPageUrl =
-                                        string.Format(CultureInfo.InvariantCulture, "~/ModuleAdmin/Product/AddEditProduct.aspx?{0}={1}&{2}={3}&{4}={5}&{6}={7}&{8}={9}&{10}={11}&{12}={13}&{14}={15}&{16}={17}&{18}={19}", 
+                                        string.Format(CultureInfo.InvariantCulture, "~/ModuleAdmin/Product/AddEditProduct.aspx?{0}={1}&{2}={3}&{4}={5}&{6}={7}&{8}={9}&{10}={11}&{12}={13}&{14}={15}&{16}={17}&{18}={19}&{20}={21}", 
                                         "prid", productId, CategoryIdParam, categoryId, VendorIdParam, vendorId, 
                                         "schpid", searchProductId, "scatid", searchCategoryId, 
                                         "schvenid", searchVendorId, "schpname", searchProductName,
