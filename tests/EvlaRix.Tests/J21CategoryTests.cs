@@ -112,6 +112,23 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void ChildCategoriesOfTheRelationshipsTabSortByNameOneWayAndBack()
+        {
+            using (Browser browser = SignInToSite())
+            {
+                int department = AddCategory(browser, 0, "Scales", null);
+                AddCategory(browser, department, "Bench Scales", "Facet");
+                AddCategory(browser, department, "Crane Scales", "Facet");
+
+                browser.Get(InfoUrl(department, 0)).PostBack("lbtnCategoryRelationship").Click("Name");
+                Assert.True(browser.Html.IndexOf("Crane Scales", StringComparison.Ordinal) < browser.Html.IndexOf("Bench Scales", StringComparison.Ordinal), browser.Html);
+
+                browser.Click("Name");
+                Assert.True(browser.Html.IndexOf("Bench Scales", StringComparison.Ordinal) < browser.Html.IndexOf("Crane Scales", StringComparison.Ordinal), browser.Html);
+            }
+        }
+
+        [Fact]
         public void AssociatingAnAncestorUnderItsDescendantIsRefused()
         {
             using (Browser browser = SignInToSite())
