@@ -76,6 +76,22 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void SiteIsDeletedWhileNoSiteIsChosen()
+        {
+            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            {
+                string code = NewCode();
+                CreateSite(browser, "Site " + code, code);
+                string siteId = Site.Sql("SELECT site_id FROM site WHERE site_name = 'Site " + code + "'");
+
+                browser.Get("/DialogHost.aspx?pconid=" + SelectSitePopup).Submit("btnOk", "ddlSite", "-1");
+                browser.Get("/Platform/Site/DeleteSite.aspx").Submit("btnDelete", "ddlSite", siteId);
+                Assert.True(browser.Has("Site " + code + " deleted."), browser.Html);
+                Assert.Equal("0", Site.Sql("SELECT count(*) FROM site WHERE site_id = " + siteId));
+            }
+        }
+
+        [Fact]
         public void SiteConfigurationShowsTheAdminDatabase()
         {
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
