@@ -76,6 +76,26 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void AliasEditThatIsRefusedLeavesTheAliasAsItWas()
+        {
+            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            {
+                string code = NewCode();
+                browser.Get("/DialogHost.aspx?pconid=" + SelectSitePopup).Submit("btnOk", "ddlSite", "-1");
+                foreach (string alias in new[] { "one", "two" })
+                {
+                    browser.Get("/DialogHost.aspx?pconid=" + AddHttpAliasPopup).Submit("btnSave", "txtHttpAliasName", alias + "." + code + ".example");
+                }
+
+                browser.Get("/DialogHost.aspx?pconid=" + AddHttpAliasPopup + "&colIndx=1").Submit("btnSave", "txtHttpAliasName", "one." + code + ".example");
+                Assert.True(browser.Has("Http alias already exists."), browser.Html);
+
+                string html = Regex.Replace(browser.Get("/Platform/Site/AddSite.aspx?sid=0").Html, @"\s+", string.Empty);
+                Assert.Matches(@"<td[^>]*>two\." + code + @"\.example</td>", html);
+            }
+        }
+
+        [Fact]
         public void SiteIsDeletedWhileNoSiteIsChosen()
         {
             using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
