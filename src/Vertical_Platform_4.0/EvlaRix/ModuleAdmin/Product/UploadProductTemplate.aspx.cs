@@ -252,7 +252,7 @@ namespace EvlaRix.ModuleAdmin.Product
                     NotifyHelper.SetMessage("Error occurred. Please Contact the Administrator.", "error");
                     Log.Error("Logged in User Id is null in Product Template Upload.");
                 }
-                else if (string.IsNullOrEmpty(contact.Emails.First().Email.EmailAddress))
+                else if (contact.Emails.Count == 0 || string.IsNullOrEmpty(contact.Emails.First().Email.EmailAddress))
                 {
                     NotifyHelper.SetMessage("Error occurred. Please Contact the Administrator.", "error");
                     Log.Error("Email is Empty for Logged in User.");
