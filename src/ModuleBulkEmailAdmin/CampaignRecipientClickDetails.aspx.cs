@@ -149,7 +149,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 var ltlEmail = e.Row.FindControl("ltlEmail") as Literal;
                 if (ltlEmail != null)
                 {
-                    ltlEmail.Text = entity.Email;
+                    ltlEmail.Text = Server.HtmlEncode(entity.Email);
                 }
             }
         }
