@@ -14,6 +14,7 @@ namespace EvlaRix.Tests
         private const int AddEditTriggerPopup = 175;
         private const int ContentRatingSettingsPopup = 107;
         private const int DailyTriggerSettingsPopup = 116;
+        private const int OnetimeTriggerSettingsPopup = 152;
 
         [Fact]
         public void TaskIsAddedListedWithItsSettingsAndDeleted()
@@ -115,6 +116,25 @@ namespace EvlaRix.Tests
                 browser.Submit("btnSave", "txtStartTimeHour", "24");
                 browser.Get(settings);
                 Assert.True(browser.Has("value=\"6\""), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void OnetimeTriggerStartThatDoesNotParseIsNotReportedSaved()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string settings = "/DialogHost.aspx?pconid=" + OnetimeTriggerSettingsPopup + "&tid=9004&trgid=9002";
+                browser.Get(settings).Submit("btnSave", "txtDailyTriggerStartDateTime", "03/01/2026 06:30:00 AM");
+                Assert.True(browser.Has("settings saved."), browser.Html);
+                browser.Get(settings);
+                Assert.True(browser.Has("value=\"03/01/2026 06:30:00 AM\""), browser.Html);
+
+                // The day written before the month: the start is kept, and the dialog does not say that it saved.
+                browser.Submit("btnSave", "txtDailyTriggerStartDateTime", "25/12/2026 10:00:00 AM");
+                Assert.False(browser.Has("settings saved."), browser.Html);
+                browser.Get(settings);
+                Assert.True(browser.Has("value=\"03/01/2026 06:30:00 AM\""), browser.Html);
             }
         }
 

@@ -63,7 +63,8 @@ SELECT site_id, 'Nickname', 1, 12, FALSE FROM site WHERE site_name = 'EvlaRix De
 
 -- J03: tasks of types that the add dialog doesn't offer (task_type_id: TaskType), with their last runs, and a daily trigger.
 -- 9001 CreateSiteMapTask (101) of the demo site, last run completed; 9002 ClearLogTask (110) of no site, last run failed;
--- 9003 RebuildSite (63) of the demo site, never run; 9004 GenerateProductReportForScrazzel (135) of no site. Trigger 9001 (Daily, 6) of task 9001.
+-- 9003 RebuildSite (63) of the demo site, never run; 9004 GenerateProductReportForScrazzel (135) of no site. Trigger 9001 (Daily, 6) of task 9001,
+-- trigger 9002 (Onetime, 2) of task 9004.
 INSERT INTO task (task_id, task_name, task_type_id, site_id, email_notification_setting)
 SELECT id, name, type, CASE WHEN demo THEN (SELECT site_id FROM site WHERE site_name = 'EvlaRix Demo') END, 4
 FROM (VALUES (9001, 'J03 Sitemap', 101, TRUE), (9002, 'J03 Clear log', 110, FALSE), (9003, 'J03 Rebuild', 63, TRUE), (9004, 'J03 Report', 135, FALSE)) AS t (id, name, type, demo);
@@ -71,7 +72,7 @@ INSERT INTO task_history (task_id, start_time, end_time, status_code) VALUES
     (9001, now() - interval '2 days', now() - interval '2 days', 3),
     (9001, now() - interval '1 day', now() - interval '1 day', 2),
     (9002, now() - interval '1 day', now() - interval '1 day', 3);
-INSERT INTO task_trigger (trigger_id, task_id, trigger_name, trigger_type_id) VALUES (9001, 9001, 'J03 daily', 4);
+INSERT INTO task_trigger (trigger_id, task_id, trigger_name, trigger_type_id) VALUES (9001, 9001, 'J03 daily', 4), (9002, 9004, 'J03 once', 2);
 
 -- J15: a review article type with its template article (article type template 930001) and a review type of it; two authors
 -- with e-mail addresses and a review of each: 930002 by Rita, who has not verified it, 930003 by Victor, who has.
