@@ -58,6 +58,20 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void PastedAddressIsListedAsText()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                admin.Get("/DialogHost.aspx?pconid=" + AddSegment).Submit("btnSave", "txtName", "Ampersand " + Run, "ddlSegmentTypes", "2");
+                string listId = Site.Sql("SELECT segment_id FROM segment WHERE segment_name = 'Ampersand " + Run + "'");
+                admin.Get("/DialogHost.aspx?pconid=" + AddSegmentAdditionalEmailAddresses + "&segid=" + listId)
+                    .Submit("btnSave", "txtEmailList", "tom&jerry" + Run + "@example.com");
+                admin.Get("/ModuleAdmin/BulkEmail/SegmentAdditionalEmailList.aspx?segid=" + listId);
+                Assert.True(admin.Has(">tom&amp;jerry" + Run + "@example.com<"), admin.Html);
+            }
+        }
+
+        [Fact]
         public void MergeSegmentsSavesADynamicSegmentsRecipientsAndAListsAddressesAsANewList()
         {
             using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
