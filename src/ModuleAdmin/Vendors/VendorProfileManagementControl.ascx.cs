@@ -459,12 +459,13 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
         // remove
         var removeButton = e.Row.FindControl("removeButtonTopContent") as LinkButton;
-        removeButton.CommandArgument = content.AssociatedContentId.ToString(CultureInfo.InvariantCulture);
+        removeButton.CommandArgument = content.AssociatedContentId.ToString(CultureInfo.InvariantCulture) + "," + ((int)content.AssociatedContentType).ToString(CultureInfo.InvariantCulture);
 
         // edit
         var urlParameters = new Dictionary<string, string>();
         urlParameters.Add("vid", VendorInfoModel.Vendor.Id.ToString(CultureInfo.InvariantCulture));
         urlParameters.Add("cid", content.AssociatedContentId.ToString(CultureInfo.InvariantCulture));
+        urlParameters.Add("ctid", ((int)content.AssociatedContentType).ToString(CultureInfo.InvariantCulture));
 
         var editButton = e.Row.FindControl("editButtonTopContent") as HyperLink;
         editButton.NavigateUrl = Navigation.GetPopupNavigationUrl(PopupControl.VendorTopTenContent, urlParameters);
@@ -482,11 +483,12 @@ namespace EvlaRix.ModuleAdmin.Vendors
     /// </param>
     protected void vendorTopTenGrid_RowCommand(object sender, GridViewCommandEventArgs e)
     {
-      var id = Convert.ToInt32(e.CommandArgument, CultureInfo.InvariantCulture);
+      var argument = e.CommandArgument.ToString().Split(',');
+      var id = Convert.ToInt32(argument[0], CultureInfo.InvariantCulture);
       if (e.CommandName == "RemoveAssociation")
       {
         var contentToContent =
-          VendorInfoModel.GetContentToContentByAssociatedId(VendorInfoModel.VendorTopTenContent, id);
+          VendorInfoModel.VendorTopTenContent.FirstOrDefault(c => c.AssociatedContentId == id && (int)c.AssociatedContentType == Convert.ToInt32(argument[1], CultureInfo.InvariantCulture));
 
         VendorInfoModel.VendorTopTenContent.Remove(contentToContent);
 
@@ -541,7 +543,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
             var contentId = Convert.ToInt32(content.Split(',')[0]);
             var associateContentType = Convert.ToInt32(content.Split(',')[1]);
             var sortOrder = Convert.ToInt32(content.Split(',')[2]);
-            if (VendorInfoModel.VendorTopTenContent.FirstOrDefault(a => a.AssociatedContentId == contentId) == null)
+            if (VendorInfoModel.VendorTopTenContent.FirstOrDefault(a => a.AssociatedContentId == contentId && (int)a.AssociatedContentType == associateContentType) == null)
             {
               var topContents = new ContentToContent
                                   {
