@@ -11,6 +11,7 @@ namespace EvlaRix.Tests
         private const int EnableDisablePopup = 126;      // EnableDisableVendor
         private const int SettingsTemplatePopup = 22;    // AddEditVendorSettingsTemplate
         private const int TemplateLocationsPopup = 216;  // VendorSettingsTemplateLocations
+        private const int TopTenContentPopup = 218;      // VendorTopTenContent
 
         [Fact]
         public void VendorWithParametersIsListedAndKeepsAContactAddedThroughTheContactDialogs()
@@ -133,6 +134,24 @@ namespace EvlaRix.Tests
                 Assert.True(browser.Has("Content Associated Campaigns : 1 of 1") && browser.Has("Carrying " + vendorId) && browser.Has("Lens " + vendorId), browser.Html);
                 browser.Submit("btnfilter", "txtStartDate", "01/01/2030", "txtEndDate", "01/15/2030");
                 Assert.True(browser.Has("All Vendor Related Campaigns : 1 of 1") && browser.Has("Own " + vendorId) && !browser.Has("Carrying " + vendorId), browser.Html);
+            }
+        }
+
+        [Fact]
+        public void TopContentOfAnotherTypeWithTheSameIdIsAddedBesideTheFirst()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                int vendorId = AddVendor(browser, "Top Optics");
+                string dialog = "/DialogHost.aspx?pconid=" + TopTenContentPopup + "&vid=" + vendorId;
+                browser.Get(InfoUrl(vendorId)).PostBack("lbtnVendorProfileManagement");
+                browser.InDialog(dialog, "btnSave", "contentTypeddl", "1", "contentIdText", "920001", "sortOrderText", "1");
+                browser.InDialog(dialog, "btnSave", "contentTypeddl", "16", "contentIdText", "920001", "sortOrderText", "2");
+                Assert.Equal(2, Regex.Matches(browser.Html, "vendorTopTenContentId_\\d+\">920001<").Count);
+
+                // Remove takes the row's own item: the article goes, the product stays.
+                browser.PostBack("ctl03$removeButtonTopContent");
+                Assert.True(Regex.Matches(browser.Html, "vendorTopTenContentId_\\d+\">920001<").Count == 1 && !browser.Has("Association test article"), browser.Html);
             }
         }
 
