@@ -378,7 +378,7 @@ namespace EvlaRix.ModuleAdmin.Search
         /// <param name="e">The <see cref="CommandEventArgs"/> instance containing the event data.</param>
         protected void gvSearchOptionList_RowCommand(object sender, CommandEventArgs e)
         {
-            if (e.CommandName == "DeleteOption")
+            if (e.CommandName == "DeleteOption" && AdminContext.IsAuthorized(AdminSubsystem.SearchGroups, AdminOperation.Delete))
             {
                 string value = e.CommandArgument.ToString();
                 int id = 0;
