@@ -109,7 +109,7 @@ namespace EvlaRix.ModuleAdmin.SpiderManagement
 
         protected void gvUserAgentList_RowCommand(object sender, CommandEventArgs e)
         {
-            if (e.CommandName == "DeleteUserAgent")
+            if (e.CommandName == "DeleteUserAgent" && AdminContext.IsAuthorized(AdminSubsystem.ManageSpider, AdminOperation.Delete))
             {
                 var useragent = _spiderService.GetUserAgent(Convert.ToInt32(e.CommandArgument, CultureInfo.InvariantCulture));
 
