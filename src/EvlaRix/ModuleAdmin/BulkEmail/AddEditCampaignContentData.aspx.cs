@@ -385,7 +385,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                         hdnSelectedRow.Value = linkButton.ClientID;
                     }
                 }
-                else if (e.CommandName == "DeleteCampaignContentData")
+                else if (e.CommandName == "DeleteCampaignContentData" && AdminContext.IsAuthorized(AdminSubsystem.Campaign, AdminOperation.Delete))
                 {
                     try
                     {
