@@ -237,7 +237,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 						hdnSelectedRow.Value = lbtnEdit.ClientID;
 					}
 				}
-				else if (e.CommandName == "DeleteCampaignContentData")
+				else if (e.CommandName == "DeleteCampaignContentData" && AdminContext.IsAuthorized(AdminSubsystem.BulkEmail, AdminOperation.Delete))
 				{
 					try
 					{
