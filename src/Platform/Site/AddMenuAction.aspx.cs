@@ -116,7 +116,7 @@ namespace EvlaRix.Platform.Site
         #region menu action list
         protected void menuActionList_RowCommand(object sender, GridViewCommandEventArgs e)
         {
-            if ((e.CommandName == "DeleteMenuAction") && (int.TryParse(e.CommandArgument.ToString(), out int actionId)))
+            if ((e.CommandName == "DeleteMenuAction") && (int.TryParse(e.CommandArgument.ToString(), out int actionId)) && AdminContext.IsAuthorized(Subsystem, AdminOperation.Delete))
             {
                 MenuAction actionToDelete = _siteService.GetMenuAction(actionId);
                 if (actionToDelete != null)
