@@ -186,7 +186,7 @@ namespace EvlaRix.Platform
                 ApplicationMessage message = _applicationService.GetApplicationMessage(messageId);
                 if (message != null)
                 {
-                    if (e.CommandName == "DeleteMessage")
+                    if (e.CommandName == "DeleteMessage" && AdminContext.IsAuthorized(AdminSubsystem.ApplicationMessages, AdminOperation.Delete))
                     {
                         _applicationService.DeleteUserApplicationMessagesForMessage(message.Id);
                         _applicationService.DeleteApplicationMessage(message.Id);
@@ -194,7 +194,7 @@ namespace EvlaRix.Platform
                         LoadMessages();
                     }
 
-                    if (e.CommandName == "ResendMessage")
+                    if (e.CommandName == "ResendMessage" && AdminContext.IsAuthorized(AdminSubsystem.ApplicationMessages, AdminOperation.Delete))
                     {
                         if (message.EndDate != null &&
                             message.StartDate != null)
