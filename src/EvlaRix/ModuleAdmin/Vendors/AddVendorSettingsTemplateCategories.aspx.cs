@@ -115,7 +115,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
         protected void gvCategory_RowCommand(object sender, CommandEventArgs e)
         {
-            if (e.CommandName == "DeleteAssociation")
+            if (e.CommandName == "DeleteAssociation" && AdminContext.IsAuthorized(AdminSubsystem.VendorsMgmt, AdminOperation.Delete))
             {
                 int settingsTemplateCategoryId = int.Parse(e.CommandArgument.ToString(), CultureInfo.InvariantCulture);
 
