@@ -417,6 +417,11 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 locationType = LocationType.Country;
 
             }
+            else
+            {
+                invalidMessage.Append("Please select a region or a country. ");
+                isValid = false;
+            }
             if (!isValid)
             {
                 NotifyHelper.SetMessage(invalidMessage.ToString(), "error");
