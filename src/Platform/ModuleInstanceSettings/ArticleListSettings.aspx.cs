@@ -646,7 +646,7 @@ namespace EvlaRix.Platform.ModuleInstanceSettings
                 {
                     if (this.IsInArticleTypes(articleTypeName))
                     {
-                        var articleType = this._articleTypes.Single(articleType1 => articleType1.ArticleTypeName == articleTypeName);
+                        var articleType = this._articleTypes.First(articleType1 => articleType1.ArticleTypeName.Trim() == articleTypeName);
                         this.lstArticleType.Items.Add(new ListItem(articleTypeName, articleType.Id.ToString(CultureInfo.InvariantCulture)));
                     }
                 }
