@@ -131,7 +131,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                 Literal ltlName = e.Row.FindControl("ltlName") as Literal;
                 if (ltlName != null)
                 {
-                    ltlName.Text = s.Name;
+                    ltlName.Text = System.Web.HttpUtility.HtmlEncode(s.Name);
                 }
 
                 Literal ltlSite = e.Row.FindControl("ltlSite") as Literal;
