@@ -170,7 +170,7 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
 
         protected void gvSegments_RowCommand(object sender, CommandEventArgs e)
         {
-            if (e.CommandName == "DeleteSegment")
+            if (e.CommandName == "DeleteSegment" && AdminContext.IsAuthorized(AdminSubsystem.Campaign, AdminOperation.Delete))
             {
                 int index = Convert.ToInt32(e.CommandArgument, System.Globalization.CultureInfo.InvariantCulture);
                 this.CurrentCampaignSegments.RemoveAt(index);
