@@ -43,7 +43,14 @@ namespace EvlaRix.Tests
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 NewProduct(browser, "Test Seller Only Lens", "TSL-1");
+
+                // A mistyped vendor id is refused, and not announced as associated.
                 browser.PostBack("lbtnVendorDetails")
+                    .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "999999", "chklManufacSeller$0", "Manufacturer");
+                Assert.True(browser.DialogHtml.Contains("Vendor does not exist for this site."), browser.DialogHtml);
+                Assert.False(Regex.IsMatch(browser.Html, @"999999(&#39;|'|\\u0027)? associated"), browser.Html);
+
+                browser
                     .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "940002");
                 browser.Submit("btnSaveProduct");
 
@@ -124,10 +131,35 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void ProductCompressionSaysSoWhenTheProductIdIsNoProduct()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                browser.Get("/ModuleAdmin/Product/ProductCompression.aspx").Submit("btnAddProduct", "textProductId", "999999");
+                Assert.True(browser.Has("Please enter an existing product id."), browser.Html);
+            }
+        }
+
         /// <summary>A product of the seeded site, made in the database for the tests of a saved product's dialogs; its id.</summary>
         private static string TestProduct(string name)
         {
             return Site.Sql("INSERT INTO product (site_id, product_name) SELECT site_id, '" + name + "' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING product_id");
+        }
+
+        [Fact]
+        public void ProductIsNotSavedWhileItsOpenTabIsInvalid()
+        {
+            string vendorDialog = "/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0";
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                // With its manufacturer the product is valid; the details tab is not (a business value is a whole number).
+                NewProduct(browser, "Test Half Value Lens", "THV-50");
+                browser.PostBack("lbtnVendorDetails").InDialog(vendorDialog, "btnSave", "txtVendorName", "940001", "chklManufacSeller$0", "Manufacturer");
+                browser.PostBack("lbtnProductDetails").Submit("btnSaveProduct", "txtBusinessValue", "2.5");
+                Assert.True(browser.Has("Enter a whole number.") && !browser.Has("Product information saved successfully."), browser.Html);
+                Assert.Equal("0", Site.Sql("SELECT count(*) FROM product WHERE product_name = 'Test Half Value Lens'"));
+            }
         }
 
         /// <summary>Opens Add Product from the list, fills the details tab and gives the product the test category.</summary>

@@ -128,6 +128,50 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void SentCampaignsDialogSavesItsComments()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string typeId = NewCampaignType(admin, "Thursday " + Run);
+                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", typeId, "txtName", "Sent " + Run);
+                admin.Submit("btnAddOwner").Submit("btnSaveAndContinue").Submit("btnOk");
+                string campaignId = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'Sent " + Run + "'");
+
+                // Sent, as the background programs record it: the dialog has no status to choose, and saves.
+                Site.Sql("UPDATE campaign SET campaign_status_id = 12 WHERE campaign_id = " + campaignId);
+                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign + "&cmpid=" + campaignId).Submit("btnSave", "txtSpecialComments", "Went out " + Run);
+                Assert.Equal("Went out " + Run, Site.Sql("SELECT special_comments FROM campaign WHERE campaign_id = " + campaignId));
+            }
+        }
+
+        [Fact]
+        public void CampaignKeepsItsSegmentsWhenAnotherCampaignsSegmentsAreOpenedMeanwhile()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string typeId = NewCampaignType(admin, "Friday " + Run);
+                foreach (string name in new[] { "First " + Run, "Second " + Run })
+                {
+                    admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", typeId, "txtName", name);
+                    admin.Submit("btnAddOwner").Submit("btnSaveAndContinue").Submit("btnOk");
+                }
+
+                string first = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'First " + Run + "'");
+                string second = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'Second " + Run + "'");
+                string listId = Site.Sql("INSERT INTO segment (site_id, segment_name, segment_type_id) VALUES (1, 'Friday readers " + Run + "', 2) RETURNING segment_id");
+                Site.Sql("INSERT INTO segment_additional_email (segment_id, email) VALUES (" + listId + ", 'fri" + Run + "@example.com')");
+                admin.Get("/DialogHost.aspx?pconid=" + CampaignSegments + "&cmpid=" + first).PostBack("ddlSegmentTypes", "ddlSegmentTypes", "2");
+                admin.Submit("btnAddSegment", "ddlSegments", listId).Submit("btnSave");
+                Assert.Equal("1", Site.Sql("SELECT count(*) FROM campaign_segment WHERE campaign_id = " + first));
+
+                // The first campaign's segments open, then the second's in another window; the first's are saved as they are.
+                admin.Get("/DialogHost.aspx?pconid=" + CampaignSegments + "&cmpid=" + first).InDialog("/DialogHost.aspx?pconid=" + CampaignSegments + "&cmpid=" + second, dialog => { });
+                admin.Submit("btnSave");
+                Assert.Equal("1", Site.Sql("SELECT count(*) FROM campaign_segment WHERE campaign_id = " + first));
+            }
+        }
+
         // A campaign type of a new bulk e-mail type through its steps (Weekly's template, a schedule, no content groups); its id.
         private static string NewCampaignType(Browser admin, string name)
         {

@@ -122,9 +122,12 @@ namespace EvlaRix.ModuleAdmin.Vendors
               else
               {
                 var archivedArticle = this._archivedArticleService.GetArchivedArticleByArticleId(id);
-                this.vendorArticleId.Text = archivedArticle.ArticleId.ToString(CultureInfo.InvariantCulture);
-                this.vendorArticleName.Text = archivedArticle.Title;
-                this.articleIsArchivedLabel.Text = string.Format("Article : {0} is archived", id);
+                if (archivedArticle != null)
+                {
+                  this.vendorArticleId.Text = archivedArticle.ArticleId.ToString(CultureInfo.InvariantCulture);
+                  this.vendorArticleName.Text = archivedArticle.Title;
+                  this.articleIsArchivedLabel.Text = string.Format("Article : {0} is archived", id);
+                }
               }
 
             }
@@ -439,11 +442,14 @@ namespace EvlaRix.ModuleAdmin.Vendors
           {
             var archivedArticle = this._archivedArticleService.GetArchivedArticleByArticleId(content.AssociatedContentId);
 
-            var vendorTopTenArticleType = e.Row.FindControl("vendorTopTenArticleType") as Label;
-            var articleType = this._articleService.GetArticleType(archivedArticle.ArticleTypeId);
-            vendorTopTenArticleType.Text = articleType.ArticleTypeName;
-            vendorTopTenContenName.Text = archivedArticle.Title;
-            vendorTopTenContentId.Text += "<span style='color:red;font-size: small;'>* Article is archived</span>";
+            if (archivedArticle != null)
+            {
+              var vendorTopTenArticleType = e.Row.FindControl("vendorTopTenArticleType") as Label;
+              var articleType = this._articleService.GetArticleType(archivedArticle.ArticleTypeId);
+              vendorTopTenArticleType.Text = articleType.ArticleTypeName;
+              vendorTopTenContenName.Text = archivedArticle.Title;
+              vendorTopTenContentId.Text += "<span style='color:red;font-size: small;'>* Article is archived</span>";
+            }
           }
 
         }
@@ -453,12 +459,13 @@ namespace EvlaRix.ModuleAdmin.Vendors
 
         // remove
         var removeButton = e.Row.FindControl("removeButtonTopContent") as LinkButton;
-        removeButton.CommandArgument = content.AssociatedContentId.ToString(CultureInfo.InvariantCulture);
+        removeButton.CommandArgument = content.AssociatedContentId.ToString(CultureInfo.InvariantCulture) + "," + ((int)content.AssociatedContentType).ToString(CultureInfo.InvariantCulture);
 
         // edit
         var urlParameters = new Dictionary<string, string>();
         urlParameters.Add("vid", VendorInfoModel.Vendor.Id.ToString(CultureInfo.InvariantCulture));
         urlParameters.Add("cid", content.AssociatedContentId.ToString(CultureInfo.InvariantCulture));
+        urlParameters.Add("ctid", ((int)content.AssociatedContentType).ToString(CultureInfo.InvariantCulture));
 
         var editButton = e.Row.FindControl("editButtonTopContent") as HyperLink;
         editButton.NavigateUrl = Navigation.GetPopupNavigationUrl(PopupControl.VendorTopTenContent, urlParameters);
@@ -476,11 +483,12 @@ namespace EvlaRix.ModuleAdmin.Vendors
     /// </param>
     protected void vendorTopTenGrid_RowCommand(object sender, GridViewCommandEventArgs e)
     {
-      var id = Convert.ToInt32(e.CommandArgument, CultureInfo.InvariantCulture);
+      var argument = e.CommandArgument.ToString().Split(',');
+      var id = Convert.ToInt32(argument[0], CultureInfo.InvariantCulture);
       if (e.CommandName == "RemoveAssociation")
       {
         var contentToContent =
-          VendorInfoModel.GetContentToContentByAssociatedId(VendorInfoModel.VendorTopTenContent, id);
+          VendorInfoModel.VendorTopTenContent.FirstOrDefault(c => c.AssociatedContentId == id && (int)c.AssociatedContentType == Convert.ToInt32(argument[1], CultureInfo.InvariantCulture));
 
         VendorInfoModel.VendorTopTenContent.Remove(contentToContent);
 
@@ -535,7 +543,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
             var contentId = Convert.ToInt32(content.Split(',')[0]);
             var associateContentType = Convert.ToInt32(content.Split(',')[1]);
             var sortOrder = Convert.ToInt32(content.Split(',')[2]);
-            if (VendorInfoModel.VendorTopTenContent.FirstOrDefault(a => a.AssociatedContentId == contentId) == null)
+            if (VendorInfoModel.VendorTopTenContent.FirstOrDefault(a => a.AssociatedContentId == contentId && (int)a.AssociatedContentType == associateContentType) == null)
             {
               var topContents = new ContentToContent
                                   {

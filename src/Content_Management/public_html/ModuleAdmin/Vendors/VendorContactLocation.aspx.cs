@@ -417,6 +417,11 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 locationType = LocationType.Country;
 
             }
+            else
+            {
+                invalidMessage.Append("Please select a region or a country. ");
+                isValid = false;
+            }
             if (!isValid)
             {
                 NotifyHelper.SetMessage(invalidMessage.ToString(), "error");
@@ -450,7 +455,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 {
                     if (contactinfo.Contact.ContactTypeId == selectedContact.Contact.ContactTypeId)
                     {
-                        if(counter!=contactInformationList.Count)
+                        if(contactinfo != selectedContact)
                         {
                             contentLocation = contactinfo.ModifiedLocations.FirstOrDefault(l => l.LocationType == locationType && l.LocationId == locationId);
                             if (contentLocation != null)
