@@ -163,7 +163,7 @@ INSERT INTO operation (operation_id, operation_name) VALUES
 INSERT INTO subsystem_operation (subsystem_id, operation_id)
 SELECT s.subsystem_id, o.operation_id FROM subsystem s CROSS JOIN operation o ORDER BY s.subsystem_id, o.operation_id;
 
--- ==== Sites, pages and modules, application settings (J04, J05, J06) ====
+-- ==== Sites, pages and modules, application settings ====
 
 -- The seeded site's code: the folder of its media.
 UPDATE site SET site_code = 'demo' WHERE site_name = 'EvlaRix Demo';
@@ -262,7 +262,7 @@ INSERT INTO page_template (page_template_id, template_name, virtual_path) VALUES
     (1, 'One Column', '~/Templates/OneColumn.aspx'),
     (2, 'Two Columns', '~/Templates/TwoColumns.aspx');
 
--- J06: the settings that Application Settings shows and the bulk e-mail scoring reads by name (scores of a recipient's
+-- The settings that Application Settings shows and the bulk e-mail scoring reads by name (scores of a recipient's
 -- e-mail events, bounces and blocks; the daily depreciation and the maximum and opt-out scores).
 INSERT INTO application_setting (setting_name, setting_value) VALUES
     ('EmailReceived', '1'), ('EmailOpened', '2'), ('LinkClicked', '3'), ('DailyDepreciation', '1'), ('MaxScore', '100'),
@@ -272,9 +272,9 @@ INSERT INTO application_setting (setting_name, setting_value) VALUES
     ('MailBlockKnownSpammer', '-10'), ('MailBlockSpamDetected', '-5'), ('ChallengeResponse', '0');
 
 -- ---------------------------------------------------------------------------------------------------------------------
--- Users, public users, regions, advertisements, media and files, reports (jobs J08 to J13): lookups.
+-- Users, public users, regions, advertisements, media and files, reports: lookups.
 
--- J08: salutations; countries, each with its own bit among the four 64-bit flag words (the n-th country: bit n-1 of flag1);
+-- Salutations; countries, each with its own bit among the four 64-bit flag words (the n-th country: bit n-1 of flag1);
 -- the role whose users are site super admins (UserService.SiteSuperAdminRoleName).
 INSERT INTO salutation (salutation_id, salutation_text) VALUES (1, 'Mr.'), (2, 'Ms.'), (3, 'Mrs.'), (4, 'Dr.'), (5, 'Prof.');
 
@@ -301,7 +301,7 @@ SELECT setval(pg_get_serial_sequence('country', 'country_id'), (SELECT max(count
 
 INSERT INTO role (role_name) VALUES ('Site Super Admin');
 
--- J10: states, each with its own bit of flag1 (the n-th state: bit n-1); currencies and their countries.
+-- States, each with its own bit of flag1 (the n-th state: bit n-1); currencies and their countries.
 INSERT INTO state (state_id, country_id, state_name, flag1)
 SELECT n, country, name, (1::bigint << (n - 1))
 FROM (VALUES
@@ -326,17 +326,17 @@ SELECT setval(pg_get_serial_sequence('currency', 'currency_id'), (SELECT max(cur
 INSERT INTO country_to_currency (country_id, currency_id, is_primary) VALUES
     (1, 1, TRUE), (2, 4, TRUE), (3, 3, TRUE), (4, 2, TRUE), (5, 2, TRUE), (6, 2, TRUE), (7, 2, TRUE), (8, 2, TRUE), (11, 5, TRUE);
 
--- Categories and search (J21, J22; issue 8): the specification type that a new facet (leaf) category gets by default.
+-- Categories and search: the specification type that a new facet (leaf) category gets by default.
 INSERT INTO specification_type (site_id, spec_type) SELECT site_id, 'Description' FROM site WHERE site_name = 'EvlaRix Demo';
 -- The demo site's pages that categories show on, which the category pages look up by name (a new site gets them from its
 -- predefined pages).
 INSERT INTO page (site_id, page_name)
 SELECT site_id, name FROM site, (VALUES ('ProductDirectoryBranch'), ('VerticalMatrix'), ('VendorMatrix'), ('CategoryMatrix'), ('SearchCategory')) AS p (name)
 WHERE site_name = 'EvlaRix Demo';
--- J12: the seeded site's media url: the media folder (appSetting VpMediaFolder, web/Media) that the site serves at /Media/.
+-- The seeded site's media url: the media folder (appSetting VpMediaFolder, web/Media) that the site serves at /Media/.
 UPDATE site SET media_url = '/Media/' WHERE site_code = 'demo';
 
--- ==== Module instance settings (J07) ====
+-- ==== Module instance settings ====
 
 -- The module whose settings view has no Settings suffix in its class name: ~/Platform/ModuleInstanceSettings/RelatedCategoriesSettings.ascx.
 INSERT INTO module (module_name, control_name, is_container) VALUES ('RelatedCategories', '~/Modules/RelatedCategories.ascx', FALSE);
@@ -347,17 +347,17 @@ INSERT INTO content_type_image_size (content_type_id, image_size_id)
 SELECT c, s FROM unnest(ARRAY[5, 16, 25, 26, 27, 42]) AS c CROSS JOIN unnest(ARRAY[1, 2, 3]) AS s;
 
 -- ---------------------------------------------------------------------------------------------------------------------
--- Scheduled tasks (job J03): the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).
+-- Scheduled tasks: the switch of the scheduler service that Running Tasks toggles (True: it starts new runs).
 INSERT INTO application_setting (setting_name, setting_value) VALUES ('SchedularServiceSpawnTaskStatus', 'True');
 
 -- ---------------------------------------------------------------------------------------------------------------------
--- Exhibitions (job J25): the pages of the seeded site that show an exhibition, its categories and its vendors, which the
+-- Exhibitions: the pages of the seeded site that show an exhibition, its categories and its vendors, which the
 -- exhibitions' fixed URLs name (PageService.GetPageIdForSiteByName).
 INSERT INTO page (site_id, page_name, title)
 SELECT site_id, p, p FROM site, unnest(ARRAY['Exhibition', 'ExhibitionCategory', 'ExhibitionVendor']) AS p WHERE site_name = 'EvlaRix Demo';
 
 -- ---------------------------------------------------------------------------------------------------------------------
--- Leads (job J24): the fields that the application defines for every form, by the ids of PredefinedFields (the country and
+-- Leads: the fields that the application defines for every form, by the ids of PredefinedFields (the country and
 -- salutation lists, the form's buttons).
 INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM VALUE VALUES
     (1, 'Country'), (2, 'Salutation'), (3, 'Submit'), (4, 'Submit page'), (5, 'Submit (first page)'), (6, 'Continue'),
@@ -365,7 +365,7 @@ INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM
 SELECT setval(pg_get_serial_sequence('predefined_field', 'predefined_field_id'), 8);
 
 -- ---------------------------------------------------------------------------------------------------------------------
--- Vendors (J23): the kinds of contacts and of their addresses, e-mails, phones and websites (ContactType); the region that
+-- Vendors: the kinds of contacts and of their addresses, e-mails, phones and websites (ContactType); the region that
 -- a new vendor is located in (all the countries) and the currency of its prices in the US; the roles of the admin users that
 -- are assigned to vendors; the demo site's page that shows a vendor, which a vendor's fixed URL points at.
 INSERT INTO contact_type (contact_type_id, contact_type_name) VALUES
@@ -383,8 +383,8 @@ INSERT INTO role (role_name) VALUES ('Media Coordinator'), ('Sales Person');
 INSERT INTO page (site_id, page_name) SELECT site_id, 'VendorDetail' FROM site WHERE site_name = 'EvlaRix Demo';
 
 -- ---------------------------------------------------------------------------------------------------------------------
--- The pages' web services (job J33): the predefined fields that a registration form must hold (PredefinedFieldType: the ids;
--- a lead form's submit button is J24's Submit), and the application's fields (of no site) that stand on the predefined
+-- The pages' web services: the predefined fields that a registration form must hold (PredefinedFieldType: the ids;
+-- a lead form's submit button is LeadSubmit), and the application's fields (of no site) that stand on the predefined
 -- fields, with their controls (FieldType: Text 21, Select 22, Button 28), which the form designers offer.
 INSERT INTO predefined_field (predefined_field_id, field_text) OVERRIDING SYSTEM VALUE VALUES
     (9, 'Email Address'), (10, 'Password'), (11, 'Confirm Password'), (12, 'Username'), (13, 'Register');
@@ -397,7 +397,7 @@ FROM predefined_field ORDER BY predefined_field_id;
 UPDATE predefined_field p SET field_type_id = f.field_type_id FROM field f WHERE f.site_id IS NULL AND f.predefined_field_id = p.predefined_field_id;
 
 -- ---------------------------------------------------------------------------------------------------------------------
--- Product uploads (J20): the super user's contact with the e-mail of its sign-in (as the user pages keep an admin user's
+-- Product uploads: the super user's contact with the e-mail of its sign-in (as the user pages keep an admin user's
 -- e-mail), to which an uploaded product template's task reports.
 INSERT INTO contact (contact_entity_type_id, contact_entity_id) SELECT 1, user_id FROM admin_user WHERE aspnet_user_id = '49678f95-7b5a-45eb-8e3f-744a425626dd';
 INSERT INTO email (contact_type_id, email_address) VALUES (3, 'admin@evlarix.example');

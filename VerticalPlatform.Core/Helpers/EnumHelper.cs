@@ -310,7 +310,7 @@ namespace VerticalPlatform.Core.Helpers
             return SplitWords(setting.ToString());
         }
 
-        #region Products (J19)
+        #region Products
 
         public static string GetMultimediaTypeName(MultimediaType multimediaType)
         {

@@ -1239,7 +1239,7 @@ namespace VerticalPlatform.Core.Services
             return sections;
         }
 
-        #region Reviews (J15)
+        #region Reviews
 
         private const string ReviewTypeColumns =
             "SELECT review_type_id, site_id, article_type_id, article_type_template_id, review_type_name, title, description, sort_order, has_image, " +
@@ -1551,7 +1551,7 @@ namespace VerticalPlatform.Core.Services
         #endregion
 
         /// <summary>
-        /// Makes the product's article of a content based article type (Products, J19): a new enabled, published article of the type,
+        /// Makes the product's article of a content based article type (Products): a new enabled, published article of the type,
         /// titled with the product's name, associated with the product as its content based article (setting ContentBasedArticle True).
         /// </summary>
         public Article SaveProductBaseArticle(int siteId, int articleTypeId, int productId)
@@ -1580,7 +1580,7 @@ namespace VerticalPlatform.Core.Services
             return article;
         }
 
-        #region Module instance settings (J07)
+        #region Module instance settings
 
         /// <summary>
         /// The site's review types in their order.
@@ -1620,7 +1620,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Autocompletes and pickers (J33)
+        #region Autocompletes and pickers
 
         /// <summary>
         /// Articles of another site (targetSiteId) cross-posted to the site: those whose article type is associated

@@ -68,7 +68,7 @@ namespace VerticalPlatform.Core.Services
             return contents;
         }
 
-        #region E-mail templates (J32)
+        #region E-mail templates
 
         private const string EmailTemplateColumns = "email_template_id, site_id, template_name, template, enabled, created, modified";
 
@@ -254,7 +254,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Campaign types (J30, J32)
+        #region Campaign types
 
         public CampaignType GetCampaignType(int campaignTypeId)
         {
@@ -326,7 +326,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Bulk e-mail types, their fields and lists (J29)
+        #region Bulk e-mail types, their fields and lists
 
         /// <summary>
         /// The site's bulk e-mail types of rows startRow to endRow (1-based), sorted by the grid's expression (id, name, created, modified).
@@ -547,7 +547,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Segments, their rules and addresses, and the recipients they select (J31)
+        #region Segments, their rules and addresses, and the recipients they select
 
         public Segment GetSegment(int segmentId)
         {
@@ -1102,7 +1102,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Campaign contents, content groups, owners, logs and statistics (J30)
+        #region Campaign contents, content groups, owners, logs and statistics
 
         /// <summary>
         /// The content of the template's pane for the campaign or campaign type, or null.
@@ -1204,7 +1204,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Campaign types, their schedules and content groups (J30)
+        #region Campaign types, their schedules and content groups
 
         /// <summary>
         /// The site's campaign types, one page of pageSize (pageIndex from 1), sorted by id, name, created or modified.
@@ -1486,7 +1486,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Campaigns (J30)
+        #region Campaigns
 
         /// <summary>
         /// The site's campaigns (not deleted) that the filters keep, one page of pageSize (pageIndex from 1): the id (0: any),
@@ -2095,7 +2095,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Campaign reports (J30)
+        #region Campaign reports
 
         /// <summary>
         /// The statistics of the site's campaigns that have them (the provider's counts, written by the statistics task), with the
@@ -2270,7 +2270,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region A vendor's campaigns (J23)
+        #region A vendor's campaigns
 
         /// <summary>
         /// The site's campaigns of the vendor (the campaign's vendor, content_to_content), one page, by scheduled date (newest first).
@@ -2345,7 +2345,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Campaign pickers (J33)
+        #region Campaign pickers
 
         private const string CampaignColumns = "SELECT c.campaign_id, c.site_id, c.campaign_type_id, c.campaign_name, c.enabled";
 

@@ -990,7 +990,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Autocompletes and pickers (J33)
+        #region Autocompletes and pickers
 
         /// <summary>
         /// The site's categories of the category types (all for none), enabled or not (either for null), of the vendor (any for
@@ -1130,7 +1130,7 @@ namespace VerticalPlatform.Core.Services
             };
         }
 
-        #region Products (J19)
+        #region Products
 
         /// <summary>
         /// The product's categories, each with the product's link to it, by name.

@@ -119,7 +119,7 @@ namespace VerticalPlatform.Core.Services
             };
         }
 
-        #region Content associations (J18)
+        #region Content associations
 
         /// <summary>
         /// The association, or null.
@@ -422,7 +422,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Content metadata (J18)
+        #region Content metadata
 
         /// <summary>
         /// The content item's metadata, or null.
@@ -627,7 +627,7 @@ namespace VerticalPlatform.Core.Services
         #endregion
 
         /// <summary>
-        /// The association's settings (Products, J19).
+        /// The association's settings (Products).
         /// </summary>
         public ContentToContentSettingCollection GetContentToContentSettings(int contentToContentId)
         {

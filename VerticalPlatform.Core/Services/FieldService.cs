@@ -360,7 +360,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Bulk e-mail (J29)
+        #region Bulk e-mail
 
         /// <summary>
         /// The site's user fields (those of its registration form), that a bulk e-mail type subscribes its users through.

@@ -415,7 +415,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Autocompletes and pickers (J33)
+        #region Autocompletes and pickers
 
         /// <summary>
         /// The site's enabled threads from row startIndex to row endIndex (from 1) ordered by sortColumn ("title", else the date made)

@@ -478,7 +478,7 @@ namespace VerticalPlatform.Core.Services
             return actions;
         }
 
-        #region Products (J19)
+        #region Products
 
         private const string ActionUrlColumns = "SELECT action_url_id, action_id, content_type_id, content_id, url, new_window, enabled FROM action_url";
 

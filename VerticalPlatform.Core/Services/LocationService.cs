@@ -333,7 +333,7 @@ namespace VerticalPlatform.Core.Services
             return regions;
         }
 
-        #region Segment rules (J31)
+        #region Segment rules
 
         /// <summary>
         /// The country's enabled states by name.
@@ -410,7 +410,7 @@ namespace VerticalPlatform.Core.Services
                 0);
         }
 
-        #region Products (J19)
+        #region Products
 
         /// <summary>
         /// The id for a location added to the list: below those of the list and 0.

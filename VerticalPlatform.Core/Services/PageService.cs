@@ -497,7 +497,7 @@ namespace VerticalPlatform.Core.Services
             return pages;
         }
 
-        #region Pickers and the page tree (J33)
+        #region Pickers and the page tree
 
         /// <summary>
         /// One page (1-based pageIndex) of the site's pages by title, with the count of all.

@@ -531,7 +531,7 @@ namespace VerticalPlatform.Core.Services
             return vendors;
         }
 
-        #region Vendors' products (J30)
+        #region Vendors' products
 
         /// <summary>
         /// The vendor's products by name.
@@ -936,7 +936,7 @@ namespace VerticalPlatform.Core.Services
             return vendors;
         }
 
-        #region Vendors (J23)
+        #region Vendors
 
         private const string VendorColumns =
             "SELECT v.vendor_id, v.site_id, v.vendor_name, v.internal_name, v.enabled, v.parent_vendor_id, v.rank, v.has_image, v.keywords, v.description FROM vendor v";
@@ -1811,7 +1811,7 @@ namespace VerticalPlatform.Core.Services
             return productVendors;
         }
 
-        #region Autocompletes and pickers (J33)
+        #region Autocompletes and pickers
 
         /// <summary>
         /// The site's vendors whose names start with the text (any case), by name, at most as many as an autocomplete offers.
@@ -1950,7 +1950,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Products (J19)
+        #region Products
 
         private const string ProductColumns = "SELECT p.product_id, p.site_id, p.product_name, p.enabled, p.catalog_number, p.rank, p.default_rank, p.search_rank, " +
             "p.default_search_rank, p.business_value, p.hidden, p.product_type_id, p.status_id, p.show_in_matrix, p.show_detail_page, p.ignore_in_rapid, p.has_image FROM product p";
@@ -2920,7 +2920,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Specifications (J19)
+        #region Specifications
 
         /// <summary>
         /// The site's specification types but those of the ids (separated by commas), by name.
@@ -2959,7 +2959,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Product tabs and compression (J19)
+        #region Product tabs and compression
 
         private const string CompressionGroupToProductColumns = "SELECT product_compression_group_to_product_id, product_compression_group_id, product_id, enabled " +
             "FROM product_compression_group_to_product";
@@ -3368,7 +3368,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Product uploads (J20)
+        #region Product uploads
 
         public string ProductActionHeaderPrefix
         {

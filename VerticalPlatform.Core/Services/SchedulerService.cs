@@ -333,7 +333,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Campaign schedules (J30)
+        #region Campaign schedules
 
         /// <summary>
         /// The schedule, or null.

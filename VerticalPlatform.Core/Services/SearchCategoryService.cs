@@ -1015,7 +1015,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Pickers (J33)
+        #region Pickers
 
         /// <summary>
         /// The search groups of the category (category_search_group), by name.
@@ -1048,7 +1048,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Product uploads (J20)
+        #region Product uploads
 
         /// <summary>
         /// The search groups of any of the categories, each once, by name.

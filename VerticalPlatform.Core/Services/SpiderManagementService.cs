@@ -373,7 +373,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region IP address lists (J33)
+        #region IP address lists
 
         /// <summary>
         /// One page (1-based pageIndex) of the IP addresses of the group by address, with the count of all in TotalCount.

@@ -715,7 +715,7 @@ namespace VerticalPlatform.Core.Services
 
         #endregion
 
-        #region Public users' e-mail and fields (J29)
+        #region Public users' e-mail and fields
 
         private const string PublicUserColumns = "SELECT public_user_id, site_id, email, email_opt_out, created FROM public_user";
 
@@ -920,7 +920,7 @@ namespace VerticalPlatform.Core.Services
                 r => new PublicUserNickname { Id = r.Get<int>("public_user_nickname_id"), PublicUserId = r.Get<int>("public_user_id"), Nickname = r.Get<string>("nickname") });
         }
 
-        #region Campaign recipients (J30)
+        #region Campaign recipients
 
         /// <summary>
         /// The site's public user of the e-mail, or null.
@@ -966,7 +966,7 @@ namespace VerticalPlatform.Core.Services
             return operations;
         }
 
-        #region Admin users of vendors (J23)
+        #region Admin users of vendors
 
         private const string AdminUserToVendorColumns = "SELECT admin_user_to_vendor_id, user_id, vendor_id, site_id, enabled FROM admin_user_to_vendor";
 

@@ -19,7 +19,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Display = Lead,
         LeadGeneration = Lead,
 
-        // Product uploads (J20): a clickthrough action, whose template columns add its URL and window.
+        // Product uploads: a clickthrough action, whose template columns add its URL and window.
         External = Clickthrough
     }
 }

@@ -3,7 +3,7 @@ namespace VerticalPlatform.Core.Data.Entities
     /// <summary>
     /// Content types; the value is a content type id. Holds the members that the joined files name; Article is 16 (main's value).
     /// The content picker's SQL (ArticleResultsBuilder) joins content_to_content rows of type 16 on article.article_type_id for
-    /// cross-posted articles, where associations of article types are kept as ArticleType (40): the content picker (J33) is to
+    /// cross-posted articles, where associations of article types are kept as ArticleType (40): the content picker is to
     /// compare with ArticleType's id. The form field designer (Field.aspx) is reached with the names of its callers (LeadField, LeadForm,
     /// Registration, ReviewFormField) and tells its cases apart by the names of its own switch: each pair is one value.
     /// The search relevance list names Products, ProductTabs and SearchGroups what its dialog names Product, Specification and SearchGroup.
@@ -111,7 +111,7 @@ namespace VerticalPlatform.Core.Data.Entities
         SelectedItem = 93,
         Catalogues = Catalog,
 
-        // The vendors' area (J23): VendorInfoModel and VendorTopTenContent name the vendor, product, article and campaign types
+        // The vendors' area: VendorInfoModel and VendorTopTenContent name the vendor, product, article and campaign types
         // Vendors, Products, Articles and BulkEmails (the same values); a vendor contact's and a settings template's locations, a
         // price group's.
         Vendors = Vendor,
@@ -122,7 +122,7 @@ namespace VerticalPlatform.Core.Data.Entities
         VendorCurrencyLocation = 102,
         Solution = 103,
 
-        // The pages' web services (J33): FormService names the user (registration) fields and the lead form's fields User and
+        // The pages' web services: FormService names the user (registration) fields and the lead form's fields User and
         // Affiliate; the autocompletes name the tags, campaigns and compression groups ContentTag, CampaignFolder and ProductCompression.
         User = RegistrationPageFields,
         Affiliate = LeadType,
@@ -131,7 +131,7 @@ namespace VerticalPlatform.Core.Data.Entities
         ProductCompression = ProductCompressionGroup,
         BonusAddOn = 400,
 
-        // Products (J19): the contents that a product's tabs keep beside it. A vendor settings template and the locations of its
+        // Products: the contents that a product's tabs keep beside it. A vendor settings template and the locations of its
         // currencies are named VendorSettings and VendorSettingsTemplateCurrency by the product's action and price dialogs.
         Model = 300,
         ProductVendorPrice = 301,
@@ -148,12 +148,12 @@ namespace VerticalPlatform.Core.Data.Entities
         VendorSettings = VendorSettingsTemplate,
         VendorSettingsTemplateCurrency = VendorCurrencyLocation,
 
-        // The content associations (J18): the lead action locations dialog names the type of an action location's locations
+        // The content associations: the lead action locations dialog names the type of an action location's locations
         // ContentLocation, and the product tab opens it and saves the product's action locations as ContentProductDetails, which the
         // product is loaded with as Product: each pair is one value.
         ContentLocation = ContentLeadActionLocation,
 
-        // Module instance settings (J07): the media folders that a product list module filters its products by automatically
+        // Module instance settings: the media folders that a product list module filters its products by automatically
         // (ProductListSettings).
         VideoFolder = 109,
         ImageFolder = 110

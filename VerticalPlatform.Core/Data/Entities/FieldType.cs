@@ -25,7 +25,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Optin = 32,
         CheckListBox = CheckList,
 
-        // The pages' web services (J33): FormService names the option controls SingleSelectList, MultipleSelectList and Radio;
+        // The pages' web services: FormService names the option controls SingleSelectList, MultipleSelectList and Radio;
         // the form designer's headings.
         SingleSelectList = Select,
         MultipleSelectList = CheckList,

@@ -24,7 +24,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Service = 17,
         ProductMultiple = 18,
 
-        // Product uploads (J20): a service product's category is of the services' matrix.
+        // Product uploads: a service product's category is of the services' matrix.
         VariableContent = Service
     }
 }

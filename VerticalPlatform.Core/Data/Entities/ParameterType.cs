@@ -222,7 +222,7 @@ namespace VerticalPlatform.Core.Data.Entities
         ArticleTypeSettingsIsShortTitleRequired = ArticleShortTitleSettings,
         ArticleTypeSettingsIsSypnosisRequired = SynopsisSetting,
 
-        // Vendor parameters (J23): the parameters tab, the profile management and rule file tabs. Add Vendor, the top ten content
+        // Vendor parameters: the parameters tab, the profile management and rule file tabs. Add Vendor, the top ten content
         // and the category association dialogs name some of them otherwise.
         EnablePrimaryLead = 230,
         DisableAllAction = 231,
@@ -256,10 +256,10 @@ namespace VerticalPlatform.Core.Data.Entities
         Vendors_TopTenContentAssociation = VendorTopTen,
         VendorManualContentCategoryAssociation = VendorCategory,
 
-        // The pages' web services (J33): a site's own registration form (FormService).
+        // The pages' web services: a site's own registration form (FormService).
         RegistrationFormDefinition = 500,
 
-        // Products (J19): a product's parameters (ProductParameterDetail keeps the dates under StartDate, EndDate and DisabledDate,
+        // Products: a product's parameters (ProductParameterDetail keeps the dates under StartDate, EndDate and DisabledDate,
         // which the product's save reads as ProductStartDate and ProductEndDate), the names of the ranks of a site, and the site's
         // default clickthrough action (read as DefaultClickthrough and DefaultClickthroughActionId).
         ImageTag = 300,
@@ -278,10 +278,10 @@ namespace VerticalPlatform.Core.Data.Entities
         ProductEndDate = EndDate,
         DefaultClickthroughActionId = DefaultClickthrough,
 
-        // Product uploads (J20): the ranks as a vendor's sponsored products are named (Rank.DisplayName: the site's featured names).
+        // Product uploads: the ranks as a vendor's sponsored products are named (Rank.DisplayName: the site's featured names).
         Vendor = 312,
 
-        // Module instance settings (J07): the site's names of the ranks that a product list filters by (ProductListSettings).
+        // Module instance settings: the site's names of the ranks that a product list filters by (ProductListSettings).
         ProductListRankAreaRareFind = 313,
         ProductListRankPriceOff = 314
     }

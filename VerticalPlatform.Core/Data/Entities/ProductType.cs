@@ -10,7 +10,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Generic = 3,
         Service = 4,
 
-        // Product uploads (J20): the item types of a product template's rows are these names; a Model row is a model of the product
+        // Product uploads: the item types of a product template's rows are these names; a Model row is a model of the product
         // that its Parent Product Id names.
         ServiceType = Service,
         Model = 5

@@ -11,7 +11,7 @@ namespace VerticalPlatform.Core.Data.Entities
         Failed = 4,
         New = Pending,
 
-        // Product uploads (J20): the steps of an uploaded product template's task through the background program, under the names
+        // Product uploads: the steps of an uploaded product template's task through the background program, under the names
         // of the upload pages (bulkProductUpload, UploadProductTemplate): staged for review, saved to the products, deleted.
         Inprocess = Pending,
         NewTask = Pending,
