@@ -59,6 +59,21 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void CampaignTypeWithoutAScheduleGetsAMonthlyOne()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string typeId = Site.Sql("WITH b AS (INSERT INTO bulk_email_type (site_id, bulk_email_type_name) VALUES (1, 'Monthly " + Run + "') RETURNING bulk_email_type_id) " +
+                    "INSERT INTO campaign_type (site_id, bulk_email_type_id, campaign_type_name) SELECT 1, bulk_email_type_id, 'Monthly " + Run + "' FROM b RETURNING campaign_type_id");
+
+                // The kind chosen (an AutoPostBack list) stays through to Save.
+                admin.Get("/DialogHost.aspx?pconid=80&cmptypeid=" + typeId).PostBack("rblCampaignScheduleType", "rblCampaignScheduleType", "4")
+                    .Submit("btnSave", "txtMonthlyRecurringPeriod", "1", "ddlDayOfMonth", "5", "txtStartDate", "2027/01/01", "txtEndDate", "2027/06/30");
+                Assert.Equal("4 5", Site.Sql("SELECT s.schedule_type_id || ' ' || s.day_of_month FROM schedule s JOIN campaign_type t ON t.schedule_id = s.schedule_id WHERE t.campaign_type_id = " + typeId));
+            }
+        }
+
+        [Fact]
         public void AdminAddsACampaignWithAnOwnerAndSendsItsTestEmail()
         {
             using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))

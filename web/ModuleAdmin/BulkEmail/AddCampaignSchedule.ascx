@@ -2,7 +2,7 @@
 <p><asp:RadioButtonList ID="rblCampaignScheduleType" runat="server" RepeatDirection="Horizontal" AutoPostBack="true" OnSelectedIndexChanged="rblCampaignScheduleType_SelectedIndexChanged">
     <asp:ListItem Value="1" Text="Once" Selected="True" /><asp:ListItem Value="2" Text="Daily" /><asp:ListItem Value="3" Text="Weekly" /><asp:ListItem Value="4" Text="Monthly" />
 </asp:RadioButtonList></p>
-<asp:MultiView ID="mvCampaignSchedule" runat="server" ActiveViewIndex="0">
+<asp:MultiView ID="mvCampaignSchedule" runat="server">
     <asp:View ID="viewOnetimeSchedule" runat="server">
         <p>Date (yyyy/MM/dd) <asp:TextBox ID="txtDate" runat="server" />
             <asp:RequiredFieldValidator ID="rfvDate" runat="server" ControlToValidate="txtDate" ErrorMessage="Enter the date." Display="Dynamic" /></p>
