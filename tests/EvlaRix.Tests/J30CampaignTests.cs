@@ -112,9 +112,7 @@ namespace EvlaRix.Tests
             using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string typeId = NewCampaignType(admin, "Wednesday " + Run);
-                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", typeId, "txtName", "Deploy " + Run);
-                admin.Submit("btnAddOwner").Submit("btnSaveAndContinue").Submit("btnOk");
-                string campaignId = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'Deploy " + Run + "'");
+                string campaignId = NewCampaign(admin, typeId, "Deploy " + Run);
 
                 // Its segment: three addresses, one of a public user who opted out of e-mail.
                 string listId = Site.Sql("INSERT INTO segment (site_id, segment_name, segment_type_id) VALUES (1, 'Readers " + Run + "', 2) RETURNING segment_id");
@@ -149,9 +147,7 @@ namespace EvlaRix.Tests
             using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string typeId = NewCampaignType(admin, "Thursday " + Run);
-                admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", typeId, "txtName", "Sent " + Run);
-                admin.Submit("btnAddOwner").Submit("btnSaveAndContinue").Submit("btnOk");
-                string campaignId = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'Sent " + Run + "'");
+                string campaignId = NewCampaign(admin, typeId, "Sent " + Run);
 
                 // Sent, as the background programs record it: the dialog has no status to choose, and saves.
                 Site.Sql("UPDATE campaign SET campaign_status_id = 12 WHERE campaign_id = " + campaignId);
@@ -166,14 +162,8 @@ namespace EvlaRix.Tests
             using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 string typeId = NewCampaignType(admin, "Friday " + Run);
-                foreach (string name in new[] { "First " + Run, "Second " + Run })
-                {
-                    admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", typeId, "txtName", name);
-                    admin.Submit("btnAddOwner").Submit("btnSaveAndContinue").Submit("btnOk");
-                }
-
-                string first = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'First " + Run + "'");
-                string second = Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = 'Second " + Run + "'");
+                string first = NewCampaign(admin, typeId, "First " + Run);
+                string second = NewCampaign(admin, typeId, "Second " + Run);
                 string listId = Site.Sql("INSERT INTO segment (site_id, segment_name, segment_type_id) VALUES (1, 'Friday readers " + Run + "', 2) RETURNING segment_id");
                 Site.Sql("INSERT INTO segment_additional_email (segment_id, email) VALUES (" + listId + ", 'fri" + Run + "@example.com')");
                 admin.Get("/DialogHost.aspx?pconid=" + CampaignSegments + "&cmpid=" + first).PostBack("ddlSegmentTypes", "ddlSegmentTypes", "2");
@@ -197,6 +187,14 @@ namespace EvlaRix.Tests
             admin.Submit("btnSaveAndContinue", RowField(admin, "Template " + name, "chkSelect"), "on", RowField(admin, "Template " + name, "defaultHtmlCheckBox"), "on");
             admin.Submit("btnSaveAndContinue", "txtDate", DateTime.Now.AddYears(1).ToString("yyyy/MM/dd")).Submit("btnOk");
             return TypeId(name);
+        }
+
+        // A campaign of the type through its steps (the signed-in user its owner), and its id.
+        private static string NewCampaign(Browser admin, string typeId, string name)
+        {
+            admin.Get("/DialogHost.aspx?pconid=" + AddCampaign).Submit("btnSaveAndContinue", "ddlCampaignTypes", typeId, "txtName", name);
+            admin.Submit("btnAddOwner").Submit("btnSaveAndContinue").Submit("btnOk");
+            return Site.Sql("SELECT campaign_id FROM campaign WHERE campaign_name = '" + name + "'");
         }
 
         private static string TypeId(string name)
