@@ -55,8 +55,7 @@ namespace EvlaRix.ModuleAdmin.Vendors
                 contentIdText.Enabled = false;
                 contentIdText.Text = _contentId.ToString();
 
-                var contentToContentItem = VendorInfoModel.VendorTopTenContent.FirstOrDefault(c => c.AssociatedContentId == _contentId && ((int)c.AssociatedContentType).ToString(CultureInfo.InvariantCulture) == Request.QueryString["ctid"])
-                    ?? VendorInfoModel.GetContentToContentByAssociatedId(VendorInfoModel.VendorTopTenContent, _contentId);
+                var contentToContentItem = VendorInfoModel.VendorTopTenContent.FirstOrDefault(c => c.AssociatedContentId == _contentId && ((int)c.AssociatedContentType).ToString(CultureInfo.InvariantCulture) == Request.QueryString["ctid"]);
                 contentTypeddl.SelectedValue = ((int)contentToContentItem.AssociatedContentType).ToString(CultureInfo.InvariantCulture);
                 contentTypeddl.Enabled = false;
                 this.sortOrderText.Text = contentToContentItem.SortOrder.ToString(CultureInfo.InvariantCulture);
