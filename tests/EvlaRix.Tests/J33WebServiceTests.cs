@@ -52,6 +52,20 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void FormWithSectionIsSavedThroughFormService()
+        {
+            using (Browser browser = Content.Admin())
+            {
+                string form = "{\"Children\":[{\"__type\":\"VerticalPlatform.UI.Forms.Core.Section\",\"CssClass\":\"contact\"}," +
+                    "{\"__type\":\"VerticalPlatform.UI.Forms.Core.Field\",\"Id\":1,\"FieldText\":\"Email Address\",\"IsRequired\":true}]}";
+                browser.PostJson(Forms + "SaveApplicationRegistrationForm", "{\"form\":" + form + "}");
+
+                string loaded = browser.PostJson(Forms + "GetApplicationRegistrationForm", "{}");
+                Assert.Matches("\"Children\":\\[\\{\"__type\":\"VerticalPlatform.UI.Forms.Core.Section\",\"CssClass\":\"contact\"", loaded);
+            }
+        }
+
+        [Fact]
         public void ClosedApplicationMessageStaysClosed()
         {
             using (Browser browser = Content.Admin())
