@@ -13,6 +13,7 @@ namespace EvlaRix.Tests
         private const int AddEditTaskPopup = 174;
         private const int AddEditTriggerPopup = 175;
         private const int ContentRatingSettingsPopup = 107;
+        private const int AssociateVendorProductsSettingsPopup = 69;
         private const int DailyTriggerSettingsPopup = 116;
         private const int OnetimeTriggerSettingsPopup = 152;
 
@@ -37,6 +38,19 @@ namespace EvlaRix.Tests
                 browser.PostBack("lbtnDeleteTask");
                 Assert.True(browser.Has("Deleted task"), browser.Html);
                 Assert.DoesNotContain("data-task-id=\"" + taskId + "\"", browser.Html);
+            }
+        }
+
+        [Fact]
+        public void BatchSizeOfATaskWithoutSettingsIsSaved()
+        {
+            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            {
+                // An associate vendor products to article task (119), which the add dialog does not offer, with no settings yet.
+                string taskId = Site.Sql("INSERT INTO task (task_name, task_type_id, email_notification_setting) VALUES ('Task " + Guid.NewGuid().ToString("N").Substring(0, 8) + "', 119, 4) RETURNING task_id");
+                browser.Get("/DialogHost.aspx?pconid=" + AssociateVendorProductsSettingsPopup + "&tid=" + taskId).Submit("btnSave", "txtBatchSize", "40");
+                browser.Get("/DialogHost.aspx?pconid=" + AssociateVendorProductsSettingsPopup + "&tid=" + taskId);
+                Assert.Matches("name=\"[^\"]*txtBatchSize\"[^>]*value=\"40\"|value=\"40\"[^>]*name=\"[^\"]*txtBatchSize\"", browser.Html);
             }
         }
 

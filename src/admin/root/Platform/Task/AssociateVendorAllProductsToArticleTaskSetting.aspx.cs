@@ -99,15 +99,7 @@ namespace EvlaRix.Platform.Task
                 if (task != null)
                 {
                     TaskSettingCollection taskSettings = _schedulerService.GetTaskSettings(TaskId);
-                    foreach (TaskSetting taskSetting in taskSettings)
-                    {
-                        switch (taskSetting.SettingName)
-                        {
-                            case "AssociateVendorAllProductsToArticleTaskBatchSize":
-                                taskSetting.SettingValue = txtBatchSize.Text.Trim();
-                                break;
-                        }
-                    }
+                    AddSetting(taskSettings, "AssociateVendorAllProductsToArticleTaskBatchSize", txtBatchSize.Text.Trim(), TaskId);
 
                     try
                     {
