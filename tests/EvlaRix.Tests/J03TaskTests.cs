@@ -14,6 +14,7 @@ namespace EvlaRix.Tests
         private const int AddEditTriggerPopup = 175;
         private const int ContentRatingSettingsPopup = 107;
         private const int AssociateVendorProductsSettingsPopup = 69;
+        private const int SpiderAlertSettingsPopup = 185;
         private const int DailyTriggerSettingsPopup = 116;
         private const int OnetimeTriggerSettingsPopup = 152;
 
@@ -51,6 +52,18 @@ namespace EvlaRix.Tests
                 browser.Get("/DialogHost.aspx?pconid=" + AssociateVendorProductsSettingsPopup + "&tid=" + taskId).Submit("btnSave", "txtBatchSize", "40");
                 browser.Get("/DialogHost.aspx?pconid=" + AssociateVendorProductsSettingsPopup + "&tid=" + taskId);
                 Assert.Matches("name=\"[^\"]*txtBatchSize\"[^>]*value=\"40\"|value=\"40\"[^>]*name=\"[^\"]*txtBatchSize\"", browser.Html);
+            }
+        }
+
+        [Fact]
+        public void SpiderAlertSettingsAreSavedWhereNoTaskConsumesThePageViews()
+        {
+            using (Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword))
+            {
+                // A spider alert task (131); no page view queue consumer task (132) is there to compare its window with.
+                string taskId = Site.Sql("INSERT INTO task (task_name, task_type_id, email_notification_setting) VALUES ('Task " + Guid.NewGuid().ToString("N").Substring(0, 8) + "', 131, 4) RETURNING task_id");
+                browser.Get("/DialogHost.aspx?pconid=" + SpiderAlertSettingsPopup + "&tid=" + taskId).Submit("btnSave", "sliderWindow", "20", "pageViewsThreshold", "5");
+                Assert.True(browser.Has("Settings Saved Successfully."), browser.Html);
             }
         }
 

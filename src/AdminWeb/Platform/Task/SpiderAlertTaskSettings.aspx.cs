@@ -74,9 +74,9 @@ namespace EvlaRix.Platform.Task
                 if (task != null)
                 {
                     int taskValue;
-                    var spiderAlertTask = _schedulerService.GetTaskInformationForSiteAndType(TaskType.SpiderAlert).TaskSettings;
+                    var spiderAlertTask = _schedulerService.GetTaskInformationForSiteAndType(TaskType.SpiderAlert);
 
-                    if (int.TryParse(spiderAlertTask.GetSettingValue("SpiderPageViewsExpirationDuration"), out taskValue) && taskValue < int.Parse(sliderWindow.Text.Trim(), CultureInfo.InvariantCulture))
+                    if (spiderAlertTask != null && int.TryParse(spiderAlertTask.TaskSettings.GetSettingValue("SpiderPageViewsExpirationDuration"), out taskValue) && taskValue < int.Parse(sliderWindow.Text.Trim(), CultureInfo.InvariantCulture))
                     {
                         NotifyHelper.SetMessage("Slider window should be less than the expire duration set in Spider Page View Queue Consumer", "error");
                     }
