@@ -116,6 +116,31 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void CategoryDetailShowsItsSavedProviderModule()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                // A page with a category detail module and, in the same pane, the module that provides for it.
+                string name = "Page " + Guid.NewGuid().ToString("N").Substring(0, 8);
+                browser.Get("/Platform/Page.aspx").Submit("btnSave", "txtPageName", name, "txtTitle", name, "ddlParentPage", string.Empty);
+                string pageId = browser.Get("/Platform/Page.aspx").Options("ddlParentPage").First(o => o.Value == name).Key;
+                foreach (string module in new[] { "CategoryDetail", "ContentSharing" })
+                {
+                    browser.Get("/DialogHost.aspx?pconid=35&pid=" + pageId);
+                    browser.Submit("btnSave", "ddlModuleList", browser.Options("ddlModuleList").First(o => o.Value == module).Key, "txtModuleTitle", name + " " + module, "ddlModulePane", "contentPane");
+                }
+
+                string settingsUrl = "/DialogHost.aspx?pconid=150&mn=CategoryDetail&minsid=" + Site.Sql("SELECT module_instance_id FROM module_instance WHERE title = '" + name + " CategoryDetail'");
+                string provider = Site.Sql("SELECT module_instance_id FROM module_instance WHERE title = '" + name + " ContentSharing'");
+                browser.Get(settingsUrl).Submit("addDisplaySettings", "categoryDescriptionDisplaySettingsDropDown", "1");
+                browser.Submit("btnSave", "pageModuleList", provider);
+                Assert.True(browser.Has("Module settings saved."), browser.Html);
+
+                Assert.Equal(provider, Selected(browser.Get(settingsUrl), "pageModuleList"));
+            }
+        }
+
+        [Fact]
         public void PasswordResetKeepsThePageMetadataWithItsReferrerPolicy()
         {
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))

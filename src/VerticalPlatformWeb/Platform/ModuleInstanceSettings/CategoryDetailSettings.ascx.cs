@@ -29,9 +29,9 @@ namespace EvlaRix.Platform.ModuleInstanceSettings
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
-            LoadCategoryDescriptionSettings();
             PopulateModules();
             PopulateDependencyTypes();
+            LoadCategoryDescriptionSettings();
         }
 
         private void LoadCategoryDescriptionSettings()
