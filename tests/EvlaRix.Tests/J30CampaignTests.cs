@@ -177,6 +177,23 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void CampaignTypeOfACampaignKeepsItsUserFieldOptionWhenItsDeleteFails()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                string typeId = NewCampaignType(admin, "Saturday " + Run);
+                string bulkTypeId = Site.Sql("SELECT bulk_email_type_id FROM campaign_type WHERE campaign_type_id = " + typeId);
+                string fieldId = Site.Sql("INSERT INTO field (site_id, field_name, field_type_id, field_content_type_id) VALUES (1, 'Issues " + Run + "', 25, 12) RETURNING field_id");
+                admin.Get("/DialogHost.aspx?pconid=74&bemtid=" + bulkTypeId).Submit("btnAddField", "ddlFields", fieldId, "chkIsCampaignTypeRelated", "on");
+                NewCampaign(admin, typeId, "Saturday issue " + Run);
+
+                admin.Get("/ModuleAdmin/BulkEmail/CampaignTypeList.aspx?bemtid=" + bulkTypeId).Click("Delete");
+                Assert.True(admin.Has("associated to a campaign"), admin.Html);
+                Assert.Equal("1", Site.Sql("SELECT count(*) FROM field_option WHERE field_id = " + fieldId + " AND field_option_value = 'Saturday " + Run + "'"));
+            }
+        }
+
         // A campaign type of a new bulk e-mail type through its steps (Weekly's template, a schedule, no content groups); its id.
         private static string NewCampaignType(Browser admin, string name)
         {

@@ -694,8 +694,8 @@ namespace EvlaRix.ModuleAdmin.BulkEmail
                     {
                         try
                         {
-                            DeleteFieldOptionForCampaignType(campaignType);
                             _bulkEmailService.DeleteCampaignType(id);
+                            DeleteFieldOptionForCampaignType(campaignType);
                             NotifyHelper.SetMessage("Campaign Type '" + campaignType.Name + "' Deleted.", "ok");
                             LoadCampaignTypes(false);
                         }
