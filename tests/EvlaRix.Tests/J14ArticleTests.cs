@@ -173,5 +173,20 @@ namespace EvlaRix.Tests
                 Assert.Equal(newType, Site.Sql("SELECT article_type_id FROM article WHERE article_id = " + articleId));
             }
         }
+
+        [Fact]
+        public void AuthorWhoseNameIsTakenLeavesItsImageUnstored()
+        {
+            using (Browser browser = Content.Admin())
+            {
+                string lastName = Content.Unique("Writer");
+                browser.Get("/DialogHost.aspx?pconid=71").Submit("btnSave", "txtFirstName", "Ann", "txtLastName", lastName);
+                byte[] image = System.Text.Encoding.UTF8.GetBytes("portrait of " + lastName);
+                browser.Get("/DialogHost.aspx?pconid=71").Upload("btnSave", "fuImage", "ann.jpg", image, "txtFirstName", "Ann", "txtLastName", lastName, "chkHasImage", "on");
+                Assert.True(browser.Has("already exists"), browser.Html);
+                string folder = System.IO.Path.Combine(Site.Root, "web", "Media", "demo", "42");
+                Assert.DoesNotContain(System.IO.Directory.Exists(folder) ? System.IO.Directory.GetFiles(folder) : new string[0], f => System.IO.File.ReadAllBytes(f).SequenceEqual(image));
+            }
+        }
     }
 }

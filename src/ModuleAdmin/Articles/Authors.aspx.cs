@@ -247,6 +247,7 @@ namespace EvlaRix.ModuleAdmin.Articles
                 {
                     FixedUrl fixedUrl = _articleService.GetAuthorFixedUrl(author.Id, author.SiteId, txtFixedUrl.Text.Trim());
                     _articleService.SaveAuthor(author, fixedUrl);
+                    UploadImage(author.Id);
 
                     string eventMessage = "The author '" + author.FullName + "' saved.";
 
@@ -264,7 +265,6 @@ namespace EvlaRix.ModuleAdmin.Articles
                 string eventMessage = "The author name'" + author.FirstName + " " + author.LastName + "' already exists. To continue changes press Save, to exit Cancel.";
                 OnDialogEvent(this, DialogEventResult.ErrorIgnored, eventMessage);
             }
-            UploadImage(author.Id);
         }
 
         #region Overrides
