@@ -104,36 +104,25 @@ namespace EvlaRix.ModuleAdmin.Vendors
         public override void OnSave()
         {
             WebsiteInformationCollection websiteInfoes = WebsiteInformationList;
-            if (websiteInfoes.Count == 0)
+            WebsiteInformation newWebsite = new WebsiteInformation();
+            newWebsite.Website = new Website()
             {
-                WebsiteInformation newWebsite = new WebsiteInformation();
-                newWebsite.Website = new Website()
-                {
-                    ContactType = (ContactType)int.Parse(DdlWebsiteTypeList.SelectedValue, CultureInfo.InvariantCulture)
-                };
-                newWebsite.Website.Enabled = true;
-                newWebsite.ContactWebsite = new ContactWebsite()
-                {
-                    IsPrimary = true
-                };
-                newWebsite.ContactWebsite.Enabled = true;
-                newWebsite.Url = new Url()
-                {
-                    UrlTypeId = UrlType.DefaulUrl
-                };
-                newWebsite.Url.Enabled = true;
-                websiteInfoes.Add(newWebsite);
-            }
-            else
+                ContactType = (ContactType)int.Parse(DdlWebsiteTypeList.SelectedValue, CultureInfo.InvariantCulture)
+            };
+            newWebsite.Website.Enabled = true;
+            newWebsite.ContactWebsite = new ContactWebsite()
             {
-                if (websiteInfoes[0].Url == null)
-                {
-                    websiteInfoes[0].Url = new Url();
-                    websiteInfoes[0].Url.Enabled = true;
-                }
-            }
-            websiteInfoes[0].Url.UrlText = txtWebsite.Text.Trim();
-            websiteInfoes[0].Url.UrlName = txtWebsiteDisplayName.Text.Trim();
+                IsPrimary = true
+            };
+            newWebsite.ContactWebsite.Enabled = true;
+            newWebsite.Url = new Url()
+            {
+                UrlTypeId = UrlType.DefaulUrl
+            };
+            newWebsite.Url.Enabled = true;
+            websiteInfoes.Add(newWebsite);
+            newWebsite.Url.UrlText = txtWebsite.Text.Trim();
+            newWebsite.Url.UrlName = txtWebsiteDisplayName.Text.Trim();
             OnDialogEvent(this, DialogEventResult.Saved, "Website information added successfully.", true);
         }
 

@@ -155,6 +155,27 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void ContactKeepsItsFirstWebsiteWhenTheDialogSavesAnother()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                int vendorId = AddVendor(browser, "Web Optics");
+                browser.Get(InfoUrl(vendorId)).PostBack("lbtnContactDetail").InDialog(
+                    "/DialogHost.aspx?pconid=" + ContactTypePopup,
+                    dialog => dialog.Submit("btnSaveAndContinue", "ddlContactType", "14")
+                        .Submit("btnAddLocation").Submit("btnSaveAndContinue")
+                        .Submit("btnSaveAndContinue", "txtAddressLine1", "2 Lens Way", "txtCity", "Rochester", "ddlCountry", "1")
+                        .Submit("btnSaveAndContinue").Submit("btnSaveAndContinue")
+                        .Submit("BtnAddWebsite", "DdlWebsiteTypeList", "9", "txtWebsiteDisplayName", "Web", "txtWebsite", "http://web.example/")
+                        .Submit("btnSave", "DdlWebsiteTypeList", "9", "txtWebsiteDisplayName", "Shop", "txtWebsite", "http://shop.web.example/"));
+                browser.Submit("btnSave");
+
+                browser.Get(InfoUrl(vendorId)).PostBack("lbtnContactDetail");
+                Assert.True(browser.Has("http://web.example/") && browser.Has("http://shop.web.example/"), browser.Html);
+            }
+        }
+
         /// <summary>Adds a vendor through VendorInfo: its name on the vendor tab, the parameters tab opened, saved; returns its id.</summary>
         private static int AddVendor(Browser browser, string name)
         {
