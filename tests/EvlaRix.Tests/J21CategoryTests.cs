@@ -165,6 +165,17 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void OrphanCategoriesOpenedToAssociateOrphansListThem()
+        {
+            using (Browser browser = SignInToSite())
+            {
+                string name = "Adrift " + Guid.NewGuid().ToString("N").Substring(0, 8);
+                Site.Sql("INSERT INTO category (site_id, category_name, category_type_id) VALUES (1, '" + name + "', 2)");
+                Assert.True(browser.Get("/ModuleAdmin/Category/OrphanCategories.aspx?isoc=1").Has(name), browser.Html);
+            }
+        }
+
         private static Browser SignInToSite()
         {
             Browser browser = Users.SignIn(Users.Admin, Users.AdminPassword);

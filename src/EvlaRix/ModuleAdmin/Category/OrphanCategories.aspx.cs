@@ -230,6 +230,10 @@ namespace EvlaRix.ModuleAdmin.Category
                         }
                     }
                 }
+                else
+                {
+                    _categories = _categoryService.GetOrphanedCategoriesBySiteIdPagedList(AdminContext.Current.Site.Id, start, end, searchCategoryId, orphanCategoryname);
+                }
 
                 
             }
