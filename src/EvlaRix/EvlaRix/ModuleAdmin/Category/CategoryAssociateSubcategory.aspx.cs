@@ -104,6 +104,9 @@ namespace EvlaRix.ModuleAdmin.Category
             if (_associateCategory == null) {
                 _associateCategory = _categoryService.GetById(_associateCategoryId);
             }
+            if (_parentCategory == null && _parentCategoryId != 0) {
+                _parentCategory = _categoryService.GetById(_parentCategoryId);
+            }
 
             for (int i = 0; i < _categories.Count; i++) {
                 var chkEnabled = (CheckBox)gvCategories.Rows[i].Cells[2].FindControl("chkEnabled");
