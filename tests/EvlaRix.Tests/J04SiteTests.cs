@@ -112,6 +112,30 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void ClientTokenIsNotDeletedByAUserWhoMayOnlyViewIt()
+        {
+            using (Browser viewer = Users.SignInWithSite(Users.Limited, Users.LimitedPassword))
+            {
+                string code = NewCode();
+                string tokenId = Site.Sql("INSERT INTO client_token (site_id, client_name, token) SELECT site_id, 'Client " + code + "', '" + code +
+                    "' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING client_token_id");
+
+                viewer.Get("/Platform/Site/ClientTokens.aspx");
+                viewer.PostBack(Regex.Match(viewer.Html, "Client " + code + @".*?__doPostBack\((?:'|&#39;)([^'&]*delete)", RegexOptions.Singleline).Groups[1].Value);
+                Assert.Equal("1", Site.Sql("SELECT count(*) FROM client_token WHERE client_token_id = " + tokenId));
+            }
+        }
+
+        [Fact]
+        public void SiteDeletePageRefusesAUserWhoMayOnlyEditSites()
+        {
+            using (Browser editor = Users.SignInWithSite(Users.Limited, Users.LimitedPassword))
+            {
+                Assert.True(editor.Get("/Platform/Site/DeleteSite.aspx").At("/UnauthorizedAccess.aspx"), editor.Url.ToString());
+            }
+        }
+
+        [Fact]
         public void SiteConfigurationShowsTheAdminDatabase()
         {
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))

@@ -78,6 +78,21 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void TheConfirmationEmailIsNotSavedByAUserWhoMayOnlyViewIt()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            using (Browser viewer = Users.SignInWithSite(Users.Limited, Users.LimitedPassword))
+            {
+                string actionId = LeadType(admin, "Catalog " + Run);
+                string formId = Site.Sql("INSERT INTO lead_form (site_id, action_id, content_type_id, content_id, for_logged_in_user, email_subject, confirmation_email_template) " +
+                    "SELECT site_id, " + actionId + ", 85, site_id, FALSE, 'Your catalog', '<p>Thanks</p>' FROM site WHERE site_name = 'EvlaRix Demo' RETURNING lead_form_id");
+
+                viewer.Get("/Platform/Site/LeadEmailDesigner.aspx?lfid=" + formId).Submit("saveButton", "emailTemplate", "<p>Changed " + Run + "</p>");
+                Assert.Equal("<p>Thanks</p>", Site.Sql("SELECT confirmation_email_template FROM lead_form WHERE lead_form_id = " + formId));
+            }
+        }
+
+        [Fact]
         public void TheLeadScheduleIsSavedAndShownAgain()
         {
             using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))

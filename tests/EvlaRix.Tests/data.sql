@@ -13,7 +13,8 @@ VALUES ('6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b01', 'Two', 'Factor', TRUE, TRUE),
 INSERT INTO user_token (user_id, token)
 SELECT user_id, 'evlarixtestkey' FROM admin_user WHERE two_factor_auth_enabled;
 
--- limited / Limited#2026: one role for all sites that holds (Site, View) but not (ACCESSMANAG, LOGIN), LogTester's pair.
+-- limited / Limited#2026: one role for all sites that holds (Site, View) but not (ACCESSMANAG, LOGIN), LogTester's pair; and
+-- (Sites, View), (Sites, Edit) and (web_form_management, ShowSelect), but neither (Sites, Delete) nor (web_form_management, ShowEdit).
 INSERT INTO membership_user (user_id, user_name, email, password_hash, password_salt, creation_date, last_password_changed_date)
 VALUES ('6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b02', 'limited', 'limited@evlarix.example',
         'Xb6FCimfPtA7e/ABVVrkqDZ4jHYhTfjfqdM+x7503dc=', 'ZXZsYXJpeC10ZXN0LWxpbQ==', now() AT TIME ZONE 'utc', now() AT TIME ZONE 'utc');
@@ -23,7 +24,8 @@ INSERT INTO role (role_name) VALUES ('Site viewer');
 INSERT INTO role_to_subsystem_operation (role_id, subsystem_operation_id)
 SELECT r.role_id, so.subsystem_operation_id
 FROM role r, subsystem_operation so JOIN subsystem s USING (subsystem_id) JOIN operation o USING (operation_id)
-WHERE r.role_name = 'Site viewer' AND s.subsystem_name = 'Site' AND o.operation_name = 'View';
+WHERE r.role_name = 'Site viewer' AND (s.subsystem_name, o.operation_name) IN
+    (('Site', 'View'), ('Sites', 'View'), ('Sites', 'Edit'), ('web_form_management', 'ShowSelect'));
 INSERT INTO user_role (user_id, role_id)
 SELECT u.user_id, r.role_id FROM admin_user u, role r
 WHERE u.aspnet_user_id = '6d1b7e52-2f0a-4c3e-9a8e-0a7c2f1e5b02' AND r.role_name = 'Site viewer';

@@ -69,7 +69,7 @@ namespace EvlaRix.Platform.Site
         protected void clientList_RowCommand(object sender, GridViewCommandEventArgs e)
         {
 
-            if (e.CommandName == "DeleteToken")
+            if (e.CommandName == "DeleteToken" && AdminContext.IsAuthorized(Subsystem, AdminOperation.Delete))
             {
                 if (int.TryParse(e.CommandArgument.ToString(), out int Id))
                 {

@@ -42,7 +42,7 @@ namespace EvlaRix.Platform.Site
         {
             get
             {
-                return AdminOperation.Edit;
+                return AdminOperation.Delete;
             }
         }
         #endregion

@@ -1,4 +1,5 @@
 using System;
+using VerticalPlatform.Admin.Web;
 using VerticalPlatform.Admin.Web.UI;
 using VerticalPlatform.Core;
 using VerticalPlatform.Core.Data.Entities;
@@ -70,7 +71,7 @@ namespace EvlaRix.Platform.Site
         /// <param name="e">The event argument object.</param>
         protected void saveButton_Click(object sender, EventArgs e)
         {
-            if (_leadForm != null)
+            if (_leadForm != null && AdminContext.IsAuthorized(Subsystem, AdminOperation.ShowEdit))
             {
                 //Check if a valid design is provided.
                 if (string.IsNullOrEmpty(emailTemplate.Text))
