@@ -36,6 +36,17 @@ namespace EvlaRix.Tests
         }
 
         [Fact]
+        public void NewMediaFolderStaysInsideTheSelectedFolder()
+        {
+            using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                // The media folder manager opens with the site's folder (web/Media/demo) selected.
+                admin.Get("/Platform/Media/MediaFolderManager.aspx").Submit("btnNewFolder", "txtNewFolder", "../outside" + Run);
+                Assert.False(Directory.Exists(Path.Combine(Site.Root, "web", "Media", "outside" + Run)));
+            }
+        }
+
+        [Fact]
         public void AdminAddsAFileAndChangesItsMimeType()
         {
             using (Browser admin = Users.SignInWithSite(Users.Admin, Users.AdminPassword))

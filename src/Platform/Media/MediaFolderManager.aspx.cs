@@ -217,6 +217,12 @@ namespace EvlaRix.Platform.Media
                 return;
             }
 
+            if (Path.IsPathRooted(txtNewFolder.Text.Trim()) || txtNewFolder.Text.Trim().Split('/', '\\').Contains(".."))
+            {
+                NotifyHelper.SetMessage("Please enter a folder name inside the selected folder.", "error");
+                return;
+            }
+
             TreeNode node = tvMediaFolder.SelectedNode;
             if (node == null)
             {

@@ -497,6 +497,12 @@ namespace EvlaRix.Platform.Media
                 return;
             }
 
+            if (Path.IsPathRooted(txtFolderName.Text.Trim()) || txtFolderName.Text.Trim().Split('/', '\\').Contains(".."))
+            {
+                NotifyHelper.SetMessage("Please enter a folder name inside the selected folder.", "error");
+                return;
+            }
+
             var selectedNode = tvMediaSite.SelectedNode;
 
             if (selectedNode == null)
