@@ -162,6 +162,21 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void TheLocationsTabAddsNoLocationForTheStateOption()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                NewProduct(browser, "Test State Lens", "TST-1");
+                browser.PostBack("lbtnVendorDetails")
+                    .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "940001", "chklManufacSeller$0", "Manufacturer");
+                int rows = Regex.Matches(browser.PostBack("lbtnLocations").Html, "DeleteLocation").Count;
+                browser.Submit("btnAddLocation", "locationType", "rdbState");
+                Assert.True(browser.Has("Please select a region or a country."), browser.Html);
+                Assert.Equal(rows, Regex.Matches(browser.Html, "DeleteLocation").Count);
+            }
+        }
+
         /// <summary>Opens Add Product from the list, fills the details tab and gives the product the test category.</summary>
         private static void NewProduct(Browser browser, string name, string catalogNumber)
         {

@@ -319,6 +319,11 @@ namespace EvlaRix.ModuleAdmin.Product
                 }
                 locationType = LocationType.Country;
             }
+            else
+            {
+                errorMessage.Append("Please select a region or a country. ");
+                isValid = false;
+            }
 
             if (!isValid)
             {

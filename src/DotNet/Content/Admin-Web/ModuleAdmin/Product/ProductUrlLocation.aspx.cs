@@ -356,6 +356,11 @@ namespace EvlaRix.ModuleAdmin.Product
 
                 locationType = LocationType.Country;
             }
+            else
+            {
+                sbMessage.Append("Please select a region or a country. ");
+                isValid = false;
+            }
 
             if (!isValid)
             {
