@@ -177,6 +177,21 @@ namespace EvlaRix.Tests
             }
         }
 
+        [Fact]
+        public void ANewProductSavedWithoutOpeningItsLocationsTabIsInTheDefaultRegion()
+        {
+            using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
+            {
+                NewProduct(browser, "Test Region Lens", "TRL-1");
+                browser.PostBack("lbtnVendorDetails")
+                    .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "940001", "chklManufacSeller$0", "Manufacturer");
+                browser.Submit("btnSaveProduct");
+                Assert.True(browser.Has("Product information saved successfully."), browser.Html);
+                Assert.Equal("1", Site.Sql("SELECT count(*) FROM content_location l JOIN product p ON p.product_id = l.content_id JOIN region r ON r.region_id = l.location_id " +
+                    "WHERE p.product_name = 'Test Region Lens' AND l.content_type_id = 1 AND l.location_type_id = 1 AND r.is_default"));
+            }
+        }
+
         /// <summary>Opens Add Product from the list, fills the details tab and gives the product the test category.</summary>
         private static void NewProduct(Browser browser, string name, string catalogNumber)
         {

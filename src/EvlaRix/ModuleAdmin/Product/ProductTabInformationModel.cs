@@ -267,6 +267,14 @@ namespace EvlaRix.ModuleAdmin.Product
                         ProductTabInformation.ModifiedLocations.Add(contentLocation);
                     }
                 }
+                else
+                {
+                    ContentLocation contentLocation = new ContentLocation();
+                    contentLocation.ContentType = ContentType.Product;
+                    contentLocation.LocationId = locationService.GetDefaultRegion().Id;
+                    contentLocation.LocationType = LocationType.Region;
+                    ProductTabInformation.ModifiedLocations.Add(contentLocation);
+                }
 
             }
             ProductTabInformation.VisitedActionsTab = false;
