@@ -19,9 +19,7 @@ namespace EvlaRix.Tests
         {
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
-                NewProduct(browser, "Test Zoom Lens", "TZL-85");
-                browser.PostBack("lbtnVendorDetails")
-                    .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "940001", "chklManufacSeller$0", "Manufacturer");
+                NewProductWithManufacturer(browser, "Test Zoom Lens", "TZL-85");
                 browser.PostBack("lbtnProductSpecification")
                     .InDialog("/DialogHost.aspx?pconid=" + ProductSpecificationPopup + "&specid=0", "btnSave", "ddlSpecificationType", "940001", "txtSpecification", "85 mm");
                 browser.Submit("btnSaveProduct");
@@ -150,12 +148,10 @@ namespace EvlaRix.Tests
         [Fact]
         public void ProductIsNotSavedWhileItsOpenTabIsInvalid()
         {
-            string vendorDialog = "/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0";
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
                 // With its manufacturer the product is valid; the details tab is not (a business value is a whole number).
-                NewProduct(browser, "Test Half Value Lens", "THV-50");
-                browser.PostBack("lbtnVendorDetails").InDialog(vendorDialog, "btnSave", "txtVendorName", "940001", "chklManufacSeller$0", "Manufacturer");
+                NewProductWithManufacturer(browser, "Test Half Value Lens", "THV-50");
                 browser.PostBack("lbtnProductDetails").Submit("btnSaveProduct", "txtBusinessValue", "2.5");
                 Assert.True(browser.Has("Enter a whole number.") && !browser.Has("Product information saved successfully."), browser.Html);
                 Assert.Equal("0", Site.Sql("SELECT count(*) FROM product WHERE product_name = 'Test Half Value Lens'"));
@@ -167,9 +163,7 @@ namespace EvlaRix.Tests
         {
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
-                NewProduct(browser, "Test State Lens", "TST-1");
-                browser.PostBack("lbtnVendorDetails")
-                    .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "940001", "chklManufacSeller$0", "Manufacturer");
+                NewProductWithManufacturer(browser, "Test State Lens", "TST-1");
                 int rows = Regex.Matches(browser.PostBack("lbtnLocations").Html, "DeleteLocation").Count;
                 browser.Submit("btnAddLocation", "locationType", "rdbState");
                 Assert.True(browser.Has("Please select a region or a country."), browser.Html);
@@ -182,9 +176,7 @@ namespace EvlaRix.Tests
         {
             using (Browser browser = Users.SignInWithSite(Users.Admin, Users.AdminPassword))
             {
-                NewProduct(browser, "Test Region Lens", "TRL-1");
-                browser.PostBack("lbtnVendorDetails")
-                    .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "940001", "chklManufacSeller$0", "Manufacturer");
+                NewProductWithManufacturer(browser, "Test Region Lens", "TRL-1");
                 browser.Submit("btnSaveProduct");
                 Assert.True(browser.Has("Product information saved successfully."), browser.Html);
                 Assert.Equal("1", Site.Sql("SELECT count(*) FROM content_location l JOIN product p ON p.product_id = l.content_id JOIN region r ON r.region_id = l.location_id " +
@@ -198,6 +190,14 @@ namespace EvlaRix.Tests
             browser.Get("/ModuleAdmin/Product/ProductList.aspx").Submit("btnAddProduct");
             browser.PostBack("lbtnCategoryDetails", "txtProductName", name, "txtCatalogNumber", catalogNumber);
             browser.Submit("btnAssociateCategory", "txtCategoryId", "940001");
+        }
+
+        /// <summary>A new product as NewProduct makes it, with the test vendor as its manufacturer.</summary>
+        private static void NewProductWithManufacturer(Browser browser, string name, string catalogNumber)
+        {
+            NewProduct(browser, name, catalogNumber);
+            browser.PostBack("lbtnVendorDetails")
+                .InDialog("/DialogHost.aspx?pconid=" + AddVendorPopup + "&prid=0", "btnSave", "txtVendorName", "940001", "chklManufacSeller$0", "Manufacturer");
         }
     }
 }
